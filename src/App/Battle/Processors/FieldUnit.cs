@@ -1,0 +1,12 @@
+using App.Battle.Components;
+using App.Battle.FormationSystem;
+
+namespace App.Battle.Processors
+{
+    public class FieldUnit
+    {
+        public float Position;
+        public CombatSide Team;
+        public Components.UnitStats Stats;
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using Casanova.Prelude;
+
+namespace App.Battle.Skills
+{
+    /// <summary>
+    /// Always passes, for unconditional branches.
+    /// </summary>
+    public class ConditionAlways : BaseCondition
+    {
+        public ConditionAlways()
+        {
+        }
+
+        public override bool Check(SkillContext context)
+        {
+            return true;
+        }
+    }
+}

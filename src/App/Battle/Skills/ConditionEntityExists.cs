@@ -1,0 +1,21 @@
+using UnityEngine;
+using Casanova.Prelude;
+using App.Battle.Components;
+using App.Battle.Utility;
+
+namespace App.Battle.Skills
+{
+    public class ConditionEntityExists : BaseCondition
+    {
+        public ConditionEntityExists()
+        {
+        }
+
+        public override bool Check(SkillContext context)
+        {
+            var tgt = SelectEntity(context);
+            // -1 means that no entity was selected.
+            return tgt != -1;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using Casanova.Prelude;
+using App.Battle.Components;
+using App.Battle.Utility;
+
+namespace App.Battle.Skills
+{
+    public class ConditionTargetExists : BaseCondition
+    {
+        public ConditionTargetExists()
+        {
+        }
+
+        public override bool Check(SkillContext context)
+        {
+            // Reads context.Target directly and ignores SelectEntity.
+            return context.Target != -1;
+        }
+    }
+}

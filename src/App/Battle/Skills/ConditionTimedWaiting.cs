@@ -1,0 +1,22 @@
+using UnityEngine;
+using Casanova.Prelude;
+using App.Battle.Components;
+using App.Battle.Utility;
+
+namespace App.Battle.Skills
+{
+    public class ConditionTimedWaiting : BaseCondition
+    {
+        public ConditionTimedWaiting()
+        {
+        }
+
+        public override bool Check(SkillContext context)
+        {
+            int entity = SelectEntity(context);
+
+            // Reports whether this skill space of the entity is waiting.
+            return context.Lookup.ActiveSkill.IsWaiting(entity, context.SpaceId);
+        }
+    }
+}

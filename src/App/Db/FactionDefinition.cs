@@ -1,0 +1,11 @@
+using Mana;
+namespace App.Db {
+	/// <summary>
+	/// Faction row passed through to Data unchanged.
+	/// </summary>
+	public class FactionDefinition {
+		public string Id;
+		public string Name;
+		public string Description;
+	}
+}

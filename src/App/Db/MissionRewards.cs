@@ -1,0 +1,11 @@
+namespace App.Db
+{
+    /// <summary>
+    /// Card rewards given for a mission.
+    /// </summary>
+    public class MissionRewards
+    {
+        public string SpecialCardReward;
+        public string OneTimeCardReward;
+    }
+}

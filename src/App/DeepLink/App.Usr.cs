@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using App.Net;
+using App.Net.Api;
+using SimpleJSON;
+using Lib.Core;
+using Lib.Deeplink;
+
+namespace App.DeepLink
+{
+    public class SetUserProfile : ILinkCommand
+    {
+        public void Execute(Dictionary<string, string> param)
+        {
+            if(param.ContainsKey("bodyId"))
+            {
+                Root.Instance.UiManager.ShowNetActionLoading(false, null, false);
+                var user = Root.Instance.Session.User;
+                user.Actions.UpdateUserAvatar(user.Name, user.Customization.SpriteOptions, param["bodyId"], response => {
+                    Root.Instance.UiManager.HideNetActionLoading(null);
+                });
+            }
+        }
+    }
+}

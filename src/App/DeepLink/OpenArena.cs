@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using Lib.Deeplink;
+using Lib.Ui;
+
+namespace App.DeepLink
+{
+	public class OpenArena : ILinkCommand
+	{
+		public OpenArena()
+		{
+		}
+
+		public void Execute(Dictionary<string, string> param)
+		{
+			MainFrameController controller = Root.Instance.UiManager.GetController<MainFrameController>();
+			if (controller != null)
+			{
+				controller.SetButtonActive("CRArena");
+			}
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using System;
+using Newtonsoft.Json;
+
+namespace App.Net
+{
+    public class ActionOrder
+    {
+        public int Id;
+
+        public ActionRequest Type;
+        
+        /// <summary>
+        /// The callback is kept out of the serialized JSON.
+        /// </summary>
+        [JsonIgnore]
+        public Action<ActionResponse> Handler;
+
+    }
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using App.Db;
+using App.Usr.Data;
+using App.Vis;
+using UnityEngine;
+
+namespace App.Ui
+{
+    public class CardSkills : MonoBehaviour
+    {
+        public List<CardSkillItem> SkillsItems = new List<CardSkillItem>();
+
+        GameObject perkRes;
+
+        /// <summary>
+        /// Rebuilds the list from scratch on every call, so calling it again never duplicates rows.
+        /// </summary>
+        public void Init(CardInfo unitInfo, DetailController detail)
+        {
+            ClearSkills();
+
+            var user = Root.Instance.Session.User;
+            var data = user.Data;
+
+            if(perkRes == null)
+            {
+                // The prefab is loaded once and reused by later calls.
+                perkRes = Root.Instance.Res.LoadPrefab("Prefabs/Ui/Components/Menu/MainFrame/Components/CardSkillItem");
+            }
+
+            var unlockedPerks = unitInfo.UnlockedPerks;
+            // Unlocked perks come before equipped ones; a perk in both lists gets two rows.
+            var equippedPerks = unlockedPerks.Concat(unitInfo.EquippedPerks).ToList();
+
+            int index = 0;
+
+            // Create Owned Perks First
+            for (int i = 0; i < equippedPerks.Count; i++)
+            {
+                var perk = data.Perks[equippedPerks[i]];
+                CreatePerkItem(perk, index, owned: true);
+                index++;
+            }
+
+            // Then create the remaining perks (LOCKED)
+            var lockedPerks = unitInfo.Definition.Perks; 
+
+            // Sort By Star level
+            lockedPerks = lockedPerks.OrderBy(x => x.Star).ToList();
+
+            // Locked perks are listed by ascending Star, so the soonest to unlock comes first.
+            for (int i = 0; i < lockedPerks.Count; i++)
+            {
+                // dont create if already created
+                if (equippedPerks.Contains(lockedPerks[i].Perk))
+                {
+                    // Any perk already shown as owned is skipped here.
+                    continue;
+                }
+
+                // The unlock level depends on both the perk's star and the card's rarity.
+                var unlockAt = data.Utils.GetLevelFromStars(lockedPerks[i].Star, unitInfo.Definition.Rarity);
+                var perk = data.Perks[lockedPerks[i].Perk]; 
+                CreatePerkItem(perk, index, owned: false, unlockAt: unlockAt);
+                index++;
+            }
+
+            // hide if no perks
+            if(equippedPerks.Count == 0 && lockedPerks.Count == 0)
+            {
+                // The tab is hidden only when the card's definition has no perks and none are
+                // owned.
+                var bmSkill = detail.BookmarkController.Bookmarks.Find(x => x.Name.Equals("skills"));
+                bmSkill.gameObject.SetActive(false);
+            }
+        }
+
+        void CreatePerkItem(PerkDefinition perk, int index, bool owned, int unlockAt = -1)
+        {
+            // Rows are parented under this object and scale is reset so the layout parent does not
+            // resize them.
+            var go = Instantiate(perkRes);
+            go.transform.SetParent(transform);
+            go.transform.localScale = Vector3.one;
+           
+            var perkItem = go.GetComponent<CardSkillItem>();
+            perkItem.Init(perk, index, owned, unlockAt);
+            SkillsItems.Add(perkItem);
+        }
+           
+  
+        void ClearSkills()
+        {
+            for (int i = 0; i < SkillsItems.Count; i++)
+            {
+                Destroy(SkillsItems[i].gameObject);
+            }
+            SkillsItems.Clear();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using Lib.Ui;
+
+namespace App.Ui
+{
+	/// <summary>
+	/// Friend list window; the controller fills the list and toggles the buttons.
+	/// </summary>
+	public class FacebookFriendsView : Window 
+	{
+		public UiScrollView FriendsScrollView;
+		public Lib.Ui.Comp.CButton BtnBack;
+		public Lib.Ui.Comp.CButton BtnOk;
+		public Lib.Ui.Comp.CButton BtnInvite;
+		[SerializeField]
+		public Text LblNoFriends;
+
+		public void Init()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace App.Usr.Data.Inbox
+{
+	/// <summary>
+	/// A new message class needs an overload here and in every implementer.
+	/// </summary>
+	public interface IInboxMessageVisitor
+	{
+		void Visit (LocalizedMessage message);
+		void Visit (DefaultTextMessage message);
+		void Visit (AttackedMessage message);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace App.Vis.Addons
+{
+	public class Addon : MonoBehaviour
+	{
+		public Addon()
+		{
+		}
+	}
+}

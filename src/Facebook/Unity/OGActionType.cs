@@ -1,0 +1,12 @@
+namespace Facebook.Unity
+{
+    /// <summary>
+    /// Values follow declaration order, so inserting a member shifts every later one.
+    /// </summary>
+    public enum OGActionType
+    {
+        SEND,
+        ASKFOR,
+        TURN
+    }
+}

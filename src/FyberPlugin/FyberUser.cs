@@ -1,0 +1,65 @@
+namespace FyberPlugin
+{
+    /// <summary>
+    /// Enum member names are lower case with underscores, likely matching string values the plugin
+    /// passes on; renaming a member changes that string.
+    /// </summary>
+    public enum UserConnection
+    {
+        wifi,
+        three_g
+    }
+
+    /// <summary>
+    /// Education level of the user.
+    /// </summary>
+    public enum UserEducation
+    {
+        other,
+        none,
+        high_school,
+        in_college,
+        some_college,
+        associates,
+        bachelors,
+        masters,
+        doctorate
+    }
+
+    public enum UserEthnicity
+    {
+        asian,
+        black,
+        hispanic,
+        indian,
+        middle_eastern,
+        native_american,
+        pacific_islander,
+        white,
+        other
+    }
+
+    public enum UserGender
+    {
+        male,
+        female,
+        other
+    }
+
+    public enum UserMaritalStatus
+    {
+        single,
+        relationship,
+        married,
+        divorced,
+        engaged
+    }
+
+    public enum UserSexualOrientation
+    {
+        straight,
+        bisexual,
+        gay,
+        unknown
+    }
+}

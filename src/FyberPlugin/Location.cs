@@ -1,0 +1,21 @@
+namespace FyberPlugin
+{
+	public class Location
+	{
+		public Location()
+		{
+		}
+
+		public double Long
+		{
+			get;
+			set;
+		}
+
+		public double Lat
+		{
+			get;
+			set;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using Lib.Core;
+using Lib.Pool;
+namespace Lib.ECS
+{
+    public class IntComponentList : ComponentList<int>
+    {
+        public IntComponentList(string id, EntityManager manager) : base(id, manager) { }
+    }
+
+    public class FloatComponentList : ComponentList<float>
+    {
+        public FloatComponentList(string id, EntityManager manager) : base(id, manager) { }
+    }
+}

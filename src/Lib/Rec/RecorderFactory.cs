@@ -1,0 +1,11 @@
+namespace Lib.Rec
+{
+    public static class RecorderFactory
+    {
+        public static IRecorder CreateRecorder()
+        {
+            // Always returns a NullRecorder, so recording stays unavailable.
+            return new NullRecorder();
+        }
+    }
+}

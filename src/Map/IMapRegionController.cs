@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Map
+{
+    /// <summary>
+    /// A single map region that holds its missions.
+    /// </summary>
+    public interface IMapRegionController
+    {
+        Vector3 Size { get; }
+        Vector3 Position { get; set; }
+
+        void SetVariant(string name);
+        string Variant { get; }
+
+        List<BaseMission> GetMissions();
+        /// <summary>
+        /// Lookup of one mission by its id.
+        /// </summary>
+        BaseMission GetMission(string missionId);
+    }
+}

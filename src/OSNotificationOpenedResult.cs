@@ -1,0 +1,6 @@
+public class OSNotificationOpenedResult
+{
+	public OSNotificationAction action;
+
+	public OSNotification notification;
+}

@@ -1,0 +1,11 @@
+namespace Spine {
+    /// <summary>
+    /// The values are implicitly 0 to 3 in declaration order, and reordering changes them.
+    /// </summary>
+    public enum BlendMode {
+        normal,
+        additive,
+        multiply,
+        screen
+    }
+}
