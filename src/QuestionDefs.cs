@@ -1,5 +1,4 @@
 using UnityEngine;
-using Grimoire.Game;
 
 public static class QuestionDefs
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using Lib.ECS;
 using App.Battle.Components;
 using App.Battle.Processors;
-using App.Battle.Aura;
 using App.Battle.Skills;
 
 namespace App			{

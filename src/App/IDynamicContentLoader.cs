@@ -1,10 +1,6 @@
 using System;
 using UnityEngine;
-using Lib.AssetLoader;
 using Lib;
-using Lib.Spine;
-using App.Shared;
-using App.Exceptions;
 
 namespace App
 {

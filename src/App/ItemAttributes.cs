@@ -1,5 +1,4 @@
 using Lib.ECS;
-using Lib.Serialization;
 
 namespace App	{
 namespace  Db

@@ -1,13 +1,10 @@
 using System.Linq;
 using System.Collections.Generic;
 
-using Lib.Utils;
 using Lib.Ui;
-using Lib.Ext;
 
 using App.Db;
 using App.Ui;
-using App.Ui.Common;
 
 namespace App
 {

@@ -1,8 +1,6 @@
 using Lib.ECS;
-using Lib.Serialization;
 using App.Db;
 using App.Battle.Skills;
-using App.Battle.Aura;
 
 namespace App			{
 namespace		Battle	{

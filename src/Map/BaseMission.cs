@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using App.Map.Def;
+using static App.Map.Def;
 using Lib.Vis;
 using App;
 using App.Usr.Data;

@@ -1,7 +1,7 @@
 namespace Map
 {
     using App.Db;
-    using App.Map.Def;
+    using static App.Map.Def;
     using App.Usr;
 
     public class MissionFromDbLoader

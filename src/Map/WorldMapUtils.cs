@@ -1,7 +1,5 @@
 using App.Db;
-using App.Defs.Assets;
-using App.Map.Def;
-using Lib.Extensions;
+using static App.Map.Def;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;

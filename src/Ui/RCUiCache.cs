@@ -1,7 +1,6 @@
 using System;
 using Lib.Anal;
 using App;
-using Lib.Root.Res;
 using App.Ui;
 using Lib.Ui;
 using System.Collections;

@@ -7,8 +7,6 @@ using System.Linq;
 using App.Battle.Components;
 using System.Text.RegularExpressions;
 using App.Usr;
-using Experiment;
-using Db;
 
 namespace App.Battle {
 	/// <summary>

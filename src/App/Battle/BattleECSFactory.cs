@@ -4,7 +4,6 @@ using App.Battle.AISM;
 using App.Battle.Skills;
 using App.Vis;
 using Lib.ECS;
-using App.Design;
 using System;
 
 namespace App.Battle

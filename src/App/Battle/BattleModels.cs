@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using App.Battle.Components;
 using App.Db.AI;
-using App.Db.Items.Data;
 
 namespace App.Battle {
 	/// <summary>

@@ -1,9 +1,7 @@
 using Lib.ECS;
 using App.Battle.Components;
-using App.Battle.Components.Config;
 using System;
 using System.Collections.Generic;
-using App.Design;
 using App.Battle.Skills;
 
 namespace App.Battle

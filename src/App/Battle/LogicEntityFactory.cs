@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using App.Battle.Components;
 using App.Battle.Skills;
 using App.Db;
-using App.Resources;
 using Lib.ECS;
 using UnityEngine;
 

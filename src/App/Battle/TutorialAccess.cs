@@ -1,5 +1,4 @@
 using App.Battle.Components;
-using App.Battle.UI;
 
 namespace App.Battle
 {

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using App.Db.AI;
 using App.Db.Json;
-using App.Usr.Client;
 using Dbg;
 using Lib;
-using Lib.Utils;
-using Mana;
 namespace App.Db {
 
 	/// <summary>

@@ -1,4 +1,3 @@
-using Mana;
 using System;
 using System.Collections.Generic;
 namespace App.Db {

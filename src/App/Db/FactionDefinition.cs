@@ -1,4 +1,3 @@
-using Mana;
 namespace App.Db {
 	/// <summary>
 	/// Faction row passed through to Data unchanged.

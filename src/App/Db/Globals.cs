@@ -1,4 +1,3 @@
-using Mana;
 using System.Collections.Generic;
 using App.Usr.Data;
 namespace App.Db {

@@ -1,4 +1,3 @@
-using Mana;
 
 namespace App.Db {
 	/// <summary>

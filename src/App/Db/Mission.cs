@@ -1,4 +1,3 @@
-using Mana;
 namespace App.Db {
 	/// <summary>
 	/// Runtime mission; Cost is never null after construction.

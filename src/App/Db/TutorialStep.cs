@@ -1,4 +1,3 @@
-using Lib.Util;
 
 namespace App.Db
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using App.Ui;
-using Lib.Core;
 using Lib.Deeplink;
 using App.Usr;
 using App.Net.Api;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using App.Net;
 using App.Net.Api;
-using SimpleJSON;
-using Lib.Core;
 using Lib.Deeplink;
 
 namespace App.DeepLink

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using App.Db;
-using Lib.Util;
 using UnityEngine;
 
 namespace App.Map {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using App;
-using App.Platform;
 using App.Ui;
 using App.Usr.Data;
 using App.Vis;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using UI;
 using System.Linq;
 using System.Collections.Generic;
 

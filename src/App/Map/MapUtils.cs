@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Def;
+using static App.Map.Def;
 using System;
 using System.Linq;
 

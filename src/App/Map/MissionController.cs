@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Def;
+using static App.Map.Def;
 using App.Db;
 using System;
 

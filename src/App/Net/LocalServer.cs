@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Common.Scripts.Core.Objects;
 using System;
 using App.Usr;
 using Dbg;

@@ -1,7 +1,5 @@
 using System;
 using App.Db;
-using App.Exceptions;
-using App.Utility.Json;
 using Newtonsoft.Json.Linq;
 
 namespace App.Net {

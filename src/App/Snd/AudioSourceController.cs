@@ -1,5 +1,4 @@
 using UnityEngine;
-using App.Utils;
 
 namespace App.Snd {
     [RequireComponent( typeof( AudioSource ) )]

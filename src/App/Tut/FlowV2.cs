@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using App.Ui;
 using Lib.Ui.Evt;
-using App.Ui.Scene;
 using App.Vis;
 using App.Battle;
 using App.Db;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using App.Ui;
 using Lib.Ui.Evt;
-using App.Ui.Scene;
 using App.Vis;
 using App.Battle;
 using App.Db;

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Lib.Ui;
 using Lib.Ui.Comp;
-using Lib.Ui.Layout;
 
 namespace App.Tut
 {

@@ -4,7 +4,6 @@ using Lib.Ui;
 using UnityEngine;
 using App.Map;
 using App.Ui;
-using App.Ui.Map;
 using App.Battle;
 
 namespace App.Tut {

@@ -5,7 +5,6 @@ using Lib.Ui.Evt;
 using UnityEngine;
 using App.Map;
 using App.Vis;
-using App.Dalrovik;
 using App.Db;
 
 namespace App.Tut {

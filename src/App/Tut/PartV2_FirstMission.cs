@@ -3,7 +3,6 @@
 using App.Db;
 using App.Map;
 using App.Ui;
-using Lib.Core;
 using Lib.Ui;
 using UnityEngine;
 

@@ -5,9 +5,7 @@ using System;
 using App.Ui;
 using App.Vis;
 using System.Linq;
-using App.Cfg;
 using App.Db;
-using App.Analytics;
 using App.Battle;
 
 namespace App.Tut

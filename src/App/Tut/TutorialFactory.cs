@@ -1,8 +1,6 @@
 using Lib.Ui;
 using Lib.Ui.Comp;
 using App.Db;
-using App.Vis.Tutorial;
-using Vis.Tutorial;
 
 namespace App.Tut
 {

@@ -5,7 +5,6 @@ namespace App.Ui {
 	using UnityEngine.UI;
 	
 	using Lib.Ui;
-	using Lib.Logging;
 	using Lib.Ui.Comp;
 	using App.Net.Api;
 

@@ -1,6 +1,5 @@
 using Lib.Ui;
 
-using Logic = Lib.Ui.Logic;
 using App.Net;
 using App.Net.Api;
 using App.Ui.Data;
@@ -10,7 +9,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using App.Usr;
 using Vis = App.Vis;
-using Log = Lib.Dbg;
 
 namespace App.Ui
 {

@@ -1,13 +1,10 @@
 using System;
 using UnityEngine;
-using Lib.Utility;
-using App.Utility;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using App.Ui;
 using Lib.Ui;
-using App.Ui.Utility;
 using App.Db;
 using App.Net;
 using App.Net.Api;

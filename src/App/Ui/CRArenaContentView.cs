@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using App.Ui.Utility;
 using Lib.Ui;
 using Lib.Ui.Comp;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lib.Bubble;
 using Lib.Ui.Comp;
 using TMPro;
 using UnityEngine;

@@ -3,7 +3,6 @@ using Lib.Ui;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Lib.Utility;
 using Lib.Ui.Comp;
 
 namespace App.Ui

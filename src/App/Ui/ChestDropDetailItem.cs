@@ -2,7 +2,6 @@ using Lib.Ui;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Lib.Utility;
 
 namespace App.Ui
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using App.Usr.Data;
-using App.Usr.Mission;
-using Lib.Vis.Comp.Button;
 
 namespace App.Ui {
     public static class ChestRewardDataConverter {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using App.Vis;
-using Lib.Vis.Comp.Button;
 
 namespace App.Ui {
     public static class ChestRewardSorter {

@@ -1,7 +1,5 @@
 using Lib.Ui;
 using Lib.Ui.Comp;
-using Lib.Ui.Animator;
-using Lib.Usr.Data;
 using Spine;
 using Spine.Unity;
 using TMPro;

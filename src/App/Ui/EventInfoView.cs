@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Lib.Ui;
 using Lib.Ui.Comp;
-using Lib.Ui.Animator;
-using Lib.Usr.Data;
 using Spine;
 using Spine.Unity;
 using TMPro;

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Lib.Ui;
 using Facebook.Unity;
 using App.Net.Api;
-using App.Anal;
 using Lib.Anal;
 
 namespace App.Ui

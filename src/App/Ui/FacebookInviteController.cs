@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TestAssembly;
 using UnityEngine;
 using Lib.Ui.Comp;
 using Lib.Ui;
@@ -17,8 +16,6 @@ using Facebook.Unity;
 using Lib.Anal;
 using App.Res.Ab;
 using App.Net.Api;
-using App.Utils;
-using static App.Tutorial.Usr.Data.TutorialData;
 using TMPro;
 
 namespace App.Ui {

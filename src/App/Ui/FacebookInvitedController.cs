@@ -1,5 +1,4 @@
 using System;
-using TestAssembly;
 using UnityEngine;
 using Lib.Ui.Comp;
 using UnityEngine.SceneManagement;

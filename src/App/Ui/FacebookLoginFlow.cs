@@ -3,7 +3,6 @@ using UnityEngine;
 using Lib.Ui;
 using Facebook.Unity;
 using App.Net.Api;
-using App.Anal;
 using Lib.Anal;
 using System.Collections.Generic;
 

@@ -4,9 +4,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Lib.Ui;
 using Lib.Ui.Comp;
-using Lib.Util;
 using App.Usr.Data;
-using App.Ui.ExtensionMethods;
 
 namespace App.Ui
 {

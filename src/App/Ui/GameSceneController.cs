@@ -7,14 +7,9 @@ using System.Collections.Generic;
 using App.Battle;
 using Lib.Ui.Comp;
 using UnityEngine.EventSystems;
-using App.Sock;
-using App.Analytics;
 using App.Usr.Data;
 using App.Db;
-using App.Mode;
 using App.Battle.Components;
-using Lib.Util.Serializer;
-using App.Rpc;
 using System.Linq;
 
 namespace App.Ui

@@ -1,7 +1,6 @@
 using App.Usr.Data;
 using App.Usr.Data.Inbox;
 using System;
-using TestAssembly;
 using UnityEngine;
 using Lib.Ui.Comp;
 using UnityEngine.SceneManagement;

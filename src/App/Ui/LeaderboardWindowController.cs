@@ -15,7 +15,6 @@ using Lib.Vis;
 using Lib.Ui.Evt;
 using Lib.Ui.Comp;
 using Lib.Anal;
-using Lib.Loading;
 using App.Vis;
 
 using Event=Lib.Ui.Evt.Event;

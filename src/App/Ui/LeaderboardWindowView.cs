@@ -9,7 +9,6 @@ using Lib.Ui.Comp;
 
 using App.Vis;
 
-using Component=App.Vis.Component;
 
 namespace App.Ui
 {

@@ -1,5 +1,4 @@
 using Lib.Ui;
-using Lib.Res.AssetBundle;
 using UnityEngine;
 
 namespace App.Ui

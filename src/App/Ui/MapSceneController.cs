@@ -12,7 +12,6 @@ namespace App.Ui
 
     using App.Usr.Data;
     using App.Net.Api;
-    using App.Anal;
     using App.Db;
     using App.Map;
     using App.Tut;

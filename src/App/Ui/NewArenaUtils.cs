@@ -1,6 +1,5 @@
 using App.Usr;
 using App.Usr.Data;
-using Lib.Root.Res;
 using UnityEngine;
 
 namespace App.Ui

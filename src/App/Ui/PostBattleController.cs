@@ -1,6 +1,6 @@
 using App.Ui.Data;
 using App.Usr.Data;
-using App.Vis.BattleVisual;
+using static App.Vis.BattleVisual;
 using App.Battle;
 using System;
 using System.Collections;

@@ -1,10 +1,8 @@
-using Lib.Net;
 using Lib.Ui;
 using App.Net.Api;
 using App.Usr;
 using UnityEngine;
 using Res = Lib.Res;
-using Log = Lib.Dbg;
 using Vis = App.Vis;
 
 namespace App.Ui

@@ -2,13 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Lib.Ui;
 using Lib.Ui.Comp;
-using Lib.Ui.Tween;
 using Lib.Ui.Evt;
 using App.Vis;
 using App.Db;
-using App.Ml;
 using App.Usr;
-using Log = Lib.Dbg;
 
 namespace App.Ui
 {

@@ -6,7 +6,6 @@ using Lib.Ui;
 using Lib.Ui.Hud;
 using SuperScrollView;
 using Lib.Ui.Comp;
-using App.Ui.Comp;
 
 namespace App.Ui
 {

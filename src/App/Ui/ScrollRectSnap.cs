@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Lib.Usr;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using Lib.Vis;

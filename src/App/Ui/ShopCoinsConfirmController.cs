@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using Lib.Ui;
 using App.Db;
-using App.Db.Definition;
 using UnityEngine.EventSystems;
 using TMPro;
 

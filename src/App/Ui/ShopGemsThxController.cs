@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using Lib.Ui;
 using App.Db;
-using App.Db.Definition;
 
 namespace App.Ui
 {

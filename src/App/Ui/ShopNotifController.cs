@@ -3,7 +3,7 @@ namespace App.Ui
 	using System;
 	using App.Usr.Data;
 	using UnityEngine;
-    using App.Usr.Data.Offers;
+    using static App.Usr.Data.Offers;
     using App.Db;
 
 	/// <summary>

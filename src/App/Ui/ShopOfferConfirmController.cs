@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Lib.Ui;
 using Lib.Ui.Comp;
-using Lib.Util;
 using App.Usr.Data;
 using App.Usr;
 using App.Net.Api;

@@ -4,12 +4,10 @@ using App.Ui;
 using App.Ui.Data;
 using App.Usr;
 using App.Usr.Data;
-using Lib.Ads;
 using Lib.Anal;
 using Lib.Ui;
 using UnityEngine;
 using UnityEngine.Events;
-using hudCntrl;
 
 namespace App.Ui
 {

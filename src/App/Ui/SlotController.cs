@@ -1,4 +1,3 @@
-using App.Core;
 using Lib.Ui;
 using UnityEngine;
 

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Lib.Ui;
 using Lib.Ui.Comp;
-using Lib.Util;
-using App.Usr.Data.Quests;
 using App.Usr.Data;
 using App.Db;
 using App.Ui;

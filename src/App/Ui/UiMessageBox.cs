@@ -2,7 +2,6 @@ using System;
 using Lib.Res;
 using App.Db;
 using Lib.Ui;
-using App.Sock;
 using UnityEngine;
 
 namespace App.Ui

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using App.Battle;
 using App.Db;
-using App.Helper;
 using App.Net.Api;
 using App.Ui;
 using App.Usr;

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Lib;
-using App.Db.WebService;
 using App.Db;
 using App.Usr.Data;
 using App.Vis;

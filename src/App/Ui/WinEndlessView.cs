@@ -4,15 +4,11 @@ using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Lib.Ui.Comp.HelpPopup;
 using Spine;
 using TMPro;
 using App.Usr.Data;
-using App.Ui.Comp;
-using Lib.Ui.Animator;
 using UnityEngine.Experimental.Director;
 using UnityEngine.PostProcessing;
-using Wallpaper;
 
 namespace App.Ui
 {

@@ -6,7 +6,7 @@ namespace App.Ui
     using Data;
     using System.Linq;
     using UnityEngine;
-    using Vis.BattleVisual;
+    using static App.Vis.BattleVisual;
     using Battle;
     using System.Collections.Generic;
 

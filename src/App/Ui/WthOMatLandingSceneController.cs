@@ -6,10 +6,8 @@ namespace App.Ui {
     using UnityEngine.UI;
     using App.Usr.Data;
     using App.Net.Api;
-    using App.Anal;
     using App.Db;
 	using App.WthOMat;
-	using App.Ctr;
 
     public class WthOMatLandingSceneController : UiSceneController {
 

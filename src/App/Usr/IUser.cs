@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using App.Db;
-using App.Map.Def;
+using static App.Map.Def;
 using App.Net;
 using App.Usr.Data;
 using Lib;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using App.Map.Def;
+using static App.Map.Def;
 
 namespace App.Usr
 {

@@ -7,7 +7,7 @@ using App.Battle;
 using App.Db;
 using App.Net;
 using App.Net.Api;
-using App.Net.Api.Clan;
+using static App.Net.Api.Clan;
 using App.Usr.Data;
 using Lib.Utils;
 

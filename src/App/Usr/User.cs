@@ -2,10 +2,9 @@ using System;
 using System.Linq;
 using App.Db;
 using App.Usr.Data;
-using Lib.Services;
 using System.Collections.Generic;
 using App.Net;
-using App.Map.Def;
+using static App.Map.Def;
 
 namespace App.Usr
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lib.Services;
 using App.Net;
 
 namespace App.Usr

@@ -1,7 +1,6 @@
 using App.Db;
 using App.Usr.Data;
 
-using Lib.Utils;
 using App.Net;
 
 namespace App.Usr

@@ -3,11 +3,9 @@ namespace App.Vis
     using App.Battle.Components;
     using App.Db;
     using App.Ui;
-    using App.Vis.Battle;
     using App.Vis.Cs;
     using App.Vis.Library;
     using Lib.Act;
-    using Lib.Sys;
     using Lib.Vis;
     using System;
     using System.Collections;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using App.Battle.Data;
 using Lib.Vis;
 using UnityEngine;
 using UnityEngine.EventSystems;

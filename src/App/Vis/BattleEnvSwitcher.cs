@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Core;
-using Lib.Extensions;
 
 namespace App.Vis
 {

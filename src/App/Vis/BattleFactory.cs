@@ -1,7 +1,6 @@
 namespace App.Vis
 {
     using App.Battle.Components;
-    using Lib.Sys;
     using Lib.Vis;
     using System;
     using System.Collections;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using App.Battle;
 using App.Battle.Components;
 using App.Net.Api;
-using App.Rnd.Data;
 using App.Tut;
 using App.Ui;
 using App.Ui.Data;

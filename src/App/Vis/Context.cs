@@ -1,6 +1,5 @@
 using App.Battle;
 using App.Vis.Eff;
-using Lib.Naf;
 using Lib.Res;
 using Lib.Ui;
 

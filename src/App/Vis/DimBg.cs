@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using Lib.Extensions;
 using Core;
 
 namespace App.Vis

@@ -2,7 +2,6 @@ using System;
 using App.Battle;
 using App.Db;
 using App.Vis.Eff;
-using Lib.Naf;
 using Lib.Res;
 using Lib.Ui;
 using UnityEngine;

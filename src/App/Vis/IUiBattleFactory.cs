@@ -1,4 +1,3 @@
-using Lib.Str;
 using UnityEngine;
 using App.Usr.Data;
 using Lib;

@@ -3,14 +3,10 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using App.CampaignMap;
 using Lib.Ui;
-using App.Utils;
 using App.Ui;
-using Lib.Window;
 using App;
 using Lib.Res.Ab;
-using Core.State;
 
 namespace App.Vis
 {

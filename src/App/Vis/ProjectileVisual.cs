@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Lib.Extensions;
 using App.Battle.Components;
 
 namespace App.Vis

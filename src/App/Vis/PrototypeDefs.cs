@@ -1,5 +1,4 @@
 using System;
-using EnumUtil;
 
 namespace App.Vis
 {

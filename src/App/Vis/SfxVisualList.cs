@@ -1,4 +1,4 @@
-using PrototypeDefs;
+using static App.Vis.PrototypeDefs;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using App.Battle.Components;
-using App.Battle.Data;
 using UnityEngine;
 using Lib.Ui;
 using Core;

@@ -8,8 +8,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Lib.Res;
 using System;
-using App.Battle.Effects;
-using Good.Core;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 

@@ -5,13 +5,10 @@ using App.Net;
 using App.Db;
 using Lib.Ui;
 using Lib.Ui.Comp;
-using Lib.Ui.Win;
 using Lib.Res;
 using Lib.Snd;
 using Lib.Ui.Evt;
-using Lib.Ui.Data;
 using App.Vis;
-using Overlay;
 
 namespace App.WthOMat
 {

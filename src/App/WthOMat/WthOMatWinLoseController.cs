@@ -1,7 +1,7 @@
 namespace App.WthOMat
 {
     using Lib.Ui;
-    using Vis.BattleVisual;
+    using static App.Vis.BattleVisual;
     using Ui;
     using UnityEngine;
 

@@ -1,6 +1,4 @@
 using System;
-using Lib.Loc;
-using Lib.Utils;
 
 namespace Lib.ECS
 {

@@ -1,5 +1,3 @@
-using Lib.Core;
-using Lib.Pool;
 namespace Lib.ECS
 {
     public class IntComponentList : ComponentList<int>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using App.Db;
-using Lib.Extensions.Collections;
 using App.Battle.Components;
 using App.Battle.Processors;
 using App.Battle.Skills;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using App.Battle.Components;
-using App.Battle.FormationSystem;
 using App.Battle.Processors;
 using App.Db;
 using App.Db.AI;

@@ -5,7 +5,6 @@ using System;
 using App.Battle.Components;
 using App.Battle.Processors;
 using App.Battle;
-using App.Battle.Api;
 namespace App.Battle.AISM
 {
     public class SpellPlacementAnalyser

@@ -1,5 +1,4 @@
 using App.Battle.Components;
-using App.Battle.FormationSystem;
 
 namespace App.Battle.Processors
 {

@@ -1,8 +1,5 @@
 using System;
 using Lib.ECS;
-using App.Battle.Punch;
-using App.Config;
-using Lib.Extensions;
 
 namespace App.Battle.Processors
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Casanova.Prelude;
 
 namespace App.Battle.Skills
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using App.Battle.Components;
-using Casanova.Prelude;
 
 namespace App.Battle.Skills
 {

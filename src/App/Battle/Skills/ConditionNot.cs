@@ -1,5 +1,4 @@
 using UnityEngine;
-using Casanova.Prelude;
 
 namespace App.Battle.Skills
 {

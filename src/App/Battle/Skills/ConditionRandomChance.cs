@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Casanova.Prelude;
 using Random = System.Random;
 
 namespace App.Battle.Skills

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Casanova.Prelude;
 using App.Battle.Components;
-using App.Battle.Utility;
 
 namespace App.Battle.Skills
 {

@@ -1,5 +1,4 @@
 using App.Battle.Components;
-using Casanova.Prelude;
 
 namespace App.Battle.Skills
 {

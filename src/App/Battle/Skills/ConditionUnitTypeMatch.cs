@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Casanova.Prelude;
 using App.Battle.Components;
-using App.Battle.Utility;
 
 namespace App.Battle.Skills
 {

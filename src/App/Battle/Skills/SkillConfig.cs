@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lib.ECS;
-using Lib.Configuration;
 
 namespace App.Battle.Skills
 {

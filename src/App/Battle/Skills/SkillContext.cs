@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using App.Battle.Components;
-using App.Shared;
 using Dbg;
 using Lib.ECS;
 

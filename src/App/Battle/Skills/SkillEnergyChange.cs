@@ -1,5 +1,4 @@
 using UnityEngine;
-using Casanova.Prelude;
 using App.Battle.Components;
 using App.Battle.Processors;
 

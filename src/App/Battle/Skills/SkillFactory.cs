@@ -1,12 +1,6 @@
 using System.Collections.Generic;
-using App.Battle.Balance;
-using App.Battle.Classes;
 using App.Battle.Components;
 using App.Battle.Processors;
-using App.Battle.Processors.Events;
-using App.Shared;
-using App.Shared.Components;
-using App.Shared.SceneManagement;
 using JetBrains.Annotations;
 using Lib.ECS;
 using Newtonsoft.Json.Linq;

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
 using App.Battle.Components;
-using App.Battle.Utility;
 using UnityEngine;
 
 namespace App.Battle.Skills

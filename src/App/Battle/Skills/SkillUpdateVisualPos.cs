@@ -1,9 +1,7 @@
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
 using App.Battle.Components;
-using App.Battle.Utility;
 
-using App.Battle.Assets;
 using UnityEngine;
 
 namespace App.Battle.Skills

@@ -1,5 +1,4 @@
 using App.Battle.Components;
-using App.Shared;
 
 namespace App.Battle.Skills
 {

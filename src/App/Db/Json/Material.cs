@@ -1,4 +1,3 @@
-using Mana;
 using System;
 
 namespace App.Db.Json {

@@ -1,6 +1,4 @@
 using Lib.Anal;
-using Lib.Layout;
-using Lib.Net.Loader;
 using Lib.Res;
 using Lib.Res.Ab;
 using System;

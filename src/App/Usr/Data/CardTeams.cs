@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using App.Db;
-using App.Lib;
+using Lib;
 
 namespace App.Usr.Data
 {

@@ -1,5 +1,4 @@
 using System;
-using App.Lib;
 
 namespace App.Usr.Data
 {

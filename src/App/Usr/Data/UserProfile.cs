@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using App.Lib;
+using Lib;
 
 namespace App.Usr.Data
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lib.Availability;
 using UnityEngine;
 
 namespace App.Vis.Eff

@@ -1,5 +1,4 @@
 using App.Battle.Components;
-using Core.Extension;
 using System;
 using UnityEngine;
 

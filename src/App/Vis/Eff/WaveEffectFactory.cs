@@ -1,6 +1,5 @@
 using System;
 using App.Vis;
-using App.Ui.Text;
 using UnityEngine;
 
 namespace App.Vis.Eff
