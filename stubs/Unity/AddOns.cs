@@ -1,4 +1,4 @@
-// Stand-in for the engine add-ons the scripts use: LeanTween (tweens run on the stand-in's frames), a few Spine runtime names, UnityStandardAssets' BlurOptimized, and namespaces that the scripts name in using lines only.
+// Stand-in for the engine add-ons the scripts use: LeanTween (tweens run on the stand-in's frames), a few Spine runtime names, UnityStandardAssets' BlurOptimized.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -139,7 +139,7 @@ namespace Spine
 {
 	public class AnimationState { }
 }
-namespace Spine.Unity { }
+
 namespace UnityStandardAssets.ImageEffects
 {
 	public class BlurOptimized : MonoBehaviour
@@ -151,17 +151,3 @@ namespace UnityStandardAssets.ImageEffects
 		public BlurType blurType = BlurType.StandardGauss;
 	}
 }
-namespace DG.Tweening { }
-namespace SuperScrollView { }
-namespace SRF { }
-namespace UnityEngine.UI.Extensions { }
-namespace UnityEngine.PostProcessing { }
-namespace UnityEngine.CrashLog { }
-namespace UnityEngine.CrashReport { }
-namespace UnityEngine.Scripting { }
-namespace UnityEngine.Assertions { }
-namespace UnityEngine.Networking { }
-namespace UnityEngine.Experimental.Director { }
-namespace UnityEngine.Experimental.PlayerLoop { }
-namespace UnityEngine.SocialPlatforms { }
-namespace UnityEngine.Animations { }

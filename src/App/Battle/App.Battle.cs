@@ -8,9 +8,7 @@ using App.Net;
 using PvpServer.Api;
 using App.Ui;
 using Newtonsoft.Json.Linq;
-using DG.Tweening;
 using App.Usr;
-using Spine.Unity;
 using Lib.Deeplink;
 
 namespace App.Battle {

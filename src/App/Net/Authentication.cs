@@ -1,7 +1,6 @@
 using System;
 using App.Usr;
 using App.Usr.Data;
-using UnityEngine.Scripting;
 
 namespace App.Net {
     public class Authentication : BootStep {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Scripting;
 
 namespace App.Net {
     public class NetworkCheck : BootStep {

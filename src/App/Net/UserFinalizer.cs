@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using App.Db;
 using App.Usr;
-using UnityEngine.Scripting;
 
 namespace App.Net {
     public class UserFinalizer : BootStep {

@@ -1,6 +1,5 @@
 using System;
 using App.Usr;
-using UnityEngine.Scripting;
 
 namespace App.Net {
     public class UserProfileDownloader : BootStep {

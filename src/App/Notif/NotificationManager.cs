@@ -1,7 +1,6 @@
 using System;
 using Lib.Anal;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using App.Ui;
 
 namespace App.Notif

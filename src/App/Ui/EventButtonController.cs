@@ -5,7 +5,6 @@ using Lib.Res;
 using Lib.Ui;
 using Lib.Ui.Comp;
 using Spine;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using AnimationState = Spine.AnimationState;

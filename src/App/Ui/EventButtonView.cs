@@ -1,7 +1,6 @@
 using Lib.Ui;
 using Lib.Ui.Comp;
 using Spine;
-using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -3,7 +3,6 @@ using System.Linq;
 using Lib.Ui;
 using Lib.Ui.Comp;
 using Spine;
-using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

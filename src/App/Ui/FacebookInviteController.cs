@@ -6,7 +6,6 @@ using Lib.Ui.Comp;
 using Lib.Ui;
 using Lib.Res;
 using TMPro;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using App.Db;
 using App.Usr.Data;

@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using Lib.Ui;
 using Lib.Res;
 using TMPro;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using App.Db;
 using App.Usr.Data;

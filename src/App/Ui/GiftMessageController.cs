@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 using Lib.Ui;
 using Lib.Res;
 using TMPro;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using App.Net.Api;
 using App.Ui.Data;

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Lib.Ui.Comp;
 using Lib;
-using Spine.Unity;
 using App.Usr.Data.Inbox;
 
 namespace App.Ui

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Lib.Res;
 using Lib.Ui;
 using Lib.Ui.Hud;
-using SuperScrollView;
 using Lib.Ui.Comp;
 
 namespace App.Ui

@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Lib.Ui;
 using System;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Lib.Anal;
 using Lib.Iap;
 using UnityEngine;
-using UnityEngine.Assertions;
 using App.Db;
 using App.Net.Api;
 using Facebook.Unity;

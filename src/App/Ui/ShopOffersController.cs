@@ -4,7 +4,6 @@ using System.Linq;
 using Lib.Ui;
 using UnityEngine.UI;
 using UnityEngine;
-using UnityEngine.CrashLog;
 
 namespace App.Ui
 {

@@ -1,14 +1,11 @@
 using Lib.Ui;
 using Lib.Ui.Comp;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Spine;
 using TMPro;
 using App.Usr.Data;
-using UnityEngine.Experimental.Director;
-using UnityEngine.PostProcessing;
 
 namespace App.Ui
 {

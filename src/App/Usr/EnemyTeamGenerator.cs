@@ -4,7 +4,6 @@ using System.Linq;
 using App.Battle;
 using App.Db;
 using App.Usr.Data;
-using UnityEngine.Assertions;
 
 namespace App.Usr
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using App.Vis;
 using Core;
 using UnityEngine;
-using UnityEngine.Assertions;
 using App.Vis.Eff;
 
 namespace App.Vis

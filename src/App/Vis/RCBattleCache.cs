@@ -9,7 +9,6 @@ namespace App.Vis
     using UnityEngine.CrashLog;
 
 #else
-    using UnityEngine.CrashReport;
 #endif
     using UnityEngine;
     using App.Ui;

@@ -6,7 +6,6 @@ namespace App.Vis
     using UnityEngine.CrashLog;
 
 #else
-    using UnityEngine.CrashReport;
 #endif
     using UnityEngine;
 

@@ -9,7 +9,6 @@ namespace App.Vis
 #if UNITY_5_4
     using UnityEngine.CrashLog;
 #else
-    using UnityEngine.CrashReport;
 #endif
     using UnityEngine;
 

@@ -4,7 +4,6 @@ namespace App.WthOMat
     using Lib.Ui;
     using UnityEngine;
     using App.Usr.Data;
-    using UnityEngine.Experimental.Director;
     using UnityEngine.Events;
     using Usr;
     using WthOMat;

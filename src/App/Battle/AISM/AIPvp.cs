@@ -7,7 +7,6 @@ using App.Battle.Processors;
 using App.Battle.Skills;
 using Lib.ECS;
 using UnityEngine;
-using UnityEngine.Experimental.PlayerLoop;
 
 namespace App.Battle.AISM
 {

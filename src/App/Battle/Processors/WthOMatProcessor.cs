@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 namespace App.Battle.Processors
 {
-    using SRF;
     using Battle.Components;
     using Lib.ECS;
 

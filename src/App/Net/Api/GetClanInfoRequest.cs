@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using App.Usr.Data;
 using Newtonsoft.Json.Linq;
-using UnityEngine.Scripting;
 
 namespace App.Net.Api {
     public class GetClanInfoRequest : ActionRequest {

@@ -1,7 +1,6 @@
 using App.Battle.Components;
 using App.Vis;
 using UnityEngine;
-using UnityEngine.CrashLog;
 
 namespace App.Vis.Eff
 {

@@ -1,7 +1,6 @@
 using App.Battle;
 using App.Battle.Components;
 using UnityEngine;
-using UnityEngine.CrashLog;
 
 
 namespace App.Vis.Eff

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using App.Battle;
 using App.Battle.Components;
 using UnityEngine;
-using UnityEngine.Assertions;
-using UnityEngine.CrashLog;
 
 namespace App.Vis.Eff
 {

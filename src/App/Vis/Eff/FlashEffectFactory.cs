@@ -1,6 +1,5 @@
 using App.Battle.Components;
 using UnityEngine;
-using UnityEngine.CrashLog;
 
 namespace App.Vis.Eff
 {

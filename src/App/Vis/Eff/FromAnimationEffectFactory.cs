@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.CrashLog;
 
 namespace App.Vis.Eff
 {

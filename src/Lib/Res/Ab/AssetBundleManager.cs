@@ -6,7 +6,6 @@ using UnityEngine;
 using Dbg;
 using System.Linq;
 using Newtonsoft.Json;
-using UnityEngine.Networking;
 
 namespace Lib.Res.Ab
 {
