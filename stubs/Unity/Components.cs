@@ -73,6 +73,7 @@ namespace UnityEngine
 		public float time { get; set; }
 		public float startWidth { get; set; }
 		public float endWidth { get; set; }
+		public float widthMultiplier { get; set; } = 1;
 		public bool emitting { get; set; } = true;
 		public void Clear() { }
 	}
@@ -86,6 +87,7 @@ namespace UnityEngine
 		public Font font { get; set; }
 		public int fontSize { get; set; }
 		public float characterSize { get; set; } = 1;
+		public float lineSpacing { get; set; } = 1;
 		public FontStyle fontStyle { get; set; }
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
@@ -372,7 +374,7 @@ namespace UnityEngine
 			public ParticleSystemSimulationSpace simulationSpace { get; set; }
 			public int maxParticles { get; set; } = 1000;
 		}
-		public class SizeOverLifetimeModule { public bool enabled { get; set; } public MinMaxCurve size { get; set; } }
+		public class SizeOverLifetimeModule { public bool enabled { get; set; } public MinMaxCurve size { get; set; } public float xMultiplier { get; set; } = 1; public float yMultiplier { get; set; } = 1; }
 		public class ColorOverLifetimeModule { public bool enabled { get; set; } }
 		readonly List<Particle> particles = new List<Particle>();
 		bool playing;

@@ -36,6 +36,12 @@ namespace UnityEngine
 				if (!c.done && c.lastFrame < Frame && !c.atEndOfFrame) c.Step();
 			foreach (var b in behaviours.ToArray())
 				if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
+			if (Event.current != null)
+			{
+				foreach (var b in behaviours.ToArray())
+					if (b.started && b.isActiveAndEnabled) Call(b, "OnGUI");
+				Event.current = null;
+			}
 			foreach (var b in behaviours.ToArray())
 				if (!b.destroyed) b.RunInvokes();
 			foreach (var c in coroutines.ToArray())

@@ -156,6 +156,20 @@ namespace UnityEngine
 		public static Vector3 acceleration { get { return Vector3.zero; } }
 	}
 
+	public enum EventType { MouseDown = 0, MouseUp = 1, MouseDrag = 3, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8, Used = 12 }
+	/// <summary>The GUI event that OnGUI reads; the host sets Event.current (a key press), which the next frame's OnGUI sees once.</summary>
+	public sealed class Event
+	{
+		public static Event current { get; set; }
+		public EventType type { get; set; }
+		public KeyCode keyCode { get; set; }
+		public char character { get; set; }
+		public Vector2 mousePosition { get; set; }
+		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
+		public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag; } }
+		public void Use() { type = EventType.Used; }
+	}
+
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
