@@ -1,0 +1,13 @@
+namespace App.Battle
+{
+    /// <summary>
+    /// The kinds of event a MissionRecord keeps.
+    /// </summary>
+    public enum MissionRecordEventTypes
+    {
+        UnitSpawn,
+        UnitDeath,
+        PlayerDeath,
+        Ability,
+    }
+}
