@@ -85,6 +85,9 @@ namespace App.Net
 
         private void RegisterMethods()
         {
+            methods.Add("apply_cheat", Server.Methods.ApplyCheatHandler.Process);
+            methods.Add("level_up_unit", Server.Methods.LevelUpUnitHandler.Process);
+            methods.Add("update_team", Server.Methods.UpdateTeamHandler.Process);
         }
     }
 }

@@ -3,6 +3,11 @@ using UnityEngine;
 
 namespace App.Net {
     public class NetworkCheck : BootStep {
+        /// <summary>
+        /// The address the check pings; a start or a test may point it elsewhere.
+        /// </summary>
+        public static string PingAddress = "2001:4860:4860::8888";
+
         private Root root;
         private NetworkUtils netCheck;
 
@@ -22,7 +27,7 @@ namespace App.Net {
                         fail();
                     }
                 },
-                "2001:4860:4860::8888"
+                PingAddress
                 ));
         }
 

@@ -28,6 +28,11 @@ namespace App.Net
         public event Action<string, bool> OnError;
 
         public static string ServerURL { get; set; }
+
+        /// <summary>
+        /// The URL every new instance sets ServerURL to; a start or a test may point it elsewhere.
+        /// </summary>
+        public static string DefaultServerURL = "https://api-server.example";
         public int Timeout { get; set; }
         private BaseLog log;
 
@@ -49,7 +54,7 @@ namespace App.Net
         {
             log = Logging.Get("net");
             // Every new instance resets this shared static URL.
-            ServerURL = "https://api-server.example";
+            ServerURL = DefaultServerURL;
         }
 
         private static string MUFFIN = "SIGNATURE_SECRET_PLACEHOLDER";

@@ -1,0 +1,88 @@
+// Stand-in for the game's server: one player's profile and the plain rules the stand-in applies to each request type.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	/// <summary>A user's profile on the stand-in: the client's profile sections (as App.Net.UserUpdater reads them) and its match profile.</summary>
+	public class Player
+	{
+		public readonly string Key;
+		public readonly string SessionKey = Guid.NewGuid().ToString("N");
+		public readonly JObject Profile;
+		public readonly JObject Match;
+		/// <summary>The push tokens the client registered.</summary>
+		public readonly List<string> DeviceTokens = new List<string>();
+
+		public Player(string key, JObject newPlayer)
+		{
+			Key = key;
+			Profile = (JObject)newPlayer["userProfile"];
+			Match = (JObject)newPlayer["matchProfile"];
+			Profile["info"]["id"] = key.Substring(0, 8);
+			Profile["property"]["staminaLastRefill"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		}
+
+		JObject Property { get { return (JObject)Profile["property"]; } }
+		JObject Info { get { return (JObject)Profile["info"]; } }
+
+		/// <summary>Applies one action; adds the names of the profile sections it changed; returns the reaction's detail.</summary>
+		public JObject Perform(string type, JObject action, HashSet<string> changed)
+		{
+			switch (type)
+			{
+				case "user_info":
+				case "refresh":
+					foreach (var p in Profile.Properties()) changed.Add(p.Name);
+					return new JObject();
+				case "get_experiments":
+					return new JObject { ["experiments"] = new JObject(((JArray)action["experiments"] ?? new JArray()).Select(e => new JProperty((string)e, false))) };
+				case "register_for_notifications":
+					DeviceTokens.Add((string)action["deviceToken"]);
+					return new JObject();
+				case "update_profile":
+					return UpdateProfile(action, changed);
+				case "buy_coins":
+					return BuyCoins(action, changed);
+				default:
+					return new JObject();
+			}
+		}
+
+		void Pay(int soft, int hard)
+		{
+			if ((int)Property["soft"] < soft || (int)Property["hard"] < hard) throw new InvalidOperationException("not enough currency");
+			Property["soft"] = (int)Property["soft"] - soft;
+			Property["hard"] = (int)Property["hard"] - hard;
+		}
+
+		JObject UpdateProfile(JObject action, HashSet<string> changed)
+		{
+			var nick = (string)action["userNick"];
+			var detail = new JObject();
+			if (nick != null)
+			{
+				bool ok = nick.Trim().Length > 0;
+				if (ok) Info["nick"] = nick;
+				detail["userNick"] = ok ? "OK" : "REJECTED";
+				changed.Add("info");
+			}
+			foreach (JObject item in (JArray)action["spriteOptions"] ?? new JArray())
+				Profile["visual"]["sprites"][(string)item["id"]] = item["count"] ?? item["value"] ?? 0;
+			changed.Add("visual");
+			return detail;
+		}
+
+		/// <summary>Soft currency for hard, at the rate the client shows: one gem for each ten coins, rounded up.</summary>
+		JObject BuyCoins(JObject action, HashSet<string> changed)
+		{
+			int amount = (int)action["amount"];
+			Pay(0, (amount + 9) / 10);
+			Property["soft"] = (int)Property["soft"] + amount;
+			changed.Add("property");
+			return new JObject();
+		}
+	}
+}
