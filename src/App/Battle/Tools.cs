@@ -1,5 +1,6 @@
 using App.Battle.Components;
 using App.Battle.Skills;
+using Lib.ECS;
 
 namespace App.Battle
 {

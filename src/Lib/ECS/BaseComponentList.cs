@@ -19,7 +19,7 @@ namespace Lib.ECS
         /// <summary>
         /// One bit, given by the manager when the list is added to it.
         /// </summary>
-        public int Id { get; internal set; }
+        public long Id { get; internal set; }
 
         protected EntityManager Manager { get; private set; }
 

@@ -9,14 +9,14 @@ namespace Lib.ECS
     /// </summary>
     public class EntityManager : IEntityManager
     {
-        private readonly int[] masks;
+        private readonly long[] masks;
         private readonly bool[] alive;
         private readonly List<BaseComponentList> lists = new List<BaseComponentList>();
         private int lastCreated = -1;
 
         public EntityManager(int capacity)
         {
-            masks = new int[capacity];
+            masks = new long[capacity];
             alive = new bool[capacity];
             FilteredEntities = new int[capacity];
         }
@@ -35,13 +35,13 @@ namespace Lib.ECS
         public int FilteredCount { get; private set; }
 
         /// <summary>
-        /// Gives the list the next free bit; at most 32 lists.
+        /// Gives the list the next free bit; at most 64 lists.
         /// </summary>
         public void AddComponentList(BaseComponentList list)
         {
-            if (lists.Count >= 32)
+            if (lists.Count >= 64)
                 throw new InvalidOperationException("No free component bit for " + list.Name);
-            list.Id = 1 << lists.Count;
+            list.Id = 1L << lists.Count;
             lists.Add(list);
         }
 
@@ -90,29 +90,42 @@ namespace Lib.ECS
             alive[entity] = false;
         }
 
-        public bool EntityHas(int entity, int mask)
+        public bool EntityHas(int entity, long mask)
         {
             return entity >= 0 && entity < masks.Length && alive[entity] && (masks[entity] & mask) == mask;
         }
 
-        public void AddComponent(int entity, int id)
+        public void AddComponent(int entity, long id)
         {
             masks[entity] |= id;
             if (OnComponentAdded != null)
-                OnComponentAdded(entity, id);
+                OnComponentAdded(entity, BitIndex(id));
         }
 
-        public void RemoveComponent(int entity, int id)
+        public void RemoveComponent(int entity, long id)
         {
             masks[entity] &= ~id;
             if (OnComponentRemoved != null)
-                OnComponentRemoved(entity, id);
+                OnComponentRemoved(entity, BitIndex(id));
+        }
+
+        /// <summary>
+        /// The component events name a list by its bit's index, the order it was added in.
+        /// </summary>
+        private static int BitIndex(long id)
+        {
+            int index = 0;
+            for (ulong bits = (ulong)id; bits > 1; bits >>= 1)
+            {
+                index++;
+            }
+            return index;
         }
 
         /// <summary>
         /// The next living entity after previous with every component of mask, or -1.
         /// </summary>
-        public int GetNextEntity(int previous, int mask)
+        public int GetNextEntity(int previous, long mask)
         {
             for (int entity = previous + 1; entity < masks.Length; entity++)
                 if (EntityHas(entity, mask))
@@ -123,7 +136,7 @@ namespace Lib.ECS
         /// <summary>
         /// Writes the living entities with every component of mask into target; returns how many.
         /// </summary>
-        public int FilterEntitiesInto(int[] target, int mask)
+        public int FilterEntitiesInto(int[] target, long mask)
         {
             return FilterEntitiesInto(target, mask, 0);
         }
@@ -133,7 +146,7 @@ namespace Lib.ECS
             FilteredCount = FilterEntitiesInto(FilteredEntities, filter.IncludeMask, filter.ExcludeMask);
         }
 
-        public void RunOn(int includeMask, int excludeMask, Action<int> action)
+        public void RunOn(long includeMask, long excludeMask, Action<int> action)
         {
             var entities = new int[masks.Length];
             int count = FilterEntitiesInto(entities, includeMask, excludeMask);
@@ -141,7 +154,7 @@ namespace Lib.ECS
                 action(entities[i]);
         }
 
-        private int FilterEntitiesInto(int[] target, int includeMask, int excludeMask)
+        private int FilterEntitiesInto(int[] target, long includeMask, long excludeMask)
         {
             int count = 0;
             for (int entity = 0; entity < masks.Length; entity++)

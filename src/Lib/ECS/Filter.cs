@@ -26,19 +26,19 @@ namespace Lib.ECS
             return new Filter(included, excluded);
         }
 
-        public int IncludeMask
+        public long IncludeMask
         {
             get { return Mask(included); }
         }
 
-        public int ExcludeMask
+        public long ExcludeMask
         {
             get { return Mask(excluded); }
         }
 
-        private static int Mask(List<BaseComponentList> lists)
+        private static long Mask(List<BaseComponentList> lists)
         {
-            int mask = 0;
+            long mask = 0;
             foreach (var list in lists)
                 mask |= list.Id;
             return mask;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Lib.ECS;
+using App.Battle.Processors;
 using UnityEngine;
 
 namespace App.Battle.AISM

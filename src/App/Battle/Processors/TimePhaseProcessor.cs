@@ -26,14 +26,14 @@ namespace App.Battle.Processors
         /// </summary>
         protected override void Run(IRunContext context)
         {
-            if (!Lookup.GlobalParams.TimeLimits.Enabled)
+            if (!Components.GlobalParams.TimeLimits.Enabled)
             {
                 return;
             }
 
             // This check runs before the switch, so once the phase is Over no case matches and
             // charge speeds stay as they are, even when Over begins mid-boost.
-            if (timePhase != TimePhases.Over && Lookup.GlobalParams.TimeLimits.MatchDuration < context.TotalTime)
+            if (timePhase != TimePhases.Over && Components.GlobalParams.TimeLimits.MatchDuration < context.TotalTime)
             {
                 ChangePhase(TimePhases.Over);
             }
@@ -46,25 +46,25 @@ namespace App.Battle.Processors
                     ChangePhase(TimePhases.Normal);                    
                     break;
                 case TimePhases.Normal:
-                    if (Lookup.GlobalParams.TimeLimits.BoostStartMs < context.TotalTime)
+                    if (Components.GlobalParams.TimeLimits.BoostStartMs < context.TotalTime)
                     {
                         ChangePhase(TimePhases.Boosted);
                         // Multiplying here and dividing when the boost ends brings the speed back
                         // to its start only if nothing else changes it in between. For example,
                         // 1000 times a BoostCoef of 0.5 gives 500, and 500 divided by 0.5 gives
                         // 1000 again.
-                        Lookup.Charging.SetChargeSpeedMs(Lookup.Logic.PlayerId, Lookup.Charging[Lookup.Logic.PlayerId].ChargeSpeedMs * Lookup.GlobalParams.TimeLimits.BoostCoef);
-                        Lookup.Charging.SetChargeSpeedMs(Lookup.Logic.EnemyId, Lookup.Charging[Lookup.Logic.EnemyId].ChargeSpeedMs * Lookup.GlobalParams.TimeLimits.BoostCoef);
+                        Components.Charging.SetChargeSpeedMs(Components.Logic.PlayerId, Components.Charging[Components.Logic.PlayerId].ChargeSpeedMs * Components.GlobalParams.TimeLimits.BoostCoef);
+                        Components.Charging.SetChargeSpeedMs(Components.Logic.EnemyId, Components.Charging[Components.Logic.EnemyId].ChargeSpeedMs * Components.GlobalParams.TimeLimits.BoostCoef);
                     }
                     break;
                 case TimePhases.Boosted:
                     // The boost ends at BoostStartMs plus BoostDurationMs. For example, a start of
                     // 60000 and a duration of 30000 end it after 90000.
-                    if (Lookup.GlobalParams.TimeLimits.BoostStartMs + Lookup.GlobalParams.TimeLimits.BoostDurationMs < context.TotalTime)
+                    if (Components.GlobalParams.TimeLimits.BoostStartMs + Components.GlobalParams.TimeLimits.BoostDurationMs < context.TotalTime)
                     {
                         ChangePhase(TimePhases.Final);
-                        Lookup.Charging.SetChargeSpeedMs(Lookup.Logic.PlayerId, Lookup.Charging[Lookup.Logic.PlayerId].ChargeSpeedMs / Lookup.GlobalParams.TimeLimits.BoostCoef);
-                        Lookup.Charging.SetChargeSpeedMs(Lookup.Logic.EnemyId, Lookup.Charging[Lookup.Logic.EnemyId].ChargeSpeedMs / Lookup.GlobalParams.TimeLimits.BoostCoef);
+                        Components.Charging.SetChargeSpeedMs(Components.Logic.PlayerId, Components.Charging[Components.Logic.PlayerId].ChargeSpeedMs / Components.GlobalParams.TimeLimits.BoostCoef);
+                        Components.Charging.SetChargeSpeedMs(Components.Logic.EnemyId, Components.Charging[Components.Logic.EnemyId].ChargeSpeedMs / Components.GlobalParams.TimeLimits.BoostCoef);
                     }
                     break;
             }
