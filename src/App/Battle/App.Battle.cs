@@ -53,7 +53,7 @@ namespace App.Battle {
 
         private bool IsGameOver(IRunContext context)
         {
-            return !context.Manager.EntityHas(logic.PlayerId, Lookup.Health.Id) || !context.Manager.EntityHas(logic.EnemyId, Lookup.Health.Id);
+            return !context.Manager.EntityHas(logic.PlayerId, Components.Health.Id) || !context.Manager.EntityHas(logic.EnemyId, Components.Health.Id);
         }
 
         protected override void Run(IRunContext context)
@@ -65,11 +65,11 @@ namespace App.Battle {
             for (int i = 0; i < context.Manager.FilteredCount; ++i)
             {
                 MonitorOvedrive(entities[i], ref overdriveSwitches[i]);
-                if(this.Lookup.GlobalParams.NonLinearEnergies != null)
+                if(this.Components.GlobalParams.NonLinearEnergies != null)
                 {
                     MonitorNonlinearity(entities[i], ref nonlinearSettings[i]);
                 }
-                if(this.Lookup.GlobalParams.EnergySteps != null)
+                if(this.Components.GlobalParams.EnergySteps != null)
                 {
                     MonitorEnergySteps(context.TotalTime, entities[i], ref energySteps[i]);
                 }
@@ -79,9 +79,9 @@ namespace App.Battle {
         private void MonitorEnergySteps(int timeElapsed, int playerId, ref int energyStep)
         {
             int actualStep = -1;
-            for(int i = 0; i < this.Lookup.GlobalParams.EnergySteps.Count; ++i)
+            for(int i = 0; i < this.Components.GlobalParams.EnergySteps.Count; ++i)
             {
-                if(timeElapsed > this.Lookup.GlobalParams.EnergySteps[i].ElapsedTime * 1000)
+                if(timeElapsed > this.Components.GlobalParams.EnergySteps[i].ElapsedTime * 1000)
                 {
                     actualStep = i;
                 }
@@ -89,7 +89,7 @@ namespace App.Battle {
 
             if(energyStep != actualStep)
             {
-                this.Lookup.Charging.SetMaxCharge(playerId, actualStep == -1 ? (int)this.Lookup.GlobalParams.EnergyMax : this.Lookup.GlobalParams.EnergySteps[actualStep].MaxEnergy);
+                this.Components.Charging.SetMaxCharge(playerId, actualStep == -1 ? (int)this.Components.GlobalParams.EnergyMax : this.Components.GlobalParams.EnergySteps[actualStep].MaxEnergy);
                 energyStep = actualStep;
                 if(MaxEnergyChanged != null)
                 {
@@ -100,11 +100,11 @@ namespace App.Battle {
 
         private void MonitorNonlinearity(int playerId, ref int currentStage)
         {
-            int currentNonlinearStage = GetNonLinearEnergyStage(Lookup.Charging[playerId].CurrentCharge / Lookup.Charging[playerId].MaxCharge);
+            int currentNonlinearStage = GetNonLinearEnergyStage(Components.Charging[playerId].CurrentCharge / Components.Charging[playerId].MaxCharge);
 
             if (currentNonlinearStage != currentStage)
             {
-                this.Lookup.Charging.SetChargeSpeedMs(playerId, this.Lookup.GlobalParams.NonLinearEnergies[currentNonlinearStage].EnergyRechargeSpeedMs);
+                this.Components.Charging.SetChargeSpeedMs(playerId, this.Components.GlobalParams.NonLinearEnergies[currentNonlinearStage].EnergyRechargeSpeedMs);
 
                 currentStage = currentNonlinearStage;
                 if(NonLinearEnergyStageChanged != null)
@@ -116,36 +116,36 @@ namespace App.Battle {
 
         private int GetNonLinearEnergyStage(float chargePercentage)
         {
-            for(int i = 0; i < this.Lookup.GlobalParams.NonLinearEnergies.Count; ++i)
+            for(int i = 0; i < this.Components.GlobalParams.NonLinearEnergies.Count; ++i)
             {
-                if(chargePercentage <= this.Lookup.GlobalParams.NonLinearEnergies[i].BelowEnergyPercent)
+                if(chargePercentage <= this.Components.GlobalParams.NonLinearEnergies[i].BelowEnergyPercent)
                 {
                     return i;
                 }
             }
-            return this.Lookup.GlobalParams.NonLinearEnergies.Count - 1;
+            return this.Components.GlobalParams.NonLinearEnergies.Count - 1;
         }
 
         private void MonitorOvedrive(int playerId, ref bool playerSwitch)
         {
-            if (!playerSwitch && Lookup.Charging[playerId].CurrentCharge >= Lookup.Charging[playerId].MaxCharge)
+            if (!playerSwitch && Components.Charging[playerId].CurrentCharge >= Components.Charging[playerId].MaxCharge)
             {
                 playerSwitch = true;
                 if (OverdriveOn != null)
                     OverdriveOn(playerId);
                 for (int i = 0; i < logic.Players[playerId].UnitIds.Count; ++i)
                 {
-                    Lookup.Charging.MulAccelerateBonus(logic.Players[playerId].UnitIds[i], Lookup.GlobalParams.CooldownOverdriveBonus);
+                    Components.Charging.MulAccelerateBonus(logic.Players[playerId].UnitIds[i], Components.GlobalParams.CooldownOverdriveBonus);
                 }
             }
-            else if (playerSwitch && Lookup.Charging[playerId].CurrentCharge < Lookup.Charging[playerId].MaxCharge)
+            else if (playerSwitch && Components.Charging[playerId].CurrentCharge < Components.Charging[playerId].MaxCharge)
             {
                 playerSwitch = false;
                 if (OverdriveOff != null)
                     OverdriveOff(playerId);
                 for (int i = 0; i < logic.Players[playerId].UnitIds.Count; ++i)
                 {
-                    Lookup.Charging.DivAccelerateBonus(logic.Players[playerId].UnitIds[i], Lookup.GlobalParams.CooldownOverdriveBonus);
+                    Components.Charging.DivAccelerateBonus(logic.Players[playerId].UnitIds[i], Components.GlobalParams.CooldownOverdriveBonus);
                 }
             }
         }

@@ -50,6 +50,8 @@ namespace App.Battle {
         public event Action<IVisualUnit, IVisualUnit> OnUnitAttacking;
         public event Action<IVisualUnit, float> OnUnitTimeSpeedChanged; // Time speed.
         public event Action<IVisualUnit, float> OnEnergyKillCharge;
+        public event Action<IVisualUnit, string> OnPerkButtonAdded;
+        public event Action<IVisualUnit> OnPerkButtonRemoved;
 
         public event Action<IVisualUnit> OnFearApplied;
         public event Action<IVisualUnit> OnFearRemoved;
@@ -349,6 +351,18 @@ namespace App.Battle {
         public void EnergyKillCharge(int source, float amount) {
             if (OnEnergyKillCharge != null && HasVisual(source)) {
                 OnEnergyKillCharge(logic.Lookup.Visual[source], amount);
+            }
+        }
+
+        public void PerkButtonAdded(int source, string iconName) {
+            if (OnPerkButtonAdded != null && HasVisual(source)) {
+                OnPerkButtonAdded(logic.Lookup.Visual[source], iconName);
+            }
+        }
+
+        public void PerkButtonRemoved(int source) {
+            if (OnPerkButtonRemoved != null && HasVisual(source)) {
+                OnPerkButtonRemoved(logic.Lookup.Visual[source]);
             }
         }
 

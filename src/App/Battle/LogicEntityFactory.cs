@@ -108,7 +108,7 @@ namespace App.Battle
             // Reserves skill slots sized by the unit's skill table before any skill is added.
             Lookup.ActiveSkill.InitSkillSpace(id, unitStats.Skills.RequiredSkillSpace);
 
-            if (unitStats.Aura != UnitStatuses.None)
+            if (unitStats.Aura != AuraTypes.None)
             {
                 Lookup.Aura.AddComponent(id, new List<AuraComponentList.Info>
                 {
@@ -142,7 +142,7 @@ namespace App.Battle
 
             Lookup.ActiveSkill.InitSkillSpace(id, unitStats.Skills.RequiredSkillSpace);
 
-            if (unitStats.Aura != UnitStatuses.None)
+            if (unitStats.Aura != AuraTypes.None)
             {
                 Lookup.Aura.AddComponent(id, new List<AuraComponentList.Info>
                 {

@@ -112,7 +112,7 @@ namespace App.Battle
         public static float GetCustomRangePointF(SkillContext context, System.Func<SkillContext, int> contextTargetter, float range)
         {
             int target = contextTargetter(context);
-            return context.Lookup.Position[target] + (context.Lookup.Team[target] == CombatSide.Friendly ? range :-range);
+            return context.Lookup.Position[target] + (context.Lookup.Team[target] == CombatSide.Player ? range :-range);
         }
 
         public static float GetPos(SkillContext context, Func<SkillContext, int> contextTargetter)

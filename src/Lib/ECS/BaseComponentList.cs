@@ -27,7 +27,8 @@ namespace Lib.ECS
         public event Action<int> OnRemoved;
 
         /// <summary>
-        /// Does nothing when the entity has no such component.
+        /// Does nothing when the entity has no such component. The value stays readable until the
+        /// entity gets the component again, so code still holding the entity can finish with it.
         /// </summary>
         public void RemoveComponent(int entity)
         {
@@ -36,7 +37,6 @@ namespace Lib.ECS
             if (OnRemoved != null)
                 OnRemoved(entity);
             Manager.RemoveComponent(entity, Id);
-            ClearValue(entity);
         }
 
         protected void Added(int entity)
@@ -45,7 +45,5 @@ namespace Lib.ECS
             if (OnAdded != null)
                 OnAdded(entity);
         }
-
-        protected abstract void ClearValue(int entity);
     }
 }

@@ -23,10 +23,5 @@ namespace Lib.ECS
             Components[entity] = value;
             Added(entity);
         }
-
-        protected override void ClearValue(int entity)
-        {
-            Components[entity] = default(T);
-        }
     }
 }

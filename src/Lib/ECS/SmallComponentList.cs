@@ -25,10 +25,5 @@ namespace Lib.ECS
             Components[entity] = value;
             Added(entity);
         }
-
-        protected override void ClearValue(int entity)
-        {
-            Components.Remove(entity);
-        }
     }
 }

@@ -44,13 +44,13 @@ namespace App.Battle.AISM
         IBattleUiButtonModel useWhenDone;
         AIModes mode;
         /// <summary>
-        /// PlayerControlled mode plays the enemy side and starts running; any other mode plays the
+        /// EnemyPvpAi mode plays the enemy side and starts running; any other mode plays the
         /// player side and starts paused.
         /// </summary>
         public AIPvp(BattleLogic logic, ComponentLookup lookup, BattleConfig config, int aiTier, TargetMemoryProcessor targets, BattleRandom rng, AIModes mode) : base(lookup, Filter.CreateFilter(lookup.Character))
         {
             this.mode = mode;
-            if (mode == AIModes.PlayerControlled)
+            if (mode == AIModes.EnemyPvpAi)
             {
                 charId = logic.EnemyId; 
                 opponentId = logic.PlayerId;

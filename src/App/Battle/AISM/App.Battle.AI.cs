@@ -129,7 +129,7 @@ namespace App.Battle.AISM
                     break;
             }
 
-            if(lookup.Stats[targetEntity].Aura != UnitStats.AuraType.None)
+            if(lookup.Stats[targetEntity].Aura != AuraTypes.None)
             {
                 points *= 2;
             }

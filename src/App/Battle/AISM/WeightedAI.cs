@@ -301,7 +301,7 @@ namespace App.Battle.AISM {
 				case "FirePillar":
 					// Just spam when there are at least 2 enemies.
 					var potentialTargets = targets.GetAllTargetsFor(lookup.Team[characterId], targets.NearestTargetPosFor(lookup.Team[characterId],
-							lookup.Position[characterId], preferPrimaryTargetType: true), stats.Range, filterUnitsOnly);
+							lookup.Position[characterId], true), stats.Range, filterUnitsOnly);
 					// One target gives 0 and three give 1, so a single enemy suppresses the cast.
 					baseValue *= (potentialTargets.Count-1) / 2f;
 					break;
@@ -333,7 +333,7 @@ namespace App.Battle.AISM {
 					baseValue *= livingUnitsFrost.Count/4;
 					break;
 				case "Hurricane":
-					float distance = Math.Abs(targets.NearestTargetPosFor(lookup.Team[characterId], lookup.Position[characterId], preferPrimaryTargetType: true) - lookup.Position[characterId]);
+					float distance = Math.Abs(targets.NearestTargetPosFor(lookup.Team[characterId], lookup.Position[characterId], true) - lookup.Position[characterId]);
 					if (distance < whirlwindThreshold) {
 						// With a threshold of 6 and a distance of 2 the multiplier is 6 / 2 * 0.5
 						// = 1.5; a distance of 0 gives infinity.

@@ -28,15 +28,15 @@ namespace App.Battle.Processors
             {
                 int entity = entities[i];
 
-                int idleDuration = (int)(context.FrameTime * Lookup.Time[entity].Attack);//Use attack modificator for idle speed
-                int nextVal = Lookup.Idling[entity] - idleDuration;
+                int idleDuration = (int)(context.FrameTime * Components.Time[entity].Attack);//Use attack modificator for idle speed
+                int nextVal = Components.Idling[entity] - idleDuration;
                 if(nextVal <= 0)
                 {
-                    Lookup.Idling.RemoveComponent(entity);
+                    Components.Idling.RemoveComponent(entity);
                 }
                 else
                 {
-                    Lookup.Idling[entity] = nextVal;
+                    Components.Idling[entity] = nextVal;
                 }
             }
         }
@@ -76,43 +76,43 @@ namespace App.Battle.Processors
 
                 int target = GetNearestTarget(entity, context);
 
-                float range = Lookup.Stats[entity].Range;
+                float range = Components.Stats[entity].Range;
                 float targetPosition = 0;
 
                 if(target != -1)//got some target
                 {
-                    targetPosition = Lookup.Position[target];
+                    targetPosition = Components.Position[target];
                 }
                 else//reachng enemy base
                 {
-                    targetPosition = Lookup.Team[entity] == CombatSide.Player ? 1000f : -1000f;     
+                    targetPosition = Components.Team[entity] == CombatSide.Player ? 1000f : -1000f;     
                 }
 
-                if(System.Math.Abs(targetPosition - Lookup.Position[entity]) <= range)
+                if(System.Math.Abs(targetPosition - Components.Position[entity]) <= range)
                 {
                     //if it's a unit, check if we're deploying or storing it
                     target = RunTargetRoutine(entity, target, context);
-                    targetPosition = Lookup.Position[target];
+                    targetPosition = Components.Position[target];
 
                     //build unit (builder unit only)
-                    if(Lookup.Stats[entity].Id == "Builder")
+                    if(Components.Stats[entity].Id == "Builder")
                     {
-                        float buildPos = Lookup.Position[entity];
+                        float buildPos = Components.Position[entity];
                         //check if we need to clip position
-                        if(Lookup.Stats[entity].Perks.Contains("#MaxBuildRange"))
+                        if(Components.Stats[entity].Perks.Contains("#MaxBuildRange"))
                         {
-                            buildPos = ClipBuildRangePos(Lookup.Stats[entity].Range, buildPos);
+                            buildPos = ClipBuildRangePos(Components.Stats[entity].Range, buildPos);
                         }
-                        factory.SpawnUnitAt(entity, Lookup.ActiveSkill[entity].Param as UnitStats, buildPos);
-                        Lookup.Moving.RemoveComponent(entity);
+                        factory.SpawnUnitAt(entity, Components.ActiveSkill[entity].Param as UnitStats, buildPos);
+                        Components.Moving.RemoveComponent(entity);
                     }
 
-                    if(Lookup.Stats[entity].AttackTiming + Lookup.Stats[entity].AttackCooldown > 0)
+                    if(Components.Stats[entity].AttackTiming + Components.Stats[entity].AttackCooldown > 0)
                     {
                         //Not allowed to attack, or background targeted
-                        if(Lookup.Stats[entity].Id == "Builder" || Lookup.Stats[entity].Attack > 0)
+                        if(Components.Stats[entity].Id == "Builder" || Components.Stats[entity].Attack > 0)
                         {
-                            if(!context.Manager.EntityHas(entity, Lookup.Idling.Id))
+                            if(!context.Manager.EntityHas(entity, Components.Idling.Id))
                             {
                                 using (var skillContext = skillLogic.Cache.GetSkillContext(SkillEvents.OnAttacking, entity, target, context))
                                 {
@@ -122,23 +122,23 @@ namespace App.Battle.Processors
                                         continue;
                                     }
                                 }
-                                var entityMoving = context.Manager.EntityHas(entity, Lookup.Moving.Id);
+                                var entityMoving = context.Manager.EntityHas(entity, Components.Moving.Id);
 
                                 if (entityMoving)
                                 {
-                                    Lookup.Moving.RemoveComponent(entity);
+                                    Components.Moving.RemoveComponent(entity);
                                 }
 
-                                if (target != Lookup.Logic.EnemyId || !Lookup.Character[target].Untouchable || Lookup.Stats[entity].Id == "Builder")
+                                if (target != Components.Logic.EnemyId || !Components.Character[target].Untouchable || Components.Stats[entity].Id == "Builder")
                                 {
-                                    Lookup.Target.AddComponent(entity, target);
-                                    Lookup.Attacking.AddComponent(entity, Lookup.Stats[entity].AttackTiming);
+                                    Components.Target.AddComponent(entity, target);
+                                    Components.Attacking.AddComponent(entity, Components.Stats[entity].AttackTiming);
 
                                     if (OnAttack != null)
                                         OnAttack(entity);
-                                } else if (entityMoving && Lookup.Manager.EntityHas(entity, Lookup.Health.Id))
+                                } else if (entityMoving && Components.Manager.EntityHas(entity, Components.Health.Id))
                                 {
-                                    Lookup.Animation.StartStateTransition(entity, AnimationStates.ToIdle);
+                                    Components.Animation.StartStateTransition(entity, AnimationStates.ToIdle);
                                 }
                             }
                             else
@@ -150,18 +150,18 @@ namespace App.Battle.Processors
                 }
                 else
                 {
-                    if(!context.Manager.EntityHas(entity, Lookup.Moving.Id) && Lookup.Stats[entity].Speed > 0)
+                    if(!context.Manager.EntityHas(entity, Components.Moving.Id) && Components.Stats[entity].Speed > 0)
                     {
                         using (var skillContext = skillLogic.Cache.GetSkillContext(SkillEvents.OnMinionPushing, entity, -1, context))
                         {
                             skillLogic.Evaluate(skillContext);
                             if (skillContext.Interrupting)
                             {
-                                Lookup.Moving.RemoveComponent(entity);
+                                Components.Moving.RemoveComponent(entity);
                                 continue;
                             }
                         }
-                        Lookup.Moving.AddComponent(entity, new MovingComponentList.Movement(Lookup.Team[entity] == CombatSide.Player ? Lookup.Stats[entity].Speed : -Lookup.Stats[entity].Speed, Lookup.Team[entity] == CombatSide.Player ? 1000f : -1000f));
+                        Components.Moving.AddComponent(entity, new MovingComponentList.Movement(Components.Team[entity] == CombatSide.Player ? Components.Stats[entity].Speed : -Components.Stats[entity].Speed, Components.Team[entity] == CombatSide.Player ? 1000f : -1000f));
                         if (OnMove != null)
                             OnMove(entity);
                     }
@@ -171,10 +171,10 @@ namespace App.Battle.Processors
 
         private void Idling(int entity, IRunContext context)
         {
-            var entityMoving = context.Manager.EntityHas(entity, Lookup.Moving.Id);
+            var entityMoving = context.Manager.EntityHas(entity, Components.Moving.Id);
             if (entityMoving)
             {
-                Lookup.Moving.RemoveComponent(entity);
+                Components.Moving.RemoveComponent(entity);
                 if (OnIdle != null)
                     OnIdle(entity);
             }
@@ -184,7 +184,7 @@ namespace App.Battle.Processors
         {
             int result = -1;
 
-            result = Lookup.TargetMemory.NearestTargetFor(Lookup.Team[entity], Lookup.Position[entity], Lookup.Stats[entity].Id != "Builder");
+            result = Components.TargetMemory.NearestTargetFor(Components.Team[entity], Components.Position[entity], Components.Stats[entity].Id != "Builder");
 
             return result;
         }
@@ -200,15 +200,15 @@ namespace App.Battle.Processors
 
         private bool EntityDisabled(IRunContext context, int entity)
         {
-            return context.Manager.EntityHas(entity, Lookup.Cooldown.Id) ||
-                   context.Manager.EntityHas(entity, Lookup.Attacking.Id) ||
-                   (context.Manager.EntityHas(entity, Lookup.Knockback.Id) && Lookup.Knockback[entity].RemainingDistance > 0);
+            return context.Manager.EntityHas(entity, Components.Cooldown.Id) ||
+                   context.Manager.EntityHas(entity, Components.Attacking.Id) ||
+                   (context.Manager.EntityHas(entity, Components.Knockback.Id) && Components.Knockback[entity].RemainingDistance > 0);
         }
 
         private float ClipBuildRangePos(float range, float pos)
         {
-            pos = Math.Max(pos, Lookup.Position[Lookup.Logic.PlayerId] + range);
-            pos = Math.Min(pos, Lookup.Position[Lookup.Logic.EnemyId] - range);
+            pos = Math.Max(pos, Components.Position[Components.Logic.PlayerId] + range);
+            pos = Math.Min(pos, Components.Position[Components.Logic.EnemyId] - range);
 
             return pos;
         }

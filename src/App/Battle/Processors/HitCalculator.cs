@@ -109,7 +109,7 @@ namespace App.Battle.Processors {
             // The side is flipped before the target query, so heals go to the other side from the
             // one targets.GetAllTargets uses for damage in ReduceHealthInArea. When
             // ignoreCharacters is set, only units are healed.
-            List<int> inRange = targets.GetAllTargetsFor(source == CombatSide.BottomSide ? CombatSide.TopSide : CombatSide.BottomSide, center, range, ignoreCharacters ? new FilterUnitOnly() : null);
+            List<int> inRange = targets.GetAllTargetsFor(source == CombatSide.Player ? CombatSide.Enemy : CombatSide.Player, center, range, ignoreCharacters ? new FilterUnitOnly() : null);
             for (int i = 0; i < inRange.Count; i++) {
                 HealApplicator.Heal(inRange[i], amount);
             }

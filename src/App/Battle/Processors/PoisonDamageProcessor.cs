@@ -14,6 +14,15 @@ namespace App.Battle.Processors
         private readonly float healthPercent;
         private readonly EntityManager manager;
 
+        public PoisonDamageProcessor(EntityManager manager, ComponentLookup lookup, DamageApplicator damageApplicator, float healthPercent)
+            : base(lookup, Filter.CreateFilter(lookup.StatusPoison))
+        {
+            this.manager = manager;
+            this.lookup = lookup;
+            this.damageApplicator = damageApplicator;
+            this.healthPercent = healthPercent;
+        }
+
         protected override void Run(IRunContext context)
         {
             var filtered = context.Manager.FilteredEntities;

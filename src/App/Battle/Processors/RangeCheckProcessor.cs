@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Lib.ECS;
 
 namespace App.Battle.Processors
@@ -188,7 +189,7 @@ namespace App.Battle.Processors
         }
 
         public RangeCheckProcessor(ComponentLookup lookup, IEntityFactory factory, SkillLogic skillLogic, MovingProcessor movingProcessor)
-            : base(lookup, Filter.CreateFilter(lookup.Position, lookup.Team, lookup.Stats))
+            : base(lookup, Filter.CreateFilter(new List<BaseComponentList> { lookup.Position, lookup.Team, lookup.Stats }, new List<BaseComponentList> { lookup.Projectile }))
         {
             this.factory = factory;
             this.skillLogic = skillLogic;

@@ -298,9 +298,14 @@ namespace App.Battle.Skills
                 new SkillInterrupt());
         }
 
+        /// <summary>
+        /// The blast skips the skills of those it hits, so two dying bombers do not set each other
+        /// off without end.
+        /// </summary>
         public SkillTrigger CreateBombOnDeath(float range, float ratio, string effectName)
         {
-            return Trigger(new ConditionAlways(), Area(range, false), Cast(effectName), Damage(ratio));
+            return Trigger(new ConditionAlways(), Area(range, false), Cast(effectName),
+                new SkillActionDamage(hitCalculator.DamageApplicator, c => (int)(c.Lookup.Stats[c.Source].Attack * ratio), true));
         }
 
         public SkillTrigger CreateAoEStatusOnDeath(float range, UnitStatuses status, float duration, float power)

@@ -1,4 +1,5 @@
 using System;
+using App.Battle.Components;
 
 namespace App.Battle.Skills
 {

@@ -63,7 +63,7 @@ namespace App.Battle.Skills
             // Aims at the opposing player entity: friendly units hit EnemyId and every other side
             // hits PlayerId.
             context.EffectTarget =
-                context.Lookup.Team[context.Source] == CombatSide.Friendly
+                context.Lookup.Team[context.Source] == CombatSide.Player
                     ? context.Lookup.Logic.EnemyId
                     : context.Lookup.Logic.PlayerId;
         }
@@ -218,7 +218,7 @@ namespace App.Battle.Skills
         {
             // Same side rule as SkillTargetEnemyPlayer, but it writes Target instead of
             // EffectTarget.
-            context.Target = context.Lookup.Team[context.Source] == CombatSide.Friendly ? context.Lookup.Logic.EnemyId : context.Lookup.Logic.PlayerId;
+            context.Target = context.Lookup.Team[context.Source] == CombatSide.Player ? context.Lookup.Logic.EnemyId : context.Lookup.Logic.PlayerId;
         }
     }
 
@@ -231,7 +231,7 @@ namespace App.Battle.Skills
             // The search origin is nudged 0.01 toward the facing direction, positive for friendly
             // units and negative otherwise, before looking up the nearest target. The Range field
             // is not read; the stat range is used instead.
-            float targetPosition = context.Lookup.Position[context.Source] + (context.Lookup.Team[context.Source] == CombatSide.Friendly  ? .01f : -0.01f);
+            float targetPosition = context.Lookup.Position[context.Source] + (context.Lookup.Team[context.Source] == CombatSide.Player  ? .01f : -0.01f);
             int nextTarget = TargetMemory.NearestTargetFor(
                 context.Lookup.Team[context.Source], 
                 targetPosition,
@@ -280,7 +280,7 @@ namespace App.Battle.Skills
 				float back = startPos;
 				float front = back;
 				
-				if (side == CombatSide.Friendly)
+				if (side == CombatSide.Player)
 				{
 					front += range;
 				}

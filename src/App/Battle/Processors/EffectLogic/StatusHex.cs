@@ -19,7 +19,7 @@ namespace App.Battle.Processors.EffectLogic
 
         private readonly Dictionary<CombatSide, bool> statusActive = new Dictionary<CombatSide, bool>();
 
-        public StatusHex(ComponentLookup lookup, UnitStatuses status, int duration, float power)
+        public StatusHex(ComponentLookup lookup, UnitStatuses status, int duration, float power = 0f)
         {
             this.lookup = lookup;
             this.status = status;
