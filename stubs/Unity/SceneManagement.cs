@@ -93,6 +93,7 @@ namespace UnityEngine.SceneManagement
 			foreach (var obj in JArray.Parse(File.ReadAllText(file)).OfType<JObject>())
 				Prefabs.Build(obj, false, "GameObject");
 			sceneLoaded?.Invoke(active, mode);
+			foreach (var b in Object.FindObjectsOfType<MonoBehaviour>()) Engine.Message(b, "OnLevelWasLoaded", active.index);
 			if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, active);
 		}
 	}

@@ -15,12 +15,12 @@ namespace Lib.Ui
         /// withTransition defaults to true and manualTransitionHide to false, so skipping the
         /// transition needs an explicit false.
         /// </summary>
-        void LoadScene(string scene, object data = null, bool withTransition = true, Action onFinished = null, bool manualTransitionHide = false, string mainFrameSection = "");
+        void LoadScene(string scene, object data = null, bool withTransition = true, System.Action onFinished = null, bool manualTransitionHide = false, string mainFrameSection = "");
         void LoadScene(string scene, LoadSceneParam param);
         /// <summary>
         /// This takes only a name and a callback, none of the transition, data or section options.
         /// </summary>
-        void LoadSceneAsync(string sceneName, Action onFinished = null);
+        void LoadSceneAsync(string sceneName, System.Action onFinished = null);
         string CurrentScene();
     }
 }

@@ -33,7 +33,7 @@ namespace Lib.Ui
 
         public object Data;
 
-        public Action OnFinished;
+        public System.Action OnFinished;
 
         public WindowToOpen OpenWindow;
 

@@ -29,5 +29,10 @@ namespace Lib.Ui
         public override void Init(object param)
         {
         }
+
+        public void Close()
+        {
+            Context.WindowManager.CloseWindow(Name);
+        }
     }
 }
