@@ -160,6 +160,7 @@ namespace App.Ui
                 #region scene
                 { typeof(UiSceneController), new UiFactory.CompFactory(){PrefabPath = "Prefabs/Ui/UiScene/", Type = typeof(UiSceneController)}},
                 { typeof(SceneCanvas), new UiFactory.CompFactory(){PrefabPath = "Prefabs/Lib/Ui/Components/", Type = typeof(SceneCanvas)}},
+                { typeof(TransitionBackground), new UiFactory.CompFactory(){PrefabPath = "Prefabs/Lib/Ui/Components/", Type = typeof(TransitionBackground)}},
                 #endregion
             };
             #endregion
