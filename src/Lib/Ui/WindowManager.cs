@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Lib.Ui.Comp;
+using Lib.Ui.Evt;
 
 namespace Lib.Ui
 {
     /// <summary>
     /// Opens windows by prefab name (from WindowsPath) on the scene canvas, each on its own canvas
     /// above the last one, and keeps them in opening order; the last one is the actual window.
+    /// Sends WindowOpen, WindowOpenFinished, WindowClose and WindowCloseFinisihed with the name.
     /// </summary>
     public class WindowManager : MonoBehaviour, IWindowManager
     {
@@ -33,6 +35,7 @@ namespace Lib.Ui
         {
             if (ActionOpenWindowCalled != null)
                 ActionOpenWindowCalled(name, param, addBG, toFrontLayer);
+            new Evt.Event(Types.WindowOpen, name).Send();
 
             GameObject go = context.ResourceManager.Instantiate(WindowsPath + name);
             go.name = name;
@@ -51,6 +54,7 @@ namespace Lib.Ui
             if (addBG && sceneCanvas.WindowBackground != null)
                 sceneCanvas.WindowBackground.Init(window);
 
+            window.View.OpenFinished += x => new Evt.Event(Types.WindowOpenFinished, name).Send();
             window.View.Init(param);
             window.Init(param);
             window.View.Open(skipAnim);
@@ -68,9 +72,14 @@ namespace Lib.Ui
 
             if (ActionCloseWindowCalled != null)
                 ActionCloseWindowCalled(name);
+            new Evt.Event(Types.WindowClose, name).Send();
 
             windows.Remove(window);
-            window.View.CloseFinished += x => Destroy(x.gameObject);
+            window.View.CloseFinished += x =>
+            {
+                Destroy(x.gameObject);
+                new Evt.Event(Types.WindowCloseFinisihed, name).Send();
+            };
             window.View.Close(immediately);
         }
 
