@@ -32,14 +32,6 @@ namespace Lib.Ui
 		{
 		}
 
-		public virtual void Reset()
-		{
-		}
-
-		public virtual void LanguageChanged( string localeId )
-		{
-		}
-
 		/// <summary>
 		/// Called on the shown content when any main-frame button is pressed, before the press is
 		/// handled.
