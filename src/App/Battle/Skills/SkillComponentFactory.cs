@@ -410,9 +410,11 @@ namespace App.Battle.Skills
         /// </summary>
         public SkillTrigger CreateTimedCatapult(float range, float distance)
         {
-            return Effect(RandomOne(range, true, true, new FilterConditionMobile()),
-                new SkillMoveSkillTargets { ValueFGetter = c => Tools.GetCustomRangePointF(c, Tools.SelectEffectTargetEntity, distance) },
-                new SkillUpdateVisualPos());
+            return Effect(RandomOne(range, true, true, new FilterConditionMobile()), new SkillIf
+            {
+                Condition = new ConditionSkillTargetExists(),
+                True = new List<BaseAction> { new SkillMoveSkillTargets { ValueFGetter = c => Tools.GetCustomRangePointF(c, Tools.SelectEffectTargetEntity, distance) }, new SkillUpdateVisualPos() },
+            });
         }
 
         public SkillTrigger CreateRessurrection(float healthRatio, int count)
