@@ -38,9 +38,12 @@ namespace Lib.ECS
             entries.Add(new Entry { Processor = processor, Interval = intervalMs, Tag = tag });
         }
 
+        /// <summary>
+        /// Tags are bit flags: a processor goes when it carries any bit of tag.
+        /// </summary>
         public void RemoveByTag(int tag)
         {
-            entries.RemoveAll(e => e.Tag == tag);
+            entries.RemoveAll(e => (e.Tag & tag) != 0);
         }
 
         public void Run(int frameMs)
