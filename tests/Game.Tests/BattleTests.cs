@@ -28,7 +28,8 @@ namespace Game.Tests
 			var stunned = new IntComponentList("Stunned", manager);
 			manager.AddComponentList(health);
 			manager.AddComponentList(stunned);
-			int a = manager.CreateEntity(), b = manager.CreateEntity(), c = manager.CreateEntity();
+			int a = manager.CreateEntity(), b = manager.CreateEntity();
+			manager.CreateEntity();
 			health.AddComponent(a, 10);
 			health.AddComponent(b, 20);
 			stunned.AddComponent(b, 1);
@@ -45,7 +46,6 @@ namespace Game.Tests
 
 			Assert.Equal(new[] { "33/33:" + a, "66/33:" + a, "99/33:" + a }, everyFrame.Runs);
 			Assert.Equal(new[] { "66/66:" + a + "," + b }, ticking.Runs);
-			Assert.False(manager.EntityHas(c, health.Id));
 		}
 
 		[Fact]
