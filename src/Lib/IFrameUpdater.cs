@@ -8,7 +8,7 @@ namespace Lib
         /// repeat and endFrame choose between one-shot or repeating work and its timing in the
         /// frame.
         /// </summary>
-        void Schedule(Action action, bool repeat, bool endFrame);
+        void Schedule(Action action, bool repeat = false, bool endFrame = true);
         void Schedule(Action action, float after);
         /// <summary>
         /// Stop identifies work by the delegate that was given to Schedule.

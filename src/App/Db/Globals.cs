@@ -6,6 +6,11 @@ namespace App.Db {
 	/// numValues, everything else to strValues, so a key is in exactly one of them.
 	/// </summary>
 	public class Globals {
+		/// <summary>
+		/// Body type of the default summoner.
+		/// </summary>
+		public const string SummonerMale = "SummonerMale";
+
 		private readonly Dictionary<string, float> numValues;
 
 		private readonly Dictionary<string,string> strValues;

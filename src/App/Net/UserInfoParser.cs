@@ -115,7 +115,7 @@ namespace App.Net
             if (spriteOptionsJson != null)
             {
                 // SpriteOptions is left as set by the Config constructor when the key is absent.
-                config.SpriteOptions = spriteOptionsJson.ToDictionary(key => ((JProperty)key).Name, key => (string)key);
+                config.SpriteOptions = spriteOptionsJson.ToDictionary(key => ((JProperty)key).Name, key => (int)key);
             }
             
             config.ProfilePhotoUrl = (string)data["profilePhotoUrl"];

@@ -186,6 +186,26 @@ namespace App.Ui
 		{
 			//Nothing to do
 		}
+
+		public void Visit (App.Usr.Data.Inbox.EventMessage message)
+		{
+			//Nothing to do
+		}
+
+		public void Visit (App.Usr.Data.Inbox.ShopOfferMessage message)
+		{
+			//Nothing to do
+		}
+
+		public void Visit (App.Usr.Data.Inbox.TrophyExchangeMessage message)
+		{
+			//Nothing to do
+		}
+
+		public void Visit (App.Usr.Data.Inbox.InviteRewardMessage message)
+		{
+			//Nothing to do
+		}
 		#endregion
 	}
 }

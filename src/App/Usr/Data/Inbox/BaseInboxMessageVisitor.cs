@@ -14,5 +14,17 @@ namespace App.Usr.Data.Inbox
     public virtual void Visit(AttackedMessage message)
     {
     }
+    public virtual void Visit(EventMessage message)
+    {
+    }
+    public virtual void Visit(ShopOfferMessage message)
+    {
+    }
+    public virtual void Visit(TrophyExchangeMessage message)
+    {
+    }
+    public virtual void Visit(InviteRewardMessage message)
+    {
+    }
   }
 }

@@ -8,5 +8,9 @@ namespace App.Usr.Data.Inbox
 		void Visit (LocalizedMessage message);
 		void Visit (DefaultTextMessage message);
 		void Visit (AttackedMessage message);
+		void Visit (EventMessage message);
+		void Visit (ShopOfferMessage message);
+		void Visit (TrophyExchangeMessage message);
+		void Visit (InviteRewardMessage message);
 	}
 }
