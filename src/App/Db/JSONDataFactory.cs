@@ -30,8 +30,8 @@ namespace App.Db {
                     Error = (sender, args) => {
                         var err = args.ErrorContext;
                         log.Error (err.Error.ToString ());
-                        log.Error (" member: " + err.Member.ToString ());
-                        log.Error (" original object: " + err.OriginalObject.ToString ());
+                        log.Error (" member: " + err.Member);
+                        log.Error (" original object: " + err.OriginalObject);
                     },
                     Converters = new List<JsonConverter>() {new Newtonsoft.Json.Converters.StringEnumConverter()}
                 };
