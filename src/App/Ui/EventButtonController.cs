@@ -124,7 +124,7 @@ namespace App.Ui
 		{
             var cacheImage = new Lib.Res.ExternTextureManager.CacheTextureData()
             {
-                Timestamp = Lib.Utils.TimeUtils.UnixTimeNow(),
+                Timestamp = TimeUtils.UnixTimeNow(),
                 FileName = EventMsg.Image,
                 Texture = texture
             };
@@ -151,11 +151,11 @@ namespace App.Ui
             // A LastsUntil of -1 means no end time, so there is no countdown.
             if (EventMsg != null && EventMsg.ShowTimer && EventMsg.LastsUntil != -1)
             {
-				var now = Lib.Utils.TimeUtils.UnixTimeNow();
+				var now = TimeUtils.UnixTimeNow();
 				// LastsUntil is in milliseconds and now is in seconds; for example, 1700000060000
 				// / 1000 - 1700000000 = 60 seconds left.
 				var diffTime = EventMsg.LastsUntil / 1000 - now;
-                var str = Lib.Utils.TimeUtils.FormatTime(diffTime, Lib.Utils.TimeUtils.TimeMode.CLASSIC);
+                var str = TimeUtils.FormatTime(diffTime, TimeUtils.TimeMode.CLASSIC);
                 EventButtonView.SetRemainingTime(str);
 
 				// The owner is told before the object is destroyed, so it can still take this

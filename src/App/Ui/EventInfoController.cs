@@ -221,9 +221,9 @@ namespace App.Ui {
 		{
 			if (isOneEventVersion && activeEventButton != null && activeEventButton.EventMsg.ShowTimer && activeEventButton.EventMsg.LastsUntil != -1)
 			{
-				var now = Lib.Utils.TimeUtils.UnixTimeNow();
+				var now = TimeUtils.UnixTimeNow();
 				var diffTime = activeEventButton.EventMsg.LastsUntil / 1000 - now;
-				var str = Lib.Utils.TimeUtils.FormatTime(diffTime, Lib.Utils.TimeUtils.TimeMode.CLASSIC);
+				var str = TimeUtils.FormatTime(diffTime, TimeUtils.TimeMode.CLASSIC);
 				eventInfoView.SetRemainingTime(str);
 
 				if (diffTime <= 0)
