@@ -169,6 +169,14 @@ namespace App.Battle
             return Factory.CreateUnit(EnemyId, unitStats);
         }
 
+        /// <summary>
+        /// A spell the player aimed by hand starts at the chosen logic position, for its side.
+        /// </summary>
+        public void PlayerUsedEffect(CombatSide side, float pos, EffectStats effect)
+        {
+            Factory.CreateEffect(side, pos, effect);
+        }
+
 		public void OnGameOver(MissionRecord record){
 			// Tag 2 stops the per-frame combat, status, spell and poison/aura processors; untagged
 			// ones such as cooldowns keep running.

@@ -30,6 +30,10 @@ namespace App.Battle {
 		/// Outer key is one unit type and inner key another, giving a multiplier for each pairing.
 		/// </summary>
 		public Dictionary<UnitTypes, Dictionary<UnitTypes, float>> RPSCoefs;
+		public BattleTimeLimits TimeLimits;
+		public List<App.Db.EnergyPreset.NonLinearEnergy> NonLinearEnergies;
+		public List<App.Db.EnergyPreset.EnergyStep> EnergySteps;
+		public float CooldownOverdriveBonus;
 	}
 
 	public class LevelConfig {

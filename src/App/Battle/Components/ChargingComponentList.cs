@@ -63,6 +63,25 @@ namespace App.Battle.Components {
             }
         }
 
+        public void SetChargeSpeedMs(int entity, float speedMs) {
+            Components[entity].ChargeSpeedMs = speedMs;
+        }
+
+        public void SetMaxCharge(int entity, int maxCharge) {
+            Components[entity].MaxCharge = maxCharge;
+        }
+
+        /// <summary>
+        /// Speeds the charging up by bonus; DivAccelerateBonus with the same bonus undoes it.
+        /// </summary>
+        public void MulAccelerateBonus(int entity, float bonus) {
+            Components[entity].ChargeSpeedMs *= bonus;
+        }
+
+        public void DivAccelerateBonus(int entity, float bonus) {
+            Components[entity].ChargeSpeedMs /= bonus;
+        }
+
         /// <summary>
         /// Sets the charge directly with no clamping and no event.
         /// </summary>

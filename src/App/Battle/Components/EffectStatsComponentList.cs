@@ -12,6 +12,7 @@ namespace App.Battle.Components
         public string Type;
         public bool Friendly;
         public int VisualLevel; // to add more special effects with same type.
+        public int LogicLevel;
         public int Cost;
         public int Power;
         public int ChargeUpTime;
