@@ -50,6 +50,8 @@ namespace App.Battle
 			manager.AddComponentList(new StatusStealthComponentList(manager));
 			manager.AddComponentList(new AuraComponentList(manager));
 			manager.AddComponentList(new TimeComponentList(manager));
+			manager.AddComponentList(new StatusFrozenComponentList(manager));
+			manager.AddComponentList(new IdlingComponentList(manager));
 
 			//Create logic modules
 

@@ -50,6 +50,8 @@ namespace App.Battle {
             StatusZombie     = manager.GetList<StatusZombieComponentList>();
             StatusMindControl = manager.GetList<StatusMindControlComponentList>();
             StatusStealth = manager.GetList<StatusStealthComponentList>();
+            StatusFrozen     = manager.GetList<StatusFrozenComponentList>();
+            Idling           = manager.GetList<IdlingComponentList>();
 
             Knockback        = manager.GetList<KnockbackComponentList>();
             Aura             = manager.GetList<AuraComponentList>();
@@ -102,6 +104,8 @@ namespace App.Battle {
         public StatusZombieComponentList     StatusZombie     { get; private set; }
         public StatusMindControlComponentList StatusMindControl { get; private set; }
         public StatusStealthComponentList StatusStealth { get; private set; }
+        public StatusFrozenComponentList     StatusFrozen     { get; private set; }
+        public IdlingComponentList           Idling           { get; private set; }
 
         public KnockbackComponentList Knockback { get; private set; }
 

@@ -52,6 +52,7 @@ namespace App.Battle {
         public event Action<IVisualUnit, float> OnEnergyKillCharge;
         public event Action<IVisualUnit, string> OnPerkButtonAdded;
         public event Action<IVisualUnit> OnPerkButtonRemoved;
+        public event Action<IVisualUnit, string> OnTaunt;
 
         public event Action<IVisualUnit> OnFearApplied;
         public event Action<IVisualUnit> OnFearRemoved;
@@ -357,6 +358,12 @@ namespace App.Battle {
         public void PerkButtonAdded(int source, string iconName) {
             if (OnPerkButtonAdded != null && HasVisual(source)) {
                 OnPerkButtonAdded(logic.Lookup.Visual[source], iconName);
+            }
+        }
+
+        public void Taunt(int source, string taunt) {
+            if (OnTaunt != null && HasVisual(source)) {
+                OnTaunt(logic.Lookup.Visual[source], taunt);
             }
         }
 

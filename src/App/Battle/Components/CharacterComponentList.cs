@@ -17,6 +17,7 @@ namespace App.Battle.Components
         public int InitialEnergy;
         public ChargeModes ChargeMode;
         public int PvpTier;
+        public bool Untouchable;
     }
 
     /// <summary>

@@ -52,6 +52,14 @@ namespace App.Battle.Processors
         private readonly SkillLogic skillLogic;
         private readonly MovingProcessor movingProcessor;
 
+        public DecisionProcessor(ComponentLookup lookup, IEntityFactory factory, SkillLogic skillLogic, MovingProcessor movingProcessor)
+            : base(lookup, Filter.CreateFilter(new List<BaseComponentList> { lookup.Position, lookup.Team, lookup.Stats }, new List<BaseComponentList> { lookup.Projectile }))
+        {
+            this.factory = factory;
+            this.skillLogic = skillLogic;
+            this.movingProcessor = movingProcessor;
+        }
+
         protected override void Run(IRunContext context)
         {
             var entities = context.Manager.FilteredEntities;
@@ -220,6 +228,15 @@ namespace App.Battle.Processors
         private readonly ComponentLookup lookup;
         private readonly float healthPercent;
         private readonly EntityManager manager;
+
+        public FrozenDamageProcessor(EntityManager manager, ComponentLookup lookup, DamageApplicator damageApplicator, float healthPercent)
+            : base(lookup, Filter.CreateFilter(lookup.StatusFrozen))
+        {
+            this.manager = manager;
+            this.lookup = lookup;
+            this.damageApplicator = damageApplicator;
+            this.healthPercent = healthPercent;
+        }
 
         protected override void Run(IRunContext context)
         {
