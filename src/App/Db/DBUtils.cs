@@ -60,6 +60,14 @@ namespace App.Db
 			return data.UnitStats.Progressions[rarity].Copies[level - 1];
 		}
 
+		/// <summary>
+		/// How much user XP upgrading a card from the given level grants.
+		/// </summary>
+		public int GetLevelUpXpGain(int level, string rarity)
+		{
+			return data.UnitStats.Progressions[rarity].XP[level - 1];
+		}
+
 		public int GetStarsFromLevel(int level, string rarity)
 		{
 			int maxLevel = data.Globals.GetMaxUnitLevel(rarity);

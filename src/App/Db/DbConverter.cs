@@ -68,28 +68,32 @@ namespace App.Db {
 				SC = progression.CommonSC,
 				Copies = progression.CommonCopies,
 				Damage = progression.CommonDamage,
-				HP = progression.CommonHP
+				HP = progression.CommonHP,
+				XP = progression.CommonXP
 			};
 
 			usp.Progressions ["Rare"] = new UnitStatsProgression.Progression {
 				SC = progression.RareSC,
 				Copies = progression.RareCopies,
 				Damage = progression.RareDamage,
-				HP = progression.RareHP
+				HP = progression.RareHP,
+				XP = progression.RareXP
 			};
 
 			usp.Progressions ["Epic"] = new UnitStatsProgression.Progression {
 				SC = progression.EpicSC,
 				Copies = progression.EpicCopies,
 				Damage = progression.EpicDamage,
-				HP = progression.EpicHP
+				HP = progression.EpicHP,
+				XP = progression.EpicXP
 			};
 
 			usp.Progressions ["Legendary"] = new UnitStatsProgression.Progression {
 				SC = progression.LegendarySC,
 				Copies = progression.LegendaryCopies,
 				Damage = progression.LegendaryDamage,
-				HP = progression.LegendaryHP
+				HP = progression.LegendaryHP,
+				XP = progression.LegendaryXP
 			};
 
 			return usp;

@@ -12,6 +12,7 @@ namespace App.Db {
             public List<int> Damage;
             public List<int> HP;
             public List<int> SC;
+            public List<int> XP;
         }
     }
 }

@@ -18,6 +18,7 @@ namespace App.Usr {
 		bool AddCountToUnit (CardInfo unit, int xp);
 		bool CanPay (Cost cost);
 		void Pay (Cost cost, int time);
+		void AddXp (int xp);
 		int RandomInt (int range);
 		float RandomFloat ();
 	}

@@ -393,6 +393,22 @@ namespace App.Usr
 			Events.FireCurrencyChanged();
 		}
 
+		/// <summary>
+		/// Adds XP; each time it reaches the current level's need, that need is spent and the
+		/// level rises, up to the last level of the table.
+		/// </summary>
+		public void AddXp(int xp)
+		{
+			Profile.CurrentXp += xp;
+			while (Profile.Level < Data.UserLevels.Count && Profile.CurrentXp >= XpToNextLevel)
+			{
+				Profile.CurrentXp -= XpToNextLevel;
+				Profile.Level++;
+				Events.FireLeveledUp(Profile.Level);
+			}
+			Events.FireXpChanged(Profile.CurrentXp);
+		}
+
 		public int RandomInt(int range)
 		{
 			// Returns 0 to range-1.

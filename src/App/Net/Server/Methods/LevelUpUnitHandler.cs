@@ -17,7 +17,7 @@ namespace App.Net.Server.Methods
 
             // Count and price come from the level before the increment.
             unit.Count -= user.Data.Utils.GetLevelUpCount(unit.Level, unitDef.Rarity);
-            user.Pay(new Db.Cost {Soft = user.Data.Utils.GetLevelUpPrice(unit.Level, unitDef.Rarity )});
+            user.Pay(new Db.Cost {Soft = user.Data.Utils.GetLevelUpPrice(unit.Level, unitDef.Rarity )}, timestamp);
             unit.Level++;
 
             // Level - 1 is the level before the upgrade, so XP matches the cost tier; for example,
