@@ -25,15 +25,18 @@ namespace GameServer
 		readonly object gate = new object();
 		readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
 		readonly string newPlayerFile;
+		readonly JObject gameData;
 
 		/// <summary>The base URL, e.g. http://127.0.0.1:5123</summary>
 		public string Url { get; private set; }
 		/// <summary>Every action type asked for, in order (what the client sent).</summary>
 		public readonly List<string> Received = new List<string>();
 
-		public Server(int port, string newPlayerFile)
+		/// <param name="gameDataFile">The game data the client ships (Resources/Data/gamedb.txt): costs come from it.</param>
+		public Server(int port, string newPlayerFile, string gameDataFile)
 		{
 			this.newPlayerFile = newPlayerFile;
+			gameData = JObject.Parse(File.ReadAllText(gameDataFile));
 			if (port == 0) port = FreePort();
 			Url = "http://127.0.0.1:" + port;
 			listener.Prefixes.Add(Url + "/");
@@ -92,7 +95,7 @@ namespace GameServer
 				if (string.IsNullOrEmpty(key))
 				{
 					key = Guid.NewGuid().ToString("N");
-					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)));
+					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)), gameData);
 					players[key] = player;
 				}
 				else if (!players.TryGetValue(key, out player))
@@ -162,9 +165,14 @@ namespace GameServer
 
 		public static void Main(string[] args)
 		{
-			int port = args.Length > 0 ? int.Parse(args[0]) : 5123;
+			if (args.Length < 1)
+			{
+				Console.Error.WriteLine("usage: GameServer GAMEDATA_FILE [PORT]");
+				return;
+			}
+			int port = args.Length > 1 ? int.Parse(args[1]) : 5123;
 			var file = Path.Combine(AppContext.BaseDirectory, "NewPlayer.json");
-			using (var server = new Server(port, file))
+			using (var server = new Server(port, file, args[0]))
 			{
 				Console.WriteLine("GameServer stand-in listening on " + server.Url);
 				Thread.Sleep(Timeout.Infinite);

@@ -16,9 +16,12 @@ namespace GameServer
 		/// <summary>The push tokens the client registered.</summary>
 		public readonly List<string> DeviceTokens = new List<string>();
 
-		public Player(string key, JObject newPlayer)
+		readonly JObject data;
+
+		public Player(string key, JObject newPlayer, JObject gameData)
 		{
 			Key = key;
+			data = gameData;
 			Profile = (JObject)newPlayer["userProfile"];
 			Match = (JObject)newPlayer["matchProfile"];
 			Profile["info"]["id"] = key.Substring(0, 8);
@@ -46,6 +49,8 @@ namespace GameServer
 					return UpdateProfile(action, changed);
 				case "buy_coins":
 					return BuyCoins(action, changed);
+				case "start_mission":
+					return StartMission(action, changed);
 				default:
 					return new JObject();
 			}
@@ -75,13 +80,36 @@ namespace GameServer
 			return detail;
 		}
 
-		/// <summary>Soft currency for hard, at the rate the client shows: one gem for each ten coins, rounded up.</summary>
+		/// <summary>A coins pack of the game data's store (StoreItems.Coins), bought with its HC price.</summary>
 		JObject BuyCoins(JObject action, HashSet<string> changed)
 		{
 			int amount = (int)action["amount"];
-			Pay(0, (amount + 9) / 10);
+			var pack = ((JArray)data["StoreItems"]["Coins"]).FirstOrDefault(p => (int)p["Amount"] == amount);
+			if (pack == null) throw new InvalidOperationException("no coins pack of " + amount);
+			Pay(0, (int)pack["HC"]);
 			Property["soft"] = (int)Property["soft"] + amount;
 			changed.Add("property");
+			return new JObject();
+		}
+
+		/// <summary>Takes the mission's stamina (game data) and records the mission and the team that plays it.</summary>
+		JObject StartMission(JObject action, HashSet<string> changed)
+		{
+			var missionId = (string)action["levelId"];
+			var mission = data["Missions"][missionId];
+			if (mission == null) throw new InvalidOperationException("no mission " + missionId);
+			int stamina = (int)Property["stamina"], cost = (int)mission["Stamina"];
+			if (stamina < cost) throw new InvalidOperationException("not enough stamina");
+			Property["stamina"] = stamina - cost;
+			var team = (JArray)Profile["units"]["teams"][(int?)action["teamIndex"] ?? 0];
+			Profile["currentMission"] = new JObject
+			{
+				["missionId"] = missionId,
+				["friendId"] = action["friendId"],
+				["unitIds"] = new JArray(team.Select(s => s["Id"])),
+			};
+			changed.Add("property");
+			changed.Add("currentMission");
 			return new JObject();
 		}
 	}
