@@ -261,7 +261,7 @@ namespace App.Ui {
         private bool CheckAB()
         {
             // The asset check runs only after a win in the one battle named in the globals.
-            return chestParams.BattleResult.Status == BattleVisual.BattleResult.BattleStatus.Win && chestParams.BattleResult.BattleId.Equals(Context.User.Data.Globals.AssetBundlesCheck);
+            return chestParams.BattleResult.Status == BattleVisual.BattleResult.ResultStatus.Won && chestParams.BattleResult.BattleId.Equals(Context.User.Data.Globals.AssetBundlesCheck);
         }
         
         private bool IsPlayerLevelUp(bool goToNextMission)

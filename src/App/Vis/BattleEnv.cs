@@ -312,7 +312,7 @@ namespace App.Vis
             Mission data = Root.instance.PersistentData.GetData(RCUiConfig.DataKey.SelectedMission) as Mission;
             // run boss cutscene
             if (data != null && parameters.RunBossCutScene &&
-               context.BattleSession.BattleMode == App.BattleMode.Mission)
+               context.BattleSession.BattleMode == App.Battle.BattleModes.Pve)
             {
                 BossLevelIntroCutScene.Create(cutSceneContext, CutSceneActivityManager).Run(CutSceneActivityManager);
             }

@@ -42,7 +42,7 @@ namespace App.Vis
         private void SetUnitsOrder(IVisualUnit visual)
         {
             var visualTemp = visual as Visual;
-            if (visualTemp.Type == VisualUnitTypes.Unit)
+            if (visualTemp.Type == Visual.VisType.Unit)
             {
                 // The counter only grows; Remove does not decrease it.
                 UnitCounter++;

@@ -20,8 +20,8 @@ namespace App.Vis {
         }
 
         Settings settings;
-        BattleVisual.BattleVisualManager visualManager;
-        public UnitPositionGenerator(BattleVisual.BattleVisualManager visualManager, Settings settings) {
+        BattleVisualManager visualManager;
+        public UnitPositionGenerator(BattleVisualManager visualManager, Settings settings) {
             this.visualManager = visualManager;
             this.settings = settings;
         }
@@ -69,7 +69,7 @@ namespace App.Vis {
             float width = (settings.YTop - settings.YBottom)/settings.IntervalCounts;
             for (int i = 0; i < visualManager.VisualEntities.Count; i++) {
                 Visual visual = visualManager.VisualEntities[i] as Visual;
-                if(visual.Side == side && visual.Type == Visual.Types.Unit) {
+                if(visual.Side == side && visual.Type == Visual.VisType.Unit) {
                     // Band 0 is at YTop; indices are clamped so units outside the range count
                     // toward the edge bands.
                     int interval = (int)((settings.YTop - visual.PositionY)/(settings.YTop - settings.YBottom)*settings.IntervalCounts);
