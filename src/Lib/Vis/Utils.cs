@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using App.Map;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -11,7 +10,7 @@ namespace Lib.Vis
     /// <summary>
     /// Helpers for drawing order, layers, colors, overlaps and eased values of scene objects
     /// </summary>
-    public static class Utils
+    public static partial class Utils
     {
         /// <summary>
         /// Which renderers take part in a sorting call. With UseBottomFilter, renderers at or below
@@ -215,14 +214,6 @@ namespace Lib.Vis
         {
             return Math.Abs(centerA.x - centerB.x) * 2f <= sizeA.x + sizeB.x
                 && Math.Abs(centerA.y - centerB.y) * 2f <= sizeA.y + sizeB.y;
-        }
-
-        /// <summary>
-        /// Whether a streamed map sprite (size in pixels, 100 to a unit) overlaps rect.
-        /// </summary>
-        public static bool IsOverlap(Rectangle2 rect, SpriteStreamer.SpriteRenPathPair pair)
-        {
-            return IsOverlap(rect.Center, rect.Size, pair.Ren.transform.position, pair.Size / 100.0f);
         }
 
         public static bool IsPointInsideBox(Vector2 center, Vector2 size, Vector2 point)
