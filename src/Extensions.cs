@@ -26,4 +26,21 @@ public static class Extensions
 	{
 		return string.Join(separator, items.Select(x => x.ToString()).ToArray());
 	}
+
+	/// <summary>
+	/// A random element; the list must not be empty.
+	/// </summary>
+	public static T Random<T>(this List<T> list)
+	{
+		return list[UnityEngine.Random.Range(0, list.Count)];
+	}
+
+	/// <summary>
+	/// The number between the brackets of a name like "attack[2]".
+	/// </summary>
+	public static int GetIndexInBracket(this string name)
+	{
+		int start = name.IndexOf('[') + 1;
+		return int.Parse(name.Substring(start, name.IndexOf(']', start) - start));
+	}
 }

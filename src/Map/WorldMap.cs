@@ -5,6 +5,7 @@ using App.Db;
 using App.Ui;
 using App.Usr;
 using Lib.Ui.Evt;
+using Lib.Vis;
 using UnityEngine;
 
 namespace Map
@@ -246,7 +247,7 @@ namespace Map
 							if (lastUnclockedMissionId != App.Db.Globals.FirstMissionId && this.automaticWindowOpen)
 								MissionUnlockAnimFinished(lastUnclockedMissionId);
 
-							new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.MissionUnlockFinished).Send();
+							new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.MissionUnlockFinished, string.Empty).Send();
 						}));
 					}
 				}

@@ -161,6 +161,11 @@ namespace UnityEngine
 		public int intParameter { get; set; }
 		public float floatParameter { get; set; }
 		public Object objectReferenceParameter { get; set; }
+		public AnimatorClipInfo animatorClipInfo { get; set; }
+	}
+	public struct AnimatorClipInfo
+	{
+		public AnimationClip clip { get; set; }
 	}
 	public sealed class AnimationClip : Object
 	{

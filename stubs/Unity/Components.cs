@@ -421,6 +421,7 @@ namespace UnityEngine
 		public float lengthScale { get; set; }
 		public float velocityScale { get; set; }
 		public Mesh mesh { get; set; }
+		public Vector3 flip { get; set; }
 	}
 
 	public class Collider2D : Behaviour

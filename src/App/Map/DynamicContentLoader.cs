@@ -204,7 +204,7 @@ namespace App.Map
                             // Resource paths are loaded without the .png extension.
                             path = path.Replace(".png", string.Empty);
                             restartSearch = false;
-                            yield return map.StartCoroutine(Root.Instance.Res.LoadAsync(path, spr =>
+                            yield return map.StartCoroutine(Root.Instance.Res.LoadAsync<Sprite>(path, spr =>
                                 {
                                     if (spr == null)
                                         failedSprites.Add(cachedRef.Path);
@@ -229,7 +229,7 @@ namespace App.Map
                             string currPath = cachedRef.SpriteSwappersPaths[i];
                             currPath = currPath.Replace(".png", string.Empty);
 
-                            yield return map.StartCoroutine(Root.Instance.Res.LoadAsync(currPath, (spr) =>
+                            yield return map.StartCoroutine(Root.Instance.Res.LoadAsync<Sprite>(currPath, (spr) =>
                                 {
                                     cachedRef.SpriteSwapper.Sprites[i] = spr;
                                     if (spr == null)

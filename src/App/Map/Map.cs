@@ -8,6 +8,7 @@ using App.Vis;
 using Core;
 using Dbg;
 using Lib;
+using Lib.Vis;
 using UnityEngine;
 using UnityEngine.UI;
 using Log = Dbg.Log;

@@ -3,6 +3,7 @@ using Lib.Vis;
 using System.Collections.Generic;
 using UnityEngine;
 using GameObjectExtensions = Lib.Vis.GameObjectExtensions;
+using static App.Map.Def;
 
 namespace App.Map
 {

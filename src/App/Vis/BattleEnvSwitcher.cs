@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Lib.Vis;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Core;

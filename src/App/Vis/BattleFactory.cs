@@ -190,7 +190,7 @@ namespace App.Vis
             var data = Root.Instance.Session.User.Data.Items[id];
 
             string iconName = data.IconName;
-            Root.Instance.AsyncFactory.Ui.GetItemIcon(iconName, (spr) => { item.SetSprite(spr); });
+            Root.Instance.AsyncFactory.Ui.GetItemIcon(iconName, (spr) => { item.SetSprite(spr); }, null);
 
             item.Fade(visual);
 

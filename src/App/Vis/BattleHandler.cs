@@ -12,6 +12,7 @@ using App.WthOMat;
 using Lib.Anal;
 using Lib.Ui;
 using Lib.Ui.Evt;
+using Lib.Vis;
 using UnityEngine;
 using UnityEngine.Events;
 using Event = Lib.Ui.Evt.Event;
@@ -219,7 +220,7 @@ namespace App.Vis
             {
                 // Status effects are keyed as name plus unit Id, and the matching Remove handler
                 // cancels the same string. Changing either side breaks cancellation.
-                BattleVisual.Effects.StartStatusEffect(visual, "Slowed", "Slowed" + visual.Id, prefixPath: true);
+                BattleVisual.Effects.StartStatusEffect(visual, "Slowed", "Slowed" + visual.Id);
             }
             else
             {
@@ -253,7 +254,7 @@ namespace App.Vis
         {
             if ((visual as Visual).Type != Visual.VisType.Projectile)
             {
-                BattleVisual.Effects.StartStatusEffect(visual, "Poison", "Poison" + visual.Id, prefixPath: true);
+                BattleVisual.Effects.StartStatusEffect(visual, "Poison", "Poison" + visual.Id);
             }
             else
             {
@@ -277,7 +278,7 @@ namespace App.Vis
         {
             if ((visual as Visual).Type != Visual.VisType.Projectile)
             {
-                BattleVisual.Effects.StartStatusEffect(visual, "Berserk", "Berserk" + visual.Id, prefixPath: true);
+                BattleVisual.Effects.StartStatusEffect(visual, "Berserk", "Berserk" + visual.Id);
             }
             else
             {
@@ -291,7 +292,7 @@ namespace App.Vis
             {
                 // The effect asset is CastHaste, but the key is "Haste" plus Id, which
                 // OnHasteRemoved cancels.
-                BattleVisual.Effects.StartStatusEffect(visual, "CastHaste", "Haste" + visual.Id, prefixPath: true);
+                BattleVisual.Effects.StartStatusEffect(visual, "CastHaste", "Haste" + visual.Id);
             }
             else
             {
@@ -313,7 +314,7 @@ namespace App.Vis
         {
             if ((visual as Visual).Type != Visual.VisType.Projectile)
             {
-                BattleVisual.Effects.StartStatusEffect(visual, "Invulnerable", "Invulnerable" + visual.Id, prefixPath: true);
+                BattleVisual.Effects.StartStatusEffect(visual, "Invulnerable", "Invulnerable" + visual.Id);
             }
             else
             {
@@ -328,7 +329,7 @@ namespace App.Vis
 
         public void OnDazedApplied(IVisualUnit visual)
         {
-            BattleVisual.Effects.StartStatusEffect(visual, "Stunned", "Stunned" + visual.Id, prefixPath: true);
+            BattleVisual.Effects.StartStatusEffect(visual, "Stunned", "Stunned" + visual.Id);
         }
 
         public void OnDazedRemoved(IVisualUnit visual)
@@ -342,7 +343,7 @@ namespace App.Vis
             {
                 // The start time is added to the key so overlapping heals on one unit get distinct
                 // ids. No remove handler cancels these by id.
-                BattleVisual.Effects.StartStatusEffect(visual, "Heal", "Heal" + visual.Id + Time.realtimeSinceStartup, prefixPath: true);
+                BattleVisual.Effects.StartStatusEffect(visual, "Heal", "Heal" + visual.Id + Time.realtimeSinceStartup);
             }
         }
 
@@ -358,7 +359,7 @@ namespace App.Vis
 
         public void OnPolymorphApplied(IVisualUnit visual)
         {
-            BattleVisual.Effects.StartStatusEffect(visual, "Polymorph", "Polymorph" + visual.Id, prefixPath: true);
+            BattleVisual.Effects.StartStatusEffect(visual, "Polymorph", "Polymorph" + visual.Id);
         }
 
         public void OnPolymorphRemoved(IVisualUnit visual)
@@ -394,19 +395,19 @@ namespace App.Vis
             {
                 effectName = "CastHeal";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastBerserk")
             {
                 effectName = "CastBerserk";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastPolymorph" || castEffectName == "CastChicken")
             {
                 effectName = "CastChicken";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastRessurection")
             {
@@ -418,37 +419,37 @@ namespace App.Vis
 
                 effectName = "CastResurrection";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastAlchemistSuicide")
             {
                 effectName = "CastAlchemistSuicide";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastBomb")
             {
                 effectName = "CastBomb2";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastPoisen")
             {
                 effectName = "CastPoisen";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastSlow")
             {
                 effectName = "CastSlow";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastWaveOfIce")
             {
                 effectName = "CastWaveOfIce";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastTeleportStart")
             {
@@ -461,7 +462,7 @@ namespace App.Vis
                 for (var i = 0; i < sourceCount; ++i)
                 {
                     fullName = effectName + sources[i].Id;
-                    BattleVisual.Effects.StartStatusEffect(sources[i], effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                    BattleVisual.Effects.StartStatusEffect(sources[i], effectName, fullName, onEffectCreated: (eff) => effect = eff);
                 }
             }
             else if (castEffectName == "CastInvulnerable")
@@ -470,14 +471,14 @@ namespace App.Vis
                 for (var i = 0; i < sourceCount; ++i)
                 {
                     fullName = effectName + sources[i].Id;
-                    BattleVisual.Effects.StartStatusEffect(sources[i], effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                    BattleVisual.Effects.StartStatusEffect(sources[i], effectName, fullName, onEffectCreated: (eff) => effect = eff);
                 }
             }
             else if (castEffectName == "CastArrowShower")
             {
                 effectName = "CastArrowShower";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastFreeze")
             {
@@ -485,11 +486,11 @@ namespace App.Vis
                 for (var i = 0; i < sourceCount; ++i)
                 {
                     fullName = effectName + sources[i].Id;
-                    BattleVisual.Effects.StartStatusEffect(sources[i], effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                    BattleVisual.Effects.StartStatusEffect(sources[i], effectName, fullName, onEffectCreated: (eff) => effect = eff);
                 }
                 effectName = "CasterFreeze";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "Execute")
             {
@@ -497,20 +498,20 @@ namespace App.Vis
                 for (var i = 0; i < sourceCount; ++i)
                 {
                     fullName = effectName + sources[i].Id;
-                    BattleVisual.Effects.StartStatusEffect(sources[i], effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                    BattleVisual.Effects.StartStatusEffect(sources[i], effectName, fullName, onEffectCreated: (eff) => effect = eff);
                 }
             }
             else if (castEffectName == "CastMindControl")
             {
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
-                BattleVisual.Effects.StartStatusEffect(caster, "CastWaveOfFlowers", fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, fullName, onEffectCreated: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, "CastWaveOfFlowers", fullName, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastEnergyPump")
             {
                 effectName = "CastEnergyPump";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
 
                 // The EffectStarted event is sent only when the caster is on the player side. The
                 // visual effect plays for either side.
@@ -523,7 +524,7 @@ namespace App.Vis
             {
                 effectName = "CastEnergyBackfire";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
                 if ((caster as Visual).Side == CombatSide.Player)
                 {
                     new Event(Types.EffectStarted, effectName).Send();
@@ -533,7 +534,7 @@ namespace App.Vis
             {
                 effectName = "CastUserSkillPump";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
                 if ((caster as Visual).Side == CombatSide.Player)
                 {
                     new Event(Types.EffectStarted, effectName).Send();
@@ -543,7 +544,7 @@ namespace App.Vis
             {
                 effectName = "CastUserSkillBackfire";
                 fullName = effectName + caster.Id;
-                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, prefixPath: true, callback: (eff) => effect = eff);
+                BattleVisual.Effects.StartStatusEffect(caster, effectName, fullName, onEffectCreated: (eff) => effect = eff);
                 if ((caster as Visual).Side == CombatSide.Player)
                 {
                     new Event(Types.EffectStarted, effectName).Send();
@@ -551,24 +552,23 @@ namespace App.Vis
             }
             else if (castEffectName == "CastAoEMindControl")
             {
-                // The AoE casts load their effect with prefixPath false, unlike the other casts.
-                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, castEffectName + caster.Id, callback: (eff) => effect = eff, prefixPath: false);
+                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, castEffectName + caster.Id, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastAoEPoison")
             {
-                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, castEffectName + caster.Id, callback: (eff) => effect = eff, prefixPath: false);
+                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, castEffectName + caster.Id, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastAoEKnockback")
             {
-                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, castEffectName + caster.Id, callback: (eff) => effect = eff, prefixPath: false);
+                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, castEffectName + caster.Id, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastAoEBurn")
             {
-                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, castEffectName + caster.Id, callback: (eff) => effect = eff, prefixPath: false);
+                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, castEffectName + caster.Id, onEffectCreated: (eff) => effect = eff);
             }
             else if (castEffectName == "CastAoESlow")
             {
-                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, castEffectName + caster.Id, callback: (eff) => effect = eff, prefixPath: false);
+                BattleVisual.Effects.StartStatusEffect(caster, castEffectName, castEffectName + caster.Id, onEffectCreated: (eff) => effect = eff);
             }
 
             // effect holds whichever effect reached a callback last. Only that one is set to
@@ -582,16 +582,16 @@ namespace App.Vis
         public void OnAuraAdded(IVisualUnit visual, AuraTypes aura, UnitStatuses unitStatuses)
         {
             string effectName = string.Empty, fullName = string.Empty;
-            // For a StatusAura with Normal status, both names stay empty and the call still goes
+            // For a StatusAura with no status (None), both names stay empty and the call still goes
             // ahead with them.
             if (aura != AuraTypes.StatusAura)
             {
                 effectName = aura.ToString();
                 // The key uses the enum name plus Id, the same string OnAuraRemoved cancels for
                 // non-status auras.
-                fullName = aura + visual.Id;
+                fullName = aura.ToString() + visual.Id;
             }
-            else if (unitStatuses != UnitStatuses.Normal)
+            else if (unitStatuses != UnitStatuses.None)
             {
                 if (unitStatuses == UnitStatuses.Slow)
                 {
@@ -611,7 +611,7 @@ namespace App.Vis
             }
             // Aura effects are forced to loop so they stay until removed. A non-BaseEffect result
             // is left as it is.
-            BattleVisual.Effects.StartStatusEffect(visual, effectName, fullName, prefixPath: true, callback: (effect) =>
+            BattleVisual.Effects.StartStatusEffect(visual, effectName, fullName, onEffectCreated: (effect) =>
             {
                 if (effect as BaseEffect != null)
                 {
@@ -625,14 +625,14 @@ namespace App.Vis
             if (stats.Name == "MeteorStormStrike")
             {
                 var effectName = "MeteorEffectChainer";
-                BattleVisual.Effects.StartWorldPositionEffect(new Vector3(position, 0f, 0f), effectName, true);
+                BattleVisual.Effects.StartWorldPositionEffect(new Vector3(position, 0f, 0f), effectName, true, null);
             }
             else if (stats.Type == "Hurricane")
             {
                 var effectName = "HurricaneEffect";
                 // Only Hurricane registers a "PosEff" + id key. Meteor strikes have none, so the
                 // Move and End handlers find nothing for them.
-                BattleVisual.Effects.StartWorldPositionEffect(new Vector3(position, 0f, 0f), effectName, true, posId: "PosEff" + id);
+                BattleVisual.Effects.StartWorldPositionEffect(new Vector3(position, 0f, 0f), effectName, true, "PosEff" + id);
             }
         }
 
@@ -657,8 +657,8 @@ namespace App.Vis
 
         public void OnMindControlApplied(IVisualUnit visual)
         {
-            BattleVisual.Effects.StartStatusEffect(visual, "FlipEffect", "FlipEffect" + visual.Id, prefixPath: true);
-            BattleVisual.Effects.StartStatusEffect(visual, "MindControl", "MindControl" + visual.Id, prefixPath: true);
+            BattleVisual.Effects.StartStatusEffect(visual, "FlipEffect", "FlipEffect" + visual.Id);
+            BattleVisual.Effects.StartStatusEffect(visual, "MindControl", "MindControl" + visual.Id);
         }
 
         public void OnMindControlRemoved(IVisualUnit visual)
@@ -673,10 +673,10 @@ namespace App.Vis
             {
                 BattleVisual.Effects.Cancel(aura.ToString() + visual.Id);
             }
-            else if (unitStatuses != UnitStatuses.Normal)
+            else if (unitStatuses != UnitStatuses.None)
             {
                 var effectName = "Cast" + unitStatuses.ToString();
-                BattleVisual.Effects.StartStatusEffect(visual, effectName, effectName + visual.Id, prefixPath: true);
+                BattleVisual.Effects.StartStatusEffect(visual, effectName, effectName + visual.Id);
             }
         }
 
@@ -685,7 +685,7 @@ namespace App.Vis
             if (stats.Name == "MeteorStorm" && progress.Progress == -2)
             {
                 var effectName = "HurryUp";
-                BattleVisual.Effects.StartWorldPositionEffect(Vector3.zero, effectName, true);
+                BattleVisual.Effects.StartWorldPositionEffect(Vector3.zero, effectName, true, null);
             }
         }
 

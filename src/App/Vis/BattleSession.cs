@@ -243,7 +243,7 @@ namespace App.Vis
             yield return 0;
 
             LevelLoadingVisual.Hide();
-            new Event(Types.BattleLoaded).Send();
+            new Event(Types.BattleLoaded, string.Empty).Send();
             // Update does nothing until this flag is set, so logic and scheduler time start only
             // after loading.
             init = true;

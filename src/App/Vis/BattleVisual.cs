@@ -49,6 +49,10 @@ namespace App.Vis
         public SoundHandler SoundHandler { get; private set; }
         public BattleHandler BattleHandler { get; private set; }
         public GameSceneController UiGame { get; private set; }
+        /// <summary>
+        /// Units whose introduction the player has seen, kept under UnitIntros.
+        /// </summary>
+        public IntrodactibleUnits IntroUnits { get; private set; }
 
         public BattleVisual(IBattleSession session)
         {
@@ -68,6 +72,7 @@ namespace App.Vis
                 BattleSession = session,
                 BattleVis = this,
                 PersistentData = Root.Instance.PersistentData,
+                TextManager = Root.Instance.Text,
                 Log = new Dbg.DefaultLogger()
             };
             Manager = new BattleVisualManager();
@@ -82,6 +87,9 @@ namespace App.Vis
             }, Context);
             GameObject soundDefGo = Root.Instance.Res.LoadPrefab(Paths.SndDir + "UiSoundDefs");
             SoundHandler = new SoundHandler(Context, soundDefGo != null ? soundDefGo.GetComponent<SoundDef>() : null, new RCSfxResolver());
+            IntroUnits = new IntrodactibleUnits();
+            if (Root.Instance.DataSaver.HasKey(RCUiConfig.DataKey.UnitIntros))
+                Root.Instance.DataSaver.GetSerializable(RCUiConfig.DataKey.UnitIntros, IntroUnits);
 
             LevelConfig level = session.BattleConfig.Level;
             BattleEnv env = reinit ? Object.FindObjectOfType<BattleEnv>() : null;

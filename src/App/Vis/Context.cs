@@ -18,6 +18,7 @@ namespace App.Vis
         public IBattleSession BattleSession;
         public BattleLogic  BattleLogic;
         public Lib.IPersistentData PersistentData;
+        public Lib.Res.ITextManager TextManager;
         public Dbg.BaseLog Log;
     }
 }

@@ -11,7 +11,8 @@ namespace App.Vis
         {
             Balistic,
             Straight,
-            Beam
+            Beam,
+            SnakeBomb
         }
 
         /// <summary>
@@ -170,7 +171,7 @@ namespace App.Vis
                     }                    
                 }
 
-                transform.rotation = Quaternion.LookRotation(Side == CombatSide.Left ? Vector3.right : Vector3.left);
+                transform.rotation = Quaternion.LookRotation(Side == CombatSide.Player ? Vector3.right : Vector3.left);
             }
 
             //Hide children
@@ -201,7 +202,7 @@ namespace App.Vis
             {
                 // Stays hidden until it passes attackPosX in the side's facing direction, so it
                 // seems to leave the attacker's weapon.
-                bool shouldBeVisible = (Side == CombatSide.Left ? Position > attackPosX : Position < attackPosX);
+                bool shouldBeVisible = (Side == CombatSide.Player ? Position > attackPosX : Position < attackPosX);
                 SetVisible(shouldBeVisible, false);
 
                 ModifyRotation();

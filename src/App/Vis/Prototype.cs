@@ -62,7 +62,7 @@ namespace App.Vis
         /// If the requested star level is missing, this falls back to the first entry that has a
         /// battle visual. If none has one, FindIndex returns -1 and the indexer throws.
         /// </summary>
-        public GameObject GetBattleVisual(int stars)
+        public GameObject GetBattleVisual(int stars = 1)
         {
             var s = Stars.Find(x => x.Stars == stars);
             if (s == null)

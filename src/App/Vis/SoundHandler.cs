@@ -85,7 +85,7 @@ namespace App.Vis
         /// </summary>
         public void OnUnitSummoned(Battle.Components.IVisualUnit unit, Battle.Components.IVisualUnit owner)
         {
-            if ((owner as Visual).Side == Battle.Components.CombatSide.Left)
+            if ((owner as Visual).Side == Battle.Components.CombatSide.Player)
                 PlayClip(soundDef.GetSfxClip("unit_summon_player"));
             else
                 PlayClip(soundDef.GetSfxClip("unit_summon_opponent"));

@@ -789,7 +789,7 @@ namespace App.Vis
             {
                 // With no container name, the effect is mirrored by the sign of its scale for the
                 // enemy side.
-                p.Scale *= Side == CombatSide.Ally ? 1 : -1;
+                p.Scale *= Side == CombatSide.Player ? 1 : -1;
             }
             p.Visual = gameObject;
             p.WorldSpace = worldSpace;

@@ -60,6 +60,39 @@ namespace Lib.Vis
             sortingLayer.ApplySortingLayer(layerName);
         }
 
+        /// <summary>
+        /// Destroys every child of t.
+        /// </summary>
+        public static void Clear(this Transform t)
+        {
+            foreach (Transform child in t)
+                Object.Destroy(child.gameObject);
+        }
+
+        /// <summary>
+        /// Shows or hides every sprite under go.
+        /// </summary>
+        public static void SetSpriteRenderers(this GameObject go, bool enabled)
+        {
+            foreach (SpriteRenderer ren in go.GetComponentsInChildren<SpriteRenderer>(true))
+                ren.enabled = enabled;
+        }
+
+        /// <summary>
+        /// Mirrors the particles under go along x when go is mirrored (negative x scale), and back
+        /// when it is not.
+        /// </summary>
+        public static void FlipParticlesInGameObject(this GameObject go)
+        {
+            float flipX = go.transform.lossyScale.x < 0f ? 1f : 0f;
+            foreach (ParticleSystemRenderer ren in go.GetComponentsInChildren<ParticleSystemRenderer>(true))
+            {
+                Vector3 flip = ren.flip;
+                flip.x = flipX;
+                ren.flip = flip;
+            }
+        }
+
         public static void SetMaterial(this GameObject go, Material material)
         {
             foreach (Renderer ren in go.GetComponentsInChildren<Renderer>(true))

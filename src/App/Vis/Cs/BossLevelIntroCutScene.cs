@@ -1,3 +1,4 @@
+using App.Vis.Library;
 using UnityEngine;
 using Lib.Act;
 using System.Linq;
@@ -112,7 +113,7 @@ namespace App.Vis.Cs
 					.SetNext( enableInputActivity )
 					.CompleteAction += delegate 
 					{ 
-                        new Event( Types.BossIntroFinished ).Send();
+                        new Event( Types.BossIntroFinished, string.Empty ).Send();
 					};
 
 				// Marks the skip listener finished once the move completes.
@@ -163,7 +164,7 @@ namespace App.Vis.Cs
 				.SetNext( CutSceneUtils.EnableInput( context, true ) )
 				.CompleteAction += delegate 
 				{ 
-                    new Event( Types.BossIntroFinished ).Send();
+                    new Event( Types.BossIntroFinished, string.Empty ).Send();
 				};
 			
 			return wait;

@@ -7,6 +7,7 @@ using App.Vis.Eff;
 using Lib.Act;
 using Lib.Ui;
 using Lib.Vis;
+using App.Vis.Library;
 using UnityEngine;
 
 namespace App.Vis.Cs

@@ -19,7 +19,7 @@ namespace App.Vis.Cs
       // Viewport x is 0 at the left and 1 at the right edge; values outside 0–1 are off screen and
       // skip the zoom.
       float num = cam.ViewportCoord(visual.Poi("center").position).x;
-      if (visual.Side == CombatSide.Hero && num < 0.33f && num > 0f)
+      if (visual.Side == CombatSide.Player && num < 0.33f && num > 0f)
       {
         // Focus is pushed 10 units outward so the leader stays off center toward its own edge.
         context.CameraController.Zoom(context.BattleCamera.Zoom - 0.8f, 3.5f, false, visual.Poi("center").position + new Vector3(-10f, 0f, 0f), delegate

@@ -1,3 +1,4 @@
+using Lib.Vis;
 using UnityEngine;
 
 namespace App.Vis.Eff

@@ -2,6 +2,7 @@ namespace App.Vis.Eff
 {
     using App.Battle.Components;
     using System;
+    using App.Vis.Library;
     using UnityEngine;
 
     /// <summary>

@@ -1,5 +1,6 @@
 using App.Battle.Components;
 using System;
+using App.Vis.Library;
 using UnityEngine;
 
 namespace App.Vis.Eff
