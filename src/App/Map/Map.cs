@@ -135,7 +135,7 @@ namespace App.Map
 		/// bounds in InitMap read. The zoom limits must be set before SetDefaultZoom clamps to
 		/// them.
 		/// </summary>
-		public void Init(string overridenCenteredMission, bool moveTant)
+		public void Init(string overridenCenteredMission, bool moveTant = false)
 		{
 			Initialized = true;
 
