@@ -253,7 +253,7 @@ namespace App
         
         }
 
-        public void Visit(LocalizedMessage message)
+        public void Visit(App.Usr.Data.Inbox.LocalizedMessage message)
         {
 
         }

@@ -1,3 +1,4 @@
+using App.Db;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,5 +20,8 @@ namespace Map
         /// Lookup of one mission by its id.
         /// </summary>
         BaseMission GetMission(string missionId);
+
+        void Init(IMapFactory factory, IMapHandler handler, IData dbData, MapProgress mapProgress, List<string> pvpMissionIds, List<string> pveMissionIds);
+        void SetLeagueTier(int league, int tier, int tiersTotal);
     }
 }

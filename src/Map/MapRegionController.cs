@@ -6,16 +6,6 @@ using UnityEngine;
 
 namespace Map
 {
-	public interface IMapRegionController
-	{
-		Vector3 Position { get; set; }
-		Vector3 Size { get; }
-		void Init(IMapFactory factory, IMapHandler handler, IData dbData, MapProgress mapProgress, List<string> pvpMissionIds, List<string> pveMissionIds);
-		List<BaseMission> GetMissions();
-        BaseMission GetMission(string missionId);
-        void SetLeagueTier(int league, int tier, int tiersTotal);
-	}
-
 	/// <summary>
 	/// One map region. Slots receive mission ids, missions are created for the slots, their
 	/// progress is loaded, and their taps are forwarded to the handler.

@@ -40,7 +40,8 @@ namespace App.Ui {
 
 		public enum FontType {
 				NORMAL = 0,
-				SMALL
+				SMALL,
+				LATO
 		}
 	}
 }

@@ -47,6 +47,26 @@ namespace App.Ui
             public static string LoseWindow = "LoseWindow";
             public static string NewHeroLevelUpWindow = "NewHeroLevelUpWindow";
             public static string NewSummonerLevelUpWindow = "NewSummonerLevelUpWindow";
+            public static string CardInfoWindow = "CardInfoWindow";
+            public static string ChapterLockedWindow = "ChapterLockedWindow";
+            public static string ChestDropsWindow = "ChestDropsWindow";
+            public static string EventInfoWindow = "EventInfoWindow";
+            public static string FacebookInviteWindow = "FacebookInviteWindow";
+            public static string FacebookInvitedWindow = "FacebookInvitedWindow";
+            public static string FacebookLoginWindow = "FacebookLoginWindow";
+            public static string FinishLeagueRewardWindow = "FinishLeagueRewardWindow";
+            public static string GiftMessageWindow = "GiftMessageWindow";
+            public static string InboxMessageWindow = "InboxMessageWindow";
+            public static string LeaderboardWindow = "LeaderboardWindow";
+            public static string LeagueTransitionWindow = "LeagueTransitionWindow";
+            public static string LeagueWindow = "LeagueWindow";
+            public static string PlayerNameWindow = "PlayerNameWindow";
+            public static string PrebattleAnimFinished = "PrebattleAnimFinished";
+            public static string PromoRewardWindow = "PromoRewardWindow";
+            public static string ShopSpecialDealWindow = "ShopSpecialDealWindow";
+            public static string SyncPvpMatchmakerWindow = "SyncPvpMatchmakerWindow";
+            public static string TrophyExchangeWindow = "TrophyExchangeWindow";
+            public static string UserDetailsWindow = "UserDetailsWindow";
         }
 
         public static class Transition
@@ -75,6 +95,10 @@ namespace App.Ui
             public static string SeenQuests = "seenQuests";
             public static string SeenChangeName = "SeenChangeName";
             public static string UnitIntros = "unit_intros";
+            public static string IsLocaleSupported = "IsLocaleSupported";
+            public static string NewArenaChestIndex = "NewArenaChestIndex";
+            public static string SeenEventMsg = "SeenEventMsg";
+            public static string SeenInboxMsg = "SeenInboxMsg";
         }
 
         /// <summary>

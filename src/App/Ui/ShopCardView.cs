@@ -36,7 +36,7 @@ namespace App.Ui
 
 		public GameObject FreeCardHighlight { get; set; }
 
-		public void Init (ShopCardController.ShopItemData data, Lib.Ui.UiContext context)
+		public virtual void Init (ShopCardController.ShopItemData data, Lib.Ui.UiContext context)
 		{
 			lblName.text = data.Name;
 

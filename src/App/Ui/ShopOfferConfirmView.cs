@@ -31,7 +31,7 @@ namespace App.Ui
         [SerializeField]
         private RectTransform pnlCard;
         
-		public void Init (ShopOfferConfirmController.ShopOfferConfirmParams shopOfferData, UiContext context)
+		public virtual void Init (ShopOfferConfirmController.ShopOfferConfirmParams shopOfferData, UiContext context)
 		{
             lblTitle.text = shopOfferData.Name;
             lblDescription.text = shopOfferData.Description;

@@ -270,6 +270,16 @@ namespace Lib.Res
 			}
 		}
 
+		public void ReleaseAll( params GameObject[] except ) {
+			foreach (var prefab in new List<GameObject>( pools.Keys )) {
+				if (except != null && Array.IndexOf( except, prefab ) >= 0) {
+					continue;
+				}
+				pools[ prefab ].Release();
+				pools.Remove( prefab );
+			}
+		}
+
 		void OnDestroy( GameObject x ) {
 			pools.Remove( x );
 		}

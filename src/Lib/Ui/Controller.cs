@@ -28,5 +28,17 @@ namespace Lib.Ui
         {
             Context = context;
         }
+
+        public virtual void Reset()
+        {
+        }
+
+        public virtual void LanguageChanged(string localeId)
+        {
+        }
+
+        protected virtual void OnDestroy()
+        {
+        }
     }
 }

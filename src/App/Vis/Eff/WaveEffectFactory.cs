@@ -18,6 +18,13 @@ namespace App.Vis.Eff
 		{
 		}
 
+		public IEffect Create(EffectFactoryParam param, Context context)
+		{
+			string path = Extensions.Combine("Prefabs/Battle/Effects/", EffectPrefabName);
+			GameObject prefab = context.ResourceManager.LoadPrefab(path);
+			return prefab != null ? InitFromPrefab(prefab, param as Param, context) : null;
+		}
+
 		public void Create(EffectFactoryParam param, Context context, Action<IEffect> onEffectCreated)
 		{
 			var p = param as Param;
