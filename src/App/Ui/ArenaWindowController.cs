@@ -13,7 +13,7 @@ using System.Linq;
 namespace App.Ui
 {
   //===========================================================================
-  public class ArenaWindowController : WindowController
+  public class ArenaWindowController : WindowController, ILeagueScrollable
   {
     [SerializeField]
     private ArenaWindowView view;

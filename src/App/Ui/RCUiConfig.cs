@@ -99,6 +99,7 @@ namespace App.Ui
             public static string NewArenaChestIndex = "NewArenaChestIndex";
             public static string SeenEventMsg = "SeenEventMsg";
             public static string SeenInboxMsg = "SeenInboxMsg";
+            public static string NewUnits = "NewUnits";
         }
 
         /// <summary>

@@ -12,7 +12,8 @@ namespace App.Ui
 		public enum TimeMode
 		{
 			CLASSIC,
-			HH_MM_SS
+			HH_MM_SS,
+			DIGITAL_BATTLE
 		}
 
 		private static string lblDays = Root.Instance.Text.GetText("STR_DAY_D");
@@ -24,6 +25,52 @@ namespace App.Ui
 		{
 			var timeSpan = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0));
 			return (long)timeSpan.TotalSeconds;
+		}
+
+		public static long UnixTimeNowMilliseconds()
+		{
+			var timeSpan = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0));
+			return (long)timeSpan.TotalMilliseconds;
+		}
+
+		/// <summary>
+		/// Re-reads the unit labels in the language now in force.
+		/// </summary>
+		public static void LanguageChanged()
+		{
+			lblDays = Root.Instance.Text.GetText("STR_DAY_D");
+			lblHours = Root.Instance.Text.GetText("STR_HOUR_H");
+			lblMinutes = Root.Instance.Text.GetText("STR_MINUTE_M");
+			lblSeconds = Root.Instance.Text.GetText("STR_SECOND_S");
+		}
+
+		public static string HAbbr()
+		{
+			return lblHours;
+		}
+
+		public static string MAbbr()
+		{
+			return lblMinutes;
+		}
+
+		public static string SAbbr()
+		{
+			return lblSeconds;
+		}
+
+		/// <summary>
+		/// DIGITAL_BATTLE gives a clock, minutes and two-digit seconds (125.4 gives "2:05"); the
+		/// other modes are those of GetTimeLeft.
+		/// </summary>
+		public static string FormatTime(double seconds, TimeMode mode = TimeMode.CLASSIC)
+		{
+			if (mode == TimeMode.DIGITAL_BATTLE)
+			{
+				long total = (long)seconds;
+				return (total / 60).ToString() + ":" + (total % 60).ToString("00");
+			}
+			return GetTimeLeft((long)seconds, mode);
 		}
 
 		public static long GetElapsedTime(long lastStamp)

@@ -1,0 +1,8 @@
+namespace App.Ui
+{
+    public interface ICRArenaContent
+    {
+        bool IsSomeChestUnlocking();
+        void RefreshLockedChests();
+    }
+}
