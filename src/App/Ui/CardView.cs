@@ -10,7 +10,7 @@ namespace App.Ui
     /// <summary>
     /// Card visual: rarity skin, locked overlay, effects and a temporary top layer.
     /// </summary>
-    public class CardView : Component
+    public class CardView : Lib.Ui.Component
     {
         [System.Serializable]
         public class RarityVisualDef

@@ -21,7 +21,6 @@ namespace App.Ui
 
 		public Image ImgBg;
 
-		[SerializeField]
 		public override void Init (System.Object param)
 		{
 			RectTransform rectTranform = this.gameObject.GetComponent<RectTransform>();
