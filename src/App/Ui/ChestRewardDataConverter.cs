@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using App.Usr.Data;
+using App.Ui.Data;
 
 namespace App.Ui {
     public static class ChestRewardDataConverter {

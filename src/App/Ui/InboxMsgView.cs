@@ -8,8 +8,8 @@ namespace App.Ui
 {
   public class InboxMsgView : Window
   {
-    public Comp.CButton BtnOK;
-    public Comp.CButton BtnBack;
+    public Lib.Ui.Comp.CButton BtnOK;
+    public Lib.Ui.Comp.CButton BtnBack;
     public Image ImgBanner;
 
     [SerializeField] private TextMeshProUGUI lblMessage;

@@ -13,7 +13,7 @@ namespace App.Ui
     /// </summary>
     public class ProfileContentLoader
     {
-        public void Load(ProfileController profile, Res.IResourceManager res)
+        public void Load(ProfileController profile, Lib.Res.IResourceManager res)
         {
             var context = Root.Instance.UiManager.Context;
 
