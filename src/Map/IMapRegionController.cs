@@ -1,4 +1,5 @@
 using App.Db;
+using App.Usr;
 using System.Collections.Generic;
 using UnityEngine;
 

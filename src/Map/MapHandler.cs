@@ -83,7 +83,7 @@ namespace Map
 
             // If the arena league is too low, the locked window opens even during a swipe or while
             // map touches are blocked.
-            if (App.Ui.ArenaUtils.GetCurrentLeagueIndex("arena") >= requiredArenaLeague)
+            if (App.Ui.ArenaUtils.GetLeagueIndex("arena") >= requiredArenaLeague)
             {
                 if (!missionsEnabled)
                     return;

@@ -203,7 +203,7 @@ namespace App.Ui
             item.View.RevengeBtn.gameObject.SetActive(false);
             // The row is renamed to id plus creation value, while LoadFightLogs looks rows up by
             // id plus battle time.
-            item.name = rec.Id + rec.Created + "";
+            item.name = "" + rec.Id + rec.Created;
 
 			// The action button is offered only for an unhandled loss while the experiment is on.
 			// A retry of an own attack sets the text and cost but leaves the button hidden; only

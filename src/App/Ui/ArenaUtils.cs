@@ -20,6 +20,11 @@ namespace App.Ui
 			return null;
 		}
 
+		public static System.Collections.Generic.List<LeagueDefinition> GetLeaguesDefinition (string arenaId)
+		{
+			return Root.Instance.Session.Data.Leagues [arenaId];
+		}
+
 		public static int GetTrophies (string arenaId)
 		{
 			if (Root.Instance.Session.User.Trophies.ContainsKey (arenaId))

@@ -72,7 +72,7 @@ namespace App.Ui
     private void Load()
     {
       LoadLastPlayerPosition();
-      currentLeagueIndex = ArenaUtils.GetCurrentLeagueIndex(arena);
+      currentLeagueIndex = ArenaUtils.GetLeagueIndex(arena);
 
 
       var leaguesDef = ArenaUtils.GetLeaguesDefinition(arena);

@@ -5,6 +5,7 @@ using Lib.Res;
 using App.Net.Api;
 using App.Db;
 using App.Usr.Data;
+using App.Usr;
 namespace App.Ui
 {
    /// <summary>

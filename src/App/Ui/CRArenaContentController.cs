@@ -61,7 +61,7 @@ namespace App.Ui
 
 			// LoadData needs newChestIndex set above and resets it to -1 afterwards.
 			LoadData();
-			currentLeagueIndex = ArenaUtils.GetCurrentLeagueIndex( Globals.FIRST_ARENA );
+			currentLeagueIndex = ArenaUtils.GetLeagueIndex( Globals.FIRST_ARENA );
 			SetLeagueTitle();
 
 			view.SetArenaButtonAction( OnArenaClick );
@@ -216,11 +216,11 @@ namespace App.Ui
 
 		private void SetLeagueTitle()
 		{
-			int index = ArenaUtils.GetCurrentLeagueIndex( Globals.FIRST_ARENA );
+			int index = ArenaUtils.GetLeagueIndex( Globals.FIRST_ARENA );
 			List<LeagueDefinition> defs = ArenaUtils.GetLeaguesDefinition( Globals.FIRST_ARENA );
 			string leagueName = Root.Instance.Text.GetText( defs[index].LeagueName );
 			// Shown number is 1-based: league index 0 reads as "... 1".
-			string number = Root.Instance.Text.GetText( "STR_ARENA_UNIVERSAL_NAME" ) + " " + ( ArenaUtils.GetCurrentLeagueIndex( "arena" ) + 1 );
+			string number = Root.Instance.Text.GetText( "STR_ARENA_UNIVERSAL_NAME" ) + " " + ( ArenaUtils.GetLeagueIndex( "arena" ) + 1 );
 			this.view.SetLeagueTitle( leagueName, number );
 		}
 

@@ -158,20 +158,20 @@ namespace App.Ui
 			fillBar.transform.localScale = scale;
 		}
 
-		public void PlayForUpgradeAnims(bool set)
+		public void PlayForUpgradeAnims(bool animate = true)
 		{
 			foreach(var anim in ForUpgradeAnimators)
 			{
-				anim.enabled = set;
+				anim.enabled = animate;
 			}	
 			
 			if(CanPlayLvlUpFade)
 			{
-				lvlUpTxt.enabled = set;
+				lvlUpTxt.enabled = animate;
 				// -1 is the "off" marker that Update checks for.
-				lvlUpTxtTimer = set ? Time.time : -1f;
+				lvlUpTxtTimer = animate ? Time.time : -1f;
 
-				if(!set)
+				if(!animate)
 				{
 					SetTxtAplha(haveTxt, 1f);
 					SetTxtAplha(slashTxt, 1f);

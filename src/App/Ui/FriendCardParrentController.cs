@@ -40,12 +40,12 @@ namespace App.Ui
             public CardType Type;
         }
         
-        public void Init(CardType type, UserInfo friend, bool isUserFriend, bool requestSent, 
-                         System.Action<FriendCardParrentController> request, 
-                         System.Action<FriendCardParrentController> refuse,
-                         System.Action<FriendCardParrentController> visit, 
-                         System.Action<FriendCardParrentController> fight,
-                         System.Action<FriendCardParrentController> chat)
+        public void Init(CardType type, UserInfo friend, bool isUserFriend = false, bool requestSent = false, 
+                         System.Action<FriendCardParrentController> request = null, 
+                         System.Action<FriendCardParrentController> refuse = null,
+                         System.Action<FriendCardParrentController> visit = null, 
+                         System.Action<FriendCardParrentController> fight = null,
+                         System.Action<FriendCardParrentController> chat = null)
         {
             // dynamicContent must be a FriendCardDynamicCntr or SetRequestSent will fail on a null
             // reference.

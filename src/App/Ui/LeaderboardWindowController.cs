@@ -92,7 +92,7 @@ namespace App.Ui
 
         private void Load()
         {
-            currentLeagueIndex = ArenaUtils.GetCurrentLeagueIndex(arena);
+            currentLeagueIndex = ArenaUtils.GetLeagueIndex(arena);
 
             List<LeagueDefinition> leaguesDefinition = ArenaUtils.GetLeaguesDefinition(arena);
             leagues = new List<LeagueController>(leaguesDefinition.Count);
@@ -139,7 +139,7 @@ namespace App.Ui
             // rank 0.
             int playerItemIndex = currentPlayerLeague.GetLeaderboardItemIndex(UserId());
             playerStatusController.Init(
-                ArenaUtils.GetCurrentLeagueIndex(arena),
+                ArenaUtils.GetLeagueIndex(arena),
                 playerItemIndex + 1,
                 ArenaUtils.GetTrophies(arena));
             var player = currentPlayerLeague.FindLeaderboardItem(UserId());

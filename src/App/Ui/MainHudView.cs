@@ -99,7 +99,7 @@ namespace App.Ui
             this.xpXpBarWidth = this.imgXpBarFill.rect.width;
 
 			// With the infinite_stamina experiment active, the stamina panel is hidden entirely.
-			if (global::Root.Instance.Experimentation.Passes("infinite_stamina"))
+			if (global::App.Root.Instance.Experimentation.Passes("infinite_stamina"))
 			{
 				pnlStamina.SetActive(false);
 			}
@@ -215,7 +215,7 @@ namespace App.Ui
 
         #region coroutine
 
-        public void SetSortingOrder(int order)
+        public void SetSortingOrder(int order = -1)
         {
             StartCoroutine(this.SetSortingOrderCoroutine(order));
         }

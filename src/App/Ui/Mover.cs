@@ -14,7 +14,7 @@ namespace App.Ui
 
         private Coroutine coroutine;
 
-        public void Move(Vector3 toWPos, float time, Action onFinish)
+        public void Move(Vector3 toWPos, float time, Action onFinish = null)
         {
             // Only one move runs at a time; a new move cancels the previous one, so its onFinish
             // is never called.

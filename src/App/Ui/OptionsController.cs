@@ -88,8 +88,8 @@ namespace App.Ui
             this.txtResolver = (Context.Factory as UiFactory).Resolvers[typeof(Lib.Ui.TextExt)];
             this.tooltipResolver = (Context.Factory as UiFactory).Resolvers[typeof(Lib.Ui.TooltipController)];
 
-			string lang = global::Root.Instance.DataSaver.HasKey(RCUiConfig.DataKey.Locale) ?
-				global::Root.Instance.DataSaver.GetString(RCUiConfig.DataKey.Locale) : 
+			string lang = global::App.Root.Instance.DataSaver.HasKey(RCUiConfig.DataKey.Locale) ?
+				global::App.Root.Instance.DataSaver.GetString(RCUiConfig.DataKey.Locale) : 
 				Application.systemLanguage.ToString();
 			// Both indexes start equal, so a save happens only after the language actually
 			// changes. FindIndex gives -1 when the stored or system language is not available.
@@ -98,13 +98,13 @@ namespace App.Ui
 			this.optView.Initialze(lang);
 
             // Setup switch buttons.
-            this.sfxCntr.Init(SwitchController.SwitchType.ST_SFX, global::Root.Instance.DataSaver.GetBool(OptionsDefs.Options.SfxEnabled));
+            this.sfxCntr.Init(SwitchController.SwitchType.ST_SFX, global::App.Root.Instance.DataSaver.GetBool(OptionsDefs.Options.SfxEnabled));
             this.sfxCntr.View.BtnSwitch.onClick.AddListener(delegate
             {
                 OnSwitchClick(this.sfxCntr);
             });
 
-            this.musicCntr.Init(SwitchController.SwitchType.ST_MUSIC, global::Root.Instance.DataSaver.GetBool(OptionsDefs.Options.MusicEnabled));
+            this.musicCntr.Init(SwitchController.SwitchType.ST_MUSIC, global::App.Root.Instance.DataSaver.GetBool(OptionsDefs.Options.MusicEnabled));
             this.musicCntr.View.BtnSwitch.onClick.AddListener(delegate
             {
                 OnSwitchClick(this.musicCntr);
@@ -120,7 +120,7 @@ namespace App.Ui
                     {
 						// Runs the reset hook, then the OnReset listeners, then the restart.
 						// Restarting last ensures both run before the scene goes away.
-						global::ResetCallback.Do();
+						global::App.ResetCallback.Do();
 
                         if (this.OnReset != null)
                         {
@@ -129,7 +129,7 @@ namespace App.Ui
 
                         Root.Instance.Restart();
                     }),
-                    Text = global::Root.Instance.Text.GetText("STR_RESET"),
+                    Text = global::App.Root.Instance.Text.GetText("STR_RESET"),
                     ActionAfterCloseAnim = true
                 });
             });
@@ -177,7 +177,7 @@ namespace App.Ui
 				Context.WindowManager.OpenWindow("AccountRecoveryWindow");
 			});
 
-			this.optView.BtnHelp.onClick.AddListener(global::Root.Instance.SupportController.OpenSupportOption);
+			this.optView.BtnHelp.onClick.AddListener(global::App.Root.Instance.SupportController.OpenSupportOption);
 
 			this.optView.BtnPrevLang.onClick.AddListener(delegate
 			{
@@ -196,7 +196,7 @@ namespace App.Ui
 				this.optView.BtnNextLang.gameObject.SetActive(false);
 			}
 
-            if (global::Root.Instance.Experimentation.Passes("cheat_enabled"))
+            if (global::App.Root.Instance.Experimentation.Passes("cheat_enabled"))
             {
                 this.optView.BtnUnlock.gameObject.SetActive(true);
 				this.optView.BtnCash.gameObject.SetActive(true);
@@ -210,14 +210,14 @@ namespace App.Ui
 				rt.sizeDelta = rtSize;
             }
 
-			if (global::Root.Instance.Experimentation.Passes("translator_tools"))
+			if (global::App.Root.Instance.Experimentation.Passes("translator_tools"))
 			{
 				this.optView.BtnReloadLangFromServer.gameObject.SetActive(true);
 				this.optView.BtnReloadLangFromServer.onClick.AddListener(
 					delegate
 					{
 						// Started on Root, so the download continues even if this screen closes.
-						global::Root.Instance.StartCoroutine(this.ReloadTextsFilesFromServer());
+						global::App.Root.Instance.StartCoroutine(this.ReloadTextsFilesFromServer());
 					}
 				);
 			}
@@ -255,7 +255,7 @@ namespace App.Ui
 			// original language leaves the stored key as it was.
 			if (this.tmpLangIndex != this.currentLangIndex)
 			{
-				global::Root.Instance.DataSaver.Save(RCUiConfig.DataKey.Locale, Context.TextManager.GetAvailableLocalizations()[this.tmpLangIndex].ToString());
+				global::App.Root.Instance.DataSaver.Save(RCUiConfig.DataKey.Locale, Context.TextManager.GetAvailableLocalizations()[this.tmpLangIndex].ToString());
 			}
 		}
 
@@ -265,11 +265,11 @@ namespace App.Ui
 
             if (switchCntr.Type == SwitchController.SwitchType.ST_SFX)
             {
-                global::Root.Instance.GameOptions.SetSfx(switchCntr.On);
+                global::App.Root.Instance.GameOptions.SetSfx(switchCntr.On);
             }
             else if (switchCntr.Type == SwitchController.SwitchType.ST_MUSIC)
             {
-                global::Root.Instance.GameOptions.SetMusic(switchCntr.On);
+                global::App.Root.Instance.GameOptions.SetMusic(switchCntr.On);
             }
 
             // The sound is picked from the new state, so it follows the state after the switch.
@@ -303,17 +303,17 @@ namespace App.Ui
 
 		private IEnumerator ReloadTextsFilesFromServer()
 		{
-			string lang = global::Root.Instance.DataSaver.HasKey(RCUiConfig.DataKey.Locale) ?
-				global::Root.Instance.DataSaver.GetString(RCUiConfig.DataKey.Locale) : 
+			string lang = global::App.Root.Instance.DataSaver.HasKey(RCUiConfig.DataKey.Locale) ?
+				global::App.Root.Instance.DataSaver.GetString(RCUiConfig.DataKey.Locale) : 
 				Application.systemLanguage.ToString();
 
 			var www = new WWW(App.Net.ServerConnection.ServerURL + "/localization?lang=" + lang);
 			yield return www;
 
 			// The downloaded text is written to the cache first, so UpdateMe can read it back in.
-			global::Root.Instance.Text.SaveLocalizationToCache(lang, www.text);
+			global::App.Root.Instance.Text.SaveLocalizationToCache(lang, www.text);
 			
-			yield return global::Root.Instance.Text.UpdateMe();
+			yield return global::App.Root.Instance.Text.UpdateMe();
 
 			this.RefreshTexts();
 		}

@@ -43,11 +43,11 @@ namespace App.Ui {
                 // The window is closed and the battle quit before the map scene is requested.
                 Context.WindowManager.CloseWindow(Name, true);
                 pParams.Battle.Quit();
-                Lib.Ui.LoadSceneParam param = new Lib.Ui.LoadSceneParam();
-                param.UsedTransition = new Lib.Ui.LoadSceneParam.Transition(RCUiConfig.Transition.LoadingWithSplash);
-                param.OnFinished = null;
-                param.MainFrameSection = "Battle";
-                Root.Instance.UiManager.LoadScene(RCUiConfig.Scene.Map, param);
+                Lib.Ui.LoadSceneParam sceneParam = new Lib.Ui.LoadSceneParam();
+                sceneParam.UsedTransition = new Lib.Ui.LoadSceneParam.Transition(RCUiConfig.Transition.LoadingWithSplash);
+                sceneParam.OnFinished = null;
+                sceneParam.MainFrameSection = "Battle";
+                Root.Instance.UiManager.LoadScene(RCUiConfig.Scene.Map, sceneParam);
             });
 
             // Home stays disabled until the second tutorial flow is finished, so players cannot

@@ -48,6 +48,7 @@ namespace App.Ui
             public static string NewHeroLevelUpWindow = "NewHeroLevelUpWindow";
             public static string NewSummonerLevelUpWindow = "NewSummonerLevelUpWindow";
             public static string CardInfoWindow = "CardInfoWindow";
+            public static string ChestRewardWindow = "ChestRewardWindow";
             public static string ChapterLockedWindow = "ChapterLockedWindow";
             public static string ChestDropsWindow = "ChestDropsWindow";
             public static string EventInfoWindow = "EventInfoWindow";

@@ -163,6 +163,10 @@ namespace App.Ui
 			public int SC;
 			public int SCDiscount;
 			public string ChestID;
+			public string Bonus;
+			public string UnlockAt;
+			public long SCDiscountTimestamp;
+			public long HCDiscountTimestamp;
 
 			public enum ItemType
 			{

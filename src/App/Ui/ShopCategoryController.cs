@@ -198,7 +198,7 @@ namespace App.Ui
                     if (this.Context.User.CanPay(cost))
                     {
                         QuestionController.QuestionParams questionParams = new QuestionController.QuestionParams();
-                        questionParams.ID = Ui.QuestionDefs.QuestionID.Q_SHOP_BUY_COINS;
+                        questionParams.ID = QuestionDefs.QuestionID.Q_SHOP_BUY_COINS;
                         questionParams.LblQuestion = this.Context.TextManager.GetText("STR_QUESTION_SHOP_BUY", "itemName", shopCard.Data.Name);
                         questionParams.Sparam1 = shopCard.StoreItem.Amount.ToString();
                         

@@ -262,6 +262,32 @@ namespace App.Ui
             return prefabName;
         }
 
+        /// <summary>
+        /// Groups thousands with spaces: 1234567 gives "1 234 567".
+        /// </summary>
+        public static string GetNumberWithSpacing(int number)
+        {
+            return number.ToString("#,0", new System.Globalization.NumberFormatInfo { NumberGroupSeparator = " " });
+        }
+
+        /// <summary>
+        /// Rich text that shows the text struck through.
+        /// </summary>
+        public static string StrikeThrough(string text)
+        {
+            return "<s>" + text + "</s>";
+        }
+
+        public static string GetUnitDescription(string descriptionKey)
+        {
+            return Root.Instance.Text.GetText(descriptionKey);
+        }
+
+        public static string GetPerkName(string nameKey)
+        {
+            return Root.Instance.Text.GetText(nameKey);
+        }
+
         public static string GetMissionName(Mission mission)
         {
             return Root.Instance.Text.GetText("STR_MISSION") + " " + mission.Order;

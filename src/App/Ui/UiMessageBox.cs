@@ -8,7 +8,7 @@ namespace App.Ui
 {
     public static class UiMessageBox
     {
-        public static void OpenMessage(string title, string message, Action onConfirm, bool closeImmediately = true, MessageController.FontType fontType = MessageController.FontType.LATO)
+        public static void OpenMessage(string title, string message, Action onConfirm = null, bool closeImmediately = true, MessageController.FontType fontType = MessageController.FontType.LATO)
         {
             MessageController.MessageParams mCntr = new MessageController.MessageParams();
             mCntr.Title = title;
@@ -19,6 +19,22 @@ namespace App.Ui
 
             // The message window is opened by name, so the name must match the registered window.
             Root.Instance.UiManager.WindowManager.OpenWindow("MessageWindow", mCntr, true, true, false);
+        }
+
+        /// <summary>
+        /// Opens the chest reward window on a reward; the chest shown is chestVisual.
+        /// </summary>
+        public static void OpenNewChestWindow(Reward reward, string chestVisual, ChestRewardController.ChestParams chestParams)
+        {
+            var chestData = new Data.ChestData { ChestVisual = chestVisual, Drops = reward.Units, SC = reward.Soft, HC = reward.Hard, Trophies = reward.Trophies, UserXp = reward.Experience };
+            Root.Instance.PersistentData.PushData(RCUiConfig.DataKey.ChestData, chestData, true);
+            Root.Instance.UiManager.WindowManager.OpenWindow(RCUiConfig.Window.ChestRewardWindow, chestParams);
+        }
+
+        public static void OpenYesNoMessage(string message, Action onYes)
+        {
+            var param = new QuestionController.QuestionParams { LblQuestion = message, OnConfirm = onYes };
+            Root.Instance.UiManager.WindowManager.OpenWindow("QuestionWindow", param);
         }
 
         public static void OpenNotEnoughResources(Cost cost, Action onConfirm = null, Action onCancel = null)

@@ -48,7 +48,7 @@ namespace App.Ui
         #endregion
         #region Controller
 
-        public void Init(float actualXp, float xpGained, int actualLevel, CardInfo stats)
+        public void Init(float actualXp, float xpGained, int actualLevel, CardInfo stats = null)
         {
             IsPlaying = false;
             xpCounter = 0;

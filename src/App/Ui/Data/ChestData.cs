@@ -8,6 +8,11 @@ namespace App.Ui.Data
     public class ChestData
     {
         public string ChestId;
+        public string ChestVisual;
+        /// <summary>
+        /// The chest slot the chest went to; -1 when every slot was full.
+        /// </summary>
+        public int SlotId;
 
         public Dictionary<string, int> Drops = new Dictionary<string, int>();
 
