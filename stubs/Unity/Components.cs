@@ -285,6 +285,7 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState { name = newName, clip = clip }; }
 		public void RemoveClip(string clipName) { states.Remove(clipName); }
 		public int GetClipCount() { return states.Count; }
+		public AnimationClip GetClip(string name) { var s = this[name]; return s != null ? s.clip : null; }
 		public bool Play() { return Play(clip != null ? clip.name : states.Keys.FirstOrDefault()); }
 		public bool Play(string animation) { if (animation == null) return false; playing = animation; playStart = Time.time; return true; }
 		public bool Play(PlayMode mode) { return Play(); }

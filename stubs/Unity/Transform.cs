@@ -157,6 +157,16 @@ namespace UnityEngine
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
 	}
 
+	public static class RectTransformUtility
+	{
+		// With no camera the screen point is taken as a world point (an overlay canvas).
+		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+		{
+			var world = cam == null ? new Vector3(screenPoint.x, screenPoint.y, 0) : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0));
+			return rect.rect.Contains(rect.InverseTransformPoint(world));
+		}
+	}
+
 	public sealed class RectTransform : Transform
 	{
 		public enum Edge { Left, Right, Top, Bottom }

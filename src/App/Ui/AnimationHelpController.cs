@@ -10,6 +10,7 @@ namespace App.Ui
   {
     public Action OnAnimEnd;
     public Action<int> OnEventWithIndex;
+    public Action<string> OnEventWithString;
 
     public void OnAnimationEnd()
     {
@@ -24,6 +25,14 @@ namespace App.Ui
       if (OnEventWithIndex != null)
       {
         OnEventWithIndex(index);
+      }
+    }
+
+    public void OnAnimationEventWithString(string value)
+    {
+      if (OnEventWithString != null)
+      {
+        OnEventWithString(value);
       }
     }
   }
