@@ -14,6 +14,11 @@ namespace App.Ui {
         {
             public ConsumePromoCodeResponse PromoCodeResp;
             public List<string> OwnedUnits;
+            // An inbox gift gives its Reward instead of PromoCodeResp, a text the current view has
+            // no label for, and a callback run on OK.
+            public Db.Reward Reward;
+            public string MessageText;
+            public System.Action OnConfirm;
         }
 
         [SerializeField]
@@ -32,25 +37,28 @@ namespace App.Ui {
         public override void Init(object param)
         {
             PromoRewardData rewardData = param as PromoRewardData;
+            int hc = rewardData.PromoCodeResp != null ? rewardData.PromoCodeResp.HC : rewardData.Reward.Hard;
+            int sc = rewardData.PromoCodeResp != null ? rewardData.PromoCodeResp.SC : rewardData.Reward.Soft;
+            Dictionary<string, int> units = rewardData.PromoCodeResp != null ? rewardData.PromoCodeResp.Units : rewardData.Reward.Units;
             // Currency rows are added only for positive amounts.
-            if (rewardData.PromoCodeResp.HC > 0) {
+            if (hc > 0) {
                 GameObject hardResource = Instantiate(resourceItemRes);
                 ItemChestCardController hardController = hardResource.GetComponent<ItemChestCardController>();
                 hardController.InjectUiContext(Context);
-                hardController.Init("HC", ChestCardController.CardType.HC, rewardData.PromoCodeResp.HC);
+                hardController.Init("HC", ChestCardController.CardType.HC, hc);
                 promoRewardView.AddItem(hardResource);
             }
 
-            if (rewardData.PromoCodeResp.SC > 0)
+            if (sc > 0)
             {
                 GameObject softResource = Instantiate(resourceItemRes);
                 ItemChestCardController SoftController = softResource.GetComponent<ItemChestCardController>();
                 SoftController.InjectUiContext(Context);
-                SoftController.Init("SC", ChestCardController.CardType.SC, rewardData.PromoCodeResp.SC);
+                SoftController.Init("SC", ChestCardController.CardType.SC, sc);
                 promoRewardView.AddItem(softResource);
             }
 
-            foreach (var unitData in rewardData.PromoCodeResp.Units)
+            foreach (var unitData in units)
             {
                 // Units absent from the unit definitions are logged and skipped instead of shown.
                 if (Context.User.Data.Units.ContainsKey(unitData.Key))
@@ -75,7 +83,11 @@ namespace App.Ui {
                 }
             }
             
-            promoRewardView.BtnOK.onClick.AddListener(() => { Context.WindowManager.CloseWindow(base.name, false); });
+            promoRewardView.BtnOK.onClick.AddListener(() => {
+                Context.WindowManager.CloseWindow(base.name, false);
+                if (rewardData.OnConfirm != null)
+                    rewardData.OnConfirm();
+            });
         }
     }
 }
