@@ -11,6 +11,7 @@ using App.Usr.Data;
 using App.Db;
 using App.Battle.Components;
 using System.Linq;
+using Lib.Vis;
 
 namespace App.Ui
 {

@@ -7,6 +7,7 @@ namespace App.Ui {
 	
 	using Lib.Ui;
 	using Lib.Ui.Comp;
+	using Lib.Vis;
 	using App.Db;
 	using App.Battle;
 	using App.Battle.Components;
