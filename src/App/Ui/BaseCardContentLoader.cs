@@ -26,7 +26,7 @@ namespace App.Ui
 
       public static ArenaCardController CreateArenaCard(GameObject prefab)
       {
-         return Root.Instance.Res.Instantiate(prefab, forceInstantiate: true).GetComponent<ArenaCardController>();
+         return Root.Instance.Res.Instantiate(prefab, false).GetComponent<ArenaCardController>();
       }
 
       /// <summary>
@@ -312,7 +312,7 @@ namespace App.Ui
          CardController cardController = null;
          if (cardController == null)
          {
-            cardController = Root.Instance.Res.Instantiate(cardPrefab, forceInstantiate: true).GetComponent<CardController>();
+            cardController = Root.Instance.Res.Instantiate(cardPrefab, false).GetComponent<CardController>();
          }
 
          cardController.Init();
