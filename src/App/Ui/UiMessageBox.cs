@@ -33,8 +33,8 @@ namespace App.Ui
 
         public static void OpenYesNoMessage(string message, Action onYes)
         {
-            var param = new QuestionController.QuestionParams { LblQuestion = message, OnConfirm = onYes };
-            Root.Instance.UiManager.WindowManager.OpenWindow("QuestionWindow", param);
+            var param = new ConfirmationController.Param { Text = message, OkAction = onYes };
+            Root.Instance.UiManager.WindowManager.OpenWindow("ConfirmationWindow", param);
         }
 
         public static void OpenNotEnoughResources(Cost cost, Action onConfirm = null, Action onCancel = null)
