@@ -1,3 +1,5 @@
+using App.Db;
+using App.Usr;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,5 +21,8 @@ namespace Map
         /// Lookup of one mission by its id.
         /// </summary>
         BaseMission GetMission(string missionId);
+
+        void Init(IMapFactory factory, IMapHandler handler, IData dbData, MapProgress mapProgress, List<string> pvpMissionIds, List<string> pveMissionIds);
+        void SetLeagueTier(int league, int tier, int tiersTotal);
     }
 }

@@ -13,7 +13,7 @@ using System.Linq;
 namespace App.Ui
 {
   //===========================================================================
-  public class ArenaWindowController : WindowController
+  public class ArenaWindowController : WindowController, ILeagueScrollable
   {
     [SerializeField]
     private ArenaWindowView view;
@@ -72,7 +72,7 @@ namespace App.Ui
     private void Load()
     {
       LoadLastPlayerPosition();
-      currentLeagueIndex = ArenaUtils.GetCurrentLeagueIndex(arena);
+      currentLeagueIndex = ArenaUtils.GetLeagueIndex(arena);
 
 
       var leaguesDef = ArenaUtils.GetLeaguesDefinition(arena);

@@ -5,6 +5,7 @@ using Lib.Res;
 using App.Net.Api;
 using App.Db;
 using App.Usr.Data;
+using App.Usr;
 namespace App.Ui
 {
    /// <summary>
@@ -25,7 +26,7 @@ namespace App.Ui
 
       public static ArenaCardController CreateArenaCard(GameObject prefab)
       {
-         return Root.Instance.Res.Instantiate(prefab, forceInstantiate: true).GetComponent<ArenaCardController>();
+         return Root.Instance.Res.Instantiate(prefab, false).GetComponent<ArenaCardController>();
       }
 
       /// <summary>
@@ -311,7 +312,7 @@ namespace App.Ui
          CardController cardController = null;
          if (cardController == null)
          {
-            cardController = Root.Instance.Res.Instantiate(cardPrefab, forceInstantiate: true).GetComponent<CardController>();
+            cardController = Root.Instance.Res.Instantiate(cardPrefab, false).GetComponent<CardController>();
          }
 
          cardController.Init();
