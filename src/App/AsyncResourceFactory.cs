@@ -109,7 +109,7 @@ namespace App {
                 }
 
                 // The star count picks the battle visual variant on the prototype.
-                var go = Res.Instantiate<GameObject>( prototype.GetBattleVisual( stars ), true );
+                var go = Res.Instantiate( prototype.GetBattleVisual( stars ), true );
                 go.name = unitInfo.Definition.PrototypeId;
                 var visual = go.GetComponent<Visual>();
                 visual.Prototype = prototype;
@@ -129,7 +129,7 @@ namespace App {
                     prototype = prefab.GetComponent<Prototype>();
                 }
 
-                var go = Res.Instantiate<GameObject>( prototype.GetBattleVisual( stars ), true );
+                var go = Res.Instantiate( prototype.GetBattleVisual( stars ), true );
                 go.name = unitDef.PrototypeId;
                 var visual = go.GetComponent<Visual>();
                 visual.Prototype = prototype;

@@ -517,7 +517,7 @@ namespace App
 			// once per app run.
 			if (!Facebook.Unity.FB.IsInitialized)
 			{
-				var appId = App.Version_Platform.Test() ? "FACEBOOK_TEST_APP_ID" : "FACEBOOK_APP_ID";
+				var appId = Version_Platform.Test() ? "FACEBOOK_TEST_APP_ID" : "FACEBOOK_APP_ID";
 				Facebook.Unity.FB.Init(appId, true, true, true, false, true, null, "en_US", null, () => {
 					Facebook.Unity.FB.ActivateApp();
 				});

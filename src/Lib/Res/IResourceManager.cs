@@ -35,7 +35,7 @@ namespace Lib.Res
         /// </summary>
         /// <exception cref="ResourceException">When prefab is null!</exception>
         /// <param name="prefab">Prefab GameObject</param>
-        GameObject Instantiate(GameObject prefab, bool useObjectPool = true);
+        GameObject Instantiate(GameObject prefab, bool useObjectPool = true, Transform parent = null);
 
         /// <summary>
         /// Loads GameObject from resources (asynchronously)

@@ -94,7 +94,7 @@ namespace Lib.Res
 		/// Pooling is used only when a micro pool already exists for this prefab. If the pool is
 		/// exhausted, this falls back to a plain, unpooled instance.
 		/// </summary>
-		public GameObject Instantiate( GameObject prefab, bool useObjectPool = true ) {
+		public GameObject Instantiate( GameObject prefab, bool useObjectPool = true, Transform parent = null ) {
 			GameObject gobj = null;
 			if (useObjectPool == true) {
 				var microPool = objectPool.GetMicroPool( prefab );
@@ -105,6 +105,9 @@ namespace Lib.Res
 
 			if (gobj == null) {
 				gobj = GameObject.Instantiate( prefab );
+			}
+			if (parent != null) {
+				gobj.transform.SetParent( parent, false );
 			}
 
 			return gobj;
