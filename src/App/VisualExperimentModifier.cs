@@ -13,7 +13,7 @@ namespace App
         /// </summary>
         public static void ModifySummonerVisual(Visual visual)
         {
-            if (Root.Instance.Experimentation.Passes("xmas") && visual.Side == Side.Player)
+            if (Root.Instance.Experimentation.Passes("xmas") && visual.Side == Battle.Components.CombatSide.Player)
             {
                 EnableGameObjectsWithSuffix(visual.gameObject, XmasExperimentSuffix);
             }

@@ -15,13 +15,13 @@ namespace App.Net {
 
 		    // Experiments are asked for before user_info, and their reply does not block this
 		    // step.
-		    Session.Queue.AcceptRequest(new Api.GetExperimentsRequest
+		    Session.Queue.AcceptRequest<Api.GetExperimentsResponse>(new Api.GetExperimentsRequest
 		    {
                 Experiments = Experimentation.Experiments
             }, response => Root.Instance.Experimentation.Data = response.experiments, true);
 
 			// Only the user_info reply finishes the step.
-			Session.Queue.AcceptRequest (new Api.UserInfoRequest(), OnResponse, false);
+			Session.Queue.AcceptRequest<Api.EmptyResponse> (new Api.UserInfoRequest(), OnResponse, false);
 		}
 
         public void OnResponse(Api.EmptyResponse response) {

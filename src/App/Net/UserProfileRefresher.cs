@@ -15,13 +15,13 @@ namespace App.Net
         public override void Start()
         {
             // Same experiment fetch as on first boot, so later refreshes pick up changes.
-            Session.Queue.AcceptRequest(new Api.GetExperimentsRequest
+            Session.Queue.AcceptRequest<Api.GetExperimentsResponse>(new Api.GetExperimentsRequest
 		    {
                 Experiments = Experimentation.Experiments
             }, response => Root.Instance.Experimentation.Data = response.experiments, true);
 
             // The step ends only when the refresh reply arrives.
-            Session.Queue.AcceptRequest(new Api.RefreshRequest(), OnResponse, false);
+            Session.Queue.AcceptRequest<Api.EmptyResponse>(new Api.RefreshRequest(), OnResponse, false);
         }
 
         public void OnResponse(Api.EmptyResponse response)

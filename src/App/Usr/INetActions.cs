@@ -19,13 +19,13 @@ namespace App.Usr
 		void UpdateTeam(List<List<string>> teams, Action<EmptyResponse> response);
 		void UpdateUserAvatar(string name, Dictionary<string, int> spriteIndexes, Action<UpdateUserAvatarResponse> response);
 		void ApplyCheat(bool content, bool inbox, Action<EmptyResponse> response);
-		void Purchase(string platform, string purchaseData, string validationData, string priceInMicropennies, string currencyCode, Action<EmptyResponse> response);
+		void Purchase(string platform, string purchaseData, string validationData, string priceInMicropennies, string currencyCode, Action<PurchaseResponse> response);
 		void BuyCoins(int amount, Action<EmptyResponse> response);
 		void BuyShopChest(string chestId, int amount, string shopId, Action<BuyShopChestResponse> response);
 		void FacebookLogin(string accountId, string accessToken, Action<FacebookLoginResponse> response);
 		void FacebookLogin(string accountId, string accessToken, bool overwrite, Action<FacebookLoginResponse> response);
 		void RegisterForNotifications(string platform, string deviceToken, Action<EmptyResponse> response);
-		void DeleteInboxMessages(List<int> inboxMessageIds, Action<EmptyResponse> response);
+		void DeleteInboxMessages(List<int> inboxMessageIds, Action<DeleteInboxMessagesResponse> response);
 		void ApplyVial(string vialId, Action<EmptyResponse> response);
 		void ConsumePromoCode(string code, Action<ConsumePromoCodeResponse> response);
 		void ClaimFreeGems(string packageType, string platform, Action<EmptyResponse> response);

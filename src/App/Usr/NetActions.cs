@@ -147,7 +147,7 @@ namespace App.Usr
 			queue.AcceptRequest<EmptyResponse>(new AbandonProfileRequest(), response, wait);
 		}
 
-		public void Purchase(string platform, string purchaseData, string validationData, string priceInMicropennies, string currencyCode, Action<EmptyResponse> response)
+		public void Purchase(string platform, string purchaseData, string validationData, string priceInMicropennies, string currencyCode, Action<PurchaseResponse> response)
 		{
 			var request = new PurchaseRequest
 			{
@@ -158,7 +158,7 @@ namespace App.Usr
 				CurrencyCode = currencyCode
 			};
 
-			queue.AcceptRequest<EmptyResponse>(request, response, wait);
+			queue.AcceptRequest<PurchaseResponse>(request, response, wait);
 		}
 
 		public void BuyCoins(int amount, Action<EmptyResponse> response)
@@ -230,7 +230,7 @@ namespace App.Usr
 			queue.AcceptRequest(request, response, wait);
 		}
 
-		public void DeleteInboxMessages(List<int> inboxMessageIds, Action<EmptyResponse> response)
+		public void DeleteInboxMessages(List<int> inboxMessageIds, Action<DeleteInboxMessagesResponse> response)
 		{
 			var request = new DeleteInboxMessagesRequest { deleteIds = inboxMessageIds };
 			queue.AcceptRequest(request, response, wait);

@@ -9,5 +9,9 @@ namespace App.Net.Api {
 
         public DeleteInboxMessagesRequest() : base("inbox") {
         }
+
+        public override ActionResponse ParseResponse(Newtonsoft.Json.Linq.JObject data) {
+            return new DeleteInboxMessagesResponse { Reward = RewardParser.ParseReward(data["reward"]) };
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace App.Net.Api {
 
         public PurchaseRequest() : base("purchase") {
         }
+
+        public override ActionResponse ParseResponse(Newtonsoft.Json.Linq.JObject data) {
+            return new PurchaseResponse { Reward = RewardParser.ParseReward(data["reward"]) };
+        }
     }
 }

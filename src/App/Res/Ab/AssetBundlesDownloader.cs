@@ -243,7 +243,7 @@ namespace App.Res.Ab
 				downloadCoroutine  = StartInitialAssetBundlesDownloadingCoroutine(
 					(List<string> updatedFiles) =>
 					{
-						App.Vis.LevelLoadingVisual.Init(needClose : true, isLogo : false, needBgLoad : true, fromLogo : false);
+						App.Vis.LevelLoadingVisual.Init(true, false, true, false);
 
 						downloadInProgress = false;
 						downloaded = true;

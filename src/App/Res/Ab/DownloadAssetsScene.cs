@@ -34,7 +34,7 @@ namespace App.Res.Ab
 			Root.Instance.Res.ABundles.UnloadAllBundles(true);
 			Resources.UnloadUnusedAssets();
 
-			App.Vis.LevelLoadingVisual.Show(isUsingDefaultLogo : true, isLogo : true, needBgLoad : false, fromLogo : false);
+			App.Vis.LevelLoadingVisual.Show(true, true, false, false);
 			App.Vis.LevelLoadingVisual.SetLoadingBarType(true);
 			App.Vis.LevelLoadingVisual.SetProgress(0, 0);
 
