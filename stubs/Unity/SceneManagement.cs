@@ -90,8 +90,9 @@ namespace UnityEngine.SceneManagement
 				sceneUnloaded?.Invoke(old);
 			}
 			active = new Scene { sceneName = sceneName, index = BuildScenes.IndexOf(sceneName) };
-			foreach (var obj in JArray.Parse(File.ReadAllText(file)).OfType<JObject>())
-				Prefabs.Build(obj, false, "GameObject");
+			// As the engine does: every object of the scene exists before the first Awake runs.
+			var built = JArray.Parse(File.ReadAllText(file)).OfType<JObject>().Select(obj => Prefabs.Build(obj, false, "GameObject", false)).ToList();
+			foreach (var go in built) Engine.WakeTree(go);
 			sceneLoaded?.Invoke(active, mode);
 			foreach (var b in Object.FindObjectsOfType<MonoBehaviour>()) Engine.Message(b, "OnLevelWasLoaded", active.index);
 			if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, active);

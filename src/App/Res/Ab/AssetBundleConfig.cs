@@ -3,8 +3,9 @@ namespace App.Res.Ab
 	public static class AssetBundleConfig
 	{
 		/// <summary>
-		/// Root address for bundle downloads, kept without a trailing slash.
+		/// Root address for bundle downloads, kept without a trailing slash; a start or a test may
+		/// point it elsewhere.
 		/// </summary>
-		public static readonly string Url = "https://storage.example/game-storage-live/AssetBundles";
+		public static string Url = "https://storage.example/game-storage-live/AssetBundles";
 	}
 }

@@ -1,0 +1,148 @@
+// Stand-in for the Unity player, the host program: points the game's settings at this machine, loads its first scene, runs frames, prints what the screen shows and takes taps on standard input.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+	public static class Host
+	{
+		/// <summary>The scenes in build order: the first is the one the game starts with.</summary>
+		public static readonly List<string> Scenes = new List<string> { "Intro", "Map", "Game", "Restart" };
+
+		/// <summary>The repository's root: the folder holding Game.slnx, upwards from the working folder or the program.</summary>
+		public static string FindRoot()
+		{
+			foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+				for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
+					if (File.Exists(Path.Combine(d.FullName, "Game.slnx"))) return d.FullName;
+			throw new DirectoryNotFoundException("no Game.slnx above " + Directory.GetCurrentDirectory());
+		}
+
+		/// <summary>
+		/// Points everything the game would reach outside at this machine and the repository's folders:
+		/// the server at serverUrl, the connection check at 127.0.0.1, asset bundles at the folder
+		/// Bundles/ of the player's data (there are none, so every bundle is missing), the player's
+		/// files (PlayerPrefs, caches) at dataFolder.
+		/// </summary>
+		public static void Configure(string root, string serverUrl, string dataFolder)
+		{
+			Resources.Root = Path.Combine(root, "Resources");
+			SceneManager.ScenesFolder = Path.Combine(root, "stubs", "Player", "Scenes");
+			SceneManager.BuildScenes = Scenes;
+			UnityEngine.Application.Root = dataFolder;
+			PlayerPrefs.Reload();
+			App.Net.ServerConnection.DefaultServerURL = serverUrl;
+			App.Net.NetworkCheck.PingAddress = "127.0.0.1";
+			App.Res.Ab.AssetBundleConfig.Url = new Uri(Path.Combine(dataFolder, "Bundles")).AbsoluteUri;
+		}
+
+		/// <summary>Loads the first scene, as the player does when the game starts.</summary>
+		public static void Start(string scene)
+		{
+			SceneManager.Load(scene, LoadSceneMode.Single);
+		}
+
+		/// <summary>The object at a path such as "Root/UiManager/Button" (inactive ones included); null if none.</summary>
+		public static GameObject Find(string path)
+		{
+			var parts = path.Trim('/').Split(new[] { '/' }, 2);
+			foreach (var go in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
+			{
+				if (go.name != parts[0]) continue;
+				if (parts.Length == 1) return go;
+				var t = go.transform.Find(parts[1]);
+				if (t != null) return t.gameObject;
+			}
+			return null;
+		}
+
+		/// <summary>A user's tap on the object at the path: false if there is no active object there.</summary>
+		public static bool Tap(string path)
+		{
+			var go = Find(path);
+			if (go == null || !go.activeInHierarchy) return false;
+			ExecuteEvents.Tap(go);
+			return true;
+		}
+
+		static string PathOf(Transform t)
+		{
+			var names = new List<string>();
+			for (; t != null; t = t.parent) names.Insert(0, t.name);
+			return string.Join("/", names);
+		}
+
+		/// <summary>The open scene and windows: what the screen is at.</summary>
+		public static string Where()
+		{
+			var windows = UnityEngine.Object.FindObjectsOfType<Lib.Ui.WindowController>().Select(w => w.name).Distinct();
+			return "scene " + SceneManager.GetActiveScene().name + " | windows: " + string.Join(", ", windows);
+		}
+
+		/// <summary>What the screen shows: the scene and windows, the active texts, and the buttons a user can tap.</summary>
+		public static string Describe()
+		{
+			var sb = new StringBuilder();
+			sb.AppendLine("== " + Where());
+			var texts = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.enabled).Select(t => new { t.transform, t.text })
+				.Concat(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => t.enabled).Select(t => new { t.transform, t.text }));
+			foreach (var t in texts.Where(t => !string.IsNullOrWhiteSpace(t.text)))
+				sb.AppendLine("  text  " + PathOf(t.transform) + ": " + t.text.Replace("\n", " / "));
+			var buttons = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.IsActive() && b.interactable).Select(b => b.transform)
+				.Concat(UnityEngine.Object.FindObjectsOfType<Lib.Ui.MainFrameButton>().Where(b => b.isActiveAndEnabled).Select(b => b.transform))
+				.Distinct();
+			foreach (var b in buttons)
+				sb.AppendLine("  button " + PathOf(b));
+			return sb.ToString();
+		}
+
+		/// <summary>Runs frames until the screen (scene and windows) has stayed the same for quietFrames, at most maxFrames; prints each change.</summary>
+		public static void Settle(TextWriter output, int quietFrames, int maxFrames)
+		{
+			var last = Where();
+			int quiet = 0;
+			for (int i = 0; i < maxFrames && quiet < quietFrames; i++)
+			{
+				Engine.RunFrame();
+				var now = Where();
+				if (now == last) { quiet++; continue; }
+				output.WriteLine("-- " + now);
+				last = now;
+				quiet = 0;
+			}
+		}
+
+		public static int Main(string[] args)
+		{
+			var root = FindRoot();
+			var data = Path.Combine(Directory.GetCurrentDirectory(), "player-data");
+			Directory.CreateDirectory(data);
+			var log = new StreamWriter(Path.Combine(data, "log.txt")) { AutoFlush = true };
+			UnityEngine.Debug.Output = log;
+			using (var server = new GameServer.Server(0, Path.Combine(root, "stubs", "GameServer", "NewPlayer.json"), Path.Combine(root, "Resources", "Data", "gamedb.txt")))
+			{
+				Configure(root, server.Url, data);
+				Console.WriteLine("Player: game server stand-in at " + server.Url + "; log in " + Path.Combine(data, "log.txt"));
+				Console.WriteLine("Type the path of a button to tap it, 'wait' to let time pass, 'quit' to end.");
+				Start(args.Length > 0 ? args[0] : Scenes[0]);
+				while (true)
+				{
+					Settle(Console.Out, 90, 3000);
+					Console.Write(Describe());
+					Console.Write("> ");
+					var line = Console.ReadLine();
+					if (line == null || line.Trim() == "quit" || UnityEngine.Application.Quitting) return 0;
+					line = line.Trim();
+					if (line == "" || line == "wait") continue;
+					if (!Tap(line)) Console.WriteLine("nothing to tap at " + line);
+				}
+			}
+		}
+	}
+}
