@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 using Lib.Ui.Evt;
 using App.Usr.Data;
@@ -17,7 +18,7 @@ namespace App.Tut
 
 		public override bool IsFulfilled()
 		{
-			int trophies = ArenaUtils.GetTrophies(Db.Globals.FIRST_ARENA);
+			int trophies = ArenaUtils.GetTrophies(App.Map.Arena.FIRST_ARENA);
 
 			// True only while the player has no trophies in the first arena.
 			return trophies <= 0;
@@ -97,7 +98,8 @@ namespace App.Tut
 
 			// Special case - if we have FreeChest mission, we must check if chest is not purchased yet.
 			int chestPurchasesNum = 99;
-			var FreeChestOffer = Root.Instance.Session.User.Offers.CardOffers.Find(Usr.Data.Offers.IsFree);
+			// The free offer is the first one, as the shop shows it.
+			var FreeChestOffer = Root.Instance.Session.User.Offers.CardOffers.FirstOrDefault();
 			if (FreeChestOffer != null)
 			{
 				int index = Root.Instance.Session.User.Offers.CardOffers.FindIndex(x => x.PrototypeId.Equals(FreeChestOffer.PrototypeId));

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Lib.Ui;
 using Lib.Ui.Comp;
+using Lib.Vis;
 
 namespace App.Tut
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Lib.Ui;
 using Lib.Ui.Comp;
+using Lib.Vis;
 using UnityEngine.UI;
 
 

@@ -1,5 +1,6 @@
 using App.Ui;
 using Lib.Ui;
+using Evt = Lib.Ui.Evt;
 using System.Collections.Generic;
 using App.Vis;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using Lib.Ui;
+using Evt = Lib.Ui.Evt;
 using System.Collections.Generic;
 using System;
 using App.Vis;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Lib.Ui;
+using Lib.Vis;
 
 
 namespace App.Tut

@@ -181,7 +181,7 @@ namespace App.Ui {
         /// </summary>
         public void OnLastClick(bool goToNextMission = true) {
             
-            var flow = Root.Instance.UiManager.Tutorial.FlowV3;
+            var flow = Root.Instance.UiManager.Tutorial.FlowV2;
             
             if (chestParams.BattleResult != null) {
                 if (IsCalledFromMapBattle()) {

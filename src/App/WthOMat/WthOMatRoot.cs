@@ -38,13 +38,13 @@ namespace App.WthOMat
             DontDestroyOnLoad(controller1GameObject);
             controller1GameObject.AddComponent<WthOMatKeyboardController>();
             Player1Controller = controller1GameObject.GetComponent<WthOMatKeyboardController>();
-            Player1Controller.Init(0);
+            ((WthOMatKeyboardController)Player1Controller).Init(0);
 
             var controller2GameObject = new GameObject("Player2Controller");
             DontDestroyOnLoad(controller2GameObject);
             controller2GameObject.AddComponent<WthOMatKeyboardController>();
             Player2Controller = controller2GameObject.GetComponent<WthOMatKeyboardController>();
-            Player2Controller.Init(1);
+            ((WthOMatKeyboardController)Player2Controller).Init(1);
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace App.WthOMat
 
             DataSaver = new PlayerPrefDataSaver();
 
-            var persistentData = PersistentData.CreateInstance();
+            var persistentData = Lib.PersistentData.CreateInstance();
             persistentData.transform.SetParent(transform);
             PersistentData = persistentData;
 

@@ -1,6 +1,7 @@
 namespace App.WthOMat
 {
     using Lib.Ui;
+    using App.Ui;
     using System.Collections.Generic;
 
     /// <summary>
