@@ -188,6 +188,29 @@ public static class IOUtils
 		Directory.CreateDirectory(folder);
 	}
 
+	public static bool ExistsFolder(string folder)
+	{
+		return Directory.Exists(folder);
+	}
+
+	/// <summary>
+	/// Writes the texture as PNG, replacing any file of that name.
+	/// </summary>
+	public static void SaveTextureData(UnityEngine.Texture2D texture, string filename)
+	{
+		File.WriteAllBytes(filename, texture.EncodeToPNG());
+	}
+
+	/// <summary>
+	/// Reads a PNG or JPG file written by SaveTextureData; the size comes from the image.
+	/// </summary>
+	public static UnityEngine.Texture2D GetTextureData(string filename)
+	{
+		UnityEngine.Texture2D texture = new UnityEngine.Texture2D(2, 2);
+		texture.LoadImage(File.ReadAllBytes(filename));
+		return texture;
+	}
+
 	/// <summary>
 	/// A missing file returns default(T) with errorMessage left null. Any exception also returns
 	/// default(T), but sets errorMessage.

@@ -83,7 +83,7 @@ namespace App.Usr
             // Player level minus 4 plus 0..8, so within -4..+4, clamped to 1..60; for example,
             // level 10 gives 6 to 14.
             int level = Math.Min(60, Math.Max(1, userProfile.Level - 4 + rng.Next(9)));
-            List<CardInfo> team = user.GetTeam(Battle.Components.CombatSide.Player);
+            List<CardInfo> team = user.GetTeam((int) Battle.Components.CombatSide.Player);
             Mission mission = data.Missions[missionId];
             List<string> wipeFactions = new List<string>() {"Villagers", "Horde"};
             UserInfo ui = new UserInfo()

@@ -688,7 +688,7 @@ namespace Lib.Res.Ab
                     }
                     yield break;
                 }
-                internalRequest = new WWWInternal(www);
+                internalRequest = new WWWInternal(www, name, onProgress);
                 internalRequest.Name = name;
                 internalRequest.ProgressAction = onProgress;
                 activeWWWRequests.Add(internalRequest);
@@ -751,7 +751,7 @@ namespace Lib.Res.Ab
 
             // Add throws when a second caller sharing the request gets here after the first one
             // has stored the bundle.
-            assetBundleRefs.Add(name, new AssetBundleRef(name, www.assetBundle));
+            assetBundleRefs.Add(name, new AssetBundleRef(name, assetBundleManifest.GetAssetBundleHash(result.BundleName), www.assetBundle));
 
             // Stored after onFinished so later error handling can find the callback of this
             // request.

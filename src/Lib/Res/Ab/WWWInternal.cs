@@ -12,6 +12,7 @@ namespace Lib.Res.Ab
 		public float LastProgressTime;
 		public int LastBytesDownloaded;
 		public bool Disposed;
+		public Action<AssetBundle> AssetBundleOnFinish;
 		
 		public WWWInternal(WWW www, string name, Action<string, float> onProgress)
 		{
