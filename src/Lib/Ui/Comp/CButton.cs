@@ -178,6 +178,14 @@ namespace Lib.Ui.Comp
 			}
 		}
 
+		/// <summary>
+		/// Puts the material on every child Image; null gives them back their default material.
+		/// </summary>
+		public void SetGrayscale(Material material)
+		{
+			Array.ForEach(gameObject.GetComponentsInChildren<Image>(true), x => x.material = material);
+		}
+
 		public void SetName(string newName)
 		{
 			name = newName;
