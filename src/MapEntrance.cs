@@ -12,7 +12,7 @@ public class MapEntrance : MonoBehaviour
 
 	public IEnumerator Play(Transform tr, Map.WorldMap map, int direction)
 	{
-		App.Root.Instance.UiManager.ShowNetActionLoading(true, "MapEntrance");
+		App.Root.Instance.UiManager.ShowNetActionLoading(true);
 		Vector3 originalPosition = tr.position;
 		// Starts distance units opposite to direction and slides back to the original x; e.g.
 		// distance 5, direction 1 starts at x - 5.
@@ -25,7 +25,7 @@ public class MapEntrance : MonoBehaviour
 		}, Ease, null));
 		tr.position = originalPosition;
 		map.MapEntering = false;
-		App.Root.Instance.UiManager.HideNetActionLoading("MapEntrance");
+		App.Root.Instance.UiManager.HideNetActionLoading();
 	}
 	
 	/// <summary>

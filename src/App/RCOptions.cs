@@ -94,6 +94,7 @@ namespace App
             public static string MusicEnabled = "MusicEnabled";
             public static string PushNotifEnabled = "PushNotifEnabled";
             public static string BlurEnabled = "BlurEnabled";
+            public static string UseFacebookPhoto = "UseFacebookPhoto";
         }
 
         public static class Windows

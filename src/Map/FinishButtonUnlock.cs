@@ -15,7 +15,7 @@ namespace Map
         /// </summary>
         public IEnumerator Play(MapFinishButton finishButton, Action onFinish)
         {
-			App.Root.Instance.UiManager.ShowNetActionLoading (true, "FinishButtonUnlock.Play");
+			App.Root.Instance.UiManager.ShowNetActionLoading (true);
 
 			bool unlockAnimationAlreadyPlayed = WorldMapUtils.WasUnlockFinishButtonAnimationPlayed ();
 			if (unlockAnimationAlreadyPlayed) {
@@ -26,7 +26,7 @@ namespace Map
 				yield return StartCoroutine (finishButton.PlayUnlockAnim());
 			}
 
-			App.Root.Instance.UiManager.HideNetActionLoading ("FinishButtonUnlock.Play");
+			App.Root.Instance.UiManager.HideNetActionLoading ();
 
             if (onFinish != null)
             {

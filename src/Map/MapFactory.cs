@@ -41,7 +41,7 @@ namespace Map
             // Instaniate the game object
             BaseMission mapEntity = App.Root.Instance.Res.Instantiate(missionPogPrefab).GetComponent<BaseMission>();
 
-			BaseMission.MissionType type = main ? BaseMission.MissionType.Main : BaseMission.MissionType.Special; 
+			BaseMission.MissionType type = main ? BaseMission.MissionType.Main : BaseMission.MissionType.Side; 
 
             mapEntity.Id = id;
 			mapEntity.Init (type);

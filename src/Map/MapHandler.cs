@@ -95,7 +95,7 @@ namespace Map
 
                 // The snapshot is saved before the request, and the overlay stays until the
                 // response arrives.
-                App.Root.Instance.UiManager.ShowNetActionLoading(false, "OnFinishButton");
+                App.Root.Instance.UiManager.ShowNetActionLoading(false);
                 App.Ui.Data.UserSnapshot.Save();
 
                 user.Actions.FinishMapLeague(resp =>
@@ -107,7 +107,7 @@ namespace Map
                     }
 
                     OnFinishLeagueResponse(resp);
-                    App.Root.Instance.UiManager.HideNetActionLoading("OnFinishButton");
+                    App.Root.Instance.UiManager.HideNetActionLoading();
                 });
             }
             else
@@ -228,15 +228,15 @@ namespace Map
 
         private void StartPvpMission(string missionId)
         {
-            App.Root.Instance.UiManager.ShowNetActionLoading(false, "StartPvpMission");
+            App.Root.Instance.UiManager.ShowNetActionLoading(false);
             // PvP passes its mission in the window parameters, so any stored SelectedMission is
             // removed first.
             App.Root.Instance.PersistentData.PopData(App.Ui.RCUiConfig.DataKey.SelectedMission);
 
-            App.Root.Instance.Session.User.Actions.GetPvpCandidate("Map", false, missionId, true, false, resp =>
+            App.Root.Instance.Session.User.Actions.GetPvpCandidate("Map", false, resp =>
             {
                 OpenVersusWindowForPVPMission(missionId, resp.Candidate);
-                App.Root.Instance.UiManager.HideNetActionLoading("StartPvpMission");
+                App.Root.Instance.UiManager.HideNetActionLoading();
             });
         }
 

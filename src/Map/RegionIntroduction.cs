@@ -70,7 +70,7 @@ namespace Map
         private IEnumerator PlayRegionIntroduction(IMapRegionController controller, bool isLastTier)
         {
             // The loading overlay is shown first and hidden last, covering the whole intro.
-            App.Root.Instance.UiManager.ShowNetActionLoading(true, "PlayRegionIntroduction");
+            App.Root.Instance.UiManager.ShowNetActionLoading(true);
             yield return null;
 
             List<BaseMission> missions = controller.GetMissions();
@@ -104,7 +104,7 @@ namespace Map
             mapFinishButton.Locked = false;
 
             yield return null;
-            App.Root.Instance.UiManager.HideNetActionLoading("PlayRegionIntroduction");
+            App.Root.Instance.UiManager.HideNetActionLoading();
         }
 
         public bool WasRegionIntroducted(int league, int region)

@@ -176,7 +176,7 @@ namespace Map
 			currentLeague = league;
 			currentTier = tier;
 
-			MapProgress mapProgress = App.Root.Instance.Session.User.GetMapProgress(currentLeague, currentTier); 
+			MapProgress mapProgress = new MapProgress(currentLeague, currentTier, App.Root.Instance.Session.User.GetMapProgress()); 
 			WorldMapConfig.Region regionConfig =  config.GetRegion(league, tier);
 
 			// The callback reads currentLeague and currentTier when it runs, not when it was
@@ -353,16 +353,14 @@ namespace Map
 
 		public IEnumerator SelectNewMissionAnim(string missionId, System.Action finished)
 		{
-			// The loading overlay is keyed by name. HideNetActionLoading must be called with the
-			// same string.
-			App.Root.Instance.UiManager.ShowNetActionLoading(true, "SelectNewMissionAnim", false);
+			App.Root.Instance.UiManager.ShowNetActionLoading(true);
 			SelectNewMission selectNewMissionAnim = gameObject.AddComponent<SelectNewMission>();
 			BaseMission missionToSelect = RegionController.GetMissions().Find(x => x.Id == missionId);
 			yield return StartCoroutine(selectNewMissionAnim.Play(missionToSelect,RegionController.GetMissions()));
 
 			Destroy(selectNewMissionAnim);
 			WorldMapUtils.SaveLastSelectedMission(missionId);
-			App.Root.Instance.UiManager.HideNetActionLoading("SelectNewMissionAnim");
+			App.Root.Instance.UiManager.HideNetActionLoading();
 
 			if (finished != null)
 				finished();
@@ -397,7 +395,7 @@ namespace Map
 
 	 	public IEnumerator UnlockNewMissionAnim(string fromMission, string toMission,System.Action finished)
 		{
-			App.Root.Instance.UiManager.ShowNetActionLoading(true, "UnlockNewMissionAnim", false);
+			App.Root.Instance.UiManager.ShowNetActionLoading(true);
 			List<BaseMission> regionMissions = RegionController.GetMissions();
 
 			BaseMission lastSelectedMission = regionMissions.Find(x => x.Id == fromMission);
@@ -414,7 +412,7 @@ namespace Map
 			// After saving, there is a 0.5 s pause before the loading overlay is hidden and
 			// finished runs.
 			yield return new WaitForSeconds(0.5f); 
-			App.Root.Instance.UiManager.HideNetActionLoading("UnlockNewMissionAnim");
+			App.Root.Instance.UiManager.HideNetActionLoading();
 
 			if (finished != null)
 				finished();

@@ -74,7 +74,7 @@ namespace Map {
 
             string lastMissionId = rewardsDef.LastMission;
 
-            return App.Root.Instance.Session.User.Progress.CompletedMissions.Contains(lastMissionId);
+            return App.Root.Instance.Session.User.Progress.CompletedMissions.ContainsKey(lastMissionId);
         }
 
         /// <summary>
@@ -235,7 +235,7 @@ namespace Map {
         /// none is unlocked.
         /// </summary>
         public static string GetLastUnlockedMainPathMissionId() {
-            var missionsDict = App.Root.Instance.Session.User.GetMapProgress().Missions;
+            var missionsDict = App.Root.Instance.Session.User.GetMapProgress();
             var pairs = missionsDict.Where(x => x.Value.State == MissionState.Unlocked).ToList();
             pairs.RemoveAll(x => !IsMainMission(x.Value.Type));
             return pairs.Count > 0 ? pairs[0].Key : null;
@@ -250,7 +250,7 @@ namespace Map {
             var missionDef = App.Root.Instance.Session.Data.Missions[missionId];
             if (IsMainMission(missionDef.MissionType)) {
                 var mapProgress = App.Root.Instance.Session.User.GetMapProgress();
-                bool unlocked = mapProgress.Missions.Any(x => x.Key == missionId && x.Value.State == MissionState.Unlocked);
+                bool unlocked = mapProgress.Any(x => x.Key == missionId && x.Value.State == MissionState.Unlocked);
                 if (unlocked) {
                     int tierMissionOrder = GetMainMissionInTierOrder(missionId);
                     int tierMainMissionCount = GetMainMissionInTierCount(missionDef.League, missionDef.Tier);
@@ -281,7 +281,7 @@ namespace Map {
             }
             if (lastSelected == null) {
                 var mapProgress = App.Root.Instance.Session.User.GetMapProgress();
-                var missionsDict = mapProgress.Missions;
+                var missionsDict = mapProgress;
                 var pairs = missionsDict.Where(x => x.Value.State == MissionState.Unlocked && x.Value.Path == MissionPath.Main)
                     .ToList();
                 lastSelected = pairs.Count > 0 ? pairs[0].Key : Globals.FirstMissionId;
@@ -347,7 +347,7 @@ namespace Map {
             var rewardsDef = App.Root.Instance.Session.Data.MapLeagueRewards[league - 1];
 
             string lastMissionId = rewardsDef.LastMission;
-            bool lastMissionFinished = App.Root.Instance.Session.User.Progress.CompletedMissions.Contains(lastMissionId);
+            bool lastMissionFinished = App.Root.Instance.Session.User.Progress.CompletedMissions.ContainsKey(lastMissionId);
             int mapLeftFinishStat = App.Root.Instance.Session.User.Progress.LeaguesFinished;
             bool leagueInProgress = league > mapLeftFinishStat;
 

@@ -54,10 +54,10 @@ namespace Map {
         }
 
         public IEnumerator ClearSky(System.Action onFinish) {
-            App.Root.Instance.UiManager.ShowNetActionLoading(true, "ClearSky", false);
+            App.Root.Instance.UiManager.ShowNetActionLoading(true);
             // A non-null coroutine handle pauses UpdateSky until the clear finishes. The loading
             // overlay is hidden by the sky's own callback.
-            clearSkyCoroutine = StartCoroutine(mapSky.ClearSky(() => App.Root.Instance.UiManager.HideNetActionLoading("ClearSky"), 0.05f));
+            clearSkyCoroutine = StartCoroutine(mapSky.ClearSky(() => App.Root.Instance.UiManager.HideNetActionLoading(), 0.05f));
             yield return clearSkyCoroutine;
             // Cleared before onFinish so the sky follows the map again right away.
             clearSkyCoroutine = null;

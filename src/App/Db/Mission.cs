@@ -58,6 +58,18 @@ namespace App.Db {
 			get;
 			set;
 		}
+		public int League {
+			get;
+			set;
+		}
+		public int Tier {
+			get;
+			set;
+		}
+		public string MapIcon {
+			get;
+			set;
+		}
 		public Mission() {
 			this.Cost = new Cost ();
 		}

@@ -125,9 +125,7 @@ namespace App.Vis
 		private IEnumerator AsyncLoadLeagueLeaderboard()
 		{
 			bool finished = false;
-			// This key must match the one used to hide the indicator in OnGetLeaderboards, or the
-			// loading indicator stays on screen.
-			Root.Instance.UiManager.ShowNetActionLoading(false, String.Format("LeagueController_{0}", leagueDef.LeagueName), false);
+			Root.Instance.UiManager.ShowNetActionLoading(false);
 			Root.Instance.Session.User.Actions.GetLeagueLeaderboard(leagueDef.Arena, leagueIndex, (resp) =>
 			{
 				OnGetLeaderboards(resp);
@@ -145,7 +143,7 @@ namespace App.Vis
 		private IEnumerator AsyncLoadPlayerCohortLeaderboard()
 		{
 			bool finished = false;
-			Root.Instance.UiManager.ShowNetActionLoading(false, String.Format("LeagueController_{0}", leagueDef.LeagueName), false);
+			Root.Instance.UiManager.ShowNetActionLoading(false);
 			Root.Instance.Session.User.Actions.GetLeaderboard(LeaderboardTypes.Cohort, leagueDef.Arena, (resp) =>
 			{
 				OnGetLeaderboards(resp);
@@ -173,7 +171,7 @@ namespace App.Vis
 			{
 				view.AddItem(lbItems[i].gameObject);
 			}
-			Root.Instance.UiManager.HideNetActionLoading(String.Format("LeagueController_{0}", leagueDef.LeagueName));
+			Root.Instance.UiManager.HideNetActionLoading();
 		}
 
 		private void ClearLeaderboardItems()
@@ -193,7 +191,7 @@ namespace App.Vis
 				var record = response.Records[i];
 				var lbItem = CreateLeaderboardItem();
 				lbItem.Init(record);
-				lbItem.SetIndex(i);
+				lbItem.SetIndex(i, true);
 				// Marks the row that belongs to the signed-in user.
 				if (record.Id.Equals(Root.Instance.Session.User.Id))
 				{

@@ -86,11 +86,11 @@ namespace App.Vis
 
             // Each animation runs from its first value at time 0 to its last value at
             // bumpDuration.
-            mouseDownBumpAnim = SimpleFloatAnimation.Create(new float[] { 0, 1, bumpDuration, bumpScale });
-            mouseUpBumpAnim = SimpleFloatAnimation.Create(new float[] { 0, bumpScale, bumpDuration, 1 });
+            mouseDownBumpAnim = SimpleFloatAnimation.Create(new float[] { 0, 1, bumpDuration, bumpScale }, false, null);
+            mouseUpBumpAnim = SimpleFloatAnimation.Create(new float[] { 0, bumpScale, bumpDuration, 1 }, false, null);
 
-            mouseDownGlowAnim = SimpleFloatAnimation.Create(new float[] { 0, 0.6f, bumpDuration, 1 });
-            mouseUpGlowAnim = SimpleFloatAnimation.Create(new float[] { 0, 1, bumpDuration, 0.6f });
+            mouseDownGlowAnim = SimpleFloatAnimation.Create(new float[] { 0, 0.6f, bumpDuration, 1 }, false, null);
+            mouseUpGlowAnim = SimpleFloatAnimation.Create(new float[] { 0, 1, bumpDuration, 0.6f }, false, null);
         }
 
         void OnMouseDown()

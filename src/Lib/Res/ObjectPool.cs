@@ -57,6 +57,7 @@ namespace Lib.Res
 			void Shrink();
 			void Release();
 			void PoolInstances( int count );
+			void PoolInstances( List<GameObject> objects );
 		}
 
 		//-------------------------------------------------------------------------------------------------------------
@@ -161,6 +162,18 @@ namespace Lib.Res
 				}
 			}
 
+			/// <summary>
+			/// Takes existing instances into the pool as free objects.
+			/// </summary>
+			public void PoolInstances( List<GameObject> objects ) {
+				foreach (GameObject obj in objects) {
+					PoolObject ins = new PoolObject( obj );
+					ins.Poolable.ContainerTransform = containerTransform;
+					ins.Free = true;
+					instances.Add( ins );
+				}
+			}
+
 			public GameObject GetObject() {
 				PoolObject ins = instances.Find( x => x.Free == true );
 				if (ins == null) {
@@ -257,6 +270,19 @@ namespace Lib.Res
 			}
 		}
 	
+		/// <summary>
+		/// Hands existing instances of the prefab to its pool, creating an unlimited pool with no
+		/// initial count if there is none yet.
+		/// </summary>
+		public bool CreatePool( GameObject prefab, List<GameObject> objects ) {
+			bool created = pools.ContainsKey( prefab ) == false;
+			if (created) {
+				pools.Add( prefab, new MicroPool( resManager, prefab, 0, -1, this.poolTransform ) );
+			}
+			pools[ prefab ].PoolInstances( objects );
+			return created;
+		}
+
 		public IMicroPool GetMicroPool( GameObject prefab ) {
 
 			IMicroPool microPool = null;

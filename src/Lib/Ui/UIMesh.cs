@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using Core;
+using Dbg;
 
 using vp = UnityEngine.Vector2;
 using Object = System.Object;

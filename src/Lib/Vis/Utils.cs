@@ -174,7 +174,7 @@ namespace Lib.Vis
         /// <summary>
         /// Fades go in from transparent to opaque over about eight frames.
         /// </summary>
-        public static IEnumerator FadeId(GameObject go)
+        public static IEnumerator FadeId(this GameObject go)
         {
             float alpha = 0.0f;
             while (alpha < 1.0f)

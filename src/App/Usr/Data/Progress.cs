@@ -17,6 +17,9 @@ namespace App.Usr.Data
     public int MinionsKilled { get; set; }
     public int PveBattlesWon { get; set; }
     public int PvpBattlesWon { get; set; }
+    public int MapLeague { get; set; }
+    public int MapRegion { get; set; }
+    public int LeaguesFinished { get; set; }
 
     public void UpdateMissionRecord(string missionId, MissionRecord result)
     {

@@ -2,6 +2,7 @@ using Core;
 using UnityEngine;
 using UnityEngine.UI;
 using Lib.Ui.Evt;
+using Lib.Vis;
 
 namespace Lib.Ui.Comp
 {
