@@ -35,6 +35,8 @@ namespace Lib.Ui
 
         WindowController GetWindow(string windowName);
 
+        bool ExistsFullScreenWindow(out WindowController fullScreenWindow);
+
         /// <summary>
         /// Call this if you loaded a new scene and don't care about windows closing animations.
         /// This ensures that network reconnection window will be on top of everything.

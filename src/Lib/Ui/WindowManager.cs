@@ -98,6 +98,15 @@ namespace Lib.Ui
             return windows.FindLast(x => x.Name == windowName);
         }
 
+        /// <summary>
+        /// The topmost open window whose Window component is full-screen.
+        /// </summary>
+        public bool ExistsFullScreenWindow(out WindowController fullScreenWindow)
+        {
+            fullScreenWindow = windows.FindLast(x => x.GetComponent<Window>().FullScreen);
+            return fullScreenWindow != null;
+        }
+
         public void CloseAllWindows()
         {
             while (windows.Count > 0)
