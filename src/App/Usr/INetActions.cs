@@ -34,6 +34,7 @@ namespace App.Usr
 		void StartPvpMission(string arena, int messageIndex, Action<StartPvpMissionResponse> response);
 		void FinishPvpMission(string arena, string enemyKey, long pvpMissionId, bool win, MissionRecordData record, Action<FinishPvpMissionResponse> response);
 		void GetLeaderboard(LeaderboardTypes leaderboard, string arena, Action<GetLeaderboardResponse> response);
+		void FinishMapLeague(Action<FinishMapLeagueResponse> response);
 		void ClaimQuestReward(string questId, Action<ClaimQuestRewardResponse> response);
 		void FindFacebookFriends(Action<FindFacebookFriendsResponse> response);
 		void LevelUpUnit(string unitId, Action<EmptyResponse> response);

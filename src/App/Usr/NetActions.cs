@@ -285,6 +285,12 @@ namespace App.Usr
 			queue.AcceptRequest(request, response, wait);
 		}
 
+		public void FinishMapLeague(Action<FinishMapLeagueResponse> response)
+		{
+			var request = new FinishMapLeagueRequest();
+			queue.AcceptRequest(request, response, wait);
+		}
+
 		public void GetPvpCandidate(string arena, bool refresh, Action<GetPvpCandidateResponse> response)
 		{
 			var request = new GetPvpCandidateRequest()
