@@ -59,4 +59,10 @@ public static class Layers
 			x.sortingOrder += offset;
 		});
 	}
+
+	public static void SetCanvasLayersOrder (GameObject go, int order)
+	{
+		Canvas[] canvases = go.GetComponentsInChildren<Canvas> (true);
+		Array.ForEach (canvases, x => x.sortingOrder += order);
+	}
 }

@@ -28,5 +28,9 @@ namespace App.Db {
         public string ArenaName;
 
         public string LeagueName;
+
+        public string LeagueVictoryCard;
+
+        public string LeagueVictoryCardAmount;
     }
 }

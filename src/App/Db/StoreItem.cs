@@ -5,6 +5,7 @@ namespace App.Db {
     public class StoreItem {
         public string Name;
         public int Amount;
+        public int Bonus;
         public bool Flag;
         public int HC;
         public int HCDiscount;

@@ -300,7 +300,7 @@ namespace App.Ui
         });
 
       LeagueDefinition leagueDef = ArenaUtils.GetLeaguesDefinition(arena)[currentLeagueIndex];
-      Root.Instance.AsyncFactory.Ui.GetPvpLeagueIcon(leagueDef.League, staticPlayerItem.SetLeagueImage);
+      Root.Instance.AsyncFactory.Ui.GetPvpLeagueIcon(leagueDef.League, staticPlayerItem.SetLeagueImage, null);
     }
 
     //===========================================================================
@@ -359,13 +359,10 @@ namespace App.Ui
     //===========================================================================
     public void OnFight()
     {
-      // The loading indicator is hidden in OnGetPvpCandidate under the same key.
-      Root.Instance.UiManager.ShowNetActionLoading(false, "ArenaWindowController");
+      // The loading indicator is hidden in OnGetPvpCandidate.
+      Root.Instance.UiManager.ShowNetActionLoading(false);
       Root.Instance.Session.User.Actions.GetPvpCandidate(
         arena,
-        false,
-        string.Empty,
-        false,
         false,
         OnGetPvpCandidate);
     }
@@ -377,7 +374,7 @@ namespace App.Ui
         RCUiConfig.Window.VersusWindow,
         new VersusWindowController.Params() { Opponent = resp.Candidate, Arena = arena });
 
-      Root.Instance.UiManager.HideNetActionLoading("ArenaWindowController");
+      Root.Instance.UiManager.HideNetActionLoading();
     }
 
     //===========================================================================

@@ -160,10 +160,10 @@ namespace App.Ui
       }
 
       /// <summary>
-      /// Fills a card for a unit the player does not own. There is no card data, so the portrait
-      /// uses star level 1 and the card stays locked.
+      /// Fills a card from a unit definition alone. There is no card data, so the portrait uses star
+      /// level 1; the card is shown locked unless locked is false.
       /// </summary>
-      public static void FillCard(UnitDefinition unitDef, CardController card)
+      public static void FillCard(UnitDefinition unitDef, CardController card, bool locked = true)
       {
          card.gameObject.name = unitDef.Id;
          ITextManager text = Root.Instance.Text;
@@ -185,7 +185,7 @@ namespace App.Ui
                card.View.UnitPortraitImg.sprite = sprite;
             }, card.View.UnitPortraitImg));
 
-         card.View.SetLocked(true);
+         card.View.SetLocked(locked);
       }
 
       /// <summary>
@@ -229,6 +229,20 @@ namespace App.Ui
          // set above.
          card.SetRarity(unitInfo.Definition.Rarity);
          card.View.EnergyGo.gameObject.SetActive(true);
+      }
+
+      /// <summary>
+      /// Fills a resource card (coin, gem, xp): the item icon as portrait and the amount as counter,
+      /// with no energy or counter bar.
+      /// </summary>
+      public static void FillCard(CardController card, string resourceName, int count)
+      {
+         card.gameObject.name = resourceName;
+         card.View.CardCounter.text = count.ToString();
+         card.View.SetLocked(false);
+         card.View.EnergyGo.SetActive(false);
+         card.ShowCardCounter(false);
+         Root.Instance.AsyncFactory.Ui.GetItemIcon(resourceName, sprite => card.View.UnitPortraitImg.sprite = sprite, card.View.UnitPortraitImg);
       }
 
       public static void FillCardDetail(CardInfo unitInfo, CardController card)

@@ -200,10 +200,10 @@ namespace App.Ui
 				yield break;
 			}
 
-			Root.Instance.UiManager.ShowNetActionLoading( false, "ArenaWindowController", false );
+			Root.Instance.UiManager.ShowNetActionLoading( false );
 			// Waits with no timeout; if the candidate never arrives the loading stays up.
 			yield return new WaitUntil( () => pvpCandidate != null );
-			Root.Instance.UiManager.HideNetActionLoading( "ArenaWindowController" );
+			Root.Instance.UiManager.HideNetActionLoading();
 			onFinished.Invoke( pvpCandidate );
 		}
 
@@ -211,7 +211,7 @@ namespace App.Ui
 		{
 			Root.Instance.UiManager.WindowManager.OpenWindow( RCUiConfig.Window.VersusWindow, new VersusWindowController.Params() { Opponent = resp.Candidate, Arena = Globals.FIRST_ARENA, AutomaticBattleStart = false } );
 
-			Root.Instance.UiManager.HideNetActionLoading( "ArenaWindowController" );
+			Root.Instance.UiManager.HideNetActionLoading();
 		}
 
 		private void SetLeagueTitle()

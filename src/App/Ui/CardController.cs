@@ -129,6 +129,19 @@ namespace App.Ui
          Detail.BookmarkController.BookmarkChanged += OnBookmarksChanged;
       }
 
+      public void ShowCardCounter(bool show)
+      {
+         CardCounterBar.gameObject.SetActive(show);
+      }
+
+      public void SetDraggable(bool draggable)
+      {
+         if (dragComponent != null)
+         {
+            dragComponent.enabled = draggable;
+         }
+      }
+
       public void SetRarity(string rarity)
       {
          CardView.RarityVisualDef rarityVisualDef = View.GetRarityVisualDef(rarity);

@@ -209,6 +209,34 @@ namespace App.Ui
 			}
 		}
 		
+		/// <summary>
+		/// After delay, counts the shown value up from have to have + add over scaledBarTime, the
+		/// bar and colour mode following it.
+		/// </summary>
+		public IEnumerator AddCoroutineAnim(float delay, float time, int have, int add)
+		{
+			yield return new WaitForSeconds(delay);
+			consumeBarTime = time;
+
+			var startTime = Time.time;
+
+			while(true)
+			{
+				var percentage = Math.Min((Time.time - startTime) / scaledBarTime, 1f);
+
+				int animValue = have + (int)(add * percentage);
+				haveTxt.text = animValue.ToString();
+
+				SetBarCounter(animValue, needValue);
+				SetColorMode(animValue >= needValue ? Mode.Golden : Mode.Blue);
+
+				if(percentage == 1f)
+					break;
+
+				yield return 0;
+			}
+		}
+
 		private void SetTxtAplha(Text txt, float alpha)
 		{
 			var lvlUpTxtColor = txt.color;

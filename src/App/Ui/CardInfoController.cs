@@ -201,9 +201,9 @@ namespace App.Ui
 			if (Root.Instance.Session.User.CanPay(cost))
 			{
 				DisableButtons();
-				Root.Instance.UiManager.ShowNetActionLoading(true, "CardInfoController");
+				Root.Instance.UiManager.ShowNetActionLoading(true);
 
-				LevelUpUnitResponse response = null;
+				EmptyResponse response = null;
 				// Recorded before the request so the level-up window can start from the old player
 				// level.
 				int startingPlayerLevel = Context.User.Level;
@@ -220,7 +220,7 @@ namespace App.Ui
 				yield return StartCoroutine(PlayLevelUpAnim(unitDef, fromLevel, xpGained));
 
 				float startTime = Time.time;
-				Context.User.Actions.LevelUpUnit(unitId, (LevelUpUnitResponse x) => { response = x; } );
+				Context.User.Actions.LevelUpUnit(unitId, (EmptyResponse x) => { response = x; } );
 				// Waits for the response and for at least one second, so the loading indicator
 				// does not flicker.
 				while (response == null || (Time.time - startTime < 1f))
@@ -229,7 +229,7 @@ namespace App.Ui
 				}
 
 				OnUnitLevelUp(unitId, response);
-				Root.Instance.UiManager.HideNetActionLoading("CardInfoController");
+				Root.Instance.UiManager.HideNetActionLoading();
 				yield return StartCoroutine(stats.PlayStatsChangedAnim());
 				yield return StartCoroutine(perks.PlayNewPerksAnim());
 
@@ -358,7 +358,7 @@ namespace App.Ui
 		{
 		}
 
-		public void OnUnitLevelUp(string id, LevelUpUnitResponse response)
+		public void OnUnitLevelUp(string id, EmptyResponse response)
 		{
 			new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.UnitLeveledUp, id).Send();
 			// Refresh reloads the card so the new level, copies and price are shown.

@@ -125,10 +125,8 @@ namespace App.Ui
         public void SetUpgradeButtonActive(bool active)
         {
             upgradeButton.Enabled = active;
-            // A null material restores the normal look; the grayscale material marks the button as
-            // unavailable.
-            var mat = active ? null : grayscaleMaterial;
-            upgradeButton.SetGrayscale(mat);
+            // Full grayscale marks the button as unavailable.
+            upgradeButton.SetGrayscale(active ? 0 : 1);
         }
 
         public void SetToMaxLevel(bool isMaxed)

@@ -121,7 +121,7 @@ namespace App.Ui
 		private void LoadCardFromData(CardData data)
 		{
 			var prefab = BaseCardContentLoader.LoadCardPrefab();
-			var cardGo = BaseCardContentLoader.CreateCard(prefab, data.CardId);
+			var cardGo = BaseCardContentLoader.CreateCard(prefab);
 			// Parenting is put off by one frame, so FillCard and the rest run on the card before
 			// it enters the container.
 			StartCoroutine(PlaceCardToCardContainerCoroutine(cardGo.gameObject));
@@ -133,7 +133,7 @@ namespace App.Ui
 
 		private void LoadResourceFromData(ResourceData data)
 		{
-			var cardGo = BaseCardContentLoader.CreateCard(BaseCardContentLoader.LoadCardPrefab(), null);
+			var cardGo = BaseCardContentLoader.CreateCard(BaseCardContentLoader.LoadCardPrefab());
 			StartCoroutine(PlaceCardToCardContainerCoroutine(cardGo.gameObject));
 			FillInfoPanel(data);
 			FillCard(cardGo, data);
@@ -150,27 +150,27 @@ namespace App.Ui
 
 		private void FillCard(CardController card, CardData data)
 		{
-			BaseCardContentLoader.FillCard(data.CardId, card);
+			BaseCardContentLoader.FillCard(Root.Instance.Session.Data.Units[data.CardId], card, false);
 			card.ShowCardCounter(false);
 			card.View.ShowLevel(false);
 			card.View.ShowEnergyEgg(false);
 			card.View.CardButton.enabled = false;
 			card.View.ShowNewRibon(data.New);
 			card.SetDraggable(false);
-			backSideCardRarityBg.color = card.View.GetCardSettings().GetRaritySettings(data.Rarity).Frame;
+			backSideCardRarityBg.color = card.View.GetRarityVisualDef(data.Rarity).Color;
 		}
 
 		private void FillCard(CardController card, ResourceData data)
 		{
 			BaseCardContentLoader.FillCard(card, data.Name, data.CardsCountObtained);
 			card.View.CardButton.enabled = false;
-			backSideCardRarityBg.color = card.View.GetCardSettings().GetRaritySettings(data.Name).Frame;
+			backSideCardRarityBg.color = card.View.GetRarityVisualDef(data.Name).Color;
 		}
 
 		private void FillInfoPanel(CardData data)
 		{
 			ToggleInfoPanelVisibility(true);
-			rarity.text = TextUtils.GetUnitRarity(data.Rarity);
+			rarity.text = TextUtils.GetUnitRarity(data.Rarity, Root.Instance.UiManager.Context);
 			level.text = Root.Instance.Text.GetText("STR_LEVEL") + " " + data.Level;
 			name.text = data.Name;
 			counterBarResources.gameObject.SetActive(false);
@@ -235,7 +235,7 @@ namespace App.Ui
 			if (argument.Equals("start"))
 			{
 				Playing = true;
-				StartCoroutine(ChestRewardSfx.PlayCardRelease());
+				StartCoroutine(ChestRewardSfx.PlayCardRelease(0));
 			}
 			else if (argument.Equals("finish"))
 			{

@@ -52,7 +52,7 @@ namespace App.Ui
                 });
             }
 
-            yield return StartCoroutine(visualFadeEffect.Run(fromGo, toGo, 0.1f, 0.4f, delegate
+            yield return StartCoroutine(visualFadeEffect.Run(fromGo.GetComponent<App.Vis.Visual>(), toGo.GetComponent<App.Vis.Visual>(), 0.4f, delegate
             {
                 int sortOrder = GetComponent<Canvas>().sortingOrder;
                 toGo.SetActive(true);
@@ -119,7 +119,7 @@ namespace App.Ui
                 go.name = name;
                 PortraitUi.InsertSprite(go, true, order, "UI");
                 ShowLoadingWheel(false);
-                StartCoroutine(go.FadeId());
+                StartCoroutine(Lib.Vis.Utils.FadeId(go));
             }
             else
             {

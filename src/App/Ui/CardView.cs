@@ -78,6 +78,21 @@ namespace App.Ui
             CardShineGo.SetActive(show);
         }
 
+        public void ShowLevel(bool show)
+        {
+            CardCounter.transform.parent.gameObject.SetActive(show);
+        }
+
+        public void ShowEnergyEgg(bool show)
+        {
+            EnergyGo.SetActive(show);
+        }
+
+        public void ShowNewRibon(bool show)
+        {
+            CardNewTitleGo.SetActive(show);
+        }
+
         public void ShowCardEffect(bool show)
         {
             CardGlowGo.SetActive(show);

@@ -5,6 +5,7 @@ using App.Net.Api;
 using App.Usr.Data;
 using App.Vis;
 using Lib.Ui;
+using Lib.Vis;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,5 @@
 using Lib.Ui.Comp;
+using Lib.Vis;
 using UnityEngine;
 using UnityEngine.UI;
 

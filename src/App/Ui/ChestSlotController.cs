@@ -361,7 +361,7 @@ namespace App.Ui
             Load(ChestsSlotDataConvertor.Convert(chestSlot, Root.Instance.Session.User.Data.SlotChests[Data.ChestId]), true);
             crArenaContent.RefreshLockedChests();
 
-            Root.Instance.UiManager.ShowNetActionLoading(true, null, true);
+            Root.Instance.UiManager.ShowNetActionLoading(true);
 
             Root.Instance.Session.User.Actions.StartUnlockingChest(Data.SlotIndex, (resp) =>
             {

@@ -1,6 +1,7 @@
 using System;
 using Lib.Ui;
 using Lib.Ui.Comp;
+using Lib.Vis;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -565,7 +565,7 @@ namespace App.Ui
             {
                 if (Context.User.CanPay(customsCost))
                 {
-                    Root.Instance.UiManager.ShowNetActionLoading(true, null, true);
+                    Root.Instance.UiManager.ShowNetActionLoading(true);
                     // Purchases are held while being queued and sent together by FlushActions.
                     Root.Instance.Session.User.Actions.DelayActions();
 
@@ -594,7 +594,7 @@ namespace App.Ui
                                 if (respCounter == customsToBuy.Count)
                                 {
                                     customsToBuy.Clear();
-                                    Root.Instance.UiManager.HideNetActionLoading(null);
+                                    Root.Instance.UiManager.HideNetActionLoading();
                                 }
                             });
                     }
@@ -785,7 +785,7 @@ namespace App.Ui
 
             if (changedCostumes || changedSummoner)
             {
-                Root.Instance.UiManager.ShowNetActionLoading(false, null, false);
+                Root.Instance.UiManager.ShowNetActionLoading(false);
                 profileWindow.SetActive(true);
                 
                 // Sends only what changed, keeping the saved values for the rest; the window
@@ -798,7 +798,7 @@ namespace App.Ui
                     summonerIdTemp,
                     (UpdateUserAvatarResponse response) =>
                     {
-                        Root.Instance.UiManager.HideNetActionLoading(null);
+                        Root.Instance.UiManager.HideNetActionLoading();
                         Close();
                     });
             }

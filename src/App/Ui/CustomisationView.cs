@@ -203,18 +203,18 @@ namespace App.Ui
 				BtnBeard.gameObject.SetActive(false);
 			}
 
-			// A null material clears the greyscale, so state true shows the buttons in colour and
+			// State true shows the buttons in colour and
 			// false greys them all, hidden ones included.
-			BtnHair.SetGrayscale(state ? null : grayScaleMat);
-			BtnTshirt.SetGrayscale(state ? null : grayScaleMat);
-			BtnLogo.SetGrayscale(state ? null : grayScaleMat);
-			BtnShorts.SetGrayscale(state ? null : grayScaleMat);
-			BtnHats.SetGrayscale(state ? null : grayScaleMat);
-			BtnBeard.SetGrayscale(state ? null : grayScaleMat);
-			BtnFemaleHair.SetGrayscale(state ? null : grayScaleMat);
-			BtnFemaleHats.SetGrayscale(state ? null : grayScaleMat);
-			BtnFemaleSkirt.SetGrayscale(state ? null : grayScaleMat);
-			BtnFemaleTshirt.SetGrayscale(state ? null : grayScaleMat);
+			BtnHair.SetGrayscale(state ? 0 : 1);
+			BtnTshirt.SetGrayscale(state ? 0 : 1);
+			BtnLogo.SetGrayscale(state ? 0 : 1);
+			BtnShorts.SetGrayscale(state ? 0 : 1);
+			BtnHats.SetGrayscale(state ? 0 : 1);
+			BtnBeard.SetGrayscale(state ? 0 : 1);
+			BtnFemaleHair.SetGrayscale(state ? 0 : 1);
+			BtnFemaleHats.SetGrayscale(state ? 0 : 1);
+			BtnFemaleSkirt.SetGrayscale(state ? 0 : 1);
+			BtnFemaleTshirt.SetGrayscale(state ? 0 : 1);
 
 			skinSelectorCanvas.enabled = state;
 		}

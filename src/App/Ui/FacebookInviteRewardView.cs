@@ -194,7 +194,7 @@ namespace App.Ui
 
         GameObject CreateUnitCard(string unitId, UiContext context)
         {
-            GameObject newCard = context.ResourceManager.Instantiate(unitCardRes, true, unitId);
+            GameObject newCard = context.ResourceManager.Instantiate(unitCardRes, true);
             // The card is display only: dragging, upgrade, button and glow animation are turned
             // off.
             newCard.GetComponent<DragComponent>().enabled = false;

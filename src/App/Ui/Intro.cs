@@ -1,4 +1,5 @@
 using System.Collections;
+using Lib.Vis;
 using UnityEngine;
 using Core;
 

@@ -80,7 +80,7 @@ namespace App.Ui
 
 		for (int i = 0; i < unlocks.Count; i++) 
 		{
-			CardController unlockCard = BaseCardContentLoader.CreateCard (cardObj, unlocks [i].UnlockId);
+			CardController unlockCard = BaseCardContentLoader.CreateCard (cardObj);
 			UnitDefinition unit = Data ().Units [unlocks [i].UnlockId];
 
 			BaseCardContentLoader.FillCard (unit, unlockCard, false);

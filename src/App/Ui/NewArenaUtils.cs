@@ -55,7 +55,7 @@ namespace App.Ui
             Root.Instance.Session.User.Profile.Cards.OwnedCards.TryGetValue(cardId, out cardInfo);
             
             GameObject prefab = Root.Instance.Res.LoadPrefab("Prefabs/Ui/Components/Menu/MainFrame/Components/Card");
-            var cardInstance = Root.Instance.Res.Instantiate(prefab, true, cardId);
+            var cardInstance = Root.Instance.Res.Instantiate(prefab, true);
             var cardController = cardInstance.GetComponent<CardController>();
             cardController.Init();
 

@@ -30,7 +30,7 @@ namespace App.Ui
             Lib.Ui.LoadSceneParam param = new Lib.Ui.LoadSceneParam();
             // Bundles still pending for this session must be downloaded first; when any remain,
             // the map load is deferred to the download scene.
-            AssetBundleDownloader downloader = Root.Instance.Res.ABundles.GetAssetBundlesForUpdate(new DownloadGroupResolver(Root.Instance.Session, Root.Instance.Res.ABundles));
+            var downloader = Root.Instance.Res.ABundles.GetAssetBundlesForUpdate(new DownloadGroupResolver(Root.Instance.Session, Root.Instance.Res.ABundles));
             if (downloader.Count > 0)
             {
                 param.UsedTransition = new Lib.Ui.LoadSceneParam.Transition(RCUiConfig.Transition.FadeInFadeOut);

@@ -35,7 +35,7 @@ namespace App.Ui {
             {
                 message = Context.TextManager.GetText("STR_PROMO_CODE_FIAL");
             }
-            else if(resp.Result == ConsumePromoCodeResponse.Results.AlreadyConsumed)
+            else if(resp.Result == ConsumePromoCodeResponse.Results.UsedUp)
             {
                 message = Context.TextManager.GetText("STR_PROMO_CODE_ALREADY_USED");
             }

@@ -133,7 +133,7 @@ namespace App.Ui
       // waits for the response.
       if (Context.User.CanPay(realCost))
       {
-        Root.Instance.UiManager.ShowNetActionLoading(true, null, true);
+        Root.Instance.UiManager.ShowNetActionLoading(true);
 
         CreateCoinsParticles();   
         float coinsAmount = coinsConfirmData.ShopCoinsCard.StoreItem.Amount;

@@ -146,7 +146,7 @@ namespace App.Ui
 				// OnInGamePurchaseResponse can compare unit ownership against the state from
 				// before the purchase.
 				if (Context.User.CanPay (cost)) {
-					Root.Instance.UiManager.ShowNetActionLoading (false, null, false);
+					Root.Instance.UiManager.ShowNetActionLoading (false);
 					UserSnapshot.Save ();
 					Context.User.Actions.BuyOffer (dealParams.OfferMessage.Key, OnInGamePurchaseResponse);
 				} else {
@@ -163,7 +163,7 @@ namespace App.Ui
 
 		private void OnInGamePurchaseResponse (BuyOfferResponse resp)
 		{
-			Root.Instance.UiManager.HideNetActionLoading (null);
+			Root.Instance.UiManager.HideNetActionLoading();
 
 			UserStatusData userStatusData = UserSnapshot.GetUserData ();
 			// Compares the rewarded units against the units owned before the purchase, to flag the
@@ -334,7 +334,7 @@ namespace App.Ui
 		{
 			// Skipped during app quit, because Root services may already be torn down.
 			if (!Root.IsQuitting && callbacksSet) {
-				Root.Instance.UiManager.HideNetActionLoading (null);
+				Root.Instance.UiManager.HideNetActionLoading();
 
 				Root.Instance.IapController.IapManager.OnGetItems -= PackOnGetItems;
 				Root.Instance.IapController.IapManager.OnBuy -= PackOnBuy;

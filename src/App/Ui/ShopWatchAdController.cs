@@ -127,7 +127,7 @@ namespace App.Ui
 
 		private void CollectFreeStuff ()
 		{
-			Root.Instance.UiManager.ShowNetActionLoading (true, null, true);
+			Root.Instance.UiManager.ShowNetActionLoading (true);
 
 			float doubledSC = 0f;
 
@@ -183,7 +183,7 @@ namespace App.Ui
 
 		private void OnClaimResponse (EmptyResponse resp)
 		{
-			Root.Instance.UiManager.HideNetActionLoading (null);
+			Root.Instance.UiManager.HideNetActionLoading();
 			// After an ad, OnDoubleRewardResponse reports completion instead, and the user closes
 			// the window with Claim.
 			if (!adWatched) {

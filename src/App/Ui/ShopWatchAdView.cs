@@ -48,9 +48,8 @@ namespace App.Ui
 		public void HideButtons ()
 		{
 			DisableButtons ();
-			Material grayscale = Root.Instance.UiManager.Resources.GetSharedMaterial ("UiGrayscale");
-			BtnClaim.SetGrayscale (grayscale);
-			BtnWatchAd.SetGrayscale (grayscale);
+			BtnClaim.SetGrayscale (1);
+			BtnWatchAd.SetGrayscale (1);
 		}
 	}
 }

@@ -46,9 +46,9 @@ namespace App.Ui
 
 		private void OnCancel ()
 		{
-			view.BtnCancel.SetGrayscale (Root.Instance.UiManager.Resources.GetSharedMaterial ("UiGrayscale"));
+			view.BtnCancel.SetGrayscale (1);
 			// The loading state stays up until a "Cancelled" battle update arrives.
-			Root.Instance.UiManager.ShowNetActionLoading (true, null, true);
+			Root.Instance.UiManager.ShowNetActionLoading (true);
 			Root.Instance.Session.User.Actions.CancelSyncPvpMission ((resp) => {
 			});
 		}
@@ -77,7 +77,7 @@ namespace App.Ui
 						AsEnemyPlayer = currentPlayerIsP2, 
 					});
 			} else if (e.Payload ["battle"].Value<string> ("state").Equals ("Cancelled")) {
-				Root.Instance.UiManager.HideNetActionLoading (null);
+				Root.Instance.UiManager.HideNetActionLoading();
 				Root.Instance.Session.PvpServerConnection.Disconnect ();
 				Context.WindowManager.CloseWindow (name);
 			}

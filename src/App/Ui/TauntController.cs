@@ -82,8 +82,9 @@ namespace App.Ui
             bubbleCntr.Show(Root.Instance.Text.GetText(txt), 4, this.battleSession, !fromEnemy);
         }
 
-        private void OnTaunt(int summonerId, string txtId)
+        private void OnTaunt(IVisualUnit summoner, string txtId)
         {
+            int summonerId = summoner.Id;
             // With flipped sides the opponent is on the Player team, so which team counts as the
             // opponent is swapped.
             if (battleSession.BattleLogic.FlippedSides)

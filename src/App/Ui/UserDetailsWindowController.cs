@@ -116,7 +116,7 @@ namespace App.Ui
             // While a card detail is open, the back key must not close this window. OnUiEvent
             // turns it back on when the detail closes.
             this.userDetailView.BtnBack.BackKeyClick = false;
-            cardController.ShowDetail(true, null);
+            cardController.ShowDetail();
         }
 
         private void OnUiEvent(Lib.Ui.Evt.Event evt)

@@ -112,7 +112,7 @@ namespace App.Ui
             // Chest data is stored only on a win; a campaign loss stores nothing.
             if (battleResult.Won)
             {
-                new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.MissionWon).Send();
+                new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.MissionWon, string.Empty).Send();
                 ChestData data = new ChestData();
                 data.SC = resp.Reward.Soft;
                 data.HC = resp.Reward.Hard;

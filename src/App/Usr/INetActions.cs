@@ -25,7 +25,7 @@ namespace App.Usr
 		void FacebookLogin(string accountId, string accessToken, Action<FacebookLoginResponse> response);
 		void FacebookLogin(string accountId, string accessToken, bool overwrite, Action<FacebookLoginResponse> response);
 		void RegisterForNotifications(string platform, string deviceToken, Action<EmptyResponse> response);
-		void DeleteInboxMessages(List<int> inboxMessageIds, Action<EmptyResponse> response);
+		void DeleteInboxMessages(List<int> inboxMessageIds, Action<DeleteInboxMessagesResponse> response);
 		void ApplyVial(string vialId, Action<EmptyResponse> response);
 		void ConsumePromoCode(string code, Action<ConsumePromoCodeResponse> response);
 		void ClaimFreeGems(string packageType, string platform, Action<EmptyResponse> response);

@@ -230,7 +230,7 @@ namespace App.Usr
 			queue.AcceptRequest(request, response, wait);
 		}
 
-		public void DeleteInboxMessages(List<int> inboxMessageIds, Action<EmptyResponse> response)
+		public void DeleteInboxMessages(List<int> inboxMessageIds, Action<DeleteInboxMessagesResponse> response)
 		{
 			var request = new DeleteInboxMessagesRequest { deleteIds = inboxMessageIds };
 			queue.AcceptRequest(request, response, wait);

@@ -57,6 +57,19 @@ namespace App.Vis
             return Enum.GetNames(typeof(Classes));
         }
 
+        public enum Rarity
+        {
+            Common = 0,
+            Rare = 1,
+            Epic = 2,
+            Legendary = 3,
+        }
+
+        public static string[] RarityList()
+        {
+            return Enum.GetNames(typeof(Rarity));
+        }
+
         /// <summary>
         /// The numeric values are explicit, so reordering the members keeps their stored numbers.
         /// </summary>

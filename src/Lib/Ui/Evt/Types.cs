@@ -1,7 +1,7 @@
 namespace Lib.Ui.Evt
 {
     /// <summary>
-    /// Members have implicit values 0 to 25 in declaration order, so MissionUnlockFinished is 25.
+    /// Members have implicit values 0 to 26 in declaration order, so MissionUnlockFinished is 25.
     /// Inserting or reordering shifts every later value and breaks anything stored as an int.
     /// </summary>
     public enum Types
@@ -31,6 +31,7 @@ namespace Lib.Ui.Evt
         PlayerNameChanged,
         BossIntroFinished,
         MainFrameSectionLoaded,
-        MissionUnlockFinished
+        MissionUnlockFinished,
+        ArenaLeaderboardsLoaded
     }
 }

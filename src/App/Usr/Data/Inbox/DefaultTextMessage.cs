@@ -9,6 +9,9 @@ namespace App.Usr.Data.Inbox
   public class DefaultTextMessage : BaseInboxMessage
   {
     public string Text;
+    public string ButtonLabel;
+    public string Url;
+    public string Image;
 
     public override void Accept(IInboxMessageVisitor visitor)
     {

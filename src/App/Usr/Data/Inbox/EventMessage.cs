@@ -15,6 +15,7 @@ namespace App.Usr.Data.Inbox
         public string LocalizedText;
         public string LocalizedMenuTitle;
         public string PrefabName;
+        public string Image;
         public long LastsUntil;
         public bool ShowTimer;       
         

@@ -83,7 +83,10 @@ namespace App.Usr.Data.Inbox
         {
           message = new DefaultTextMessage()
           {
-            Text = (string) payload["text"]
+            Text = (string) payload["text"],
+            ButtonLabel = (string) payload["buttonLabel"],
+            Url = (string) payload["url"],
+            Image = (string) payload["image"]
           }; 
         } break;
             
