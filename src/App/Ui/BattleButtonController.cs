@@ -17,6 +17,8 @@ namespace App.Ui
 
         public Action<BattleButtonController> UseAction;
 
+        private bool locked;
+
         protected override void Awake()
         {
             // Registered in Awake, so UnregisterEventDispatcher must be called before the object
@@ -52,10 +54,18 @@ namespace App.Ui
         {
             if (Params != null)
             {
-                View.SetAvailable(Params.BattleButton.Available);
+                View.SetAvailable(Params.BattleButton.Available && !locked);
                 View.SetCost(Params.BattleButton.Cost);
                 View.SetChargeState(Params.BattleButton.ChargeState);
             }
+        }
+
+        /// <summary>
+        /// A locked button shows as unavailable whatever its model says.
+        /// </summary>
+        public void LockButton(bool lockState)
+        {
+            locked = lockState;
         }
 
         public void UnregisterEventDispatcher()

@@ -93,6 +93,11 @@ namespace App.Ui
             CardNewTitleGo.SetActive(show);
         }
 
+        public void SetTooltip(string text)
+        {
+            gameObject.AddComponent<Lib.Ui.TooltipController>().SetText(text);
+        }
+
         public void ShowCardEffect(bool show)
         {
             CardGlowGo.SetActive(show);

@@ -201,7 +201,7 @@ namespace App.Ui
             rewardCardCntr = newCard.GetComponent<CardController>();
             rewardCardCntr.Init();
             rewardCardCntr.View.CardGlowGo.GetComponent<Animator>().enabled = false;
-            rewardCardCntr.NotUpgradable = true;
+            rewardCardCntr.View.UpgradeBtn.gameObject.SetActive(false);
             rewardCardCntr.View.CardButton.enabled = false;
 
             string cardName = string.Empty;

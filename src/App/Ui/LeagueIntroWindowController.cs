@@ -120,7 +120,7 @@ namespace App.Ui
 	private void SetCardAsLeagueUnlock(CardController cardInstance)
 	{
 		cardInstance.View.ShowLevel(false);
-		cardInstance.View.ShowLock(false);
+		cardInstance.View.SetLocked(false);
 		cardInstance.SetDraggable(false);
 		cardInstance.SelectAction = null;
 		cardInstance.View.ShowEnergyEgg(false);

@@ -215,6 +215,16 @@ namespace App.Ui
 
         #region coroutine
 
+        /// <summary>
+        /// The order of the HUD's own override canvas, or -1 when it has none; SetSortingOrder
+        /// takes either back.
+        /// </summary>
+        public int GetSortingOrder()
+        {
+            Canvas canvas = GetComponent<Canvas>();
+            return canvas != null ? canvas.sortingOrder : -1;
+        }
+
         public void SetSortingOrder(int order = -1)
         {
             StartCoroutine(this.SetSortingOrderCoroutine(order));

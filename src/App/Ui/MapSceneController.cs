@@ -4,6 +4,7 @@ namespace App.Ui
     using Lib.Ui.Comp;
 
     using System;
+    using System.Collections.Generic;
 
     using Lib;
 
@@ -31,6 +32,14 @@ namespace App.Ui
 		/// Nothing in this class sets this property. The level-up state is kept in playerLvlUpFlag.
 		/// </summary>
 		public object PlayerLevelUpFlag { get; private set; }
+
+		/// <summary>
+		/// The scene's string data (empty when the scene was loaded without it), read by
+		/// OnInitialize handlers.
+		/// </summary>
+		public Dictionary<string, string> Params { get; private set; }
+
+		public event Action<MapSceneController> OnInitialize;
 	
 		protected override void Awake () {
 			base.Awake ();
@@ -45,6 +54,7 @@ namespace App.Ui
 	    }
 
 		public override void Init() {
+			this.Params = new Dictionary<string, string>();
 			this.Initialize();
 		}
 
@@ -53,6 +63,7 @@ namespace App.Ui
 		/// null is passed to OpenWindow.
 		/// </summary>
 		public override void Init(object param) {
+			this.Params = param as Dictionary<string, string> ?? new Dictionary<string, string>();
 			this.Initialize();
 
 			string winToOpen = param as string;
@@ -66,6 +77,9 @@ namespace App.Ui
 			// in OnDestroy.
 			this.Context.WindowManager.ActionCloseWindowCalled += this.OnWindowClose;
 			this.Context.User.Events.OnLeveledUp += this.OnPlayerLeveledUp;
+
+			if (this.OnInitialize != null)
+				this.OnInitialize(this);
 		}
 
 		private void InitButtons() {

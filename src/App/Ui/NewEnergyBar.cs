@@ -17,6 +17,9 @@ namespace App.Ui
         [SerializeField]
         private Text energyValue;
 
+        [SerializeField]
+        private Image glow;
+
         public IRechargeableValue ReachargableValue;
 
         private List<NewEnergyBarSegment> segments;
@@ -30,6 +33,15 @@ namespace App.Ui
             {
                 segments.Add(fillRT.transform.GetChild(i).gameObject.GetComponent<NewEnergyBarSegment>());
             }
+        }
+
+        /// <summary>
+        /// Shows the glow behind the bar in the given colour; it stays on.
+        /// </summary>
+        public void ActivateGlow(Color color)
+        {
+            glow.color = color;
+            glow.gameObject.SetActive(true);
         }
 
         void Update()

@@ -179,7 +179,7 @@ namespace App.Ui
             perkDescription = go.GetComponent<PerkDescription>();
 
             perkDescription.Init(TextUtils.GetPerkName(perkController.PerkDef.Name),
-                TextUtils.GetPerkDescription(perkController.PerkDef, Data(), Root.Instance.Text),
+                Root.Instance.Text.GetText(perkController.PerkDef.Description),
                 GetPerkSprite(perkController.PerkDef.Id));
         }
 

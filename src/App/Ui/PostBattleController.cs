@@ -145,7 +145,7 @@ namespace App.Ui
       PostBattleRewardItem chestReward = CreatePostBattleRewardItem();
       chestReward.SetImage(chestImg, allSlotsFull);
 
-      string label = (allSlotsFull) ? Root.Instance.Text.GetText("STR_CHEST_SLOTS_FULL") : TextUtils.GetChestType(chestType);
+      string label = (allSlotsFull) ? Root.Instance.Text.GetText("STR_CHEST_SLOTS_FULL") : TextUtils.GetChestName(chestType, Context);
 
       chestReward.SetLabel(label);
 

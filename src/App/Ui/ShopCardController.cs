@@ -22,6 +22,11 @@ namespace App.Ui
 		private float refreshCoundownTimer;
 		private TimedUserEffect timeUserEffect;
 
+		public TimedUserEffect TimeUserEffect {
+			get { return timeUserEffect; }
+			set { timeUserEffect = value; }
+		}
+
 		/// <summary>
 		/// Data must be set before AddFreeCardHighlight and Refresh, since both read its ID.
 		/// </summary>

@@ -32,6 +32,8 @@ namespace App.Ui
 		[SerializeField] private GameObject pnlPrice;
 		[SerializeField] private GameObject imgBgWhole;
 		[SerializeField] private GameObject imgNew;
+		[SerializeField] private GameObject bonusRibbon;
+		[SerializeField] private GameObject discountRibbon;
 		[SerializeField] private List<TypeDef> typeDef; 
 
 		public GameObject FreeCardHighlight { get; set; }
@@ -100,6 +102,33 @@ namespace App.Ui
 		{
 			if (imgNew != null)
 				imgNew.SetActive (state);
+		}
+
+		public void HideBottomLine ()
+		{
+			imgBottomLine.gameObject.SetActive (false);
+		}
+
+		public void ShowName (bool state)
+		{
+			lblName.gameObject.SetActive (state);
+		}
+
+		public void ShowLocalizedPrice (bool state)
+		{
+			lblLocalizePrice.gameObject.SetActive (state);
+		}
+
+		public void ShowBonusRibon (bool state)
+		{
+			if (bonusRibbon != null)
+				bonusRibbon.SetActive (state);
+		}
+
+		public void ShowDiscountRibbon (bool state)
+		{
+			if (discountRibbon != null)
+				discountRibbon.SetActive (state);
 		}
 
 		public void SetIsCollected (bool state)

@@ -78,8 +78,8 @@ namespace App.Ui
             {
                 // Scrolling waits for both the gem items and the shop content to load, since the
                 // layout is incomplete before then, and also for the "ShopFreeItems" tutorial part
-                // to be finished.
-                if (IAPLoaded && ShopLoaded && Root.Instance.UiManager.Tutorial.IsTutorialPartFinished("ShopFreeItems"))
+                // to be finished, and not while the view holds its position.
+                if (IAPLoaded && ShopLoaded && Root.Instance.UiManager.Tutorial.IsTutorialPartFinished("ShopFreeItems") && !this.ShopView.HoldScrollPos)
                 {
                     bool scrollPerformed = this.ShopView.ScrollContent(scrollOffset, scrollCategory);
 

@@ -9,6 +9,10 @@ namespace App.Ui
         [SerializeField] private ScrollRect scrollPanel;
 
         public System.Action ScrollFinished;
+        /// <summary>
+        /// While true, the controller's pending scroll waits, so the content stays where it is.
+        /// </summary>
+        public bool HoldScrollPos;
         bool verticalScrollHelper;
 
         public void AddCategory(GameObject categoryItem)

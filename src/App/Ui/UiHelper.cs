@@ -32,6 +32,18 @@ namespace App.Ui
         /// Given a rarity in the [1,5] interval it returns the corresponding color
         /// </summary>
         /// <param name="rarity">Rarity.</param>
+        /// <summary>
+        /// True when the two rects overlap on screen, compared by their world corners.
+        /// </summary>
+        public static bool IsRectVisibleInRect(RectTransform rect, RectTransform viewport)
+        {
+            Vector3[] r = new Vector3[4];
+            Vector3[] v = new Vector3[4];
+            rect.GetWorldCorners(r);
+            viewport.GetWorldCorners(v);
+            return r[2].x > v[0].x && r[0].x < v[2].x && r[2].y > v[0].y && r[0].y < v[2].y;
+        }
+
         public static Color GetRarityColor(int rarity)
         {
             // Rarity is 1-based, so 1 maps to the first entry; values outside 1..5 index out of

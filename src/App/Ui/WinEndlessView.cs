@@ -1,3 +1,4 @@
+using System.Collections;
 using Lib.Ui;
 using Lib.Ui.Comp;
 using UnityEngine;
@@ -119,6 +120,16 @@ namespace App.Ui
         {
             doubledCoinsEffect.SetActive(false);
             doubledCoinsEffect.SetActive(true);
+        }
+
+        /// <summary>
+        /// After a short wait, shows the doubled coin count and replays the blink.
+        /// </summary>
+        public IEnumerator DoubleUpCoins(int sc)
+        {
+            yield return StartCoroutine(App.Ui.WaitCoroutine.Start(0.2f));
+            lblCoins.text = sc.ToString();
+            ShowBlinkEffect();
         }
 
 

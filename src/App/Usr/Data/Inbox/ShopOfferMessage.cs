@@ -20,6 +20,7 @@ namespace App.Usr.Data.Inbox
         public Dictionary<string, string> StoreIds;
 
         public string PrefabName;
+        public string Image;
         public string Description;
         public string LocalizedName;
         public string LocalizedTitle;
