@@ -209,7 +209,7 @@ namespace App.Ui
 
 		private void OpenVersusScreen( GetPvpCandidateResponse resp )
 		{
-			Root.Instance.UiManager.WindowManager.OpenWindow( RCUiConfig.Window.VersusWindow, new VersusWindowController.Params() { Opponent = resp.Candidate, Arena = Globals.FIRST_ARENA, AutomaticBattleStart = false } );
+			Root.Instance.UiManager.WindowManager.OpenWindow( RCUiConfig.Window.VersusWindow, new VersusWindowController.Params() { Opponent = resp.Candidate, Arena = Globals.FIRST_ARENA } );
 
 			Root.Instance.UiManager.HideNetActionLoading();
 		}

@@ -92,7 +92,7 @@ namespace App.Ui
 			// A card the player does not own is shown at one star and level-one prices.
 			int stars = (cardInfo != null) ? cardInfo.Stars : 1;
 			string cardName = TextUtils.GetUnitName(unitDef.Name, stars, Root.Instance.Text);
-			string rarityName = TextUtils.GetUnitRarity(unitDef.Rarity, Root.Instance.Text);
+			string rarityName = TextUtils.GetUnitRarity(unitDef.Rarity, Context);
 			string description = TextUtils.GetUnitDescription(unitDef.Description);
 			CardSettings.RaritySettings raritySettings = CardSettings.GetRaritySettings(unitDef.Rarity);
 			KeyValuePair<int, int> copiesCount = CardInfoUtils.GetCopiesCount(unitDef, cardInfo);
@@ -137,11 +137,7 @@ namespace App.Ui
 		public void ShowLevelUpWindow(int fromLevel)
 		{
 			playerLvlUpFlag = false;
-			SummonerLevelUpController.SummonerLvlUpParams levelUpParams = new SummonerLevelUpController.SummonerLvlUpParams();
-			levelUpParams.OpenAfter = SummonerLevelUpController.OpenAfter.OTHER;
-			levelUpParams.GoToNextMission = false;
-			levelUpParams.FromLevel = fromLevel;
-			Context.WindowManager.OpenWindow(RCUiConfig.Window.NewSummonerLevelUpWindow, levelUpParams, true);
+			Context.WindowManager.OpenWindow(RCUiConfig.Window.NewSummonerLevelUpWindow, SummonerLevelUpController.OpenAfter.OTHER, true);
 		}
 
 		public override void Reset()

@@ -270,19 +270,14 @@ namespace App.Ui {
             // window animate every level gained.
             if (Context.User.Level > chestParams.UserStatusData.PlayerLevel)
             {
-                SummonerLevelUpController.SummonerLvlUpParams param = new SummonerLevelUpController.SummonerLvlUpParams
-                {
-                    OpenAfter = SummonerLevelUpController.OpenAfter.PVE,
-                    GoToNextMission = goToNextMission,
-                    FromLevel = chestParams.UserStatusData.PlayerLevel
-                };
+                SummonerLevelUpController.OpenAfter openAfter = SummonerLevelUpController.OpenAfter.PVE;
 
                 // On the first arena a level-up that continues to the next mission opens in PvP
                 // mode instead of PvE.
                 if (chestParams.BattleResult.ArenaId == Db.Globals.FIRST_ARENA && goToNextMission)
-                    param.OpenAfter = SummonerLevelUpController.OpenAfter.PVP;
+                    openAfter = SummonerLevelUpController.OpenAfter.PVP;
                 
-                Context.WindowManager.OpenWindow(RCUiConfig.Window.NewSummonerLevelUpWindow, param, true, false,false);  
+                Context.WindowManager.OpenWindow(RCUiConfig.Window.NewSummonerLevelUpWindow, openAfter, true, false,false);  
                 
                 return true;
             }

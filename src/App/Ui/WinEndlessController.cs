@@ -289,16 +289,12 @@ namespace App.Ui
 			// tmpPlayerLevel holds the level before this win, so a difference from the current
 			// level means a level up.
 			if(tmpPlayerLevel > 0 && tmpPlayerLevel != Context.User.Level) {
-				SummonerLevelUpController.SummonerLvlUpParams levelUpParam = new SummonerLevelUpController.SummonerLvlUpParams() {
-					OpenAfter = SummonerLevelUpController.OpenAfter.PVE,
-					GoToNextMission = goToNextMission,
-					FromLevel = tmpPlayerLevel
-				};
+				SummonerLevelUpController.OpenAfter levelUpParam = SummonerLevelUpController.OpenAfter.PVE;
 
 				// A win on the first arena while moving on opens the level-up window with the PvP
 				// follow-up.
 				if(winParams.BattleResult.ArenaId == App.Db.Globals.FIRST_ARENA && goToNextMission) {
-					levelUpParam.OpenAfter = SummonerLevelUpController.OpenAfter.PVP;
+					levelUpParam = SummonerLevelUpController.OpenAfter.PVP;
 				}
 
 				Context.WindowManager.OpenWindow(RCUiConfig.Window.NewSummonerLevelUpWindow, levelUpParam, true);

@@ -6,6 +6,13 @@ namespace Lib.Ui
 {
     public class FullScreenWindowCloser : MonoBehaviour
     {
+        /// <summary>
+        /// When set, a tap outside the panel runs this instead of closing the window.
+        /// </summary>
+        public System.Action OnClick;
+
+        private GameObject bg;
+
         private void Awake()
         {
             // Builds a transparent full-screen hit area behind "Panel"; a tap that misses the
@@ -14,7 +21,7 @@ namespace Lib.Ui
 
             if (panel != null)
             {
-                GameObject bg = new GameObject("BgButton");
+                bg = new GameObject("BgButton");
                 bg.AddComponent<RectTransform>();
                 bg.transform.SetParent(transform);
                 // Taking the panel's sibling index puts the new object just before it, so it draws
@@ -33,7 +40,10 @@ namespace Lib.Ui
                 var entry = new EventTrigger.Entry();
                 entry.eventID = EventTriggerType.PointerClick;
                 entry.callback.AddListener((data) => {
-                    App.Root.Instance.UiManager.WindowManager.CloseWindow(name, false);
+                    if (OnClick != null)
+                        OnClick();
+                    else
+                        App.Root.Instance.UiManager.WindowManager.CloseWindow(name, false);
                 });
 
                 trigger.triggers.Add(entry);
@@ -42,6 +52,15 @@ namespace Lib.Ui
             {
                 Dbg.Log.Warning("FullScreenWindowCloser.Awake() no Panel transform found in " + name + ", fullscreen tap wil not work");
             }
+        }
+
+        /// <summary>
+        /// Turns the outside-tap area on or off; does nothing when there was no panel.
+        /// </summary>
+        public void SetEnabled(bool state)
+        {
+            if (bg != null)
+                bg.SetActive(state);
         }
     }
 }
