@@ -219,7 +219,7 @@ namespace App.Ui {
         private void GoToMap()
         {
             LoadSceneParam param = new LoadSceneParam();
-            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent, true);
+            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent);
             param.OnFinished = () =>
             {
                 // The window closes only after the scene load finishes, so the screen never goes
@@ -233,7 +233,7 @@ namespace App.Ui {
         private void GoToCRArena()
         {
             LoadSceneParam param = new LoadSceneParam();
-            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent, true);
+            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent);
             param.OnFinished = () =>
             {
                 Root.Instance.UiManager.WindowManager.CloseWindow(Name, false);
@@ -243,7 +243,7 @@ namespace App.Ui {
         
         private void GoToABDownload() {
             LoadSceneParam param = new LoadSceneParam();
-            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.FadeInFadeOut, false);
+            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.FadeInFadeOut);
             param.OnFinished = () => {
                 Root.Instance.UiManager.WindowManager.CloseWindow(Name, false);
             };

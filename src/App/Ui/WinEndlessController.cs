@@ -86,7 +86,7 @@ namespace App.Ui
 				// If the level changed, the level-up window opens and the scene is not loaded
 				// here.
 				if (!CheckIfLevelUp(goToNextMission)) {
-					loadParams.UsedTransition = new Lib.Ui.LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent, true);
+					loadParams.UsedTransition = new Lib.Ui.LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent);
 					loadParams.OnFinished = () => {
 						Root.Instance.UiManager.WindowManager.CloseWindow(Name, false);
 					};
@@ -102,7 +102,7 @@ namespace App.Ui
 				}
 			} else if (!CheckIfLevelUp(goToNextMission)) {
 				Lib.Ui.LoadSceneParam loadParams = new Lib.Ui.LoadSceneParam();
-				loadParams.UsedTransition = new Lib.Ui.LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent, true);
+				loadParams.UsedTransition = new Lib.Ui.LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent);
 				loadParams.OnFinished = () => {
 					Root.Instance.UiManager.WindowManager.CloseWindow(Name, false);
 				};

@@ -546,9 +546,22 @@ namespace Lib.Ui
 
 
         
+        /// <summary>
+        /// Raised about once a second of game time, for countdowns shown in the UI.
+        /// </summary>
+        public event System.Action OnTimerTick;
+        private float nextTimerTick;
+
         private void Update()
         {
             Effects.Update();
+
+            if (UnityEngine.Time.time >= nextTimerTick)
+            {
+                nextTimerTick = UnityEngine.Time.time + 1f;
+                if (OnTimerTick != null)
+                    OnTimerTick();
+            }
         }
     }
 }

@@ -92,9 +92,15 @@ namespace Lib.Ui.Comp
             }
 		}
 
+		public System.Action OnPointerDownAction;
+		public System.Action OnPointerUpAction;
+
 		public override void OnPointerDown (PointerEventData eventData)
 		{
 			base.OnPointerDown (eventData);
+
+			if (OnPointerDownAction != null)
+				OnPointerDownAction ();
 
 			// Swaps to the pressed sprite by hand. OnPointerUp restores the sprite captured in
 			// Init, not the one current at press time.
@@ -110,6 +116,9 @@ namespace Lib.Ui.Comp
 		public override void OnPointerUp (PointerEventData eventData)
 		{
 			base.OnPointerUp (eventData);
+
+			if (OnPointerUpAction != null)
+				OnPointerUpAction ();
 
 			if (interactable && transition == Transition.SpriteSwap)
 			{
