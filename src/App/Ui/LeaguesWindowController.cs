@@ -75,8 +75,8 @@ namespace App.Ui
                 };
 
                 card.View.ShowLevel(false);
-                card.View.ShowLock(false);
-                card.NotUpgradable = true;
+                card.View.SetLocked(false);
+                card.View.UpgradeBtn.gameObject.SetActive(false);
                 card.SetDraggable(false);
                 card.View.ShowEnergyEgg(false);
 

@@ -549,7 +549,7 @@ namespace Lib.Ui
         /// <summary>
         /// Raised about once a second of game time, for countdowns shown in the UI.
         /// </summary>
-        public event System.Action OnTimerTick;
+        public System.Action OnTimerTick;
         private float nextTimerTick;
 
         private void Update()
