@@ -200,18 +200,18 @@ namespace App.Ui
 				yield break;
 			}
 
-			Root.Instance.UiManager.ShowNetActionLoading( false, "ArenaWindowController", false );
+			Root.Instance.UiManager.ShowNetActionLoading( false );
 			// Waits with no timeout; if the candidate never arrives the loading stays up.
 			yield return new WaitUntil( () => pvpCandidate != null );
-			Root.Instance.UiManager.HideNetActionLoading( "ArenaWindowController" );
+			Root.Instance.UiManager.HideNetActionLoading();
 			onFinished.Invoke( pvpCandidate );
 		}
 
 		private void OpenVersusScreen( GetPvpCandidateResponse resp )
 		{
-			Root.Instance.UiManager.WindowManager.OpenWindow( RCUiConfig.Window.VersusWindow, new VersusWindowController.Params() { Opponent = resp.Candidate, Arena = Globals.FIRST_ARENA, AutomaticBattleStart = false } );
+			Root.Instance.UiManager.WindowManager.OpenWindow( RCUiConfig.Window.VersusWindow, new VersusWindowController.Params() { Opponent = resp.Candidate, Arena = Globals.FIRST_ARENA } );
 
-			Root.Instance.UiManager.HideNetActionLoading( "ArenaWindowController" );
+			Root.Instance.UiManager.HideNetActionLoading();
 		}
 
 		private void SetLeagueTitle()

@@ -219,7 +219,7 @@ namespace App.Ui {
         private void GoToMap()
         {
             LoadSceneParam param = new LoadSceneParam();
-            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent, true);
+            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent);
             param.OnFinished = () =>
             {
                 // The window closes only after the scene load finishes, so the screen never goes
@@ -233,7 +233,7 @@ namespace App.Ui {
         private void GoToCRArena()
         {
             LoadSceneParam param = new LoadSceneParam();
-            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent, true);
+            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.LoadingTransparent);
             param.OnFinished = () =>
             {
                 Root.Instance.UiManager.WindowManager.CloseWindow(Name, false);
@@ -243,7 +243,7 @@ namespace App.Ui {
         
         private void GoToABDownload() {
             LoadSceneParam param = new LoadSceneParam();
-            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.FadeInFadeOut, false);
+            param.UsedTransition = new LoadSceneParam.Transition(RCUiConfig.Transition.FadeInFadeOut);
             param.OnFinished = () => {
                 Root.Instance.UiManager.WindowManager.CloseWindow(Name, false);
             };
@@ -270,19 +270,14 @@ namespace App.Ui {
             // window animate every level gained.
             if (Context.User.Level > chestParams.UserStatusData.PlayerLevel)
             {
-                SummonerLevelUpController.SummonerLvlUpParams param = new SummonerLevelUpController.SummonerLvlUpParams
-                {
-                    OpenAfter = SummonerLevelUpController.OpenAfter.PVE,
-                    GoToNextMission = goToNextMission,
-                    FromLevel = chestParams.UserStatusData.PlayerLevel
-                };
+                SummonerLevelUpController.OpenAfter openAfter = SummonerLevelUpController.OpenAfter.PVE;
 
                 // On the first arena a level-up that continues to the next mission opens in PvP
                 // mode instead of PvE.
                 if (chestParams.BattleResult.ArenaId == Db.Globals.FIRST_ARENA && goToNextMission)
-                    param.OpenAfter = SummonerLevelUpController.OpenAfter.PVP;
+                    openAfter = SummonerLevelUpController.OpenAfter.PVP;
                 
-                Context.WindowManager.OpenWindow(RCUiConfig.Window.NewSummonerLevelUpWindow, param, true, false,false);  
+                Context.WindowManager.OpenWindow(RCUiConfig.Window.NewSummonerLevelUpWindow, openAfter, true, false,false);  
                 
                 return true;
             }

@@ -194,14 +194,14 @@ namespace App.Ui
 
         GameObject CreateUnitCard(string unitId, UiContext context)
         {
-            GameObject newCard = context.ResourceManager.Instantiate(unitCardRes, true, unitId);
+            GameObject newCard = context.ResourceManager.Instantiate(unitCardRes, true);
             // The card is display only: dragging, upgrade, button and glow animation are turned
             // off.
             newCard.GetComponent<DragComponent>().enabled = false;
             rewardCardCntr = newCard.GetComponent<CardController>();
             rewardCardCntr.Init();
             rewardCardCntr.View.CardGlowGo.GetComponent<Animator>().enabled = false;
-            rewardCardCntr.NotUpgradable = true;
+            rewardCardCntr.View.UpgradeBtn.gameObject.SetActive(false);
             rewardCardCntr.View.CardButton.enabled = false;
 
             string cardName = string.Empty;

@@ -1,7 +1,8 @@
 namespace Lib.Ui.Evt
 {
     /// <summary>
-    /// Members have implicit values 0 to 27 in declaration order, so MissionUnlockFinished is 25.
+    /// Members have implicit values 0 to 27 in declaration order, so MissionUnlockFinished is 25.,
+    /// Members have implicit values 0 to 26 in declaration order, so MissionUnlockFinished is 25.
     /// Inserting or reordering shifts every later value and breaks anything stored as an int.
     /// </summary>
     public enum Types
@@ -33,6 +34,7 @@ namespace Lib.Ui.Evt
         MainFrameSectionLoaded,
         MissionUnlockFinished,
         MapRegionReady,
-        MapPortalUnlocked
+        MapPortalUnlocked,
+        ArenaLeaderboardsLoaded
     }
 }
