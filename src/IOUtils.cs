@@ -321,11 +321,6 @@ public static class IOUtils
 		System.IO.File.WriteAllText(filename, text);
 	}
 
-	public static void SaveTextureData(UnityEngine.Texture2D tex, string filename)
-	{
-		System.IO.File.WriteAllBytes(filename, tex.EncodeToPNG());
-	}
-
 	/// <summary>
 	/// File.GetAttributes throws when the path does not exist.
 	/// </summary>

@@ -229,7 +229,7 @@ namespace App
 				{
 					// Units the user doesn't own are shown through a built info from the unit
 					// definition.
-					card = BaseCardContentLoader.CreateUnitInfo(Root.Instance.Session.User.Data.Units[unitId]);
+					card = BaseCardContentLoader.CreateUnitInfo(Root.Instance.Session.User.Data.Units[unitId], 1);
 				}
 
 				Root.Instance.StartCoroutine(Root.Instance.AsyncFactory.Ui.GetCardPortrait(card.Definition.PrototypeId, card.Stars, (spr) =>
@@ -240,7 +240,7 @@ namespace App
 						cardsCntr[index].Cards.ForEach(x => x.SetPortrait(spr));
 					}
 
-				}));
+				}, null));
 
 				if(index < cardsCntr.Count)
 				{

@@ -14,12 +14,12 @@ namespace App
 		public static class SpecialPacksPurchaser
 		{
 			/// <summary>
-			/// Shows the loading overlay, which ConsumePack hides under the same key; productId
-			/// isn't passed on to the purchase call.
+			/// Shows the loading overlay, which ConsumePack hides; productId isn't passed on to the
+			/// purchase call.
 			/// </summary>
 			public static void PurchasePack(string platform, string productId, string purchaseData, string validationData, string priceInMicropennies, string priceCurrencyCode, Action<Net.Api.PurchaseResponse> onPurchaseResp)
 			{
-				Root.Instance.UiManager.ShowNetActionLoading(false, "SpecialPacksPurchaser");
+				Root.Instance.UiManager.ShowNetActionLoading(false);
 
 				Root.Instance.Session.User.Actions.Purchase(platform, purchaseData, validationData, priceInMicropennies, priceCurrencyCode, onPurchaseResp);
 			}
@@ -29,7 +29,7 @@ namespace App
 				// The store purchase is consumed before any reward UI opens.
 				Root.Instance.IapController.IapManager.ConsumePurchase(purchaseData);
 
-				Root.Instance.UiManager.HideNetActionLoading("SpecialPacksPurchaser");
+				Root.Instance.UiManager.HideNetActionLoading();
 
 				Ui.Data.UserStatusData statusData = Ui.Data.UserSnapshot.GetUserData();
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Lib.Ui.Evt;
 using Event = Lib.Ui.Evt.Event;
 using App.Vis;
@@ -46,6 +47,14 @@ namespace App.Ui
             {
                 Refresh(bodyId);
             }
+        }
+
+        /// <summary>
+        /// The user's sprite options keep each choice as an index; here it is read as its text.
+        /// </summary>
+        public void Refresh(string bodyId, Dictionary<string, int> options)
+        {
+            Refresh(bodyId, options == null ? null : options.ToDictionary(p => p.Key, p => p.Value.ToString()));
         }
 
         /// <summary>

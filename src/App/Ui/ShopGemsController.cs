@@ -282,7 +282,7 @@ namespace App.Ui
                             });
         }
 
-        private void OnPurchaseServerResponse(string productId, string purchaseData, EmptyResponse resp)
+        private void OnPurchaseServerResponse(string productId, string purchaseData, PurchaseResponse resp)
         {
             if (enableAllButtonAction != null)
             {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using App.Usr.Data;
 
 namespace App.Ui
@@ -20,7 +21,7 @@ namespace App.Ui
         public void Init(string bodyId)
         {
             icon.IsPlayerIcon = false;
-            icon.Refresh(bodyId, null);
+            icon.Refresh(bodyId, (Dictionary<string, string>)null);
         }
     }
 }

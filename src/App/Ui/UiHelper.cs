@@ -115,20 +115,6 @@ namespace App.Ui
             return Root.Instance.Text.GetText("STR_"+unitType.ToUpperInvariant());
         }
 
-        /// <summary>
-        /// True when the two rects overlap in world space.
-        /// </summary>
-        public static bool IsRectVisibleInRect(RectTransform rect, RectTransform viewport)
-        {
-            return WorldRect(rect).Overlaps(WorldRect(viewport));
-        }
-
-        private static Rect WorldRect(RectTransform rt)
-        {
-            Vector3[] corners = new Vector3[4];
-            rt.GetWorldCorners(corners);
-            return new Rect(corners[0].x, corners[0].y, corners[2].x - corners[0].x, corners[2].y - corners[0].y);
-        }
 
         public static int GetUnitAttackSpeed(CardInfo unitInfo)
         {
