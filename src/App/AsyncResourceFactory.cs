@@ -167,6 +167,30 @@ namespace App {
                 }, false ) );
         }
 
+        /// <summary>
+        /// Loads the group of customisation options of a category (hair, skin ...); onFinished gets
+        /// the prefab itself, or null when there is none.
+        /// </summary>
+        public IEnumerator LoadSummonerCustoms( string category, System.Action<GameObject> onFinished ) {
+            yield return StartCoroutine( Res.LoadPrefab( "Prefabs/Ui/SummonerCustoms/" + category, onFinished, true ) );
+        }
+
+        /// <summary>
+        /// Loads a prefab and creates it, under parent when one is given; onFinished gets the new
+        /// object, or null when the prefab is missing.
+        /// </summary>
+        IEnumerator CreateFromPrefab( string path, Transform parent, System.Action<GameObject> onFinished ) {
+            yield return StartCoroutine( Res.LoadPrefab( path, ( prefab ) => {
+                GameObject go = prefab == null ? null : Res.Instantiate( prefab, false, parent );
+                if( prefab == null ) {
+                    Dbg.Log.Warning( "AsyncResourceFactory.CreateFromPrefab() could not load " + path );
+                }
+                if( onFinished != null ) {
+                    onFinished( go );
+                }
+            }, true ) );
+        }
+
         #endregion
 
         #region ui
@@ -366,6 +390,40 @@ namespace App {
                 onFinished( sprite );
 
                 baseLoader.EnableImageRenderer( img, true );
+            }
+
+            /// <summary>
+            /// The summoner's portrait for a body, created under parent: the map's marker variant
+            /// when inWorld, else the one for windows.
+            /// </summary>
+            public void CreateSummonerPortrait( Transform parent, bool inWorld, string bodyId, System.Action<GameObject> onFinished = null ) {
+                baseLoader.StartCoroutine( baseLoader.CreateFromPrefab( "Prefabs/Ui/SummonerPortraits/" + bodyId + ( inWorld ? "_World" : string.Empty ), parent, onFinished ) );
+            }
+
+            /// <summary>
+            /// The content of an event or gift message, created from its prefab.
+            /// </summary>
+            public void GetEventInfo( string prefabName, System.Action<GameObject> onFinished ) {
+                baseLoader.StartCoroutine( baseLoader.CreateFromPrefab( "Prefabs/Ui/Events/" + prefabName, null, onFinished ) );
+            }
+
+            /// <summary>
+            /// The content of a shop offer (a pack), created from its prefab.
+            /// </summary>
+            public void GetShopOffer( string prefabName, System.Action<GameObject> onFinished ) {
+                baseLoader.StartCoroutine( baseLoader.CreateFromPrefab( "Prefabs/Ui/Offers/" + prefabName, null, onFinished ) );
+            }
+
+            public void GetCustomisationIcon( string icon, System.Action<Sprite> onFinished ) {
+                baseLoader.StartCoroutine( baseLoader.LoadSprite( "Sprites/Customisation/" + icon, onFinished ) );
+            }
+
+            public void GetLandingPortalImage( string portalId, System.Action<Sprite> onFinished, UnityEngine.UI.Image img ) {
+                baseLoader.EnableImageRenderer( img, false );
+                baseLoader.StartCoroutine( baseLoader.LoadSprite( "Sprites/Portals/" + portalId, ( Sprite s ) => {
+                    onFinished( s );
+                    baseLoader.EnableImageRenderer( img, true );
+                } ) );
             }
 
             public Sprite GetPlaceholderIcon() {

@@ -80,6 +80,17 @@ namespace App
 
 		public App.Support.SupportController SupportController { get; private set; }
 
+		public IapController IapController { get; private set; }
+		public AdController AdController { get; private set; }
+		public GameEventsController GameEventsController { get; private set; }
+		public InboxController InboxController { get; private set; }
+
+		/// <summary>
+		/// Opens the screen a link (wth://...) names; links come from inbox messages, events and
+		/// Facebook app links.
+		/// </summary>
+		public Lib.Deeplink.IAppDeepLink DeepLinker { get; private set; }
+
 		#endregion
 
 		/// <summary>
@@ -317,9 +328,16 @@ namespace App
 
 			NotificationManager = new Notif.NotificationManager();
 			SupportController = new Support.SupportController();
+			IapController = new IapController();
+			AdController = new AdController();
+			GameEventsController = gameObject.AddComponent<GameEventsController>();
+			InboxController = gameObject.AddComponent<InboxController>();
+			DeepLinker = new DeepLink.AppDeepLinker();
+			DeepLink.AppDeepLinkDefs.CreateCommands(DeepLinker);
 
 			// Network.
 			this.Session = new Net.Session();
+			this.Session.PvpServerConnection = new Net.PvpServerConnection();
 			this.Session.OnNetError += (err) => {
 
 				App.Ui.UiMessageBox.OpenMessage("Error", err.Message, err.Resume, true, MessageController.FontType.SMALL);
@@ -538,6 +556,10 @@ namespace App
 			AppsFlyer.setCustomerUserID(this.Session.UserId);
 
 			this.SupportController.Init(this.Session.UserId);
+			this.IapController.Init();
+			this.AdController.Init();
+			this.GameEventsController.Init();
+			this.InboxController.Init();
 			Lib.Anal.AnalyticsManager.Instance.SessionStart(this.Session.UserId);
 
 	        // Pool root is created per boot and kept across scene loads; restart destroys it with

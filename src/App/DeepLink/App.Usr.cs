@@ -11,10 +11,10 @@ namespace App.DeepLink
         {
             if(param.ContainsKey("bodyId"))
             {
-                Root.Instance.UiManager.ShowNetActionLoading(false, null, false);
+                Root.Instance.UiManager.ShowNetActionLoading(false);
                 var user = Root.Instance.Session.User;
                 user.Actions.UpdateUserAvatar(user.Name, user.Customization.SpriteOptions, param["bodyId"], response => {
-                    Root.Instance.UiManager.HideNetActionLoading(null);
+                    Root.Instance.UiManager.HideNetActionLoading();
                 });
             }
         }

@@ -75,6 +75,8 @@ namespace App.Net
 
         public App.Usr.User User { get; set; }
 
+        public PvpServerConnection PvpServerConnection { get; set; }
+
         public BootSequence BootSequence { get; set; }
         public BootSequence ResumeSequence { get; set; }
 
