@@ -24,6 +24,7 @@ namespace App.Battle
 		private int realTime;
 		private bool initialized = false;
 		private AISM.WeightedAI autoPlayAI = null;
+		private SyncPvpProcessor syncPvp = null;
         public BattleLogic(EntityManager manager, ComponentLookup lookup, HitCalculator hitCalculator, ProcessorScheduler scheduler, EffectProgressProcessor effects, IEntityFactory factory, float logicToVisualScale, TargetMemoryProcessor targets, MovingProcessor moving, BattleModes mode)
         {
             Manager = manager;
@@ -63,6 +64,12 @@ namespace App.Battle
         public float LogicToVisualScale { get; private set; }
 
 		public BattleModes BattleMode {get; private set;}
+
+		/// <summary>
+		/// True when the local player fights from the Enemy side; nothing in this version sets it
+		/// yet, so it stays false.
+		/// </summary>
+		public bool FlippedSides {get; private set;}
 
         public void InitEntities(BattleConfig config, IData data, Battle.BattleRandom rng)
         {
@@ -111,6 +118,11 @@ namespace App.Battle
 			case BattleModes.Hotseat:
 				scheduler.AddProcessor (new WthOMatProcessor (0, this, Lookup, GetBattleModel (PlayerId)));
 				scheduler.AddProcessor (new WthOMatProcessor (1, this, Lookup, GetBattleModel (EnemyId)));
+				break;
+			case BattleModes.Sync:
+				// Both players' actions and taunts come and go through the pvp server.
+				syncPvp = new SyncPvpProcessor (this, Lookup, Root.Instance.Session.PvpServerConnection);
+				scheduler.AddProcessor (syncPvp);
 				break;
 			}
 			// Autoplay drives the player side in every mode; SetAutoplay only toggles its Paused
@@ -175,6 +187,14 @@ namespace App.Battle
         public void PlayerUsedEffect(CombatSide side, float pos, EffectStats effect)
         {
             Factory.CreateEffect(side, pos, effect);
+        }
+
+        /// <summary>
+        /// Sends the player's taunt to the opponent; only Sync battles have a server to send it to.
+        /// </summary>
+        public void PlayerTaunt(string txtId)
+        {
+            syncPvp.Taunt(txtId);
         }
 
 		public void OnGameOver(MissionRecord record){

@@ -262,7 +262,7 @@ namespace App.Ui
 
             // customVisualContainer is set only once a main body has loaded; this method is
             // reached only after the body check above.
-            CustomVisualData customVisualData = customVisualContainer.GetCustomVisualData(category);
+            Vis.CustomVisualData customVisualData = customVisualContainer.GetCustomVisualData(category);
             
             if(customVisualData != null)
             {

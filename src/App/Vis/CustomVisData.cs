@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
+using App.Ui;
 
 namespace App.Vis
 {
@@ -12,9 +13,15 @@ namespace App.Vis
 	{
 		[SerializeField]
 		private List<GameObject>	objects;
+		[SerializeField]
+		private List<SpriteRenderer>	renderers;
 		public string	Type;
 		
 		public int VisualIndex{ get; private set; }
+		/// <summary>
+		/// Name of the outfit choice shown by SetVisual; empty when none is.
+		/// </summary>
+		public string VisualId{ get; private set; }
 	
 		private void Awake()
 		{
@@ -54,6 +61,28 @@ namespace App.Vis
 				{
 					objects[ VisualIndex ].SetActive( true );
 				}
+			}
+		}
+		
+		/// <summary>
+		/// Puts the sprites on the renderers in order, all tinted with color; renderers without a
+		/// sprite (all of them for null sprites) show nothing.
+		/// </summary>
+		public void SetVisual( List<Sprite> sprites, Color color, string visualId )
+		{
+			VisualId = visualId;
+			for( int i = 0; i < renderers.Count; i++ )
+			{
+				renderers[ i ].sprite = sprites != null && i < sprites.Count ? sprites[ i ] : null;
+			}
+			SetVisualColor( color );
+		}
+		
+		public void SetVisualColor( Color color )
+		{
+			for( int i = 0; i < renderers.Count; i++ )
+			{
+				renderers[ i ].color = color;
 			}
 		}
 		
@@ -97,6 +126,76 @@ namespace App.Vis
 		{
 			customData.ForEach( ( x ) =>
 			                   x.RandomVisual() );
+		}
+		
+		/// <summary>
+		/// Shows the saved look: per type the saved choice, else the body's default, else nothing;
+		/// choices load asynchronously. notPlayer picks the defaults for non-player bodies.
+		/// </summary>
+		public void SetCustomisations( Dictionary<string, int> options, string bodyId, bool notPlayer )
+		{
+			Dictionary<string, string> defaults = UiHelper.GetDefaultCustoms( bodyId, notPlayer );
+			for( int i = 0; i < customData.Count; i++ )
+			{
+				CustomVisualData data = customData[ i ];
+				// The saved options keep each choice as an index, read here as its text.
+				int saved;
+				string visualId = options.TryGetValue( data.Type, out saved ) ? saved.ToString() : string.Empty;
+				if ( string.IsNullOrEmpty( visualId ) && defaults.ContainsKey( data.Type ) )
+				{
+					visualId = defaults[ data.Type ];
+				}
+				data.SetVisual( null, Color.white, string.Empty );
+				if ( !string.IsNullOrEmpty( visualId ) )
+				{
+					Root.Instance.StartCoroutine( Root.Instance.AsyncFactory.LoadSummonerCustoms( data.Type, go =>
+					{
+						if ( go != null )
+						{
+							var custom = go.GetComponent<SummonerCustomGroup>().Customs.Find( c => c.Name.Equals( visualId ) );
+							if ( custom != null )
+							{
+								data.SetVisual( custom.Sprites, custom.Color, custom.Name );
+								ResolveVisuals();
+							}
+						}
+					} ) );
+				}
+			}
+			int skin;
+			if ( options.TryGetValue( "skin_color", out skin ) )
+			{
+				GetComponent<SkinColor>().SetSkinColor( skin.ToString() );
+			}
+			ResolveVisuals();
+		}
+		
+		/// <summary>
+		/// Applies the rules between the parts: the "naked" choice is tinted with the skin colour.
+		/// </summary>
+		public void ResolveVisuals()
+		{
+			SkinColor skinColor = GetComponent<SkinColor>();
+			customData.ForEach( ( x ) =>
+			{
+				if ( x.VisualId == "naked" )
+				{
+					x.SetVisualColor( skinColor.CurrentColor.Color );
+				}
+			} );
+		}
+		
+		/// <summary>
+		/// The shown choice per type, as saved to the profile.
+		/// </summary>
+		public Dictionary<string, string> GetCustomVisualSet()
+		{
+			var set = new Dictionary<string, string>( customData.Count );
+			for( int i = 0; i < customData.Count; i++ )
+			{
+				set[ customData[ i ].Type ] = customData[ i ].VisualId ?? string.Empty;
+			}
+			return set;
 		}
 		
 		public Dictionary<string, int> GetCustomVisualIndexes()
