@@ -193,6 +193,26 @@ namespace App.Db
 			return data.Spells[unit.Speciality].Time;
 		}
 
+		public float GetSpellCooldown(UnitDefinition unit, int level)
+		{
+			return data.Spells[unit.Speciality].Cooldown;
+		}
+
+		/// <summary>
+		/// The text key of the label whose range holds the speed, for the given kind of speed
+		/// ("Movement" or "Attack"); empty when no label covers it.
+		/// </summary>
+		public string GetUnitSpeedText(string speedType, float speed)
+		{
+			List<SpeedTextLabel> labels;
+			if (!data.SpeedTextLabels.TryGetValue(speedType, out labels))
+			{
+				return string.Empty;
+			}
+			SpeedTextLabel label = labels.Find(x => speed >= x.Min && speed <= x.Max);
+			return label != null ? label.Text : string.Empty;
+		}
+
 		private int CalculateUnitPower(string rarity, int level)
 		{
 			// Power is measured against a Common level-1 unit, which rates as 10; a zero base

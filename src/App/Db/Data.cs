@@ -52,5 +52,18 @@ namespace App.Db
 		public DbDictionary<string, List<CumulativeCost>>     CumulativeCosts { get; set; }
 		public DbDictionary<string, EnemySummonerDefinition>  EnemySummoners { get; set; }
 		public DbDictionary<string, List<UnitIntro>>          UnitIntros { get; set; }
+
+		public DbDictionary<string, SlotChestDefinition>      SlotChests { get; set; }
+		public DbDictionary<string, InviteTaskDefinition>     InviteTasks { get; set; }
+		public List<SummonerGearDefinition>                   SummonerGear { get; set; }
+		public Dictionary<int, List<LeagueUnlock>>            LeagueUnlocks { get; set; }
+		public List<List<ProgressTile>>                       MapProgress { get; set; }
+		public List<MapLeagueRewards>                         MapLeagueRewards { get; set; }
+		public TimePhases                                     TimePhases { get; set; }
+
+		/// <summary>
+		/// Speed labels per speed kind ("Movement", "Attack").
+		/// </summary>
+		public DbDictionary<string, List<SpeedTextLabel>>     SpeedTextLabels { get; set; }
 	}
 }

@@ -52,6 +52,14 @@ namespace App.Db {
 			result.Chests = excelDb.Chests;
 			result.EnemySummoners = excelDb.EnemySummoners;
 			result.UnitIntros = excelDb.MinionIntros;
+			result.SlotChests = excelDb.SlotChests;
+			result.InviteTasks = excelDb.InviteTasks;
+			result.SummonerGear = excelDb.SummonerGear;
+			result.LeagueUnlocks = excelDb.LeagueUnlocks;
+			result.MapProgress = excelDb.MapProgress;
+			result.MapLeagueRewards = excelDb.MapLeagueRewards;
+			result.TimePhases = excelDb.TimePhases;
+			result.SpeedTextLabels = excelDb.SpeedTextLabels;
 			return result;
 		}
 

@@ -11,6 +11,16 @@ namespace App.Db {
 		/// </summary>
 		public const string SummonerMale = "SummonerMale";
 
+		/// <summary>
+		/// Body type of the female summoner.
+		/// </summary>
+		public const string SummonerFemale = "SummonerFemale";
+
+		/// <summary>
+		/// The first mission of the campaign map.
+		/// </summary>
+		public const string FirstMissionId = "ep01_main01";
+
 		private readonly Dictionary<string, float> numValues;
 
 		private readonly Dictionary<string,string> strValues;
@@ -169,6 +179,58 @@ namespace App.Db {
 		public Requirement ClanLockedLevelOrMission {
 			get {
 				return this.CreateRequirement ("ClanLockedLevelOrMission");
+			}
+		}
+
+		public Requirement EventsLockedLevelOrMission {
+			get {
+				return this.CreateRequirement ("EventsLockedLevelOrMission");
+			}
+		}
+
+		public Requirement SummonerSkinsLockedLevelOrMission {
+			get {
+				return this.CreateRequirement ("SummonerSkinsLockedLevelOrMission");
+			}
+		}
+
+		/// <summary>
+		/// The mission after which asset bundles are needed; until it is finished the map shows
+		/// only its first region.
+		/// </summary>
+		public string AssetBundlesCheck {
+			get {
+				return this.GetStr ("AssetBundlesCheck", FirstMissionId);
+			}
+		}
+
+		/// <summary>
+		/// The mission after which rewards may be doubled by watching a video ad.
+		/// </summary>
+		public string VideoAdsEnabler {
+			get {
+				return this.GetStr ("VideoAdsEnabler", FirstMissionId);
+			}
+		}
+
+		/// <summary>
+		/// The arena whose pvp battles are fought on the campaign map.
+		/// </summary>
+		public string MapArena {
+			get {
+				return this.GetStr ("MapArena", "Map");
+			}
+		}
+
+		public string InviteImageA {
+			get {
+				return this.GetStr ("InviteImageA", string.Empty);
+			}
+		}
+
+		public string InviteImageB {
+			get {
+				return this.GetStr ("InviteImageB", string.Empty);
 			}
 		}
 		public float BerserkFactor {

@@ -34,5 +34,17 @@ namespace App.Db
 		DbDictionary<string, ChestDefinition>          Chests        { get; }
 		DbDictionary<string, EnemySummonerDefinition>  EnemySummoners { get; }
 		DbDictionary<string, List<UnitIntro>>          UnitIntros { get; }
+
+		DbDictionary<string, SlotChestDefinition>      SlotChests { get; }
+		DbDictionary<string, InviteTaskDefinition>     InviteTasks { get; }
+		List<SummonerGearDefinition>                   SummonerGear { get; }
+		Dictionary<int, List<LeagueUnlock>>            LeagueUnlocks { get; }
+
+		/// <summary>
+		/// Map regions per map league, in league then tier order.
+		/// </summary>
+		List<List<ProgressTile>>                       MapProgress { get; }
+		List<MapLeagueRewards>                         MapLeagueRewards { get; }
+		TimePhases                                     TimePhases { get; }
 	}
 }

@@ -61,7 +61,7 @@ namespace App.Ui
 
 			// LoadData needs newChestIndex set above and resets it to -1 afterwards.
 			LoadData();
-			currentLeagueIndex = ArenaUtils.GetLeagueIndex( Globals.FIRST_ARENA );
+			currentLeagueIndex = ArenaUtils.GetLeagueIndex( App.Map.Arena.FIRST_ARENA );
 			SetLeagueTitle();
 
 			view.SetArenaButtonAction( OnArenaClick );
@@ -177,7 +177,7 @@ namespace App.Ui
 
 		private void CallGetPvpCandidateAction( Action<GetPvpCandidateResponse> onFinished )
 		{
-			Root.Instance.Session.User.Actions.GetPvpCandidate( Globals.FIRST_ARENA, false, string.Empty, false, false, onFinished );
+			Root.Instance.Session.User.Actions.GetPvpCandidate( App.Map.Arena.FIRST_ARENA, false, onFinished );
 		}
 
 		private void CallGetLeaderboard( Action<GetLeaderboardResponse> onFinished )
@@ -209,15 +209,15 @@ namespace App.Ui
 
 		private void OpenVersusScreen( GetPvpCandidateResponse resp )
 		{
-			Root.Instance.UiManager.WindowManager.OpenWindow( RCUiConfig.Window.VersusWindow, new VersusWindowController.Params() { Opponent = resp.Candidate, Arena = Globals.FIRST_ARENA } );
+			Root.Instance.UiManager.WindowManager.OpenWindow( RCUiConfig.Window.VersusWindow, new VersusWindowController.Params() { Opponent = resp.Candidate, Arena = App.Map.Arena.FIRST_ARENA } );
 
 			Root.Instance.UiManager.HideNetActionLoading();
 		}
 
 		private void SetLeagueTitle()
 		{
-			int index = ArenaUtils.GetLeagueIndex( Globals.FIRST_ARENA );
-			List<LeagueDefinition> defs = ArenaUtils.GetLeaguesDefinition( Globals.FIRST_ARENA );
+			int index = ArenaUtils.GetLeagueIndex( App.Map.Arena.FIRST_ARENA );
+			List<LeagueDefinition> defs = ArenaUtils.GetLeaguesDefinition( App.Map.Arena.FIRST_ARENA );
 			string leagueName = Root.Instance.Text.GetText( defs[index].LeagueName );
 			// Shown number is 1-based: league index 0 reads as "... 1".
 			string number = Root.Instance.Text.GetText( "STR_ARENA_UNIVERSAL_NAME" ) + " " + ( ArenaUtils.GetLeagueIndex( "arena" ) + 1 );

@@ -274,7 +274,7 @@ namespace App.Ui {
 
                 // On the first arena a level-up that continues to the next mission opens in PvP
                 // mode instead of PvE.
-                if (chestParams.BattleResult.ArenaId == Db.Globals.FIRST_ARENA && goToNextMission)
+                if (chestParams.BattleResult.ArenaId == App.Map.Arena.FIRST_ARENA && goToNextMission)
                     openAfter = SummonerLevelUpController.OpenAfter.PVP;
                 
                 Context.WindowManager.OpenWindow(RCUiConfig.Window.NewSummonerLevelUpWindow, openAfter, true, false,false);  

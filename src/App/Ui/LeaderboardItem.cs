@@ -301,7 +301,7 @@ namespace App.Ui
 
             // The loading indicator is hidden only in this callback, so it stays up until a
             // response arrives.
-            Root.Instance.Session.User.Actions.GetUserDetails(rec.Key, (res) =>
+            Root.Instance.Session.User.Actions.GetUserDetails(rec.Id, (res) =>
             {
                 ui.WindowManager.OpenWindow(RCUiConfig.Window.UserDetailsWindow, new UserDetailsWindowController.Params
                 {

@@ -34,9 +34,9 @@ namespace App.Ui
             }
             // Only first-arena trophies are shown. A player with no entry for that arena shows 0.
             var trophies = 0;
-            if (info.LastKnownTrophies.ContainsKey(Globals.FIRST_ARENA))
+            if (info.LastKnownTrophies.ContainsKey(App.Map.Arena.FIRST_ARENA))
             {
-                trophies = info.LastKnownTrophies[Globals.FIRST_ARENA];
+                trophies = info.LastKnownTrophies[App.Map.Arena.FIRST_ARENA];
             }
 
             this.PlayerTrophiesTxt.text = trophies.ToString();            

@@ -293,7 +293,7 @@ namespace App.Ui
 
 				// A win on the first arena while moving on opens the level-up window with the PvP
 				// follow-up.
-				if(winParams.BattleResult.ArenaId == App.Db.Globals.FIRST_ARENA && goToNextMission) {
+				if(winParams.BattleResult.ArenaId == App.Map.Arena.FIRST_ARENA && goToNextMission) {
 					levelUpParam = SummonerLevelUpController.OpenAfter.PVP;
 				}
 

@@ -18,6 +18,8 @@ namespace App.Usr
 		void FinishMission(string levelId, MissionRecordData record, Action<FinishMissionResponse> response);
 		void UpdateTeam(List<List<string>> teams, Action<EmptyResponse> response);
 		void UpdateUserAvatar(string name, Dictionary<string, int> spriteIndexes, Action<UpdateUserAvatarResponse> response);
+		void UpdateUserAvatar(string name, Dictionary<string, int> spriteIndexes, string bodyId, Action<UpdateUserAvatarResponse> response);
+		void RefillStamina(Action<EmptyResponse> response);
 		void ApplyCheat(bool content, bool inbox, Action<EmptyResponse> response);
 		void Purchase(string platform, string purchaseData, string validationData, string priceInMicropennies, string currencyCode, Action<PurchaseResponse> response);
 		void BuyCoins(int amount, Action<EmptyResponse> response);
@@ -47,5 +49,16 @@ namespace App.Usr
 		void SendClanChatMessage(string text, Action<EmptyResponse> response);
 		void BuyCardsOffer(string prototypeId, int slotId, Action<EmptyResponse> response);
 		void RecoverAccount(string accountId, string recoveryToken, Action<RecoverAccountResponse> response);
+		void SkipQuestTask(string questId, int taskIndex, Action<EmptyResponse> response);
+		void AcceptInvite(string inviter, Action<EmptyResponse> response);
+		void GetUserDetails(string userKey, Action<GetUserDetailsResponse> response);
+		void BuyOffer(string offerKey, Action<BuyOfferResponse> response);
+		void BuySummonerGear(string gearId, Action<EmptyResponse> response);
+		void OpenChest(int slotId, bool pay, Action<OpenChestResponse> response);
+		void StartUnlockingChest(int slotId, Action<StartUnlockingChestResponse> response);
+		void StartSyncPvpMission(string arena, Action<StartSyncPvpMissionResponse> response);
+		void CancelSyncPvpMission(Action<EmptyResponse> response);
+		void DoubleReward(Action<DoubleRewardResponse> response);
+		void GetLeagueLeaderboard(string arena, int league, Action<GetLeaderboardResponse> response);
 	}
 }

@@ -80,5 +80,14 @@ namespace App.Usr
 		QuestProgress.ProgressData GetQuestProgress (string questId);
 
 		Offers Offers {get;}
+
+		List<ChestSlot> ChestSlots {get;}
+
+		List<string> UnlockedSummonerGear {get;}
+
+		/// <summary>
+		/// The last reward the user may double by watching an ad; null when there is none.
+		/// </summary>
+		Reward DoublableReward {get;}
 	}
 }

@@ -125,6 +125,20 @@ namespace App.Usr
 			queue.AcceptRequest<UpdateUserAvatarResponse>(request, response, wait);
 		}
 
+		/// <summary>
+		/// As above, and also sets the summoner body the avatar is drawn with.
+		/// </summary>
+		public void UpdateUserAvatar(string name, Dictionary<string, int> spriteIndexes, string bodyId, Action<UpdateUserAvatarResponse> response)
+		{
+			var request = new UpdateUserAvatarRequest()
+			{
+				UserNick = name,
+				BodyTypeId = bodyId,
+				SpriteOptions = spriteIndexes.Select(p => new Item { Key = p.Key, Value = p.Value }).ToList()
+			};
+			queue.AcceptRequest<UpdateUserAvatarResponse>(request, response, wait);
+		}
+
 		public void RefillStamina(Action<EmptyResponse> response)
 		{
 			queue.AcceptRequest<EmptyResponse>(new RefillStaminaRequest(), response, wait);
@@ -456,6 +470,78 @@ namespace App.Usr
 		{
 			RecoverAccountRequest request = new RecoverAccountRequest { AccountId = accountId, RecoveryToken = recoveryToken };
 			queue.AcceptRequest(request, response, false);
+		}
+
+		public void AcceptInvite(string inviter, Action<EmptyResponse> response)
+		{
+			AcceptInviteRequest request = new AcceptInviteRequest { Inviter = inviter };
+			queue.AcceptRequest(request, response, false);
+		}
+
+		public void GetUserDetails(string userKey, Action<GetUserDetailsResponse> response)
+		{
+			GetUserDetailsRequest request = new GetUserDetailsRequest { Key = userKey };
+			queue.AcceptRequest(request, response, false);
+		}
+
+		public void BuyOffer(string offerKey, Action<BuyOfferResponse> response)
+		{
+			BuyOfferRequest request = new BuyOfferRequest { OfferKey = offerKey };
+			queue.AcceptRequest(request, response, false);
+		}
+
+		public void BuySummonerGear(string gearId, Action<EmptyResponse> response)
+		{
+			BuySummonerGearRequest request = new BuySummonerGearRequest { GearId = gearId };
+			queue.AcceptRequest(request, response, wait);
+		}
+
+		/// <summary>
+		/// With pay set the chest is opened at once for gems instead of after its unlock time.
+		/// </summary>
+		public void OpenChest(int slotId, bool pay, Action<OpenChestResponse> response)
+		{
+			OpenChestRequest request = new OpenChestRequest { SlotId = slotId, Pay = pay };
+			queue.AcceptRequest(request, response, wait);
+		}
+
+		public void StartUnlockingChest(int slotId, Action<StartUnlockingChestResponse> response)
+		{
+			StartUnlockingChestRequest request = new StartUnlockingChestRequest { SlotId = slotId };
+			queue.AcceptRequest(request, response, wait);
+		}
+
+		public void StartSyncPvpMission(string arena, Action<StartSyncPvpMissionResponse> response)
+		{
+			StartSyncPvpMissionRequest request = new StartSyncPvpMissionRequest { Arena = arena };
+			queue.AcceptRequest(request, response, wait);
+		}
+
+		/// <summary>
+		/// Doubles the user's doublable reward after a watched ad.
+		/// </summary>
+		public void DoubleReward(Action<DoubleRewardResponse> response)
+		{
+			queue.AcceptRequest(new DoubleRewardRequest(), response, wait);
+		}
+
+		public void CancelSyncPvpMission(Action<EmptyResponse> response)
+		{
+			queue.AcceptRequest(new CancelSyncPvpMissionRequest(), response, wait);
+		}
+
+		/// <summary>
+		/// The top leaderboard of one league of an arena, named by its index.
+		/// </summary>
+		public void GetLeagueLeaderboard(string arena, int league, Action<GetLeaderboardResponse> response)
+		{
+			var request = new GetLeaderboardRequest()
+			{
+				Arena = arena,
+				Leaderboard = LeaderboardTypes.Top,
+				League = league
+			};
+			queue.AcceptRequest(request, response, wait);
 		}
 	}
 }

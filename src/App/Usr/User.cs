@@ -229,6 +229,30 @@ namespace App.Usr
 			}
 		}
 
+		public List<ChestSlot> ChestSlots
+		{
+			get
+			{
+				return Profile.ChestSlots;
+			}
+		}
+
+		public List<string> UnlockedSummonerGear
+		{
+			get
+			{
+				return Profile.UnlockedSummonerGear;
+			}
+		}
+
+		public Reward DoublableReward
+		{
+			get
+			{
+				return Profile.DoublableReward;
+			}
+		}
+
 		/// <summary>
 		/// Non-positive amounts never block a payment. An item missing from the profile counts as
 		/// 0, and cost.Items must not be null here.

@@ -196,6 +196,24 @@ namespace Lib.Anal
 			Track ("notification_open", data);
 		}
 
+		/// <summary>
+		/// Tracks how long the arena window took to load.
+		/// </summary>
+		/// <param name="seconds">Load time in seconds.</param>
+		public void TrackArenaLoadTime (float seconds)
+		{
+			Track ("arena_load_time", new Dictionary<string, object> { { "time", seconds } });
+		}
+
+		/// <summary>
+		/// Tracks how long filling the ui object pools took.
+		/// </summary>
+		/// <param name="seconds">Pooling time in seconds.</param>
+		public void TrackPoolingTime (float seconds)
+		{
+			Track ("pooling_time", new Dictionary<string, object> { { "time", seconds } });
+		}
+
 		private void AddUnitData(Dictionary<String,object> data, CardInfo unit){
 			data.Add ("unit_id",unit.DefinitionId);
 			data.Add ("unit_stars",unit.Stars);

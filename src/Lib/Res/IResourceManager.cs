@@ -15,6 +15,7 @@ namespace Lib.Res
         bool UseABCache { get; set; }
         ObjectPool ObjectPool { get; }
         ResourceCache PrefabCache { get; }
+        ExternTextureManager ExTextureLoader { get; }
 
         /// <summary>
         /// Instantiates GameObject from assets
@@ -36,6 +37,8 @@ namespace Lib.Res
         /// <exception cref="ResourceException">When prefab is null!</exception>
         /// <param name="prefab">Prefab GameObject</param>
         GameObject Instantiate(GameObject prefab, bool useObjectPool = true, Transform parent = null);
+
+        void DestroyGameObject(GameObject gobj);
 
         /// <summary>
         /// Loads GameObject from resources (asynchronously)

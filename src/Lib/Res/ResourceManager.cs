@@ -13,6 +13,7 @@ namespace Lib.Res
 	{
 		ObjectPool objectPool;
 		ResourceCache prefabCache;
+		ExternTextureManager exTextureLoader;
 		Lib.Res.Ab.IAssetBundleManager abundles;
 		bool useAbChache;
 		Dbg.BaseLog log;
@@ -55,6 +56,21 @@ namespace Lib.Res
 			get
 			{
 				return prefabCache;
+			}
+		}
+
+		/// <summary>
+		/// Cache of downloaded images; its index is read from disk on first use.
+		/// </summary>
+		public ExternTextureManager ExTextureLoader
+		{
+			get
+			{
+				if (exTextureLoader == null) {
+					exTextureLoader = new ExternTextureManager();
+					exTextureLoader.LoadCache();
+				}
+				return exTextureLoader;
 			}
 		}
 
@@ -111,6 +127,18 @@ namespace Lib.Res
 			}
 
 			return gobj;
+		}
+
+		/// <summary>
+		/// A pooled object goes back to its pool; any other object is destroyed.
+		/// </summary>
+		public void DestroyGameObject( GameObject gobj ) {
+			var poolable = gobj.GetComponent< PoolableGameObject >();
+			if (poolable != null) {
+				poolable.Destroy();
+			} else {
+				GameObject.Destroy( gobj );
+			}
 		}
 
 		public IEnumerator LoadPrefab( string prefabPath, Action< GameObject > onFinished, bool localAsync = false ) {

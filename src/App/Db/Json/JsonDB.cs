@@ -90,5 +90,21 @@ namespace App.Db.Json {
 		public EnvDb Env;
 
 		public ScriptedAIDb Ai;
+
+		public DbDictionary<string, SlotChestDefinition> SlotChests;
+
+		public DbDictionary<string, InviteTaskDefinition> InviteTasks;
+
+		public List<SummonerGearDefinition> SummonerGear;
+
+		public Dictionary<int, List<LeagueUnlock>> LeagueUnlocks;
+
+		public List<List<ProgressTile>> MapProgress;
+
+		public List<MapLeagueRewards> MapLeagueRewards;
+
+		public TimePhases TimePhases;
+
+		public DbDictionary<string, List<SpeedTextLabel>> SpeedTextLabels;
 	}
 }

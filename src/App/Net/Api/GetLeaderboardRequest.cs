@@ -1,11 +1,17 @@
 using System.Linq;
 using App.Usr.Data;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace App.Net.Api {
     public class GetLeaderboardRequest : ActionRequest {
         public string Arena;
         public LeaderboardTypes Leaderboard;
+        /// <summary>
+        /// League index within the arena; sent only when a single league is asked for.
+        /// </summary>
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+        public int? League;
 
         public GetLeaderboardRequest() : base("get_leaderboard") {
         }

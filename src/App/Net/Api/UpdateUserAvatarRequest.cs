@@ -10,6 +10,11 @@ namespace App.Net.Api {
         public string UserNick;
         public string UserId;
         public List<Item> SpriteOptions = new List<Item>();
+        /// <summary>
+        /// The summoner body; left out of the request when not set, so the saved body stays.
+        /// </summary>
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+        public string BodyTypeId;
 		
         public UpdateUserAvatarRequest() : base("update_profile") {
         }

@@ -21,6 +21,8 @@ namespace App.Usr.Data
       Friends = new Friends();
       TimedEffects = new List<TimedUserEffect>();
       TimedLocks = new List<TimedUserEffect>();
+      ChestSlots = new List<ChestSlot>();
+      UnlockedSummonerGear = new List<string>();
     }
 
     public string Name { get; set; }
@@ -52,5 +54,8 @@ namespace App.Usr.Data
     public QuestProgress QuestProgress { get; set; }
     public AnalyticsData AnalyticsData { get; set; }
     public Offers Offers { get; set; }
+    public List<ChestSlot> ChestSlots { get; set; }
+    public List<string> UnlockedSummonerGear { get; set; }
+    public App.Db.Reward DoublableReward { get; set; }
   }
 }
