@@ -25,6 +25,16 @@ namespace App.Ui
 			return Root.Instance.Session.Data.Leagues [arenaId];
 		}
 
+		/// <summary>
+		/// The last league whose trophy band the player's trophies have reached, which is above
+		/// the current league while that one is unfinished; 0 when none is reached.
+		/// </summary>
+		public static int GetHighestLeagueIndex (string arenaId)
+		{
+			int trophies = GetTrophies (arenaId);
+			return System.Math.Max (0, GetLeaguesDefinition (arenaId).FindLastIndex (x => trophies >= x.Start));
+		}
+
 		public static int GetTrophies (string arenaId)
 		{
 			if (Root.Instance.Session.User.Trophies.ContainsKey (arenaId))

@@ -790,7 +790,12 @@ namespace App.Ui
                 
                 // Sends only what changed, keeping the saved values for the rest; the window
                 // closes once the server replies.
-                Dictionary<string, string> customisationTemp = changedCostumes ? customisation : Context.User.Customization.SpriteOptions;
+                // The server keeps each choice as an index, so the look is sent as indexes.
+                Dictionary<string, int> customisationTemp = changedCostumes ? customVisualContainer.GetCustomVisualIndexes() : Context.User.Customization.SpriteOptions;
+                if (changedCostumes && skinColor != null)
+                {
+                    customisationTemp["skin_color"] = skinColor.Colors.Colors.IndexOf(skinColor.CurrentColor);
+                }
                 string summonerIdTemp = changedSummoner ? currentSummoner.DefinitionId : Context.User.Customization.BodyId;
 
                 Context.User.Actions.UpdateUserAvatar(Context.User.Name,

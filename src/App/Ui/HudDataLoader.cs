@@ -8,6 +8,12 @@ namespace App.Ui
     {
         private MainHudController hudCntr;
         private User user;
+        /// <summary>
+        /// While manual updates are on, the HUD holds back these amounts until the particle bumps
+        /// show them.
+        /// </summary>
+        private int manualSc;
+        private int manualXpBumps;
         
         public void Load(MainHudController hudCntr, User user)
         {
@@ -23,7 +29,7 @@ namespace App.Ui
 
         public void RefreshHUD()
         {
-            hudCntr.HudView.SetHudValues(user.SoftCurrency, user.HardCurrency, user.Stamina.Currency);
+            hudCntr.HudView.SetHudValues(user.SoftCurrency - manualSc, user.HardCurrency, user.Stamina.Currency);
             // Buying stamina is offered only while stamina is below its maximum.
             hudCntr.HudView.EnableBuyStamina(user.Stamina.Currency.Value < user.Stamina.Currency.MaxValue);
         }
@@ -42,6 +48,11 @@ namespace App.Ui
         
         public void OnXpChanged(int xp)
         {
+            if (manualXpBumps > 0)
+            {
+                return;
+            }
+
             UiContext c = Root.Instance.UiManager.Context;
             string levelStr = c.TextManager.GetText("STR_LEVEL") + " " + c.User.Level;
             string xpStr = c.TextManager.GetText("STR_XP") + " " + (float) c.User.CurrentXp + "/" + (float) c.User.XpToNextLevel;
@@ -55,6 +66,43 @@ namespace App.Ui
                 : 1;
 
             hudCntr.HudView.SetXP(levelStr, xpStr, percentageAnimationXp);
+        }
+    
+        //---------------------------------------------------------------------
+
+        public void EnableManualScUpdate(int sc)
+        {
+            manualSc = sc;
+        }
+
+        public void EnableManualXpUpdate(int bumps)
+        {
+            manualXpBumps = bumps;
+        }
+
+        /// <summary>
+        /// The first coin particle to land shows the held-back coins.
+        /// </summary>
+        public void CoinsPanelBump()
+        {
+            manualSc = 0;
+            RefreshHUD();
+        }
+
+        public void GemsPanelBump()
+        {
+            RefreshHUD();
+        }
+
+        /// <summary>
+        /// The XP bar is updated when the last of the expected particles lands.
+        /// </summary>
+        public void XpPanelBump()
+        {
+            if (manualXpBumps > 0 && --manualXpBumps == 0)
+            {
+                OnXpChanged(0);
+            }
         }
     }
 }

@@ -84,5 +84,38 @@ namespace App.Ui
 				cntr.SetScrollToCategory(category);
 			}
 		}
+
+		/// <summary>
+		/// Holds the HUD coin count back by the coins just gained until the coin particles reach
+		/// it. The index is the bought item's place, which only sets the callers' particle count.
+		/// </summary>
+		public static void EnableManualScUpdate(int sc, int index)
+		{
+			HudDataLoader loader = GetHudDataLoader();
+			if (loader != null)
+			{
+				loader.EnableManualScUpdate(sc);
+			}
+		}
+
+		/// <summary>
+		/// Holds the HUD XP bar until the given number of XP particles have reached it; the XP
+		/// gained is shown when the bar is read again after the last one.
+		/// </summary>
+		public static void EnableManualXpUpdate(int xp, int bumps)
+		{
+			HudDataLoader loader = GetHudDataLoader();
+			if (loader != null)
+			{
+				loader.EnableManualXpUpdate(bumps);
+			}
+		}
+
+		private static HudDataLoader GetHudDataLoader()
+		{
+			var frameCntr = Root.Instance.UiManager.GetController<MainFrameController>();
+			var hud = frameCntr != null ? frameCntr.Hud<MainHudController>() : null;
+			return hud != null ? hud.HudDataLoader : null;
+		}
 	}
 }

@@ -31,6 +31,8 @@ namespace App.Ui
         /// </summary>
         private HudDataLoader hudDataLoader;
 
+        public HudDataLoader HudDataLoader { get { return hudDataLoader; } }
+
         /// <summary>
         /// The refresh countdown timer.
         /// </summary>

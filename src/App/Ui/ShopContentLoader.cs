@@ -103,5 +103,18 @@ namespace App.Ui
 
             this.categoryGemsCntr.Refresh();
         }
+
+        /// <summary>
+        /// Called when a special pack's offer is answered. This loader builds no pack category of
+        /// its own; after a purchase the card offers are refreshed, since a pack may bring the
+        /// cards their names and prices depend on.
+        /// </summary>
+        public void RefreshSpecialPacks(bool bought)
+        {
+            if (bought && Root.Instance.Experimentation.Passes("card_offers"))
+            {
+                this.categoryOffersCntr.Refresh();
+            }
+        }
     }
 }

@@ -69,14 +69,10 @@ namespace App.Ui
                 // create free gem package item
                 CreateFreePackageItem();
 
-                iapManager.OnGetItems += OnGetItems;
-                iapManager.OnBuy += OnBuy;
-                iapManager.OnGetPendingPurchases += OnGetPendingPurchases;
+                AddIapCallbacks();
                 // An empty handler is attached to OnConsumePurchase, so consumption results are
                 // ignored.
                 iapManager.OnConsumePurchase += () => { };
-                iapManager.OnGetItemsError += OnGetItemsError;
-                iapManager.OnBuyError += OnBuyError;
             }
 
             // item product ids for item prices resquest from IAP
@@ -101,6 +97,28 @@ namespace App.Ui
         public void Refresh()
         {
             Init(shopCardRes);
+        }
+
+        /// <summary>
+        /// The store handlers are detached while another purchase (a special pack) is in progress,
+        /// so its results are not handled as gem purchases, and attached again afterwards.
+        /// </summary>
+        public void AddIapCallbacks()
+        {
+            iapManager.OnGetItems += OnGetItems;
+            iapManager.OnBuy += OnBuy;
+            iapManager.OnGetPendingPurchases += OnGetPendingPurchases;
+            iapManager.OnGetItemsError += OnGetItemsError;
+            iapManager.OnBuyError += OnBuyError;
+        }
+
+        public void RemoveIapCallbacks()
+        {
+            iapManager.OnGetItems -= OnGetItems;
+            iapManager.OnBuy -= OnBuy;
+            iapManager.OnGetPendingPurchases -= OnGetPendingPurchases;
+            iapManager.OnGetItemsError -= OnGetItemsError;
+            iapManager.OnBuyError -= OnBuyError;
         }
 
         public string GetProductPrice(string id)

@@ -128,6 +128,16 @@ namespace App.Ui
         }
 
         /// <summary>
+        /// The custom each category of a body falls back to when no option names one, by category.
+        /// No body data of this version names any default, so every layer without an option stays
+        /// hidden, for player and other icons alike.
+        /// </summary>
+        public static Dictionary<string, string> GetDefaultCustoms(string bodyId, bool notPlayer)
+        {
+            return new Dictionary<string, string>();
+        }
+
+        /// <summary>
         /// Downloads the photo only once; later calls reuse the sprite cached on the customization
         /// object. The callback always runs, and may receive null when there is no photo or URL.
         /// </summary>

@@ -34,6 +34,11 @@ namespace App.Ui
             public bool Revenge;
             public bool Retry;
             public int MessageId;
+            public int Seed;
+            public bool Sync;
+            public bool AsEnemyPlayer;
+            public bool Map;
+            public string MissionId;
         }
 
         // UI

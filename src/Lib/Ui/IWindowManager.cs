@@ -44,5 +44,7 @@ namespace Lib.Ui
         void CloseAllWindows();
 
         int GetLastWindowCanvasOrder();
+
+        int GetWindowsCount();
     }
 }

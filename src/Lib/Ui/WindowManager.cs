@@ -119,6 +119,11 @@ namespace Lib.Ui
             return window != null ? window.GetComponent<Canvas>().sortingOrder : SceneCanvas.TOP_ORDER;
         }
 
+        public int GetWindowsCount()
+        {
+            return windows.Count;
+        }
+
         private void OnLevelWasLoaded(int level)
         {
             foreach (WindowController window in windows.FindAll(x => x.DestroyOnSceneLoad))
