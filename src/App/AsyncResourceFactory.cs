@@ -414,8 +414,12 @@ namespace App {
                 baseLoader.StartCoroutine( baseLoader.CreateFromPrefab( "Prefabs/Ui/Offers/" + prefabName, null, onFinished ) );
             }
 
-            public void GetCustomisationIcon( string icon, System.Action<Sprite> onFinished ) {
-                baseLoader.StartCoroutine( baseLoader.LoadSprite( "Sprites/Customisation/" + icon, onFinished ) );
+            public void GetCustomisationIcon( string icon, System.Action<Sprite> onFinished, UnityEngine.UI.Image img ) {
+                baseLoader.EnableImageRenderer( img, false );
+                baseLoader.StartCoroutine( baseLoader.LoadSprite( "Sprites/Customisation/" + icon, ( Sprite s ) => {
+                    onFinished( s );
+                    baseLoader.EnableImageRenderer( img, true );
+                } ) );
             }
 
             public void GetLandingPortalImage( string portalId, System.Action<Sprite> onFinished, UnityEngine.UI.Image img ) {

@@ -77,7 +77,7 @@ namespace App.Ui {
 				{
 					// The inviter's user key rides in the link so the invited install can be
 					// traced back to this player.
-					Uri invitedByURL = new Uri("https://fb.me/APP_LINK_ID?inviter=" + Root.Instance.Session.UserKey);
+					Uri invitedByURL = new Uri("https://fb.me/APP_LINK_ID?inviter=" + Root.Instance.Session.UserId);
 
 					String contentURLString = Root.Instance.Experimentation.Passes("invite_image_ab") ? Context.User.Data.Globals.InviteImageB : Context.User.Data.Globals.InviteImageA;
 					// An empty image setting sends a null content URL instead of throwing from the

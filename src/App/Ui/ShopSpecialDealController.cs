@@ -134,7 +134,7 @@ namespace App.Ui
 				if (iapProduct != null) {
 					buyInProcess = true;
 					enableAllButtonAction.Perform ();
-					Root.Instance.IapController.IapManager.Buy (iapProduct.productId, Root.Instance.Session.UserKey);
+					Root.Instance.IapController.IapManager.Buy (iapProduct.productId, Root.Instance.Session.UserId);
 				}
 			} else {
 				Cost cost = new Cost {
@@ -292,7 +292,7 @@ namespace App.Ui
 		private void OnGetPendingPurchases (string platform, List<IAPProductPurchase> purchases)
 		{
 			for (int i = 0; i < purchases.Count; i++) {
-				string productId = Root.Instance.IapController.IapManager.getProductId (purchases [i]);
+				string productId = AndroidIAPManager.getProductId (purchases [i]);
 				// With no product yet resolved, any pending purchase closes the window.
 				if (iapProduct == null || productId.Equals (iapProduct.productId)) {
 					Context.WindowManager.CloseWindow (name);

@@ -61,7 +61,7 @@ namespace App.Ui
 
 				// Decides which side the local player takes; the opponent is always the other
 				// player.
-				var currentPlayerIsP2 = player2.Key.Equals (Root.Instance.Session.UserKey);
+				var currentPlayerIsP2 = player2.Key.Equals (Root.Instance.Session.UserId);
 
 				// Closing with true, as for the leaderboard window, comes before opening the
 				// versus window.
