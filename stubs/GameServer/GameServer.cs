@@ -92,7 +92,7 @@ namespace GameServer
 			{
 				var key = (string)batch["key"];
 				Player player;
-				if (string.IsNullOrEmpty(key))
+				if (string.IsNullOrEmpty(key) || key == "new")
 				{
 					key = Guid.NewGuid().ToString("N");
 					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)), gameData);

@@ -26,9 +26,9 @@ namespace Player
 
 		/// <summary>
 		/// Points everything the game would reach outside at this machine and the repository's folders:
-		/// the server at serverUrl, the connection check at 127.0.0.1, asset bundles at the folder
-		/// Bundles/ of the player's data (there are none, so every bundle is missing), the player's
-		/// files (PlayerPrefs, caches) at dataFolder.
+		/// the server at serverUrl, the connection check at 127.0.0.1, asset bundles and remote images
+		/// at the folder stubs/Player/Bundles (a bundle list with no bundles: the art is not here), the
+		/// player's files (PlayerPrefs, caches) at dataFolder.
 		/// </summary>
 		public static void Configure(string root, string serverUrl, string dataFolder)
 		{
@@ -39,7 +39,8 @@ namespace Player
 			PlayerPrefs.Reload();
 			App.Net.ServerConnection.DefaultServerURL = serverUrl;
 			App.Net.NetworkCheck.PingAddress = "127.0.0.1";
-			App.Res.Ab.AssetBundleConfig.Url = new Uri(Path.Combine(dataFolder, "Bundles")).AbsoluteUri;
+			App.Res.Ab.AssetBundleConfig.Url = new Uri(Path.Combine(root, "stubs", "Player", "Bundles")).AbsoluteUri;
+			App.Res.Ab.AssetBundleConfig.RemoteDataUrl = App.Res.Ab.AssetBundleConfig.Url;
 		}
 
 		/// <summary>Loads the first scene, as the player does when the game starts.</summary>
@@ -109,6 +110,8 @@ namespace Player
 			int quiet = 0;
 			for (int i = 0; i < maxFrames && quiet < quietFrames; i++)
 			{
+				// An answer on its way counts as a change to come: game time waits for it.
+				while (WWW.InFlight > 0) System.Threading.Thread.Sleep(5);
 				Engine.RunFrame();
 				var now = Where();
 				if (now == last) { quiet++; continue; }
@@ -133,7 +136,7 @@ namespace Player
 				Start(args.Length > 0 ? args[0] : Scenes[0]);
 				while (true)
 				{
-					Settle(Console.Out, 90, 3000);
+					Settle(Console.Out, 180, 6000);
 					Console.Write(Describe());
 					Console.Write("> ");
 					var line = Console.ReadLine();

@@ -252,6 +252,7 @@ namespace UnityEngine
 			if (type == typeof(AnimationClip)) return new AnimationClip { name = name };
 			if (type == typeof(RuntimeAnimatorController)) return new RuntimeAnimatorController { name = name };
 			if (type == typeof(Mesh)) return new Mesh { name = name };
+			if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest { name = name };
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) { var s = ScriptableObject.CreateInstance(type); s.name = name; return s; }
 			return null;
 		}

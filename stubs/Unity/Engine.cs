@@ -66,6 +66,7 @@ namespace UnityEngine
 			foreach (var go in Objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			Objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
 			Time.Reset();
+			SceneManagement.SceneManager.Reset();
 		}
 
 		internal static void AtEndOfFrame(Action a) { endOfFrame.Add(a); }

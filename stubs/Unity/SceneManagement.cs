@@ -66,6 +66,8 @@ namespace UnityEngine.SceneManagement
 		static readonly List<Action> finishers = new List<Action>();
 		public static AsyncOperation UnloadSceneAsync(string sceneName) { return new AsyncOperation(); }
 
+		internal static void Reset() { active = new Scene { sceneName = "", index = -1 }; pending.Clear(); pendingOps.Clear(); finishers.Clear(); }
+
 		/// <summary>Runs at the end of a frame: loads the scenes asked for during it.</summary>
 		internal static void LoadPending()
 		{
@@ -94,7 +96,9 @@ namespace UnityEngine.SceneManagement
 			var built = JArray.Parse(File.ReadAllText(file)).OfType<JObject>().Select(obj => Prefabs.Build(obj, false, "GameObject", false)).ToList();
 			foreach (var go in built) Engine.WakeTree(go);
 			sceneLoaded?.Invoke(active, mode);
-			foreach (var b in Object.FindObjectsOfType<MonoBehaviour>()) Engine.Message(b, "OnLevelWasLoaded", active.index);
+			// As the engine does, the scene the game starts with is no level load.
+			if (!string.IsNullOrEmpty(old.sceneName))
+				foreach (var b in Object.FindObjectsOfType<MonoBehaviour>()) Engine.Message(b, "OnLevelWasLoaded", active.index);
 			if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, active);
 		}
 	}

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -36,8 +37,13 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			task = Task.Run(() => Fetch(url, postData, headers));
+			Interlocked.Increment(ref inFlight);
+			task = Task.Run(() => Fetch(url, postData, headers)).ContinueWith(t => Interlocked.Decrement(ref inFlight));
 		}
+
+		static int inFlight;
+		/// <summary>Stand-in only: how many requests have not been answered yet (a host waits for them).</summary>
+		public static int InFlight { get { return inFlight; } }
 
 		async Task Fetch(string url, byte[] postData, Dictionary<string, string> headers)
 		{

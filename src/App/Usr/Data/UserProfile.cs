@@ -22,6 +22,7 @@ namespace App.Usr.Data
       TimedEffects = new List<TimedUserEffect>();
       TimedLocks = new List<TimedUserEffect>();
       ChestSlots = new List<ChestSlot>();
+      LastBattle = new BattleProgress();
       UnlockedSummonerGear = new List<string>();
     }
 
