@@ -166,7 +166,10 @@ namespace App.Net
 				var order = requestOrderQueue.Dequeue();
 
 				if (local.HandledBy(order.Type))
+				{
+					waitingOrderQueue.Enqueue(order);
 					local.SendRequest(order.Type);
+				}
 				else
 					uploadQueue.Enqueue(order);
 			}

@@ -297,7 +297,7 @@ namespace App.Ui
                });
             // The callback reads fresh card data from the server response and compares its stars
             // with the cached data before FillCard replaces it.
-            Root.Instance.Session.User.Actions.LevelUpUnit(Id, delegate (EmptyResponse res)
+            Root.Instance.Session.User.Actions.LevelUpUnit(Id, delegate (LevelUpUnitResponse res)
             {
                CardInfo cardInfo = Root.Instance.Session.User.Cards[Id];
                if (cardInfo.Stars != cachedInfo.Stars)

@@ -199,7 +199,7 @@ namespace App.Ui
 				DisableButtons();
 				Root.Instance.UiManager.ShowNetActionLoading(true);
 
-				EmptyResponse response = null;
+				LevelUpUnitResponse response = null;
 				// Recorded before the request so the level-up window can start from the old player
 				// level.
 				int startingPlayerLevel = Context.User.Level;
@@ -216,7 +216,7 @@ namespace App.Ui
 				yield return StartCoroutine(PlayLevelUpAnim(unitDef, fromLevel, xpGained));
 
 				float startTime = Time.time;
-				Context.User.Actions.LevelUpUnit(unitId, (EmptyResponse x) => { response = x; } );
+				Context.User.Actions.LevelUpUnit(unitId, (LevelUpUnitResponse x) => { response = x; } );
 				// Waits for the response and for at least one second, so the loading indicator
 				// does not flicker.
 				while (response == null || (Time.time - startTime < 1f))
@@ -354,7 +354,7 @@ namespace App.Ui
 		{
 		}
 
-		public void OnUnitLevelUp(string id, EmptyResponse response)
+		public void OnUnitLevelUp(string id, LevelUpUnitResponse response)
 		{
 			new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.UnitLeveledUp, id).Send();
 			// Refresh reloads the card so the new level, copies and price are shown.

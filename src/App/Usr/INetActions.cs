@@ -39,7 +39,7 @@ namespace App.Usr
 		void FinishMapLeague(Action<FinishMapLeagueResponse> response);
 		void ClaimQuestReward(string questId, Action<ClaimQuestRewardResponse> response);
 		void FindFacebookFriends(Action<FindFacebookFriendsResponse> response);
-		void LevelUpUnit(string unitId, Action<EmptyResponse> response);
+		void LevelUpUnit(string unitId, Action<LevelUpUnitResponse> response);
 		void CreateClan(string clanName, string icon, string country, Action<EmptyResponse> response);
 		void JoinClan(string clanKey, Action<EmptyResponse> response);
 		void LeaveClan(Action<EmptyResponse> response);

@@ -380,7 +380,7 @@ namespace App.Usr
 			queue.AcceptRequest(request, response, false);
 		}
 
-		public void LevelUpUnit(string unitId, Action<EmptyResponse> response)
+		public void LevelUpUnit(string unitId, Action<LevelUpUnitResponse> response)
 		{
 			LevelUpUnitRequest request = new LevelUpUnitRequest { UnitId = unitId };
 			queue.AcceptRequest(request, response, wait);

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>Starts the game as the Player does (its first scene, settings pointed at a game server stand-in in this process) and runs frames.</summary>
+	public static class GameRun
+	{
+		static GameServer.Server server;
+
+		public static GameServer.Server Server
+		{
+			get
+			{
+				if (server == null)
+				{
+					var root = Player.Host.FindRoot();
+					server = new GameServer.Server(0, Path.Combine(root, "stubs", "GameServer", "NewPlayer.json"), Path.Combine(root, "Resources", "Data", "gamedb.txt"));
+				}
+				return server;
+			}
+		}
+
+		/// <summary>A fresh install booting: new player files, the first scene, frames until the boot sequence has finished.</summary>
+		public static App.Root Boot()
+		{
+			Engine.Reset();
+			App.Root.BootFinished = false;
+			Debug.Output = System.Environment.GetEnvironmentVariable("GAME_TEST_LOG") == null ? null : System.Console.Out;
+			var data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Player.Host.Configure(Player.Host.FindRoot(), Server.Url, data);
+			Player.Host.Start(Player.Host.Scenes[0]);
+			Assert.True(Run(() => App.Root.BootFinished), "the boot sequence did not finish");
+			return App.Root.instance;
+		}
+
+		/// <summary>Runs frames (waiting for answers on their way) until the condition holds; false after 3000 frames.</summary>
+		public static bool Run(Func<bool> condition)
+		{
+			for (int i = 0; i < 3000 && !condition(); i++)
+			{
+				while (WWW.InFlight > 0) System.Threading.Thread.Sleep(2);
+				Engine.RunFrame();
+			}
+			return condition();
+		}
+	}
+}

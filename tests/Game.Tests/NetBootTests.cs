@@ -1,0 +1,73 @@
+using System.Linq;
+using App.Net.Api;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The net layer as Root joins it: boot and resume sequences, the local server, the remote server and its errors.</summary>
+	public class NetBootTests
+	{
+		[Fact]
+		public void BootSequenceBuildsTheUserFromTheServersProfile()
+		{
+			var root = GameRun.Boot();
+			var user = root.Session.User;
+			Assert.NotNull(user);
+			Assert.Equal(500, user.Profile.SoftCurrency);
+			Assert.Equal(new[] { "Archer", "Knight" }, user.Cards.Keys.OrderBy(k => k));
+			Assert.NotNull(GameRun.Server.PlayerOf(root.Session.UserId));
+		}
+
+		[Fact]
+		public void ResumeSequenceRefreshesTheProfile()
+		{
+			var root = GameRun.Boot();
+			GameRun.Server.PlayerOf(root.Session.UserId).Profile["property"]["soft"] = 1234;
+			bool resumed = false;
+			root.Session.ResumeSequence.OnFinished += () => resumed = true;
+			root.Session.ResumeSequence.Boot();
+			Assert.True(GameRun.Run(() => resumed));
+			Assert.Equal(1234, root.Session.User.Profile.SoftCurrency);
+		}
+
+		[Fact]
+		public void CardLevelUpIsAnsweredByTheLocalServer()
+		{
+			var root = GameRun.Boot();
+			var user = root.Session.User;
+			LevelUpUnitResponse reply = null;
+			user.Actions.LevelUpUnit("Knight", r => reply = r);
+			Assert.True(GameRun.Run(() => reply != null));
+			var knight = user.Cards["Knight"];
+			Assert.Equal(2, knight.Level);
+			Assert.Equal(2, knight.Count);
+			Assert.Equal(480, user.Profile.SoftCurrency);
+			Assert.Equal(5, reply.XpGained);
+			Assert.Equal(5, user.Profile.CurrentXp);
+			Assert.DoesNotContain("level_up_unit", GameRun.Server.Received);
+		}
+
+		[Fact]
+		public void RequestTheLocalServerDoesNotHandleGoesToTheServerAndItsReplyApplies()
+		{
+			var root = GameRun.Boot();
+			EmptyResponse reply = null;
+			root.Session.User.Actions.BuyCoins(100, r => reply = r);
+			Assert.True(GameRun.Run(() => reply != null));
+			Assert.Equal(600, root.Session.User.Profile.SoftCurrency);
+			Assert.Equal(90, root.Session.User.Profile.HardCurrency);
+		}
+
+		[Fact]
+		public void UnknownUserReplyReachesTheSessionsErrorEvent()
+		{
+			var root = GameRun.Boot();
+			string error = null;
+			root.Session.OnNetError += e => error = e.Message;
+			root.Session.UserId = "unknown-user";
+			root.Session.User.Actions.BuyCoins(100, r => { });
+			Assert.True(GameRun.Run(() => error != null));
+			Assert.Equal(root.Text.GetText("STR_USER_DATA_NOT_FOUND"), error);
+		}
+	}
+}
