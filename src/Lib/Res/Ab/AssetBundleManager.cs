@@ -608,8 +608,14 @@ namespace Lib.Res.Ab
         public IEnumerator LoadBundleCoroutine(string name, Action<AssetBundle> onFinished, Action<string> onFailed, Action<string, float> onProgress = null, bool cache = true, bool onlyIfCached = true)
         {
             AssetBundleResult result;
-            // Only exact bundle names count here; asset-name matching is turned off.
+            // Only exact bundle names count here; asset-name matching is turned off. The main
+            // manifest is the one bundle that the manifest's own list cannot name.
             bool resourceFound = ExistsAssetBundle(name, out result, true);
+            if (assetBundleManifest == null && name == mainAssetBundleManifestFileName)
+            {
+                resourceFound = true;
+                result = new AssetBundleResult() { BundleName = name, AssetName = name };
+            }
 
             if (resourceFound == false)
             {
@@ -664,7 +670,7 @@ namespace Lib.Res.Ab
             {
                 // Dependencies load one after another, before the bundle itself; a failed
                 // dependency is only logged and the bundle still loads.
-                var dependencies = assetBundleManifest.GetAllDependencies(name);
+                var dependencies = assetBundleManifest == null ? new string[0] : assetBundleManifest.GetAllDependencies(name);
                 foreach (var item in dependencies)
                 {
                     yield return StartCoroutine(LoadBundleCoroutine(item, ab => { }, dependence =>
@@ -676,7 +682,7 @@ namespace Lib.Res.Ab
                 string resUrl = Extensions.Combine(new[] { url, assetBundleCode.ToString(), targetPlatformFolder, name });
                 // The hash comes from the main manifest, so a new hash on the server means a new
                 // download and not the cached copy.
-                var hash = assetBundleManifest.GetAssetBundleHash(result.BundleName);
+                var hash = assetBundleManifest == null ? new Hash128() : assetBundleManifest.GetAssetBundleHash(result.BundleName);
                 www = CreateWWWRequest(resUrl, hash, cache);
 
                 if (www == null)
@@ -751,7 +757,7 @@ namespace Lib.Res.Ab
 
             // Add throws when a second caller sharing the request gets here after the first one
             // has stored the bundle.
-            assetBundleRefs.Add(name, new AssetBundleRef(name, assetBundleManifest.GetAssetBundleHash(result.BundleName), www.assetBundle));
+            assetBundleRefs.Add(name, new AssetBundleRef(name, assetBundleManifest == null ? new Hash128() : assetBundleManifest.GetAssetBundleHash(result.BundleName), www.assetBundle));
 
             // Stored after onFinished so later error handling can find the callback of this
             // request.
