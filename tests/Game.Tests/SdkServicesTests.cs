@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using App.Support;
 using Lib.Iap;
 using SdkStandIn;
 using UnityEngine;
@@ -8,53 +7,111 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The services that wrap mobile SDKs: support (Helpshift) and gem purchases (Lib.Iap on Android billing).</summary>
-	[Collection("Engine")]
+	/// <summary>The services Root starts on the mobile SDKs: push notifications, support, analytics and gem purchases.</summary>
 	public class SdkServicesTests
 	{
-		public SdkServicesTests() { Engine.Reset(); }
-
 		static List<string> CallsSince(int start) { return SdkLog.Calls.Skip(start).ToList(); }
+
+		static Dictionary<string, object> LastEvent(string type)
+		{
+			var commands = Infinario.Infinario.GetInstance().Commands;
+			return commands.Where(c => "track".Equals(c["name"])).Select(c => (Dictionary<string, object>)c["data"]).LastOrDefault(d => type.Equals(d["type"]));
+		}
+
+		[Fact]
+		public void PushTokenRegistersWithTheServerAndSupport()
+		{
+			var root = GameRun.Boot();
+			int start = SdkLog.Calls.Count;
+			Assert.False(root.NotificationManager.Registered);
+
+			OneSignal.ReceiveIds("push-token-1");
+			Assert.True(GameRun.Run(() => GameRun.Server.Received.Contains("register_for_notifications")));
+			Assert.True(root.NotificationManager.Registered);
+			Assert.Contains("Helpshift.registerDeviceToken(push-token-1)", CallsSince(start));
+			OneSignal.PushToken = string.Empty;
+		}
+
+		[Fact]
+		public void PushThatOpenedTheAppIsKeptAndPerformedOnResume()
+		{
+			var root = GameRun.Boot();
+			OneSignal.ReceiveNotification("ignored while playing", new Dictionary<string, object> { { "type", "debug" } }, true);
+			OneSignal.ReceiveNotification("Stamina is full", new Dictionary<string, object> { { "type", "reengagement_stamina" } }, false);
+			int opened = Infinario.Infinario.GetInstance().Commands.Count;
+
+			bool resumed = false;
+			root.Session.ResumeSequence.OnFinished += () => resumed = true;
+			root.Session.ResumeSequence.Boot();
+			Assert.True(GameRun.Run(() => resumed));
+
+			var open = Infinario.Infinario.GetInstance().Commands.Skip(opened).Select(c => (Dictionary<string, object>)c["data"]).Single(d => "notification_open".Equals(d["type"]));
+			var props = (Dictionary<string, object>)open["properties"];
+			Assert.Equal(new[] { "reengagement_stamina", "Stamina is full" }, new[] { props["type"], props["message"] });
+		}
 
 		[Fact]
 		public void SupportShowsFaqsUntilMessagesArriveThenTheConversation()
 		{
-			var support = new SupportController();
+			var root = GameRun.Boot();
 			var counts = new List<int>();
-			support.OnSupportMessageCountUpdated += counts.Add;
+			root.SupportController.OnSupportMessageCountUpdated += counts.Add;
 			int start = SdkLog.Calls.Count;
 
-			support.Init("user-1");
-			support.OpenSupportOption();
+			root.SupportController.OpenSupportOption();
 			Helpshift.HelpshiftSdk.getInstance().ReceiveMessages(2);
-			support.RefreshUnreadMessageCount();
-			support.OpenSupportOption();
+			root.SupportController.RefreshUnreadMessageCount();
+			root.SupportController.OpenSupportOption();
 
-			Assert.Equal(new[] { 0, 0, 2, 0 }, counts);
+			Assert.Equal(new[] { 0, 2, 0 }, counts);
 			var calls = CallsSince(start);
-			Assert.Contains("Helpshift.setUserIdentifier(user-1)", calls);
 			Assert.True(calls.IndexOf("Helpshift.showFAQs()") < calls.IndexOf("Helpshift.showConversation()"));
+			Assert.Contains("Helpshift.setUserIdentifier(" + root.Session.UserId + ")", SdkLog.Calls);
 		}
 
 		[Fact]
-		public void GemsPurchaseEndsUnpaid()
+		public void SessionStartPauseAndEndReachAnalyticsWithTheUsersFields()
 		{
-			IAPManager iap = new AndroidIAPManager();
+			var root = GameRun.Boot();
+			var start = LastEvent("session_start");
+			var ids = (Dictionary<string, object>)start["customer_ids"];
+			var props = (Dictionary<string, object>)start["properties"];
+			Assert.Equal(root.Session.UserId, ids["registered"]);
+			Assert.Equal(root.Session.User.Profile.HardCurrency, props["gems_balance"]);
+			Assert.Equal(root.Session.User.Level, props["user_level"]);
+
+			int calls = SdkLog.Calls.Count;
+			root.gameObject.SendMessage("OnApplicationPause", true);
+			root.gameObject.SendMessage("OnApplicationQuit");
+			Assert.Contains("Infinario.SessionStatus(True)", CallsSince(calls));
+			Assert.Contains("Infinario.Track(session_end)", CallsSince(calls));
+		}
+
+		[Fact]
+		public void GemsPurchaseEndsUnpaidAndGrantsNothing()
+		{
+			var root = GameRun.Boot();
+			var iap = root.IapController.IapManager;
+			int gems = root.Session.User.Profile.HardCurrency;
 			var bought = new List<string>();
 			var errors = new List<int>();
 			iap.OnBuy += (platform, productId, data, signature) => bought.Add(productId);
 			iap.OnBuyError += (code, message) => errors.Add(code);
 
-			iap.Buy("gems_80", "user-1");
+			iap.Buy("android_2", root.Session.UserId);
+			GameRun.Run(() => errors.Count > 0);
 
 			Assert.Empty(bought);
 			Assert.Equal(new[] { AndroidBilling.BillingUnavailable }, errors);
+			Assert.DoesNotContain("purchase", GameRun.Server.Received);
+			Assert.Equal(gems, root.Session.User.Profile.HardCurrency);
 		}
 
 		[Fact]
 		public void PendingPurchaseIsReportedUntilConsumed()
 		{
-			IAPManager iap = new AndroidIAPManager();
+			var root = GameRun.Boot();
+			var iap = root.IapController.IapManager;
 			List<IAPProductPurchase> pending = null;
 			iap.OnGetPendingPurchases += (platform, purchases) => pending = purchases;
 			AndroidBilling.Pay("gems_160");
@@ -70,6 +127,7 @@ namespace Game.Tests
 		[Fact]
 		public void StoreProductsAndPurchaseAreReadFromTheStoreMessages()
 		{
+			Engine.Reset();
 			var iap = new EditorIAPManager();
 			List<IAPProduct> products = null;
 			string bought = null;
