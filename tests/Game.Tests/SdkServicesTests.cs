@@ -22,11 +22,11 @@ namespace Game.Tests
 		public void PushTokenRegistersWithTheServerAndSupport()
 		{
 			var root = GameRun.Boot();
-			int start = SdkLog.Calls.Count;
+			int start = SdkLog.Calls.Count, received = GameRun.Server.Received.Count;
 			Assert.False(root.NotificationManager.Registered);
 
 			OneSignal.ReceiveIds("push-token-1");
-			Assert.True(GameRun.Run(() => GameRun.Server.Received.Contains("register_for_notifications")));
+			Assert.True(GameRun.Run(() => GameRun.Server.Received.Skip(received).Contains("register_for_notifications")));
 			Assert.True(root.NotificationManager.Registered);
 			Assert.Contains("Helpshift.registerDeviceToken(push-token-1)", CallsSince(start));
 			OneSignal.PushToken = string.Empty;
