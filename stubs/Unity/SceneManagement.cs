@@ -93,7 +93,20 @@ namespace UnityEngine.SceneManagement
 			}
 			active = new Scene { sceneName = sceneName, index = BuildScenes.IndexOf(sceneName) };
 			// As the engine does: every object of the scene exists before the first Awake runs.
-			var built = JArray.Parse(File.ReadAllText(file)).OfType<JObject>().Select(obj => Prefabs.Build(obj, false, "GameObject", false)).ToList();
+			// An entry {"prefab": "Resources path", "name": ...} places a prefab of Resources/ in the scene.
+			var built = new List<GameObject>();
+			Engine.suspended++;
+			try
+			{
+				foreach (var obj in JArray.Parse(File.ReadAllText(file)).OfType<JObject>())
+				{
+					var prefab = (string)obj["prefab"];
+					var go = prefab == null ? Prefabs.Build(obj, false, "GameObject", false) : Prefabs.Clone(Resources.Load<GameObject>(prefab), null, false, false);
+					if (prefab != null) go.name = (string)obj["name"] ?? Path.GetFileName(prefab);
+					built.Add(go);
+				}
+			}
+			finally { Engine.suspended--; }
 			foreach (var go in built) Engine.WakeTree(go);
 			sceneLoaded?.Invoke(active, mode);
 			// As the engine does, the scene the game starts with is no level load.

@@ -11,9 +11,12 @@ namespace UnityEngine.UI
 	{
 		Color colorField = Color.white;
 		public virtual Color color { get { return colorField; } set { colorField = value; } }
-		public virtual Material material { get; set; }
+		static Material defaultMaterial;
+		Material materialField;
+		/// <summary>As the engine's: with none set, the default UI material.</summary>
+		public virtual Material material { get { return materialField ?? defaultGraphicMaterial; } set { materialField = value; } }
 		public virtual Material materialForRendering { get { return material; } }
-		public static Material defaultGraphicMaterial { get { return new Material((Shader)null); } }
+		public static Material defaultGraphicMaterial { get { return defaultMaterial ?? (defaultMaterial = new Material((Shader)null) { name = "Default UI Material" }); } }
 		public virtual Texture mainTexture { get { return null; } }
 		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
