@@ -31,38 +31,71 @@ namespace Game.Tests
 			public IEnumerator LoadEnv(string name, Action<GameObject> onFinished) { yield break; }
 		}
 
-		static string Play(BattleModes mode, Action<BattleLogic> eachSecond = null)
+		/// <summary>Plays a battle of the booted user's first team on the first mission until it ends; the record of what happened.</summary>
+		static MissionRecord Play(BattleModes mode, bool autoplay = true, Action beforeCreate = null, Action eachSecond = null)
 		{
 			var user = GameRun.Boot().Session.User;
-			var mission = user.Data.Missions.Values.First();
 			var config = new BattleConfig(user);
-			config.InitPveBattle(user.GetTeam(0), mission);
+			config.InitPveBattle(user.GetTeam(0), user.Data.Missions.Values.First());
+			if (beforeCreate != null) beforeCreate();
 			var rng = new BattleRandom();
 			rng.Init(7);
 			var logic = new BattleECSFactory().Create(new Visuals(), config.GlobalParams, mode, rng);
-			string result = null;
-			logic.Events.OnVictory += r => result = "victory";
-			logic.Events.OnLoss += r => result = "loss";
+			bool over = false;
+			logic.Events.OnVictory += r => over = true;
+			logic.Events.OnLoss += r => over = true;
 			logic.InitEntities(config, user.Data, rng);
-			logic.SetAutoplay(true);
-			for (int t = 0; result == null && t < 900000; t += 100)
+			logic.SetAutoplay(autoplay);
+			for (int t = 0; !over && t < 900000; t += 100)
 			{
 				logic.Update(100);
-				if (eachSecond != null && t % 1000 == 0) eachSecond(logic);
+				if (eachSecond != null && t % 1000 == 0) eachSecond();
 			}
-			return result;
+			Assert.True(over, "the battle did not end");
+			return logic.Recording;
+		}
+
+		static int Count(MissionRecord record, CombatSide side, MissionRecordEventTypes type)
+		{
+			return record.Record.Events.Count(e => e.Side == side && e.EventType == type);
 		}
 
 		[Fact]
 		public void PveBattleAgainstTheMissionAiEndsInAResult()
 		{
-			Assert.NotNull(Play(BattleModes.Pve));
+			var record = Play(BattleModes.Pve);
+			Assert.True(Count(record, CombatSide.Enemy, MissionRecordEventTypes.UnitSpawn) > 0);
+			Assert.Equal(1, Count(record, CombatSide.Enemy, MissionRecordEventTypes.PlayerDeath) + Count(record, CombatSide.Player, MissionRecordEventTypes.PlayerDeath));
 		}
 
 		[Fact]
 		public void PvpBattleAgainstTheWeightedAiEndsInAResult()
 		{
-			Assert.NotNull(Play(BattleModes.Pvp));
+			var record = Play(BattleModes.Pvp);
+			Assert.True(Count(record, CombatSide.Enemy, MissionRecordEventTypes.UnitSpawn) > 0);
+			Assert.Equal(1, Count(record, CombatSide.Enemy, MissionRecordEventTypes.PlayerDeath) + Count(record, CombatSide.Player, MissionRecordEventTypes.PlayerDeath));
+		}
+
+		[Fact]
+		public void HotseatBattleIsPlayedFromBothControllers()
+		{
+			App.WthOMat.WthOMatRoot root = null;
+			// The hotseat app's own scenes are not hosted here, so the key events go to the controllers' OnGUI without a frame.
+			Action press = () =>
+			{
+				foreach (var pad in new[] { root.Player1Controller, root.Player2Controller })
+				{
+					Event.current = new Event { type = EventType.KeyDown, keyCode = pad == root.Player1Controller ? KeyCode.Q : KeyCode.Z };
+					((Component)pad).gameObject.SendMessage("OnGUI");
+				}
+			};
+			var record = Play(BattleModes.Hotseat, false, () =>
+			{
+				App.Root.instance = null;
+				root = new GameObject("WthOMatRoot").AddComponent<App.WthOMat.WthOMatRoot>();
+			}, press);
+			Assert.True(Count(record, CombatSide.Player, MissionRecordEventTypes.UnitSpawn) > 0);
+			Assert.True(Count(record, CombatSide.Enemy, MissionRecordEventTypes.UnitSpawn) > 0);
 		}
 	}
 }
