@@ -31,8 +31,8 @@ namespace Game.Tests
 			public IEnumerator LoadEnv(string name, Action<GameObject> onFinished) { yield break; }
 		}
 
-		/// <summary>Plays a battle of the booted user's first team on the first mission until it ends; the record of what happened.</summary>
-		static MissionRecord Play(BattleModes mode, bool autoplay = true, Action beforeCreate = null, Action eachSecond = null)
+		/// <summary>A battle of the booted user's first team against the first mission's, as the battle session joins it.</summary>
+		static BattleLogic Start(BattleModes mode, Action beforeCreate = null)
 		{
 			var user = GameRun.Boot().Session.User;
 			var config = new BattleConfig(user);
@@ -41,10 +41,17 @@ namespace Game.Tests
 			var rng = new BattleRandom();
 			rng.Init(7);
 			var logic = new BattleECSFactory().Create(new Visuals(), config.GlobalParams, mode, rng);
+			logic.InitEntities(config, user.Data, rng);
+			return logic;
+		}
+
+		/// <summary>Plays until the battle ends; the record of what happened.</summary>
+		static MissionRecord Play(BattleModes mode, bool autoplay = true, Action beforeCreate = null, Action eachSecond = null)
+		{
+			var logic = Start(mode, beforeCreate);
 			bool over = false;
 			logic.Events.OnVictory += r => over = true;
 			logic.Events.OnLoss += r => over = true;
-			logic.InitEntities(config, user.Data, rng);
 			logic.SetAutoplay(autoplay);
 			for (int t = 0; !over && t < 900000; t += 100)
 			{
@@ -96,6 +103,25 @@ namespace Game.Tests
 			}, press);
 			Assert.True(Count(record, CombatSide.Player, MissionRecordEventTypes.UnitSpawn) > 0);
 			Assert.True(Count(record, CombatSide.Enemy, MissionRecordEventTypes.UnitSpawn) > 0);
+		}
+	
+		[Fact]
+		public void SpellHitsEnemiesInReachButNotInvulnerableOnesTillTheStatusWearsOff()
+		{
+			var logic = Start(BattleModes.Pvp);
+			var L = logic.Lookup;
+			var stats = L.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
+			int hit = logic.SummonEnemyUnit(stats), shielded = logic.SummonEnemyUnit(stats);
+			L.StatusManager.AddStatus(shielded, UnitStatuses.Invulnerable, 2000, logic.PlayTime);
+			// as a spell button does: from the player at the unit
+			logic.Factory.CreateEffect(logic.PlayerId, hit, new EffectStats { Name = "Lightning", Id = "Lightning", Type = "Lightning", Power = 7, Range = 3f });
+			logic.Update(1000);
+
+			Assert.Equal(stats.Health - 7, L.Health[hit]);
+			Assert.Equal(stats.Health, L.Health[shielded]);
+			Assert.True(L.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
+			logic.Update(1500);
+			Assert.False(L.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
 		}
 	}
 }
