@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using App.Battle;
 using App.Battle.Components;
@@ -32,12 +33,12 @@ namespace Game.Tests
 		}
 
 		/// <summary>A battle of the booted user's first team against the first mission's, as the battle session joins it.</summary>
-		static BattleLogic Start(BattleModes mode, Action beforeCreate = null)
+		static BattleLogic Start(BattleModes mode, Action<BattleConfig> beforeCreate = null)
 		{
 			var user = GameRun.Boot().Session.User;
 			var config = new BattleConfig(user);
 			config.InitPveBattle(user.GetTeam(0), user.Data.Missions.Values.First());
-			if (beforeCreate != null) beforeCreate();
+			if (beforeCreate != null) beforeCreate(config);
 			var rng = new BattleRandom();
 			rng.Init(7);
 			var logic = new BattleECSFactory().Create(new Visuals(), config.GlobalParams, mode, rng);
@@ -46,7 +47,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Plays until the battle ends; the record of what happened.</summary>
-		static MissionRecord Play(BattleModes mode, bool autoplay = true, Action beforeCreate = null, Action eachSecond = null)
+		static MissionRecord Play(BattleModes mode, bool autoplay = true, Action<BattleConfig> beforeCreate = null, Action eachSecond = null)
 		{
 			var logic = Start(mode, beforeCreate);
 			bool over = false;
@@ -96,7 +97,7 @@ namespace Game.Tests
 					((Component)pad).gameObject.SendMessage("OnGUI");
 				}
 			};
-			var record = Play(BattleModes.Hotseat, false, () =>
+			var record = Play(BattleModes.Hotseat, false, config =>
 			{
 				App.Root.instance = null;
 				root = new GameObject("WthOMatRoot").AddComponent<App.WthOMat.WthOMatRoot>();
@@ -122,6 +123,25 @@ namespace Game.Tests
 			Assert.True(L.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
 			logic.Update(1500);
 			Assert.False(L.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
+		}
+	
+		[Fact]
+		public void HardToKillRisesOnceFromALethalHit()
+		{
+			var logic = Start(BattleModes.Pvp, config => config.Enemy.Team[0].Perks = new List<string> { "Hard_to_kill" });
+			var L = logic.Lookup;
+			var stats = L.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
+			int unit = logic.SummonEnemyUnit(stats);
+			Action lethal = () =>
+			{
+				logic.Factory.CreateEffect(logic.PlayerId, unit, new EffectStats { Name = "Lightning", Id = "Lightning", Type = "Lightning", Power = 100000, Range = 1f });
+				logic.Update(1000);
+			};
+
+			lethal();
+			Assert.Equal((int)(stats.Health * 0.3f), L.Health[unit]);
+			lethal();
+			Assert.False(logic.Manager.EntityHas(unit, L.Health.Id));
 		}
 	}
 }
