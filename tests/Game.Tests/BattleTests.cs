@@ -1,5 +1,12 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using App.Battle;
+using App.Battle.Components;
+using App.Vis;
 using Lib.ECS;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -68,6 +75,149 @@ namespace Game.Tests
 			Assert.NotEqual(unit, manager.CreateEntity());
 			Assert.Equal(unit, manager.CreateEntity());
 			Assert.Throws<System.InvalidOperationException>(() => manager.CreateEntity());
+		}
+	}
+
+	/// <summary>Battles as the battle session joins them: BattleECSFactory.Create, InitEntities with the booted user's config, Update until a result.</summary>
+	public class BattleRunTests
+	{
+		/// <summary>Stands in for the battle scene's visuals (App.Vis.BattleFactory needs the unit prefabs): bare visual units.</summary>
+		class Visuals : IBattleFactory
+		{
+			class Unit : IVisualUnit
+			{
+				public int Id { get; set; } public float Position { get; set; } public int Health { get; set; } public int MaxHealth { get; set; }
+				public void SetTeam(CombatSide side) { }
+				public void SetAnimationState(AnimationStates state) { }
+			}
+			public FactoryConfig Cfg { get; set; }
+			public Action<IVisualUnit, UnitStats, int> UnitCreatedAction { get; set; }
+			public IVisualUnit CreateUnit(UnitStats stats, int unitId) { return new Unit { Id = unitId }; }
+			public IVisualUnit CreateProjectile(IVisualUnit attacker, IVisualUnit target, int projectileId) { return new Unit { Id = projectileId }; }
+			public IVisualUnit CreateCharacter(CharacterStats stats, int charId) { return new Unit { Id = charId }; }
+			public DropItem CreateDropItem(Visual visual, string id) { return null; }
+			public BattleEnv CreateEnv(GameObject envPrefab) { return null; }
+			public IEnumerator LoadEnv(string name, Action<GameObject> onFinished) { yield break; }
+		}
+
+		/// <summary>A battle of the booted user's first team against the first mission's, as the battle session joins it.</summary>
+		static BattleLogic Start(BattleModes mode, Action<BattleConfig> beforeCreate = null)
+		{
+			var user = GameRun.Boot().Session.User;
+			var config = new BattleConfig(user);
+			config.InitPveBattle(user.GetTeam(0), user.Data.Missions.Values.First());
+			if (beforeCreate != null) beforeCreate(config);
+			var rng = new BattleRandom();
+			rng.Init(7);
+			var logic = new BattleECSFactory().Create(new Visuals(), config.GlobalParams, mode, rng);
+			logic.InitEntities(config, user.Data, rng);
+			return logic;
+		}
+
+		/// <summary>Plays until the battle ends; the record of what happened.</summary>
+		static MissionRecord Play(BattleModes mode, bool autoplay = true, Action<BattleConfig> beforeCreate = null, Action eachSecond = null)
+		{
+			var logic = Start(mode, beforeCreate);
+			bool over = false;
+			logic.Events.OnVictory += r => over = true;
+			logic.Events.OnLoss += r => over = true;
+			logic.SetAutoplay(autoplay);
+			for (int t = 0; !over && t < 900000; t += 100)
+			{
+				logic.Update(100);
+				if (eachSecond != null && t % 1000 == 0) eachSecond();
+			}
+			Assert.True(over, "the battle did not end");
+			return logic.Recording;
+		}
+
+		static int Count(MissionRecord record, CombatSide side, MissionRecordEventTypes type)
+		{
+			return record.Record.Events.Count(e => e.Side == side && e.EventType == type);
+		}
+
+		[Fact]
+		public void PveBattleAgainstTheMissionAiEndsInAResult()
+		{
+			var record = Play(BattleModes.Pve);
+			Assert.True(Count(record, CombatSide.Enemy, MissionRecordEventTypes.UnitSpawn) > 0);
+			Assert.Equal(1, Count(record, CombatSide.Enemy, MissionRecordEventTypes.PlayerDeath) + Count(record, CombatSide.Player, MissionRecordEventTypes.PlayerDeath));
+		}
+
+		[Fact]
+		public void PvpBattleAgainstTheWeightedAiEndsInAResult()
+		{
+			var record = Play(BattleModes.Pvp);
+			Assert.True(Count(record, CombatSide.Enemy, MissionRecordEventTypes.UnitSpawn) > 0);
+			Assert.Equal(1, Count(record, CombatSide.Enemy, MissionRecordEventTypes.PlayerDeath) + Count(record, CombatSide.Player, MissionRecordEventTypes.PlayerDeath));
+		}
+
+		[Fact]
+		public void HotseatBattleIsPlayedFromBothControllers()
+		{
+			App.WthOMat.WthOMatRoot root = null;
+			// The hotseat app's own scenes are not hosted here, so the key events go to the controllers' OnGUI without a frame.
+			Action press = () =>
+			{
+				foreach (var pad in new[] { root.Player1Controller, root.Player2Controller })
+				{
+					Event.current = new Event { type = EventType.KeyDown, keyCode = pad == root.Player1Controller ? KeyCode.Q : KeyCode.Z };
+					((Component)pad).gameObject.SendMessage("OnGUI");
+				}
+			};
+			var record = Play(BattleModes.Hotseat, false, config =>
+			{
+				App.Root.instance = null;
+				root = new GameObject("WthOMatRoot").AddComponent<App.WthOMat.WthOMatRoot>();
+			}, press);
+			Assert.True(Count(record, CombatSide.Player, MissionRecordEventTypes.UnitSpawn) > 0);
+			Assert.True(Count(record, CombatSide.Enemy, MissionRecordEventTypes.UnitSpawn) > 0);
+		}
+
+		[Fact]
+		public void SpellHitsEnemiesInReachButNotInvulnerableOnesTillTheStatusWearsOff()
+		{
+			var logic = Start(BattleModes.Pvp);
+			var L = logic.Lookup;
+			var stats = L.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
+			int hit = logic.SummonEnemyUnit(stats), shielded = logic.SummonEnemyUnit(stats);
+			L.StatusManager.AddStatus(shielded, UnitStatuses.Invulnerable, 2000, logic.PlayTime);
+			// as a spell button does: from the player at the unit
+			logic.Factory.CreateEffect(logic.PlayerId, hit, new EffectStats { Name = "Lightning", Id = "Lightning", Type = "Lightning", Power = 7, Range = 3f });
+			logic.Update(1000);
+
+			Assert.Equal(stats.Health - 7, L.Health[hit]);
+			Assert.Equal(stats.Health, L.Health[shielded]);
+			Assert.True(L.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
+			logic.Update(1500);
+			Assert.False(L.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
+		}
+
+		[Fact]
+		public void HardToKillRisesOnceFromALethalHit()
+		{
+			var logic = Start(BattleModes.Pvp, config => config.Enemy.Team[0].Perks = new List<string> { "Hard_to_kill" });
+			var L = logic.Lookup;
+			var stats = L.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
+			int unit = logic.SummonEnemyUnit(stats);
+			Action lethal = () =>
+			{
+				logic.Factory.CreateEffect(logic.PlayerId, unit, new EffectStats { Name = "Lightning", Id = "Lightning", Type = "Lightning", Power = 100000, Range = 1f });
+				logic.Update(1000);
+			};
+
+			lethal();
+			Assert.Equal((int)(stats.Health * 0.3f), L.Health[unit]);
+			lethal();
+			Assert.False(logic.Manager.EntityHas(unit, L.Health.Id));
+		}
+
+		[Fact]
+		public void AutoplayLeftOffSummonsNothingForThePlayerWhoLoses()
+		{
+			var record = Play(BattleModes.Pvp, false);
+			Assert.Equal(0, Count(record, CombatSide.Player, MissionRecordEventTypes.UnitSpawn));
+			Assert.False(record.IsPlayerVictory());
 		}
 	}
 }
