@@ -175,7 +175,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SpellHitsEnemiesInReachButNotInvulnerableOnesTillTheStatusWearsOff()
+		public void SpellPastHalfHealthStunsEnemiesInReachButNotInvulnerableOnesTillTheStatusWearsOff()
 		{
 			var logic = Start(BattleModes.Pvp);
 			var L = logic.Lookup;
@@ -183,11 +183,13 @@ namespace Game.Tests
 			int hit = logic.SummonEnemyUnit(stats), shielded = logic.SummonEnemyUnit(stats);
 			L.StatusManager.AddStatus(shielded, UnitStatuses.Invulnerable, 2000, logic.PlayTime);
 			// as a spell button does: from the player at the unit
-			logic.Factory.CreateEffect(logic.PlayerId, hit, new EffectStats { Name = "Lightning", Id = "Lightning", Type = "Lightning", Power = 7, Range = 3f });
+			logic.Factory.CreateEffect(logic.PlayerId, hit, new EffectStats { Name = "Lightning", Id = "Lightning", Type = "Lightning", Power = stats.Health / 2 + 1, Range = 3f });
 			logic.Update(1000);
 
-			Assert.Equal(stats.Health - 7, L.Health[hit]);
+			Assert.Equal(stats.Health - stats.Health / 2 - 1, L.Health[hit]);
+			Assert.True(logic.Manager.EntityHas(hit, L.Stunned.Id));
 			Assert.Equal(stats.Health, L.Health[shielded]);
+			Assert.False(logic.Manager.EntityHas(shielded, L.Stunned.Id));
 			Assert.True(L.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
 			logic.Update(1500);
 			Assert.False(L.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
