@@ -46,7 +46,7 @@ namespace Game.Tests
 		{
 			var world = File.ReadAllText(Path.Combine(Resources.Root, "Data", "gamedb.txt"));
 			var data = LoadData(world.Replace('"', '~'));
-			Assert.Equal(4, data.Units.Count);
+			Assert.Equal(((JObject)JObject.Parse(world)["Minions"]).Count, data.Units.Count);
 			Assert.Equal(world, UserSerializer.ReadCachedWorld());
 		}
 
