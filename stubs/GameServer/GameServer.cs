@@ -29,6 +29,8 @@ namespace GameServer
 
 		/// <summary>The base URL, e.g. http://127.0.0.1:5123</summary>
 		public string Url { get; private set; }
+		/// <summary>Stand-in only, for tests: when set, the next batch is answered with this HTTP status and no body.</summary>
+		public int FailNextWith;
 		/// <summary>Every action type asked for, in order (what the client sent).</summary>
 		public readonly List<string> Received = new List<string>();
 
@@ -82,6 +84,8 @@ namespace GameServer
 				.ToDictionary(p => Uri.UnescapeDataString(p[0].Replace('+', ' ')), p => p.Length > 1 ? Uri.UnescapeDataString(p[1].Replace('+', ' ')) : "");
 			string data, sig, bundle;
 			form.TryGetValue("data", out data); form.TryGetValue("sig", out sig); form.TryGetValue("bundle_code", out bundle);
+			int fail = Interlocked.Exchange(ref FailNextWith, 0);
+			if (fail != 0) { Reply(ctx, fail, "Failed", new byte[0], false); return; }
 			if (string.IsNullOrEmpty(sig)) { Reply(ctx, 903, "Signature", new byte[0], false); return; }
 			if (string.IsNullOrEmpty(bundle)) { Reply(ctx, 904, "Version", new byte[0], false); return; }
 			JObject batch;

@@ -58,6 +58,22 @@ namespace Game.Tests
 			Assert.Equal(90, root.Session.User.Profile.HardCurrency);
 		}
 
+		[Theory]
+		[InlineData(903, "STR_OLD_CLIENT")]
+		[InlineData(904, "STR_OLD_CLIENT")]
+		[InlineData(500, "STR_SERVER_INTERNAL_ERROR")]
+		[InlineData(902, "STR_NO_SERVER")]
+		public void ServerErrorStatusReachesTheSessionsErrorEventWithItsMessage(int status, string text)
+		{
+			var root = GameRun.Boot();
+			string error = null;
+			root.Session.OnNetError += e => error = e.Message;
+			GameRun.Server.FailNextWith = status;
+			root.Session.User.Actions.BuyCoins(100, r => { });
+			Assert.True(GameRun.Run(() => error != null));
+			Assert.Equal(root.Text.GetText(text), error);
+		}
+
 		[Fact]
 		public void UnknownUserReplyReachesTheSessionsErrorEvent()
 		{
