@@ -11,7 +11,8 @@ namespace UnityEngine.UI
 	{
 		Color colorField = Color.white;
 		public virtual Color color { get { return colorField; } set { colorField = value; } }
-		public virtual Material material { get; set; }
+		Material materialField;
+		public virtual Material material { get { return materialField ?? defaultGraphicMaterial; } set { materialField = value; } }
 		public virtual Material materialForRendering { get { return material; } }
 		public static Material defaultGraphicMaterial { get { return new Material((Shader)null); } }
 		public virtual Texture mainTexture { get { return null; } }

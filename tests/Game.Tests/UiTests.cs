@@ -1,0 +1,69 @@
+using App.Ui;
+using Lib.Ui;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The UI as Root joins it (UiFactory.CreateUiManagerInstance, Init(RCUiConfig.Create(res))): scenes, windows, the main frame.</summary>
+	public class UiTests
+	{
+		static App.Root BootToMap()
+		{
+			var root = GameRun.Boot();
+			string loaded = null;
+			root.UiManager.EventDispatcher.Register(e => { if (e.Type == Lib.Ui.Evt.Types.UiSceneLoaded) loaded = e.Param; });
+			if (root.UiManager.CurrentSceneState == null || root.UiManager.CurrentSceneState.StateName != "Map")
+			{
+				root.UiManager.LoadScene("Map", null, false, null, false, "Battle");
+				Assert.True(GameRun.Run(() => loaded == "Map"), "the Map scene did not load");
+			}
+			return root;
+		}
+
+		[Fact]
+		public void LoadingTheMapSceneRunsItsSceneStateAndFiresUiSceneLoaded()
+		{
+			var root = BootToMap();
+			Assert.Equal("Map", root.UiManager.CurrentScene());
+			Assert.NotNull(root.UiManager.GetController("UiSceneMap"));
+			Assert.NotNull(root.UiManager.GetController<MainFrameController>());
+		}
+
+		[Fact]
+		public void MessageBoxShowsItsTextAndRunsItsCallbackAndCloses()
+		{
+			var root = BootToMap();
+			bool confirmed = false;
+			UiMessageBox.OpenMessage("title", "hello there", () => confirmed = true);
+			var window = root.UiManager.WindowManager.GetWindow("MessageWindow");
+			Assert.Contains(window.GetComponentsInChildren<UnityEngine.UI.Text>(true), t => t.text == "hello there");
+			((MessageView)window.View).BtnOK.onClick.Invoke();
+			Assert.True(confirmed);
+			Assert.False(root.UiManager.WindowManager.IsOpen("MessageWindow"));
+		}
+
+		[Fact]
+		public void MainFrameButtonsOpenTheirContents()
+		{
+			var root = BootToMap();
+			var frame = root.UiManager.GetController<MainFrameController>();
+			foreach (var id in new[] { "Shop", "Options", "Profile", "Battle" })
+			{
+				frame.SetButtonActive(id);
+				Assert.Equal(id == "Battle" ? "PveContent" : id + "Content", frame.MiddleContent<MainFrameMiddleController>().Name);
+			}
+		}
+
+		[Fact]
+		public void LockedTabShowsTheMissionRequiredMessage()
+		{
+			var root = BootToMap();
+			var frame = root.UiManager.GetController<MainFrameController>();
+			frame.SetButtonInteractable(RCMainFrameHandler.BTN_CARDS, false);
+			frame.SetButtonActive(RCMainFrameHandler.BTN_CARDS);
+			var window = root.UiManager.WindowManager.GetWindow("MessageWindow");
+			Assert.Contains(window.GetComponentsInChildren<UnityEngine.UI.Text>(true), t => t.text.Contains(root.Text.GetText("STR_CARDS")));
+		}
+	}
+}
