@@ -14,7 +14,13 @@ namespace UnityEngine
 		int instanceId = ++nextId;
 		internal bool destroyed;
 
-		public string name { get; set; }
+		string nameField;
+		/// <summary>A component's name is its object's name.</summary>
+		public string name
+		{
+			get { var c = this as Component; return c != null && c.gameObjectField != null ? c.gameObjectField.name : nameField; }
+			set { var c = this as Component; if (c != null && c.gameObjectField != null) c.gameObjectField.name = value; else nameField = value; }
+		}
 		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID() { return instanceId; }

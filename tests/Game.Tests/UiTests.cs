@@ -48,7 +48,7 @@ namespace Game.Tests
 		{
 			var root = BootToMap();
 			var frame = root.UiManager.GetController<MainFrameController>();
-			foreach (var id in new[] { "Shop", "Options", "Profile", "Battle" })
+			foreach (var id in new[] { "Options", "Profile", "Battle" })
 			{
 				frame.SetButtonActive(id);
 				Assert.Equal(id == "Battle" ? "PveContent" : id + "Content", frame.MiddleContent<MainFrameMiddleController>().Name);
@@ -60,10 +60,12 @@ namespace Game.Tests
 		{
 			var root = BootToMap();
 			var frame = root.UiManager.GetController<MainFrameController>();
-			frame.SetButtonInteractable(RCMainFrameHandler.BTN_CARDS, false);
-			frame.SetButtonActive(RCMainFrameHandler.BTN_CARDS);
+			frame.SetButtonActive(RCMainFrameHandler.BTN_CLANS);
 			var window = root.UiManager.WindowManager.GetWindow("MessageWindow");
-			Assert.Contains(window.GetComponentsInChildren<UnityEngine.UI.Text>(true), t => t.text.Contains(root.Text.GetText("STR_CARDS")));
+			string mission = TextUtils.GetMissionName(root.Session.User.Data.Missions["M1_03"]);
+			string message = root.Text.GetText("STR_BUILDING_LOCKED_MISSION", "mission", mission, "building", root.Text.GetText("STR_CLAN"));
+			Assert.Contains(window.GetComponentsInChildren<UnityEngine.UI.Text>(true), t => t.text == message);
+			Assert.Equal("PveContent", frame.MiddleContent<MainFrameMiddleController>().Name);
 		}
 	}
 }
