@@ -31,6 +31,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void GameSceneLoadsThroughTheLoadingSceneAndDropsTheMainFrame()
+		{
+			var root = BootToMap();
+			var loaded = new System.Collections.Generic.List<string>();
+			root.UiManager.EventDispatcher.Register(e => { if (e.Type == Lib.Ui.Evt.Types.UiSceneLoaded) loaded.Add(e.Param); });
+			root.UiManager.LoadScene("Game", null, false);
+			Assert.True(GameRun.Run(() => loaded.Contains("Game")), string.Join(",", loaded));
+			Assert.Equal(new[] { "Loading", "Game" }, loaded);
+			Assert.Null(root.UiManager.GetController("MainFrame"));
+		}
+
+		[Fact]
 		public void MessageBoxShowsItsTextAndRunsItsCallbackAndCloses()
 		{
 			var root = BootToMap();
