@@ -56,6 +56,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void StaminaRefillQuestionSendsTheRefillWhenPayableElseOpensNotEnoughResources()
+		{
+			var root = BootToMap();
+			var windows = root.UiManager.WindowManager;
+			foreach (int hard in new[] { 1, 1000000 })
+			{
+				bool confirmed = false;
+				var param = new QuestionController.QuestionParams { ID = QuestionDefs.QuestionID.Q_REFILL_STAMINA, LblQuestion = "refill?", CostParam = new App.Db.Cost { Hard = hard }, OnConfirm = () => confirmed = true };
+				var window = windows.OpenWindow("QuestionWindow", param);
+				Assert.Contains(window.GetComponentsInChildren<UnityEngine.UI.Text>(true), t => t.text == "refill?");
+				window.GetComponentsInChildren<Lib.Ui.Comp.CButton>(true).First(b => b.name == "btnConfirm").onClick.Invoke();
+				Assert.Equal(hard == 1, confirmed);
+				Assert.Equal(hard != 1, windows.IsOpen("NotEnoughResourcesWindow"));
+			}
+			Assert.True(GameRun.Run(() => GameRun.Server.Received.Contains("refill_stamina")));
+		}
+
+		[Fact]
 		public void MainFrameButtonsOpenTheirContents()
 		{
 			var root = BootToMap();
