@@ -27,7 +27,9 @@ namespace Game.Tests
 			var root = BootToMap();
 			Assert.Equal("Map", root.UiManager.CurrentScene());
 			Assert.NotNull(root.UiManager.GetController("UiSceneMap"));
-			Assert.NotNull(root.UiManager.GetController<MainFrameController>());
+			var frame = root.UiManager.GetController<MainFrameController>();
+			Assert.Equal("PveContent", frame.MiddleContent<MainFrameMiddleController>().Name);
+			Assert.NotNull(frame.Hud<MainFrameHudController>());
 		}
 
 		[Fact]
