@@ -80,7 +80,7 @@ namespace Game.Tests
 		{
 			var root = BootToMap();
 			var frame = root.UiManager.GetController<MainFrameController>();
-			foreach (var id in new[] { "Shop", "Options", "Profile", "Battle" })
+			foreach (var id in new[] { "Cards", "Shop", "Options", "Profile", "Battle" })
 			{
 				frame.SetButtonActive(id);
 				Assert.Equal(id == "Battle" ? "PveContent" : id + "Content", frame.MiddleContent<MainFrameMiddleController>().Name);
