@@ -51,6 +51,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PushThatOpenedTheAppBeforeTheFirstSceneIsPerformedOnceTheMapHasLoaded()
+		{
+			GameRun.Boot();
+			var commands = Infinario.Infinario.GetInstance().Commands;
+			System.Func<int> opens = () => commands.Count(c => "track".Equals(c["name"]) && "notification_open".Equals(((Dictionary<string, object>)c["data"])["type"]));
+			int before = opens();
+			Assert.NotEqual("Map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+			OneSignal.ReceiveNotification("A free chest awaits", new Dictionary<string, object> { { "type", "reengagement_free_gacha" } }, false);
+			Assert.Equal(before, opens());
+
+			Assert.True(GameRun.Run(() => opens() > before));
+			Assert.Equal("Map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			var props = (Dictionary<string, object>)LastEvent("notification_open")["properties"];
+			Assert.Equal(new[] { "reengagement_free_gacha", "A free chest awaits" }, new[] { props["type"], props["message"] });
+		}
+
+		[Fact]
 		public void SupportShowsFaqsUntilMessagesArriveThenTheConversation()
 		{
 			var root = GameRun.Boot();
