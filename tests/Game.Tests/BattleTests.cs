@@ -152,6 +152,24 @@ namespace Game.Tests
 			Assert.Equal(1, Count(record, CombatSide.Enemy, MissionRecordEventTypes.PlayerDeath) + Count(record, CombatSide.Player, MissionRecordEventTypes.PlayerDeath));
 		}
 
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void PveEnemyPressesItsButtonsOnlyWithThePvpAiExperiment(bool pvpAi)
+		{
+			var logic = Start(BattleModes.Pve, config => App.Root.instance.Experimentation.Data = new Dictionary<string, bool> { { App.Experimentation.PveWithPvpAI, pvpAi } });
+			int spawned = 0, pressed = 0;
+			logic.Events.OnUnitCreated += (unit, owner) => { if (owner.Id == logic.EnemyId) spawned++; };
+			foreach (var button in logic.GetBattleModel(logic.EnemyId).UnitButtons)
+				button.OnChange += () => pressed++;
+			for (int t = 0; t < 30000; t += 100)
+				logic.Update(100);
+
+			Assert.True(spawned > 0, "the enemy summoned nothing");
+			// the mission AI (AIStateMachine) spawns past the buttons; the PvP AI (WeightedAI) presses them
+			Assert.Equal(pvpAi, pressed > 0);
+		}
+
 		[Fact]
 		public void HotseatBattleIsPlayedFromBothControllers()
 		{
