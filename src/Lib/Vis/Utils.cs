@@ -4,13 +4,14 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using App.Map;
 
 namespace Lib.Vis
 {
     /// <summary>
     /// Helpers for drawing order, layers, colors, overlaps and eased values of scene objects
     /// </summary>
-    public static partial class Utils
+    public static class Utils
     {
         /// <summary>
         /// Which renderers take part in a sorting call. With UseBottomFilter, renderers at or below
@@ -261,6 +262,14 @@ namespace Lib.Vis
         {
             foreach (var overrider in go.GetComponentsInChildren<SortingOverrider>(true))
                 overrider.Apply(offset01ToOrder);
+        }
+
+        /// <summary>
+        /// Whether a streamed map sprite (size in pixels, 100 to a unit) overlaps rect.
+        /// </summary>
+        public static bool IsOverlap(Rectangle2 rect, SpriteStreamer.SpriteRenPathPair pair)
+        {
+            return IsOverlap(rect.Center, rect.Size, pair.Ren.transform.position, pair.Size / 100.0f);
         }
     }
 }
