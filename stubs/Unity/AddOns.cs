@@ -28,9 +28,6 @@ public class LTDescr
 	public LTDescr setOnComplete(Action onComplete) { onCompleteAction = onComplete; return this; }
 	public LTDescr setOnComplete(Action<object> onComplete, object param) { onCompleteObject = onComplete; onCompleteParam = param; return this; }
 	public LTDescr setEase(LeanTweenType easeType) { ease = easeType; return this; }
-	public LTDescr setDelay(float delay) { passed = -delay; return this; }
-	public LTDescr setIgnoreTimeScale(bool ignore) { return this; }
-	public LTDescr setUseEstimatedTime(bool use) { return this; }
 
 	static float Ease(LeanTweenType type, float t)
 	{
@@ -115,7 +112,6 @@ public static class LeanTween
 	public static void cancel(GameObject gameObject) { tweens.RemoveAll(t => t.target == gameObject); }
 	public static void cancel(int uniqueId) { tweens.RemoveAll(t => t.uniqueId == uniqueId); }
 	public static void cancel(GameObject gameObject, int uniqueId) { tweens.RemoveAll(t => t.uniqueId == uniqueId); }
-	public static bool isTweening(GameObject gameObject) { return tweens.Exists(t => t.target == gameObject); }
 }
 
 public class LTSpline
@@ -148,6 +144,5 @@ namespace UnityStandardAssets.ImageEffects
 		public int downsample = 1;
 		public float blurSize = 3.0f;
 		public int blurIterations = 2;
-		public BlurType blurType = BlurType.StandardGauss;
 	}
 }

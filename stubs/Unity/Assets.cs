@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; } = 1;
 		public int height { get; set; } = 1;
-		public FilterMode filterMode { get; set; }
 		public TextureWrapMode wrapMode { get; set; }
 	}
 	public enum FilterMode { Point, Bilinear, Trilinear }
@@ -21,11 +20,8 @@ namespace UnityEngine
 		Color[] pixels;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-		public static Texture2D whiteTexture { get { return new Texture2D(1, 1); } }
 		public bool LoadImage(byte[] data) { return data != null; }
 		public byte[] EncodeToPNG() { return new byte[0]; }
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color GetPixel(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear; }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
 	}
@@ -43,7 +39,6 @@ namespace UnityEngine
 		public float pixelsPerUnit { get; private set; } = 100;
 		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
 		public Vector4 border { get { return Vector4.zero; } }
-		public Rect textureRect { get { return rect; } }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
@@ -54,7 +49,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 	}
 	public class Material : Object
 	{
@@ -64,18 +58,13 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
-		public int renderQueue { get; set; }
 		public void SetFloat(string name, float value) { props[name] = value; }
 		public void SetFloat(int id, float value) { props[id.ToString()] = value; }
 		public float GetFloat(string name) { object v; return props.TryGetValue(name, out v) ? (float)v : 0; }
 		public void SetColor(string name, Color value) { props[name] = value; }
 		public Color GetColor(string name) { object v; return props.TryGetValue(name, out v) ? (Color)v : Color.white; }
 		public void SetTexture(string name, Texture value) { props[name] = value; }
-		public void SetVector(string name, Vector4 value) { props[name] = value; }
 		public void SetInt(string name, int value) { props[name] = value; }
-		public bool HasProperty(string name) { return props.ContainsKey(name); }
-		public void EnableKeyword(string keyword) { }
-		public void DisableKeyword(string keyword) { }
 	}
 	public sealed class AudioClip : Object
 	{
@@ -91,7 +80,6 @@ namespace UnityEngine
 		public Font(string name) { this.name = name; }
 		public Material material { get; set; }
 		public int fontSize { get; set; }
-		public static Font CreateDynamicFontFromOSFont(string fontname, int size) { return new Font(fontname); }
 	}
 	public class TextAsset : Object
 	{
@@ -116,8 +104,6 @@ namespace UnityEngine
 		public Color[] colors { get; set; } = new Color[0];
 		public Bounds bounds { get; set; }
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; colors = new Color[0]; }
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 	}
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 	public struct Keyframe
@@ -134,9 +120,6 @@ namespace UnityEngine
 		public AnimationCurve() : this(new Keyframe[0]) { }
 		public int length { get { return keys.Length; } }
 		public Keyframe this[int index] { get { return keys[index]; } }
-		public WrapMode preWrapMode { get; set; }
-		public WrapMode postWrapMode { get; set; }
-		public int AddKey(float time, float value) { var l = keys.ToList(); l.Add(new Keyframe(time, value)); keys = l.OrderBy(k => k.time).ToArray(); return Array.FindIndex(keys, k => k.time == time); }
 		/// <summary>Piecewise-linear between keys; held flat outside them.</summary>
 		public float Evaluate(float time)
 		{
@@ -151,7 +134,6 @@ namespace UnityEngine
 			return keys[keys.Length - 1].value;
 		}
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) { return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd)); }
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) { return Linear(timeStart, valueStart, timeEnd, valueEnd); }
 	}
 	public sealed class AnimationEvent
 	{
@@ -173,7 +155,6 @@ namespace UnityEngine
 		public float length { get; set; } = 1f;
 		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
-		public bool isLooping { get { return wrapMode == WrapMode.Loop; } }
 		public AnimationEvent[] events { get { return eventList.ToArray(); } set { eventList.Clear(); eventList.AddRange(value); } }
 		public void AddEvent(AnimationEvent evt) { eventList.Add(evt); }
 	}
@@ -269,7 +250,6 @@ namespace UnityEngine
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type) }; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-		public static void UnloadAsset(Object assetToUnload) { }
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
 		public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfType(type); }
 	}
@@ -299,13 +279,10 @@ namespace UnityEngine
 		public T[] LoadAllAssets<T>() where T : Object { return assetNames.Select(n => LoadAsset<T>(n)).Where(a => a != null).ToArray(); }
 		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest { assetBundle = FromBytes("bundle", binary) }; }
-		public static AssetBundle LoadFromMemory(byte[] binary) { return FromBytes("bundle", binary); }
-		public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? FromBytes(Path.GetFileName(path), File.ReadAllBytes(path)) : null; }
 	}
 	public class AssetBundleRequest : AsyncOperation
 	{
 		public Object asset { get; internal set; }
-		public Object[] allAssets { get { return new[] { asset }; } }
 	}
 	public class AssetBundleCreateRequest : AsyncOperation
 	{

@@ -13,14 +13,11 @@ namespace UnityEngine
 		public Material material { get { return sharedMaterial ?? (sharedMaterial = new Material((Shader)null)); } set { sharedMaterial = value; } }
 		public Material sharedMaterial { get; set; }
 		public Material[] materials { get { return new[] { material }; } set { if (value != null && value.Length > 0) material = value[0]; } }
-		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
 		public int sortingLayerID { get; set; }
 		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
 		public int sortingOrder { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(LocalSize, transform.lossyScale)); } }
 		internal virtual Vector3 LocalSize { get { return Vector3.zero; } }
-		public void GetPropertyBlock(MaterialPropertyBlock block) { }
-		public void SetPropertyBlock(MaterialPropertyBlock block) { }
 	}
 	public sealed class MaterialPropertyBlock
 	{
@@ -34,7 +31,6 @@ namespace UnityEngine
 		static readonly List<string> names = new List<string> { "Default" };
 		public static int NameToID(string name) { if (name == null) return 0; var i = names.IndexOf(name); if (i < 0) { names.Add(name); i = names.Count - 1; } return i; }
 		public static string IDToName(int id) { return id >= 0 && id < names.Count ? names[id] : "Default"; }
-		public static int GetLayerValueFromName(string name) { return NameToID(name); }
 	}
 	public enum SpriteDrawMode { Simple, Sliced, Tiled }
 	public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
@@ -43,10 +39,7 @@ namespace UnityEngine
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public Vector2 size { get; set; } = Vector2.one;
-		public SpriteDrawMode drawMode { get; set; }
-		public SpriteMaskInteraction maskInteraction { get; set; }
 		internal override Vector3 LocalSize { get { return sprite == null ? Vector3.zero : sprite.bounds.size; } }
 	}
 	public class MeshRenderer : Renderer { }
@@ -56,16 +49,12 @@ namespace UnityEngine
 	{
 		Vector3[] points = new Vector3[0];
 		public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
-		public void SetVertexCount(int count) { positionCount = count; }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public Vector3 GetPosition(int index) { return points[index]; }
-		public void SetPositions(Vector3[] positions) { points = (Vector3[])positions.Clone(); }
 		public float startWidth { get; set; }
 		public float endWidth { get; set; }
 		public Color startColor { get; set; }
 		public Color endColor { get; set; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 		public bool useWorldSpace { get; set; }
 	}
 	public sealed class TrailRenderer : Renderer
@@ -125,17 +114,12 @@ namespace UnityEngine
 			return new Vector3(l.x / (2 * w) + 0.5f, l.y / (2 * h) + 0.5f, l.z);
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(new Vector3(p.x / Screen.width, p.y / Screen.height, p.z)); }
-		public Vector3 WorldToScreenPoint(Vector3 p) { var v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z); }
-		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), transform.forward); }
 		public void Render() { }
 	}
 	public struct Ray
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
@@ -147,13 +131,9 @@ namespace UnityEngine
 		public float scaleFactor { get; set; } = 1f;
 		public float planeDistance { get; set; } = 100f;
 		public bool overrideSorting { get; set; }
-		public bool pixelPerfect { get; set; }
 		public int sortingOrder { get; set; }
 		public int sortingLayerID { get; set; }
 		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
-		public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
-		public Canvas rootCanvas { get { Canvas c = this; for (var t = transform.parent; t != null; t = t.parent) { var p = t.GetComponent<Canvas>(); if (p != null) c = p; } return c; } }
-		public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
 		public static void ForceUpdateCanvases() { }
 	}
 	public sealed class CanvasGroup : Behaviour
@@ -169,8 +149,6 @@ namespace UnityEngine
 		public void SetColor(Color c) { color = c; }
 		public Color GetColor() { return color; }
 		public void SetAlpha(float a) { color.a = a; }
-		public float GetAlpha() { return color.a; }
-		public bool cull { get; set; }
 		public void Clear() { }
 	}
 	public interface ICanvasRaycastFilter { bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera); }
@@ -182,13 +160,9 @@ namespace UnityEngine
 		internal bool loop;
 		public float normalizedTime { get { return normalized; } }
 		public float length { get { return len; } }
-		public bool loop_ { get { return loop; } }
-		public int shortNameHash { get { return hash; } }
-		public int fullPathHash { get { return hash; } }
 		public int nameHash { get { return hash; } }
 		public float speed { get { return 1f; } }
 		public bool IsName(string name) { return Animator.StringToHash(name) == hash || Animator.StringToHash(name.Substring(name.LastIndexOf('.') + 1)) == hash; }
-		public bool IsTag(string tag) { return false; }
 	}
 	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 	public sealed class AnimatorControllerParameter
@@ -196,9 +170,6 @@ namespace UnityEngine
 		public string name { get; set; }
 		public int nameHash { get { return Animator.StringToHash(name); } }
 		public AnimatorControllerParameterType type { get; set; }
-		public bool defaultBool { get; set; }
-		public float defaultFloat { get; set; }
-		public int defaultInt { get; set; }
 	}
 	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
 	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
@@ -211,13 +182,8 @@ namespace UnityEngine
 		float stateStart;
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
-		public AnimatorUpdateMode updateMode { get; set; }
 		public bool isInitialized { get { return runtimeAnimatorController != null; } }
-		public int layerCount { get { return 1; } }
 		public AnimatorControllerParameter[] parameters { get { return parameterList.ToArray(); } }
-		public int parameterCount { get { return parameterList.Count; } }
 		public static int StringToHash(string name) { unchecked { int h = 17; foreach (var c in name ?? "") h = h * 31 + c; return h; } }
 		void Param(string name, AnimatorControllerParameterType type)
 		{
@@ -236,7 +202,6 @@ namespace UnityEngine
 		public float GetFloat(string name) { object v; return values.TryGetValue(StringToHash(name), out v) ? (float)v : 0; }
 		public void SetInteger(string name, int value) { Param(name, AnimatorControllerParameterType.Int); values[StringToHash(name)] = value; }
 		public void SetInteger(int id, int value) { values[id] = value; }
-		public int GetInteger(string name) { object v; return values.TryGetValue(StringToHash(name), out v) ? (int)v : 0; }
 		public void Play(string stateName) { Play(StringToHash(stateName), -1, 0); }
 		public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, 0); }
 		public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
@@ -246,19 +211,15 @@ namespace UnityEngine
 		{
 			return new AnimatorStateInfo { hash = stateHash, normalized = (Time.time - stateStart) * speed, len = 1f };
 		}
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-		public bool IsInTransition(int layerIndex) { return false; }
 		public T GetBehaviour<T>() where T : StateMachineBehaviour { return GetBehaviours<T>().FirstOrDefault(); }
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour { return new T[0]; }
 		public void Rebind() { values.Clear(); }
 		public void Update(float deltaTime) { }
 		public void Stop() { }
-		public void StopPlayback() { }
 	}
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 	public sealed class AnimationState
@@ -282,9 +243,6 @@ namespace UnityEngine
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationState this[string name] { get { AnimationState s; return states.TryGetValue(name, out s) ? s : null; } }
-		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState { name = newName, clip = clip }; }
-		public void RemoveClip(string clipName) { states.Remove(clipName); }
-		public int GetClipCount() { return states.Count; }
 		public AnimationClip GetClip(string name) { var s = this[name]; return s != null ? s.clip : null; }
 		public bool Play() { return Play(clip != null ? clip.name : states.Keys.FirstOrDefault()); }
 		public bool Play(string animation) { if (animation == null) return false; playing = animation; playStart = Time.time; return true; }
@@ -298,7 +256,6 @@ namespace UnityEngine
 		public void Stop() { playing = null; }
 		public void Stop(string name) { if (playing == name) playing = null; }
 		public void Sample() { }
-		public void Rewind() { playStart = Time.time; }
 		public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
 	}
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
@@ -314,7 +271,6 @@ namespace UnityEngine
 		public bool ignoreListenerPause { get; set; }
 		public int priority { get; set; } = 128;
 		public float time { get; set; }
-		public float spatialBlend { get; set; }
 		float startedAt = -1;
 		public bool isPlaying { get { return startedAt >= 0 && (loop || clip == null || Time.unscaledTime - startedAt < clip.length); } }
 		public void Play() { startedAt = Time.unscaledTime; }
@@ -325,7 +281,6 @@ namespace UnityEngine
 		public void Stop() { startedAt = -1; }
 		public void Pause() { }
 		public void UnPause() { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 	}
 	public sealed class AudioListener : Behaviour
 	{
@@ -372,7 +327,6 @@ namespace UnityEngine
 			public float duration { get; set; } = 1f;
 			public bool loop { get; set; }
 			public float simulationSpeed { get; set; } = 1f;
-			public ParticleSystemSimulationSpace simulationSpace { get; set; }
 			public int maxParticles { get; set; } = 1000;
 		}
 		public class SizeOverLifetimeModule { public bool enabled { get; set; } public MinMaxCurve size { get; set; } public float xMultiplier { get; set; } = 1; public float yMultiplier { get; set; } = 1; }
@@ -386,8 +340,6 @@ namespace UnityEngine
 		public ColorOverLifetimeModule colorOverLifetime { get; } = new ColorOverLifetimeModule();
 		public bool isPlaying { get { return playing; } }
 		public bool isStopped { get { return !playing; } }
-		public bool isPaused { get { return false; } }
-		public bool isEmitting { get { return playing; } }
 		public int particleCount { get { return particles.Count; } }
 		public float time { get; set; }
 		public float duration { get { return main.duration; } }
@@ -419,8 +371,6 @@ namespace UnityEngine
 	public sealed class ParticleSystemRenderer : Renderer
 	{
 		public ParticleSystemRenderMode renderMode { get; set; }
-		public float lengthScale { get; set; }
-		public float velocityScale { get; set; }
 		public Mesh mesh { get; set; }
 		public Vector3 flip { get; set; }
 	}
@@ -450,7 +400,6 @@ namespace UnityEngine
 		public Vector2 velocity { get; set; }
 		public bool isKinematic { get; set; }
 		public float gravityScale { get; set; } = 1;
-		public RigidbodyType2D bodyType { get; set; }
 		public bool simulated { get; set; } = true;
 	}
 	public class Collider : Component { public bool enabled { get; set; } = true; public bool isTrigger { get; set; } }

@@ -53,13 +53,6 @@ namespace UnityEngine
 			SceneManagement.SceneManager.LoadPending();
 			FrameEnded?.Invoke();
 		}
-		public static void RunFrames(int count) { for (int i = 0; i < count; i++) RunFrame(); }
-		/// <summary>Runs frames until the condition holds; false if it still fails after maxFrames.</summary>
-		public static bool RunUntil(Func<bool> condition, int maxFrames)
-		{
-			for (int i = 0; i < maxFrames; i++) { if (condition()) return true; RunFrame(); }
-			return condition();
-		}
 		/// <summary>Destroys every object and clears the loop's state, for a fresh start in one process.</summary>
 		public static void Reset()
 		{
@@ -305,7 +298,6 @@ namespace UnityEngine
 		class Invocation { public string method; public float at, repeat; }
 		readonly List<Invocation> invokes = new List<Invocation>();
 
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
 		protected virtual void OnDisable() { }
 		protected virtual void OnDestroy() { }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
-		public bool IsDestroyed() { return this == null; }
 		protected virtual void OnRectTransformDimensionsChange() { }
 		protected virtual void OnTransformParentChanged() { }
 		protected virtual void OnValidate() { }
@@ -62,27 +61,17 @@ namespace UnityEngine.EventSystems
 		public enum InputButton { Left, Right, Middle }
 		public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public GameObject pointerEnter { get; set; }
 		public GameObject pointerPress { get; set; }
 		public GameObject rawPointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
-		public RaycastResult pointerCurrentRaycast { get; set; }
-		public RaycastResult pointerPressRaycast { get; set; }
 		public bool eligibleForClick { get; set; }
 		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public float clickTime { get; set; }
 		public int clickCount { get; set; }
-		public Vector2 scrollDelta { get; set; }
-		public bool useDragThreshold { get; set; }
 		public bool dragging { get; set; }
 		public InputButton button { get; set; }
-		public Camera enterEventCamera { get { return Camera.main; } }
-		public Camera pressEventCamera { get { return Camera.main; } }
 		public List<GameObject> hovered { get; } = new List<GameObject>();
-		public bool IsPointerMoving() { return delta.sqrMagnitude > 0; }
 	}
 
 	public abstract class BaseInputModule : UIBehaviour { }
@@ -90,7 +79,6 @@ namespace UnityEngine.EventSystems
 	public abstract class BaseRaycaster : UIBehaviour
 	{
 		public virtual int sortOrderPriority { get { return int.MinValue; } }
-		public virtual int renderOrderPriority { get { return int.MinValue; } }
 		public virtual Camera eventCamera { get { return Camera.main; } }
 	}
 	public class PhysicsRaycaster : BaseRaycaster { }
@@ -101,10 +89,8 @@ namespace UnityEngine.EventSystems
 		static EventSystem currentField;
 		public static EventSystem current { get { return currentField != null ? currentField : (currentField = FindObjectOfType<EventSystem>()); } set { currentField = value; } }
 		public GameObject currentSelectedGameObject { get; private set; }
-		public GameObject firstSelectedGameObject { get; set; }
 		public bool sendNavigationEvents { get; set; } = true;
 		public int pixelDragThreshold { get; set; } = 10;
-		public bool alreadySelecting { get { return false; } }
 		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { currentSelectedGameObject = selected; }
 		/// <summary>The stand-in has no pointer over the screen unless the host is delivering a tap.</summary>
@@ -145,13 +131,6 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get { return (h, e) => h.OnPointerClick((PointerEventData)e); } }
 		public static EventFunction<IPointerDownHandler> pointerDownHandler { get { return (h, e) => h.OnPointerDown((PointerEventData)e); } }
 		public static EventFunction<IPointerUpHandler> pointerUpHandler { get { return (h, e) => h.OnPointerUp((PointerEventData)e); } }
-		public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get { return (h, e) => h.OnPointerEnter((PointerEventData)e); } }
-		public static EventFunction<IPointerExitHandler> pointerExitHandler { get { return (h, e) => h.OnPointerExit((PointerEventData)e); } }
-		public static EventFunction<IBeginDragHandler> beginDragHandler { get { return (h, e) => h.OnBeginDrag((PointerEventData)e); } }
-		public static EventFunction<IDragHandler> dragHandler { get { return (h, e) => h.OnDrag((PointerEventData)e); } }
-		public static EventFunction<IEndDragHandler> endDragHandler { get { return (h, e) => h.OnEndDrag((PointerEventData)e); } }
-		public static EventFunction<IDropHandler> dropHandler { get { return (h, e) => h.OnDrop((PointerEventData)e); } }
-		public static EventFunction<ISubmitHandler> submitHandler { get { return (h, e) => h.OnSubmit(e); } }
 
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
 		{

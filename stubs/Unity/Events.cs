@@ -11,7 +11,6 @@ namespace UnityEngine.Events
 
 	public abstract class UnityEventBase
 	{
-		public int GetPersistentEventCount() { return 0; }
 		public abstract void RemoveAllListeners();
 	}
 	[Serializable]

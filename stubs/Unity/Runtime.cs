@@ -16,14 +16,10 @@ namespace UnityEngine
 		static float scaled, unscaled, delta;
 		public static float timeScale { get; set; } = 1f;
 		public static float time { get { return scaled; } }
-		public static float timeSinceLevelLoad { get { return scaled; } }
 		public static float deltaTime { get { return delta * timeScale; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float unscaledTime { get { return unscaled; } }
-		public static float unscaledDeltaTime { get { return delta; } }
 		public static float realtimeSinceStartup { get { return unscaled; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return scaled; } }
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static int frameCount { get { return Engine.Frame; } }
 		public static int captureFramerate { get; set; }
@@ -53,24 +49,15 @@ namespace UnityEngine
 		public static string dataPath { get { return Dir("Data"); } }
 		public static string persistentDataPath { get { return Dir("Persistent"); } }
 		public static string streamingAssetsPath { get { return Dir("StreamingAssets"); } }
-		public static string temporaryCachePath { get { return Dir("Cache"); } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
 		public static bool isShowingSplashScreen { get { return false; } }
-		public static bool runInBackground { get; set; }
 		public static string version { get; set; } = "1.0";
 		public static string identifier { get; set; } = "com.example.game";
-		public static string bundleIdentifier { get { return identifier; } }
-		public static string unityVersion { get { return "5.6.0"; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
-		/// <summary>The URLs asked to open, newest last (the stand-in opens nothing).</summary>
-		public static readonly List<string> OpenedUrls = new List<string>();
-		public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("[Application] OpenURL " + url); }
+		public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
 		public static bool Quitting { get; private set; }
 		public static void Quit() { Quitting = true; Debug.Log("[Application] Quit"); }
 		public static void CaptureScreenshot(string filename) { Debug.Log("[Application] CaptureScreenshot " + filename); }
@@ -78,7 +65,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		/// <summary>Where the stand-in writes the log; null writes nothing.</summary>
 		public static TextWriter Output = Console.Error;
 		static void Write(LogType type, object message)
@@ -89,13 +75,10 @@ namespace UnityEngine
 		}
 		public static void Log(object message) { Write(LogType.Log, message); }
 		public static void Log(object message, Object context) { Write(LogType.Log, message); }
-		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
 		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
 		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
 		public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
 		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
@@ -105,7 +88,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 	}
 
 	public static class Screen
@@ -113,10 +95,7 @@ namespace UnityEngine
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
 		public static float dpi { get; set; } = 160;
-		public static bool fullScreen { get; set; }
-		public static int sleepTimeout { get; set; }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
 	}
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -128,7 +107,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow = 273, DownArrow, RightArrow, LeftArrow, F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, Mouse0 = 323, Mouse1, Mouse2 }
 
@@ -139,21 +117,13 @@ namespace UnityEngine
 		public static Touch[] touches { get; set; } = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
-		public static bool multiTouchEnabled { get; set; }
-		public static bool anyKey { get { return keysDown.Count > 0; } }
 		public static bool anyKeyDown { get { return keysDown.Count > 0; } }
 		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		public static readonly HashSet<int> mouseButtonsDown = new HashSet<int>();
 		public static readonly HashSet<int> mouseButtonsUp = new HashSet<int>();
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return mouseButtonsDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return mouseButtonsUp.Contains(button); }
-		public static bool GetMouseButton(int button) { return mouseButtonsDown.Contains(button); }
-		public static float GetAxis(string axisName) { return 0; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
 	}
 
 	public enum EventType { MouseDown = 0, MouseUp = 1, MouseDrag = 3, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8, Used = 12 }
@@ -166,7 +136,6 @@ namespace UnityEngine
 		public char character { get; set; }
 		public Vector2 mousePosition { get; set; }
 		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag; } }
 		public void Use() { type = EventType.Used; }
 	}
 
@@ -175,13 +144,6 @@ namespace UnityEngine
 		public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
 		public static string deviceModel { get { return "StandIn"; } }
 		public static string deviceName { get { return "StandIn"; } }
-		public static string operatingSystem { get { return "Linux"; } }
-		public static int systemMemorySize { get { return 4096; } }
-		public static int graphicsMemorySize { get { return 1024; } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static string graphicsDeviceName { get { return "None"; } }
-		public static int graphicsShaderLevel { get { return 30; } }
-		public static bool supportsVibration { get { return false; } }
 	}
 
 	public static class Caching
@@ -208,19 +170,14 @@ namespace UnityEngine
 	{
 		public static bool enabled { get; set; }
 		public static string logFile { get; set; }
-		public static void BeginSample(string name) { }
-		public static void EndSample() { }
 	}
 
 	public static class Handheld
 	{
-		public static void Vibrate() { }
 	}
 
 	public static class QualitySettings
 	{
-		public static int vSyncCount { get; set; }
-		public static int antiAliasing { get; set; }
 	}
 
 	public static class Physics2D

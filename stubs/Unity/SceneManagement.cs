@@ -14,11 +14,8 @@ namespace UnityEngine.SceneManagement
 		internal string sceneName;
 		internal int index;
 		public string name { get { return sceneName; } }
-		public int buildIndex { get { return index; } }
 		public string path { get { return sceneName; } }
-		public bool isLoaded { get { return sceneName != null; } }
 		public bool IsValid() { return sceneName != null; }
-		public GameObject[] GetRootGameObjects() { return Engine.Objects.Where(o => o.transform.parent == null).ToArray(); }
 		public static bool operator ==(Scene a, Scene b) { return a.sceneName == b.sceneName; }
 		public static bool operator !=(Scene a, Scene b) { return a.sceneName != b.sceneName; }
 		public override bool Equals(object o) { return o is Scene && this == (Scene)o; }
@@ -38,13 +35,8 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static event Action<Scene> sceneUnloaded;
 		public static event Action<Scene, Scene> activeSceneChanged;
-		public static int sceneCount { get { return 1; } }
-		public static int sceneCountInBuildSettings { get { return BuildScenes.Count; } }
 
 		public static Scene GetActiveScene() { return active; }
-		public static Scene GetSceneByName(string name) { return active.name == name ? active : new Scene(); }
-		public static Scene GetSceneAt(int index) { return active; }
-		public static bool SetActiveScene(Scene scene) { return scene == active; }
 
 		static string NameOf(int index) { return index >= 0 && index < BuildScenes.Count ? BuildScenes[index] : index.ToString(); }
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -64,7 +56,6 @@ namespace UnityEngine.SceneManagement
 			return op;
 		}
 		static readonly List<Action> finishers = new List<Action>();
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return new AsyncOperation(); }
 
 		internal static void Reset() { active = new Scene { sceneName = "", index = -1 }; pending.Clear(); pendingOps.Clear(); finishers.Clear(); }
 

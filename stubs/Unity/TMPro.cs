@@ -23,30 +23,18 @@ namespace TMPro
 		string textField = "";
 		public virtual string text { get { return textField; } set { textField = value ?? ""; } }
 		public TMP_FontAsset font { get; set; }
-		public Material fontSharedMaterial { get; set; }
 		public float fontSize { get; set; } = 36;
-		public float fontSizeMin { get; set; }
-		public float fontSizeMax { get; set; }
-		public bool enableAutoSizing { get; set; }
 		public FontStyles fontStyle { get; set; }
 		public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
 		public bool richText { get; set; } = true;
 		public bool enableWordWrapping { get; set; } = true;
-		public TextOverflowModes overflowMode { get; set; }
-		public float characterSpacing { get; set; }
 		public float lineSpacing { get; set; }
 		public Vector4 margin { get; set; }
 		public int maxVisibleCharacters { get; set; } = 99999;
-		public Color32 faceColor { get; set; }
-		public Color32 outlineColor { get; set; }
-		public float outlineWidth { get; set; }
-		public bool isTextOverflowing { get { return false; } }
 		public override float preferredWidth { get { return text.Length * fontSize * 0.5f; } }
 		public override float preferredHeight { get { return fontSize; } }
 		public void SetText(string value) { text = value; }
 		public void SetText(string format, float arg0) { text = format.Replace("{0}", arg0.ToString()); }
-		public void ForceMeshUpdate() { }
-		public Vector2 GetPreferredValues(string value) { return new Vector2(value.Length * fontSize * 0.5f, fontSize); }
 	}
 	public class TextMeshProUGUI : TMP_Text { }
 	public class TextMeshPro : TMP_Text

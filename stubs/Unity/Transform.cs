@@ -77,8 +77,6 @@ namespace UnityEngine
 		}
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentField) if (t == p) return true; return false; }
 
 		public Transform Find(string n)
 		{
@@ -129,8 +127,6 @@ namespace UnityEngine
 		}
 		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : TransformDirection(translation); }
@@ -181,7 +177,6 @@ namespace UnityEngine
 			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
-		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 		Vector2 ParentSize { get { var p = parent as RectTransform; return p == null ? Vector2.zero : p.rect.size; } }
 		public Rect rect
 		{
@@ -232,6 +227,5 @@ namespace UnityEngine
 			else { min.y = max.y = a; s.y = size; p.y = far ? -inset - size * (1 - pivot.y) : inset + size * pivot.y; }
 			anchorMin = min; anchorMax = max; sizeDelta = s; anchoredPosition = p;
 		}
-		public void ForceUpdateRectTransforms() { }
 	}
 }

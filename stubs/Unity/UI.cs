@@ -15,24 +15,18 @@ namespace UnityEngine.UI
 		Material materialField;
 		/// <summary>As the engine's: with none set, the default UI material.</summary>
 		public virtual Material material { get { return materialField ?? defaultGraphicMaterial; } set { materialField = value; } }
-		public virtual Material materialForRendering { get { return material; } }
 		public static Material defaultGraphicMaterial { get { return defaultMaterial ?? (defaultMaterial = new Material((Shader)null) { name = "Default UI Material" }); } }
 		public virtual Texture mainTexture { get { return null; } }
 		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
 		public int depth { get { return 0; } }
-		public virtual void SetAllDirty() { }
 		public virtual void SetVerticesDirty() { }
 		public virtual void SetMaterialDirty() { }
-		public virtual void SetLayoutDirty() { }
 		public virtual void Rebuild(CanvasUpdate update) { }
 		/// <summary>Builds the mesh once into a fresh VertexHelper, as the canvas would before drawing.</summary>
 		protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
 		public virtual void SetNativeSize() { }
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = targetColor; }
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
 		public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return raycastTarget && isActiveAndEnabled; }
 		public virtual float preferredWidth { get { return 0; } }
 		public virtual float preferredHeight { get { return 0; } }
@@ -53,12 +47,6 @@ namespace UnityEngine.UI
 		public float lineSpacing { get; set; } = 1;
 		public TextAnchor alignment { get; set; }
 		public bool supportRichText { get; set; } = true;
-		public bool resizeTextForBestFit { get; set; }
-		public int resizeTextMinSize { get; set; }
-		public int resizeTextMaxSize { get; set; }
-		public bool alignByGeometry { get; set; }
-		public HorizontalWrapMode horizontalOverflow { get; set; }
-		public VerticalWrapMode verticalOverflow { get; set; }
 		public override float preferredWidth { get { return text.Length * fontSize * 0.5f; } }
 		public override float preferredHeight { get { return (text.Count(c => c == '\n') + 1) * fontSize * lineSpacing; } }
 		public float pixelsPerUnit { get { return 1; } }
@@ -76,14 +64,11 @@ namespace UnityEngine.UI
 		public Sprite overrideSprite { get { return overrideField ?? sprite; } set { overrideField = value; } }
 		Sprite overrideField;
 		public Type type { get; set; }
-		public FillMethod fillMethod { get; set; }
 		float fill = 1;
 		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 		public bool fillClockwise { get; set; } = true;
-		public int fillOrigin { get; set; }
 		public bool fillCenter { get; set; } = true;
 		public bool preserveAspect { get; set; }
-		public float alphaHitTestMinimumThreshold { get; set; }
 		public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
 		public override void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = sprite.rect.size; }
 		public virtual bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera) { return true; }
@@ -98,9 +83,7 @@ namespace UnityEngine.UI
 	[Serializable]
 	public struct SpriteState
 	{
-		public Sprite highlightedSprite { get; set; }
 		public Sprite pressedSprite { get; set; }
-		public Sprite disabledSprite { get; set; }
 		public Sprite selectedSprite { get; set; }
 	}
 	[Serializable]
@@ -184,13 +167,8 @@ namespace UnityEngine.UI
 	public class ToggleGroup : UIBehaviour
 	{
 		readonly List<Toggle> toggles = new List<Toggle>();
-		public bool allowSwitchOff { get; set; }
 		public void RegisterToggle(Toggle t) { if (!toggles.Contains(t)) toggles.Add(t); }
-		public void UnregisterToggle(Toggle t) { toggles.Remove(t); }
 		internal void NotifyToggleOn(Toggle on) { RegisterToggle(on); foreach (var t in toggles.ToArray()) if (t != on) t.isOn = false; }
-		public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
-		public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn); }
-		public void SetAllTogglesOff() { foreach (var t in toggles.ToArray()) t.isOn = false; }
 	}
 
 	public class Slider : Selectable
@@ -202,7 +180,6 @@ namespace UnityEngine.UI
 		public float maxValue { get; set; } = 1;
 		public bool wholeNumbers { get; set; }
 		public Direction direction { get; set; }
-		public RectTransform fillRect { get; set; }
 		public RectTransform handleRect { get; set; }
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 		public virtual float value
@@ -216,7 +193,6 @@ namespace UnityEngine.UI
 				valueField = v; onValueChanged.Invoke(v);
 			}
 		}
-		public float normalizedValue { get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value); } set { value = Mathf.Lerp(minValue, maxValue, value); } }
 	}
 	public class Scrollbar : Selectable
 	{
@@ -224,7 +200,6 @@ namespace UnityEngine.UI
 		float valueField;
 		public float value { get { return valueField; } set { var v = Mathf.Clamp01(value); if (v == valueField) return; valueField = v; onValueChanged.Invoke(v); } }
 		public float size { get; set; } = 0.2f;
-		public int numberOfSteps { get; set; }
 		public RectTransform handleRect { get; set; }
 		public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
 	}
@@ -254,22 +229,13 @@ namespace UnityEngine.UI
 		public Text textComponent { get; set; }
 		public Graphic placeholder { get; set; }
 		public int characterLimit { get; set; }
-		public ContentType contentType { get; set; }
-		public LineType lineType { get; set; }
-		public InputType inputType { get; set; }
-		public TouchScreenKeyboardType keyboardType { get; set; }
-		public bool readOnly { get; set; }
 		public bool isFocused { get; private set; }
-		public bool shouldHideMobileInput { get; set; }
 		public int caretPosition { get; set; }
-		public OnValidateInput onValidateInput { get; set; }
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 		public OnChangeEvent onValueChange { get { return onValueChanged; } set { onValueChanged = value; } }
 		public void ActivateInputField() { isFocused = true; }
 		public void DeactivateInputField() { if (isFocused) { isFocused = false; onEndEdit.Invoke(textField); } }
-		public void MoveTextEnd(bool shift) { caretPosition = textField.Length; }
-		public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = textField; }
 		public virtual void OnPointerClick(PointerEventData eventData) { ActivateInputField(); }
 		public virtual void OnSubmit(BaseEventData eventData) { DeactivateInputField(); }
 	}
@@ -293,13 +259,10 @@ namespace UnityEngine.UI
 		public Vector2 velocity { get; set; }
 		public Scrollbar horizontalScrollbar { get; set; }
 		public Scrollbar verticalScrollbar { get; set; }
-		public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
-		public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 		public Vector2 normalizedPosition { get { return normalized; } set { if (normalized == value) return; normalized = value; onValueChanged.Invoke(value); } }
 		public float horizontalNormalizedPosition { get { return normalized.x; } set { normalizedPosition = new Vector2(value, normalized.y); } }
 		public float verticalNormalizedPosition { get { return normalized.y; } set { normalizedPosition = new Vector2(normalized.x, value); } }
-		public void StopMovement() { velocity = Vector2.zero; }
 		public virtual void OnInitializePotentialDrag(PointerEventData eventData) { }
 		public virtual void OnBeginDrag(PointerEventData eventData) { }
 		public virtual void OnDrag(PointerEventData eventData) { }
@@ -339,8 +302,6 @@ namespace UnityEngine.UI
 	{
 		public RectOffset padding { get; set; } = new RectOffset();
 		public TextAnchor childAlignment { get; set; }
-		public virtual void CalculateLayoutInputHorizontal() { }
-		public virtual void CalculateLayoutInputVertical() { }
 		public virtual void SetLayoutHorizontal() { }
 		public virtual void SetLayoutVertical() { }
 		public float preferredWidth { get { return 0; } }
@@ -363,38 +324,27 @@ namespace UnityEngine.UI
 		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
 		public Vector2 cellSize { get; set; } = new Vector2(100, 100);
 		public Vector2 spacing { get; set; }
-		public Corner startCorner { get; set; }
-		public Axis startAxis { get; set; }
 		public Constraint constraint { get; set; }
 		public int constraintCount { get; set; } = 2;
 	}
 	public class ContentSizeFitter : UIBehaviour
 	{
 		public enum FitMode { Unconstrained, MinSize, PreferredSize }
-		public FitMode horizontalFit { get; set; }
-		public FitMode verticalFit { get; set; }
 		public virtual void SetLayoutHorizontal() { }
 		public virtual void SetLayoutVertical() { }
 	}
 	public class AspectRatioFitter : UIBehaviour { public float aspectRatio { get; set; } = 1; }
 	public static class LayoutRebuilder
 	{
-		public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-		public static void MarkLayoutForRebuild(RectTransform rect) { }
 	}
 	public static class LayoutUtility
 	{
-		public static float GetPreferredWidth(RectTransform rect) { var g = rect.GetComponent<Graphic>(); return g == null ? rect.rect.width : g.preferredWidth; }
-		public static float GetPreferredHeight(RectTransform rect) { var g = rect.GetComponent<Graphic>(); return g == null ? rect.rect.height : g.preferredHeight; }
 	}
 	public class CanvasScaler : UIBehaviour
 	{
 		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
 		public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-		public ScaleMode uiScaleMode { get; set; }
 		public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-		public ScreenMatchMode screenMatchMode { get; set; }
-		public float matchWidthOrHeight { get; set; }
 		public float scaleFactor { get; set; } = 1;
 		public float referencePixelsPerUnit { get; set; } = 100;
 	}
@@ -402,7 +352,6 @@ namespace UnityEngine.UI
 	{
 		public enum BlockingObjects { None, TwoD, ThreeD, All }
 		public bool ignoreReversedGraphics { get; set; } = true;
-		public BlockingObjects blockingObjects { get; set; }
 		public override int sortOrderPriority { get { var c = GetComponent<Canvas>(); return c != null && c.renderMode == RenderMode.ScreenSpaceOverlay ? c.sortingOrder : base.sortOrderPriority; } }
 	}
 
@@ -410,9 +359,8 @@ namespace UnityEngine.UI
 	{
 		public Vector3 position;
 		public Vector3 normal;
-		public Vector4 tangent;
 		public Color32 color;
-		public Vector2 uv0, uv1, uv2, uv3;
+		public Vector2 uv0;
 		public static UIVertex simpleVert = new UIVertex { color = new Color32(255, 255, 255, 255), normal = Vector3.back };
 	}
 	public class VertexHelper : IDisposable
@@ -420,7 +368,6 @@ namespace UnityEngine.UI
 		readonly List<UIVertex> verts = new List<UIVertex>();
 		readonly List<int> indices = new List<int>();
 		public int currentVertCount { get { return verts.Count; } }
-		public int currentIndexCount { get { return indices.Count; } }
 		public void Clear() { verts.Clear(); indices.Clear(); }
 		public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { verts.Add(new UIVertex { position = position, color = color, uv0 = uv0, normal = Vector3.back }); }
 		public void AddVert(UIVertex v) { verts.Add(v); }
@@ -431,10 +378,6 @@ namespace UnityEngine.UI
 			foreach (var v in verts) AddVert(v);
 			AddTriangle(start, start + 1, start + 2); AddTriangle(start + 2, start + 3, start);
 		}
-		public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = verts[i]; }
-		public void SetUIVertex(UIVertex vertex, int i) { verts[i] = vertex; }
-		public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); stream.AddRange(indices.Select(i => verts[i])); }
-		public void AddUIVertexTriangleStream(List<UIVertex> stream) { foreach (var v in stream) { AddVert(v); } for (int i = 0; i + 2 < stream.Count; i += 3) AddTriangle(verts.Count - stream.Count + i, verts.Count - stream.Count + i + 1, verts.Count - stream.Count + i + 2); }
 		public void Dispose() { }
 	}
 	public abstract class BaseMeshEffect : UIBehaviour

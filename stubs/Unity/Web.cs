@@ -16,7 +16,6 @@ namespace UnityEngine
 		public Dictionary<string, string> headers { get; } = new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddField(fieldName, Convert.ToBase64String(contents)); }
 		public byte[] data
 		{
 			get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); }
@@ -80,7 +79,6 @@ namespace UnityEngine
 		public bool isDone { get { return task.IsCompleted; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
 		void Wait() { task.Wait(); }
 		public string error { get { Wait(); return failure; } }
 		public byte[] bytes { get { Wait(); return body ?? new byte[0]; } }
@@ -88,16 +86,13 @@ namespace UnityEngine
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public Dictionary<string, string> responseHeaders { get { return isDone ? headersIn : new Dictionary<string, string>(); } }
 		public Texture2D texture { get { Wait(); var t = new Texture2D(1, 1); t.LoadImage(body); return t; } }
-		public Texture2D textureNonReadable { get { return texture; } }
 		public AssetBundle assetBundle { get { Wait(); return failure == null ? AssetBundle.FromBytes(Path.GetFileName(url), body) : null; } }
 		public AudioClip GetAudioClip() { return new AudioClip { name = url }; }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 		public void Dispose() { }
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc) { return new WWW(url); }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 	}
 
@@ -172,7 +167,6 @@ namespace UnityEngine
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return scrollPosition; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }
 		public static void EndScrollView() { }
-		public static void DragWindow() { }
 	}
 	public class GUISkin : ScriptableObject
 	{
@@ -189,7 +183,6 @@ namespace UnityEngine
 		public FontStyle fontStyle { get; set; }
 		public TextAnchor alignment { get; set; }
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
-		public bool wordWrap { get; set; }
 		public float fixedHeight { get; set; }
 		public float fixedWidth { get; set; }
 	}
