@@ -140,7 +140,6 @@ namespace UnityStandardAssets.ImageEffects
 {
 	public class BlurOptimized : MonoBehaviour
 	{
-		public enum BlurType { StandardGauss = 0, SgxGauss = 1 }
 		public int downsample = 1;
 		public float blurSize = 3.0f;
 		public int blurIterations = 2;

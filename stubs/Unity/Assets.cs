@@ -12,7 +12,6 @@ namespace UnityEngine
 		public int height { get; set; } = 1;
 		public TextureWrapMode wrapMode { get; set; }
 	}
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 	public class Texture2D : Texture
@@ -161,12 +160,6 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
-	}
-	public class AnimatorOverrideController : RuntimeAnimatorController
-	{
-		readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public AnimationClip this[string name] { get { AnimationClip c; return clips.TryGetValue(name, out c) ? c : null; } set { clips[name] = value; } }
 	}
 
 	public class ResourceRequest : AsyncOperation

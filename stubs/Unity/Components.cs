@@ -19,21 +19,12 @@ namespace UnityEngine
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(LocalSize, transform.lossyScale)); } }
 		internal virtual Vector3 LocalSize { get { return Vector3.zero; } }
 	}
-	public sealed class MaterialPropertyBlock
-	{
-		public void SetFloat(string name, float value) { }
-		public void SetColor(string name, Color value) { }
-		public void SetTexture(string name, Texture value) { }
-		public void Clear() { }
-	}
 	public struct SortingLayer
 	{
 		static readonly List<string> names = new List<string> { "Default" };
 		public static int NameToID(string name) { if (name == null) return 0; var i = names.IndexOf(name); if (i < 0) { names.Add(name); i = names.Count - 1; } return i; }
 		public static string IDToName(int id) { return id >= 0 && id < names.Count ? names[id] : "Default"; }
 	}
-	public enum SpriteDrawMode { Simple, Sliced, Tiled }
-	public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
 	public sealed class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
@@ -41,21 +32,6 @@ namespace UnityEngine
 		public bool flipX { get; set; }
 		public Vector2 size { get; set; } = Vector2.one;
 		internal override Vector3 LocalSize { get { return sprite == null ? Vector3.zero : sprite.bounds.size; } }
-	}
-	public class MeshRenderer : Renderer { }
-	public sealed class MeshFilter : Component { public Mesh mesh { get; set; } public Mesh sharedMesh { get; set; } }
-	public class SkinnedMeshRenderer : Renderer { }
-	public sealed class LineRenderer : Renderer
-	{
-		Vector3[] points = new Vector3[0];
-		public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
-		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public float startWidth { get; set; }
-		public float endWidth { get; set; }
-		public Color startColor { get; set; }
-		public Color endColor { get; set; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public bool useWorldSpace { get; set; }
 	}
 	public sealed class TrailRenderer : Renderer
 	{
@@ -123,7 +99,6 @@ namespace UnityEngine
 	}
 
 	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-	public enum AdditionalCanvasShaderChannels { None = 0, TexCoord1 = 1, TexCoord2 = 2, TexCoord3 = 4, Normal = 8, Tangent = 16 }
 	public sealed class Canvas : Behaviour
 	{
 		public RenderMode renderMode { get; set; }
@@ -142,14 +117,6 @@ namespace UnityEngine
 		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
 		public bool ignoreParentGroups { get; set; }
-	}
-	public sealed class CanvasRenderer : Component
-	{
-		Color color = Color.white;
-		public void SetColor(Color c) { color = c; }
-		public Color GetColor() { return color; }
-		public void SetAlpha(float a) { color.a = a; }
-		public void Clear() { }
 	}
 	public interface ICanvasRaycastFilter { bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera); }
 
@@ -171,8 +138,6 @@ namespace UnityEngine
 		public int nameHash { get { return Animator.StringToHash(name); } }
 		public AnimatorControllerParameterType type { get; set; }
 	}
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 	/// <summary>Holds parameters and the state asked to play; its states last one second of game time and then hold.</summary>
 	public class Animator : Behaviour
 	{
@@ -289,7 +254,6 @@ namespace UnityEngine
 	}
 
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-	public enum ParticleSystemSimulationSpace { Local, World, Custom }
 	public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh, None }
 	public sealed class ParticleSystem : Component
 	{
@@ -393,17 +357,7 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		internal override Vector3 LocalSize { get { return Vector3.one * radius * 2; } }
 	}
-	public sealed class PolygonCollider2D : Collider2D { public Vector2[] points { get; set; } = new Vector2[0]; }
-	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-	public sealed class Rigidbody2D : Component
-	{
-		public Vector2 velocity { get; set; }
-		public bool isKinematic { get; set; }
-		public float gravityScale { get; set; } = 1;
-		public bool simulated { get; set; } = true;
-	}
 	public class Collider : Component { public bool enabled { get; set; } = true; public bool isTrigger { get; set; } }
-	public sealed class BoxCollider : Collider { public Vector3 size { get; set; } = Vector3.one; public Vector3 center { get; set; } }
 	public sealed class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }

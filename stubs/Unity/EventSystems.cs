@@ -34,8 +34,6 @@ namespace UnityEngine.EventSystems
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-	public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
-	public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
 
 	public class BaseEventData
 	{
@@ -59,7 +57,6 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData : BaseEventData
 	{
 		public enum InputButton { Left, Right, Middle }
-		public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public GameObject pointerPress { get; set; }
 		public GameObject rawPointerPress { get; set; }
@@ -75,14 +72,11 @@ namespace UnityEngine.EventSystems
 	}
 
 	public abstract class BaseInputModule : UIBehaviour { }
-	public class StandaloneInputModule : BaseInputModule { }
 	public abstract class BaseRaycaster : UIBehaviour
 	{
 		public virtual int sortOrderPriority { get { return int.MinValue; } }
 		public virtual Camera eventCamera { get { return Camera.main; } }
 	}
-	public class PhysicsRaycaster : BaseRaycaster { }
-	public class Physics2DRaycaster : PhysicsRaycaster { }
 
 	public class EventSystem : UIBehaviour
 	{

@@ -35,7 +35,6 @@ namespace UnityEngine
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
 	public enum LogType { Error, Assert, Warning, Log, Exception }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -98,7 +97,6 @@ namespace UnityEngine
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 	}
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
@@ -172,19 +170,8 @@ namespace UnityEngine
 		public static string logFile { get; set; }
 	}
 
-	public static class Handheld
-	{
-	}
 
-	public static class QualitySettings
-	{
-	}
 
-	public static class Physics2D
-	{
-		public static Collider2D OverlapPoint(Vector2 point) { return null; }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return new RaycastHit2D(); }
-	}
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; set; }

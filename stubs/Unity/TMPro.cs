@@ -14,9 +14,7 @@ namespace TMPro
 		CaplineLeft = 8193, Capline = 8194, CaplineRight = 8196
 	}
 	public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32, Strikethrough = 64 }
-	public enum TextOverflowModes { Overflow, Ellipsis, Masking, Truncate, ScrollRect, Page, Linked }
 	public class TMP_FontAsset : ScriptableObject { public Material material { get; set; } }
-	public class TMP_SpriteAsset : ScriptableObject { }
 
 	public abstract class TMP_Text : MaskableGraphic
 	{
@@ -41,10 +39,5 @@ namespace TMPro
 	{
 		public int sortingOrder { get; set; }
 		public int sortingLayerID { get; set; }
-	}
-	public class TMP_InputField : Selectable
-	{
-		public string text { get; set; } = "";
-		public TMP_Text textComponent { get; set; }
 	}
 }

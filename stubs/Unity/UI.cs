@@ -51,15 +51,10 @@ namespace UnityEngine.UI
 		public override float preferredHeight { get { return (text.Count(c => c == '\n') + 1) * fontSize * lineSpacing; } }
 		public float pixelsPerUnit { get { return 1; } }
 	}
-	public enum HorizontalWrapMode { Wrap, Overflow }
-	public enum VerticalWrapMode { Truncate, Overflow }
 
 	public class Image : MaskableGraphic, ICanvasRaycastFilter
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-		public enum OriginHorizontal { Left, Right }
-		public enum OriginVertical { Bottom, Top }
 		public Sprite sprite { get; set; }
 		public Sprite overrideSprite { get { return overrideField ?? sprite; } set { overrideField = value; } }
 		Sprite overrideField;
@@ -72,12 +67,6 @@ namespace UnityEngine.UI
 		public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
 		public override void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = sprite.rect.size; }
 		public virtual bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera) { return true; }
-	}
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture { get; set; }
-		public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
-		public override Texture mainTexture { get { return texture; } }
 	}
 
 	[Serializable]
@@ -208,9 +197,6 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
-		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-		public enum InputType { Standard, AutoCorrect, Password }
 		public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 		string textField = "";
 		public string text
@@ -239,13 +225,11 @@ namespace UnityEngine.UI
 		public virtual void OnPointerClick(PointerEventData eventData) { ActivateInputField(); }
 		public virtual void OnSubmit(BaseEventData eventData) { DeactivateInputField(); }
 	}
-	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 
 	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
 	{
 		[Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 		public enum MovementType { Unrestricted, Elastic, Clamped }
-		public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
 		Vector2 normalized = new Vector2(0, 1);
 		public RectTransform content { get; set; }
 		public RectTransform viewport { get; set; }
@@ -272,7 +256,6 @@ namespace UnityEngine.UI
 	}
 
 	public class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
-	public class RectMask2D : UIBehaviour { }
 
 	public interface ILayoutElement { float minWidth { get; } float preferredWidth { get; } float flexibleWidth { get; } float minHeight { get; } float preferredHeight { get; } float flexibleHeight { get; } }
 	public interface ILayoutIgnorer { bool ignoreLayout { get; } }
@@ -316,41 +299,14 @@ namespace UnityEngine.UI
 		public bool childControlHeight { get; set; } = true;
 	}
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class GridLayoutGroup : LayoutGroup
-	{
-		public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-		public enum Axis { Horizontal, Vertical }
-		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
-		public Vector2 cellSize { get; set; } = new Vector2(100, 100);
-		public Vector2 spacing { get; set; }
-		public Constraint constraint { get; set; }
-		public int constraintCount { get; set; } = 2;
-	}
-	public class ContentSizeFitter : UIBehaviour
-	{
-		public enum FitMode { Unconstrained, MinSize, PreferredSize }
-		public virtual void SetLayoutHorizontal() { }
-		public virtual void SetLayoutVertical() { }
-	}
-	public class AspectRatioFitter : UIBehaviour { public float aspectRatio { get; set; } = 1; }
-	public static class LayoutRebuilder
-	{
-	}
-	public static class LayoutUtility
-	{
-	}
 	public class CanvasScaler : UIBehaviour
 	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-		public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
 		public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
 		public float scaleFactor { get; set; } = 1;
 		public float referencePixelsPerUnit { get; set; } = 100;
 	}
 	public class GraphicRaycaster : BaseRaycaster
 	{
-		public enum BlockingObjects { None, TwoD, ThreeD, All }
 		public bool ignoreReversedGraphics { get; set; } = true;
 		public override int sortOrderPriority { get { var c = GetComponent<Canvas>(); return c != null && c.renderMode == RenderMode.ScreenSpaceOverlay ? c.sortingOrder : base.sortOrderPriority; } }
 	}
@@ -392,5 +348,4 @@ namespace UnityEngine.UI
 		public bool useGraphicAlpha { get; set; } = true;
 		public override void ModifyMesh(VertexHelper vh) { }
 	}
-	public class Outline : Shadow { }
 }
