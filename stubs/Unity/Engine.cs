@@ -36,11 +36,12 @@ namespace UnityEngine
 				if (!c.done && c.lastFrame < Frame && !c.atEndOfFrame) c.Step();
 			foreach (var b in behaviours.ToArray())
 				if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
-			if (Event.current != null)
+			if (Event.current != null || GUI.Pressed != null)
 			{
 				foreach (var b in behaviours.ToArray())
 					if (b.started && b.isActiveAndEnabled) Call(b, "OnGUI");
 				Event.current = null;
+				GUI.Pressed = null;
 			}
 			foreach (var b in behaviours.ToArray())
 				if (!b.destroyed) b.RunInvokes();
@@ -66,6 +67,7 @@ namespace UnityEngine
 			foreach (var go in Objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			Objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
 			Time.Reset();
+			GUI.Pressed = null;
 			SceneManagement.SceneManager.Reset();
 		}
 

@@ -154,20 +154,22 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>The immediate-mode GUI: the stand-in draws nothing, so no button is ever pressed.</summary>
+	/// <summary>The immediate-mode GUI: the stand-in draws nothing; a button is pressed only when the host names it in Pressed.</summary>
 	public static class GUI
 	{
+		/// <summary>The label of the button a user presses: the next Button drawn with that label returns true, once.</summary>
+		public static string Pressed;
 		public static Color color { get; set; } = Color.white;
 		public static GUISkin skin { get; set; } = new GUISkin();
 		public static int depth { get; set; }
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool Button(Rect position, string text) { if (text == null || text != Pressed) return false; Pressed = null; return true; }
+		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
 		public static string TextField(Rect position, string text) { return text; }
 		public static string TextField(Rect position, string text, int maxLength) { return text; }
 		public delegate void WindowFunction(int id);
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { func(id); return clientRect; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return scrollPosition; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }
