@@ -43,14 +43,16 @@ namespace App.Net
             this.socket = socket;
         }
 
+        // websocket-sharp's own ConnectAsync and CloseAsync use Delegate.BeginInvoke, which .NET
+        // does not run; the blocking calls run on a pool thread instead.
         void IWebSocket.CloseAsync()
         {
-            socket.CloseAsync();
+            System.Threading.Tasks.Task.Run(() => socket.Close());
         }
 
         void IWebSocket.ConnectAsync()
         {
-            socket.ConnectAsync();
+            System.Threading.Tasks.Task.Run(() => socket.Connect());
         }
 
         void IWebSocket.Send(string data)
