@@ -43,5 +43,19 @@ namespace Game.Tests
 				pvpServer.Close();
 			}
 		}
+
+		[Fact]
+		public void LeagueWindowShowsTheLeagueItsIconAndTrophyProgressAndClosesOnBack()
+		{
+			var root = GameRun.Boot();
+			var windows = root.UiManager.WindowManager;
+			var window = windows.OpenWindow("LeagueWindow", new LeagueWindowController.Params { LeagueName = "Bronze", LeagueNumber = "Arena 2", LeagueIndex = 1, actualTrophies = 1500, neededTrophies = 2000, minLeagueTrophies = 1000 });
+			var texts = window.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Select(t => t.text).ToList();
+			Assert.Equal(new[] { "Bronze", "Arena 2", "1 500 / 2 000" }, texts);
+			Assert.Equal("League_1", window.transform.Find("leagueImage").GetChild(0).name);
+			Assert.Equal(0.5f, window.transform.Find("bar/fill").localScale.x);
+			window.transform.Find("btnBack").GetComponent<Lib.Ui.Comp.CButton>().onClick.Invoke();
+			Assert.False(windows.IsOpen("LeagueWindow"));
+		}
 	}
 }
