@@ -57,5 +57,18 @@ namespace Game.Tests
 			window.transform.Find("btnBack").GetComponent<Lib.Ui.Comp.CButton>().onClick.Invoke();
 			Assert.False(windows.IsOpen("LeagueWindow"));
 		}
+
+		[Fact]
+		public void ClanWindowShowsNoClanAndCreatesTheTypedClanThenReopens()
+		{
+			var root = GameRun.Boot();
+			var windows = root.UiManager.WindowManager;
+			var view = (ClanView)windows.OpenWindow("ClanWindow").View;
+			Assert.Equal("none", view.lblCurrentClan.text);
+			view.InputCreateClan.text = "Wolves";
+			view.BtnCreateClan.onClick.Invoke();
+			Assert.True(GameRun.Run(() => GameRun.Server.Received.Contains("create_clan")));
+			Assert.True(GameRun.Run(() => windows.IsOpen("ClanWindow") && windows.GetWindow("ClanWindow").View != view));
+		}
 	}
 }
