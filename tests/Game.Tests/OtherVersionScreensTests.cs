@@ -70,5 +70,20 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => GameRun.Server.Received.Contains("create_clan")));
 			Assert.True(GameRun.Run(() => windows.IsOpen("ClanWindow") && windows.GetWindow("ClanWindow").View != view));
 		}
+
+		[Fact]
+		public void InboxMessageShowsItsTextHidesBackWithoutALinkAndConfirmsOnOk()
+		{
+			var root = GameRun.Boot();
+			var windows = root.UiManager.WindowManager;
+			bool confirmed = false;
+			var message = new App.Usr.Data.Inbox.DefaultTextMessage { Id = 7, Text = "Welcome back", ButtonLabel = "Thanks" };
+			var view = (InboxMsgView)windows.OpenWindow("InboxMessageWindow", new InboxMsgController.MessageParams { Message = message, OnConfirmClick = () => confirmed = true }).View;
+			Assert.Equal(new[] { "Welcome back", "Thanks" }, view.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Select(t => t.text));
+			Assert.False(view.BtnBack.gameObject.activeSelf);
+			view.BtnOK.onClick.Invoke();
+			Assert.True(confirmed);
+			Assert.False(windows.IsOpen("InboxMessageWindow"));
+		}
 	}
 }
