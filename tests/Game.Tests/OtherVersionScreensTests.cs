@@ -85,5 +85,19 @@ namespace Game.Tests
 			Assert.True(confirmed);
 			Assert.False(windows.IsOpen("InboxMessageWindow"));
 		}
+
+		[Fact]
+		public void ChestDropsWindowListsTheLeaguesChestsAndClosesOnClose()
+		{
+			var root = GameRun.Boot();
+			var windows = root.UiManager.WindowManager;
+			var window = windows.OpenWindow("ChestDropsWindow", new ChestDropsWindowController.ChestDropsData { LeagueId = "arena_2", LeagueNumber = "Arena 3" });
+			Assert.Equal("Arena 3", window.transform.Find("leagueNumber").GetComponent<TMPro.TextMeshProUGUI>().text);
+			var chests = window.transform.Find("chests").GetComponentsInChildren<ChestDropItem>(true);
+			Assert.Equal(6, chests.Length);
+			Assert.All(chests, c => Assert.Equal("X 10", c.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text));
+			window.transform.Find("btnClose").GetComponent<Lib.Ui.Comp.CButton>().onClick.Invoke();
+			Assert.False(windows.IsOpen("ChestDropsWindow"));
+		}
 	}
 }
