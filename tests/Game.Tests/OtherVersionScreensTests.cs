@@ -99,5 +99,20 @@ namespace Game.Tests
 			window.transform.Find("btnClose").GetComponent<Lib.Ui.Comp.CButton>().onClick.Invoke();
 			Assert.False(windows.IsOpen("ChestDropsWindow"));
 		}
+
+		[Fact]
+		public void StoredLeagueRewardOpensTheTierUpNoticeOnceAndOkClosesIt()
+		{
+			var root = GameRun.Boot();
+			var windows = root.UiManager.WindowManager;
+			root.DataSaver.Save(RCUiConfig.DataKey.LastPlayedArenaId, "Arena1");
+			root.DataSaver.Save(RCUiConfig.DataKey.LeagueReward, "1");
+			new ArenaOpenChecker().PerformOnOpenPrechecks();
+			Assert.False(root.DataSaver.HasKey(RCUiConfig.DataKey.LeagueReward));
+			var window = windows.GetWindow("LeagueTransitionWindow");
+			Assert.NotEqual("", window.transform.Find("subtitle").GetComponent<TMPro.TextMeshProUGUI>().text);
+			window.transform.Find("btnOk").GetComponent<Lib.Ui.Comp.CButton>().onClick.Invoke();
+			Assert.False(windows.IsOpen("LeagueTransitionWindow"));
+		}
 	}
 }
