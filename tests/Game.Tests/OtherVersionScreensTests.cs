@@ -114,5 +114,21 @@ namespace Game.Tests
 			window.transform.Find("btnOk").GetComponent<Lib.Ui.Comp.CButton>().onClick.Invoke();
 			Assert.False(windows.IsOpen("LeagueTransitionWindow"));
 		}
+
+		[Fact]
+		public void InboxGiftRewardListsItsGemsAndCoinsAndConfirmsOnOk()
+		{
+			var root = GameRun.Boot();
+			var windows = root.UiManager.WindowManager;
+			bool confirmed = false;
+			var data = new PromoRewardController.PromoRewardData { Reward = new App.Db.Reward { Hard = 5, Soft = 100 }, OwnedUnits = new System.Collections.Generic.List<string>(), OnConfirm = () => confirmed = true };
+			var view = (PromoRewardView)windows.OpenWindow("PromoRewardWindow", data).View;
+			var cards = view.GetComponentsInChildren<ItemChestCardController>(true);
+			Assert.Equal(new[] { ChestCardController.CardType.HC, ChestCardController.CardType.SC }, cards.Select(c => c.Type));
+			Assert.Equal(new[] { "5", "100" }, cards.Select(c => c.transform.Find("count").GetComponent<UnityEngine.UI.Text>().text));
+			view.BtnOK.onClick.Invoke();
+			Assert.True(confirmed);
+			Assert.False(windows.IsOpen("PromoRewardWindow"));
+		}
 	}
 }
