@@ -130,5 +130,20 @@ namespace Game.Tests
 			Assert.True(confirmed);
 			Assert.False(windows.IsOpen("PromoRewardWindow"));
 		}
+
+		[Fact]
+		public void InboxGiftShowsItsEventAndClaimingSendsBuyOfferThenCloses()
+		{
+			var root = GameRun.Boot();
+			var windows = root.UiManager.WindowManager;
+			bool claimed = false;
+			var offer = new App.Usr.Data.Inbox.ShopOfferMessage { Id = 3, Key = "gift_1", PrefabName = "GiftMessage" };
+			var view = (GiftMessageView)windows.OpenWindow("GiftMessageWindow", new GiftMessageController.GiftData { OfferMsg = offer, OnClaim = () => claimed = true }).View;
+			Assert.True(GameRun.Run(() => view.transform.Find("content").childCount == 1));
+			view.BtnClaim.onClick.Invoke();
+			Assert.True(GameRun.Run(() => claimed));
+			Assert.Contains("buy_offer", GameRun.Server.Received);
+			Assert.False(windows.IsOpen("GiftMessageWindow"));
+		}
 	}
 }
