@@ -145,5 +145,19 @@ namespace Game.Tests
 			Assert.Contains("buy_offer", GameRun.Server.Received);
 			Assert.False(windows.IsOpen("GiftMessageWindow"));
 		}
+
+		[Fact]
+		public void TrophyExchangeShowsTrophiesForGemsAndClaimCloses()
+		{
+			var root = GameRun.Boot();
+			var windows = root.UiManager.WindowManager;
+			bool claimed = false;
+			var view = (TrophyExchangeView)windows.OpenWindow("TrophyExchangeWindow", new TrophyExchangeController.TrophyExchangeParams { Trophies = 150, Gems = 20, OnClaim = () => claimed = true }).View;
+			Assert.Equal(new[] { "x150", "x20" }, view.GetComponentsInChildren<UnityEngine.UI.Text>(true).Select(t => t.text));
+			Assert.True(GameRun.Run(() => view.transform.Find("content").childCount == 1));
+			view.BtnClaim.onClick.Invoke();
+			Assert.True(claimed);
+			Assert.False(windows.IsOpen("TrophyExchangeWindow"));
+		}
 	}
 }
