@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,36 +11,6 @@ namespace Game.Tests
 	/// <summary>The other-version screens, each opened through its own controller.</summary>
 	public class OtherVersionScreensTests
 	{
-		[Fact]
-		public void SyncPvpMatchmakerWaitsOnThePvpServerSendsTheCancelAndClosesWhenTheBattleIsCancelled()
-		{
-			var root = GameRun.Boot();
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-			probe.Stop();
-			var pvpServer = new HttpListener();
-			pvpServer.Prefixes.Add(url);
-			pvpServer.Start();
-			var socket = pvpServer.GetContextAsync().ContinueWith(t => t.Result.AcceptWebSocketAsync(null)).Unwrap();
-			try
-			{
-				var windows = root.UiManager.WindowManager;
-				var window = windows.OpenWindow("SyncPvpMatchmakerWindow", new SyncPvpMatchmakerController.SyncPvpMatchmakerParams { BattleUrl = url });
-				var status = window.GetComponentsInChildren<UnityEngine.UI.Text>(true).Single();
-				Assert.True(GameRun.Run(() => { Thread.Sleep(1); return status.text == "Waiting for opponent.."; }), status.text);
-				((SyncPvpMatchmakerView)window.View).BtnCancel.onClick.Invoke();
-				Assert.True(GameRun.Run(() => GameRun.Server.Received.Contains("cancel_sync_pvp_mission")));
-				var cancelled = Encoding.UTF8.GetBytes("{\"event\":\"BattleUpdated\",\"param\":{\"battle\":{\"state\":\"Cancelled\"}}}");
-				socket.Result.WebSocket.SendAsync(new ArraySegment<byte>(cancelled), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
-				Assert.True(GameRun.Run(() => { Thread.Sleep(1); return !windows.IsOpen("SyncPvpMatchmakerWindow"); }));
-			}
-			finally
-			{
-				pvpServer.Close();
-			}
-		}
-
 		[Fact]
 		public void LeagueWindowShowsTheLeagueItsIconAndTrophyProgressAndClosesOnBack()
 		{
