@@ -18,8 +18,8 @@ namespace App.Net.Server.Methods
             // Duplicate slots within one team make ToDictionary throw.
             user.Profile.Cards.Teams = updateTeamRequest.Teams.Select(x => x.ToDictionary(y => y.Slot, y => y.Id)).ToList();
             // TeamPower is recalculated from the first team only.
-            user.Profile.TeamPower = user.Data.Utils.CalculateTeamPower(user.Profile.Cards.GetAsTeam(0));
-            return new ActionResponse();
+            user.Profile.TeamPower = user.Data.Utils.CalculateTeamPower(user.Profile.Cards.GetAsTeam(0).Where(x => x != null).ToList());
+            return new EmptyResponse();
         }
     }
 }

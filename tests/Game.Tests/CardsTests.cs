@@ -1,0 +1,36 @@
+using Lib.Ui;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The Cards tab (CardsContent) as the player reaches it from the main frame's buttons.</summary>
+	public class CardsTests
+	{
+		const string Content = "SceneCanvas/MiddlePanel/MainFrame/Content/CardsContent/";
+
+		static void Drag(string card, string target)
+		{
+			var go = Player.Host.Find(Content + card);
+			var data = new PointerEventData(EventSystem.current) { pointerDrag = go, delta = new UnityEngine.Vector2(0, 1) };
+			ExecuteEvents.Execute(go, data, ExecuteEvents.beginDragHandler);
+			ExecuteEvents.Execute(Player.Host.Find(Content + target), data, ExecuteEvents.dropHandler);
+			ExecuteEvents.Execute(go, data, ExecuteEvents.endDragHandler);
+		}
+
+		[Fact]
+		public void TeamBuildingDragsACardOutOfTheTeamAndSavesItOnTheNextTabPress()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			Drag("Slots/Slot1/Content/Archer", "Scroll/Viewport");
+			Assert.NotNull(Player.Host.Find(Content + "Scroll/Viewport/Content/Archer"));
+			System.Func<string> team = () => string.Join(",", root.Session.User.GetTeam(0).FindAll(c => c != null).ConvertAll(c => c.Id));
+			GameRun.Run(() => false);
+			Assert.Equal("Knight,Archer", team());
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			Assert.True(GameRun.Run(() => team() == "Knight"), team());
+		}
+	}
+}
