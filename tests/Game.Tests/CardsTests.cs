@@ -32,5 +32,18 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
 			Assert.True(GameRun.Run(() => team() == "Knight"), team());
 		}
+
+		[Fact]
+		public void LevelUpWithoutEnoughCoinsOffersTheCoinsShop()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			((App.Usr.User)root.Session.User).Profile.SoftCurrency = 0;
+			Assert.True(Player.Host.Tap(Content + "Slots/Slot0/Content/Knight/BtnUpgrade_Knight"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/NotEnoughResourcesWindow/btnConfirm")));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/shopContentPanel/CoinsShopCategory") != null));
+			Assert.Equal(1, root.Session.User.Cards["Knight"].Level);
+		}
 	}
 }
