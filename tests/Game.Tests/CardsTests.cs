@@ -42,7 +42,7 @@ namespace Game.Tests
 			((App.Usr.User)root.Session.User).Profile.SoftCurrency = 0;
 			Assert.True(Player.Host.Tap(Content + "Slots/Slot0/Content/Knight/BtnUpgrade_Knight"));
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/NotEnoughResourcesWindow/btnConfirm")));
-			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/shopContentPanel/CoinsShopCategory") != null));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/CoinsShopCategory") != null));
 			Assert.Equal(1, root.Session.User.Cards["Knight"].Level);
 		}
 	}
