@@ -16,5 +16,19 @@ namespace Game.Tests
 			Assert.NotNull(Player.Host.Find(panel + "ChestShopCategory"));
 			Assert.NotNull(Player.Host.Find(panel + "CoinsShopCategory"));
 		}
+
+		[Fact]
+		public void CoinsAreBoughtWithGemsAfterTheQuestionIsConfirmed()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			var item = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/CoinsShopCategory/pnlItemsGrid/coins_small/ShopItem_coins_small";
+			Assert.True(GameRun.Run(() => Player.Host.Tap(item)));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/QuestionWindow/btnConfirm"));
+			var profile = ((App.Usr.User)root.Session.User).Profile;
+			Assert.True(GameRun.Run(() => profile.SoftCurrency == 600), profile.SoftCurrency.ToString());
+			Assert.Equal(90, profile.HardCurrency);
+		}
 	}
 }
