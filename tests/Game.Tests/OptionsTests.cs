@@ -23,5 +23,19 @@ namespace Game.Tests
 				Assert.Equal(before, root.DataSaver.GetBool(key));
 			}
 		}
+
+		[Fact]
+		public void EulaButtonShowsTheLicencePageUntilBack()
+		{
+			GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Options"));
+			GameRun.Run(() => false);
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Content/OptionsContent/BtnEULA"));
+			var web = Player.Host.Find("SceneCanvas/TopPanel/EulaWindow/WebView").GetComponent<UniWebView>();
+			Assert.Equal("file:///android_asset/EULA.html", web.url);
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/EulaWindow/BtnBack")));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/EulaWindow") == null), Player.Host.Where());
+		}
 	}
 }
