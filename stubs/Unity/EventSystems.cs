@@ -181,10 +181,17 @@ namespace UnityEngine.EventSystems
 			return target;
 		}
 
-		/// <summary>The stand-in's tap: pointer down, up and click on the first handler at or above the object, as a touch would deliver them.</summary>
+		/// <summary>The stand-in's tap: pointer down, up and click on the first handler at or above the object, as a touch would deliver them;
+		/// an object with no such handler (a scene object under the camera) gets OnMouseDown and OnMouseUp, as the engine sends them.</summary>
 		public static bool Tap(GameObject target)
 		{
 			var data = new PointerEventData(EventSystem.current) { pointerPress = target, rawPointerPress = target, eligibleForClick = true, clickCount = 1 };
+			if (GetEventHandler<IPointerClickHandler>(target) == null && GetEventHandler<IPointerDownHandler>(target) == null)
+			{
+				target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+				target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+				return true;
+			}
 			ExecuteHierarchy(target, data, pointerDownHandler);
 			ExecuteHierarchy(target, data, pointerUpHandler);
 			return ExecuteHierarchy(target, data, pointerClickHandler) != null;

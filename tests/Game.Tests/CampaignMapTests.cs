@@ -1,0 +1,24 @@
+using System.Linq;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The campaign map: a tap on a mission node of the Battle tab's map opens the Versus window, as the map's handler routes it.</summary>
+	public class CampaignMapTests
+	{
+		[Fact]
+		public void TapOnAnUnlockedMissionOpensVersusWithItsEnemyTeamAndALockedOneDoesNot()
+		{
+			GameRun.Boot();
+			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
+			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot2/MissionTemplate(Clone)"));
+			Assert.False(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot1/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			var versus = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
+			var enemies = App.Root.Instance.Session.Data.Missions["M1_01"].EnemyTeam.Units;
+			Assert.Equal(enemies.Count, versus.EnemySlots.Count(s => s.Card != null));
+		}
+	}
+}
