@@ -60,10 +60,10 @@ namespace UnityEngine
 			for (int i = 0; i < maxFrames; i++) { if (condition()) return true; RunFrame(); }
 			return condition();
 		}
-		/// <summary>Destroys every object and clears the loop's state, for a fresh start in one process.</summary>
+		/// <summary>Destroys every object, the latest made first (an object that reaches the app's Root in OnDestroy finds it still there), and clears the loop's state, for a fresh start in one process.</summary>
 		public static void Reset()
 		{
-			foreach (var go in Objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+			foreach (var go in Objects.ToArray().Reverse()) if (go.transform.parent == null) DestroyNow(go);
 			Objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
 			Time.Reset();
 			SceneManagement.SceneManager.Reset();

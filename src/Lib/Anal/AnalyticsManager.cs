@@ -256,7 +256,7 @@ namespace Lib.Anal
 				{ "level_enemy_unitroles",string.Join(",",getUnitTypes(bc.Enemy.Team).ToArray())}
 			};		
 
-			if (bp.Mode == BattleModes.Story) {
+			if (bp.Mode == BattleModes.Pve) {
 				// This is set by OnMapEnter or OnLevelRestart and starts as "map". It is not reset
 				// after use, so it keeps its last value for later story levels.
 				data.Add ("level_start_cause", levelStartSource);

@@ -1,0 +1,29 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>A PvE mission played from the map: Versus, StartMission, the Game scene where BattleSession runs BattleVisual over BattleLogic.</summary>
+	public class PveMissionTests
+	{
+		[Fact]
+		public void BattleFromVersusPaysStaminaLoadsTheBattleAndAUnitButtonTapSpawnsItsUnit()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
+			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot1/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			// The engine's pre-battle animation event (the stand-in plays no animation clips).
+			Object.FindObjectOfType<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			int stamina = root.Session.User.Stamina.Currency.Value;
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			Assert.Equal(stamina - root.Session.Data.Missions["M1_01"].Cost.Stamina, root.Session.User.Stamina.Currency.Value);
+			Assert.NotNull(Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/BtnUnit_1"));
+			Assert.True(GameRun.Run(() => Object.FindObjectsOfType<App.Vis.Visual>().Any(v => v.name == "Archer")));
+		}
+	}
+}
