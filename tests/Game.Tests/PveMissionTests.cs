@@ -8,10 +8,9 @@ namespace Game.Tests
 	/// <summary>A PvE mission played from the map: Versus, StartMission, the Game scene where BattleSession runs BattleVisual over BattleLogic.</summary>
 	public class PveMissionTests
 	{
-		[Fact]
-		public void BattleFromVersusPaysStaminaLoadsTheBattleAndAUnitButtonTapSpawnsItsUnit()
+		/// <summary>Boots, taps the first mission and Versus' Battle button, and runs frames till the battle is on; returns the stamina before the start.</summary>
+		internal static int StartFirstMission(App.Root root)
 		{
-			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
 			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot1/MissionTemplate(Clone)"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
@@ -20,6 +19,14 @@ namespace Game.Tests
 			int stamina = root.Session.User.Stamina.Currency.Value;
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			return stamina;
+		}
+
+		[Fact]
+		public void BattleFromVersusPaysStaminaLoadsTheBattleAndAUnitButtonTapSpawnsItsUnit()
+		{
+			var root = GameRun.Boot();
+			int stamina = StartFirstMission(root);
 			Assert.Equal(stamina - root.Session.Data.Missions["M1_01"].Cost.Stamina, root.Session.User.Stamina.Currency.Value);
 			Assert.NotNull(Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
 			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/BtnUnit_1"));
