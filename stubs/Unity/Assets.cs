@@ -61,8 +61,6 @@ namespace UnityEngine
 		public void SetFloat(int id, float value) { props[id.ToString()] = value; }
 		public float GetFloat(string name) { object v; return props.TryGetValue(name, out v) ? (float)v : 0; }
 		public void SetColor(string name, Color value) { props[name] = value; }
-		public Color GetColor(string name) { object v; return props.TryGetValue(name, out v) ? (Color)v : Color.white; }
-		public void SetTexture(string name, Texture value) { props[name] = value; }
 		public void SetInt(string name, int value) { props[name] = value; }
 	}
 	public sealed class AudioClip : Object
@@ -152,7 +150,6 @@ namespace UnityEngine
 	{
 		readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
 		public AnimationEvent[] events { get { return eventList.ToArray(); } set { eventList.Clear(); eventList.AddRange(value); } }
 		public void AddEvent(AnimationEvent evt) { eventList.Add(evt); }

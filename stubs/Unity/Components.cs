@@ -39,7 +39,6 @@ namespace UnityEngine
 		public float startWidth { get; set; }
 		public float endWidth { get; set; }
 		public float widthMultiplier { get; set; } = 1;
-		public bool emitting { get; set; } = true;
 		public void Clear() { }
 	}
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -51,7 +50,6 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 		public Font font { get; set; }
 		public int fontSize { get; set; }
-		public float characterSize { get; set; } = 1;
 		public float lineSpacing { get; set; } = 1;
 		public FontStyle fontStyle { get; set; }
 		public TextAnchor anchor { get; set; }
@@ -66,11 +64,8 @@ namespace UnityEngine
 		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray(); } }
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } set { } }
 		public float depth { get; set; }
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public Color backgroundColor { get; set; }
 		public CameraClearFlags clearFlags { get; set; }
 		public int cullingMask { get; set; } = -1;
@@ -104,7 +99,6 @@ namespace UnityEngine
 		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
 		public float scaleFactor { get; set; } = 1f;
-		public float planeDistance { get; set; } = 100f;
 		public bool overrideSorting { get; set; }
 		public int sortingOrder { get; set; }
 		public int sortingLayerID { get; set; }
@@ -115,7 +109,6 @@ namespace UnityEngine
 	{
 		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 		public bool ignoreParentGroups { get; set; }
 	}
 	public interface ICanvasRaycastFilter { bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera); }
@@ -205,7 +198,6 @@ namespace UnityEngine
 		string playing;
 		float playStart;
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationState this[string name] { get { AnimationState s; return states.TryGetValue(name, out s) ? s : null; } }
 		public AnimationClip GetClip(string name) { var s = this[name]; return s != null ? s.clip : null; }
@@ -229,7 +221,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
@@ -290,7 +281,6 @@ namespace UnityEngine
 			public MinMaxGradient startColor { get; set; } = Color.white;
 			public float duration { get; set; } = 1f;
 			public bool loop { get; set; }
-			public float simulationSpeed { get; set; } = 1f;
 			public int maxParticles { get; set; } = 1000;
 		}
 		public class SizeOverLifetimeModule { public bool enabled { get; set; } public MinMaxCurve size { get; set; } public float xMultiplier { get; set; } = 1; public float yMultiplier { get; set; } = 1; }
@@ -301,7 +291,6 @@ namespace UnityEngine
 		public EmissionModule emission { get; } = new EmissionModule();
 		public MainModule main { get; } = new MainModule();
 		public SizeOverLifetimeModule sizeOverLifetime { get; } = new SizeOverLifetimeModule();
-		public ColorOverLifetimeModule colorOverLifetime { get; } = new ColorOverLifetimeModule();
 		public bool isPlaying { get { return playing; } }
 		public bool isStopped { get { return !playing; } }
 		public int particleCount { get { return particles.Count; } }
@@ -315,7 +304,6 @@ namespace UnityEngine
 		public float startLifetime { get; set; } = 1;
 		public float startSpeed { get; set; } = 1;
 		public Color startColor { get; set; } = Color.white;
-		public float playbackSpeed { get; set; } = 1;
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { playing = true; }
 		public void Stop() { Stop(true); }
@@ -345,7 +333,6 @@ namespace UnityEngine
 		public Vector2 offset { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position + (Vector3)offset, Vector3.Scale(LocalSize, transform.lossyScale)); } }
 		internal virtual Vector3 LocalSize { get { return Vector3.zero; } }
-		public bool OverlapPoint(Vector2 point) { var b = bounds; b.extents += Vector3.forward * 1e6f; return b.Contains(point); }
 	}
 	public sealed class BoxCollider2D : Collider2D
 	{
@@ -361,8 +348,6 @@ namespace UnityEngine
 	public sealed class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
 		public Vector3 position { get; set; }
 		public Quaternion rotation { get; set; }
 		public void MovePosition(Vector3 position) { transform.position = position; }

@@ -287,7 +287,6 @@ namespace UnityEngine
 		internal float progressValue;
 		public bool isDone { get { return doneWhen(); } }
 		public float progress { get { return isDone ? 1f : progressValue; } }
-		public bool allowSceneActivation { get; set; } = true;
 		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 		internal void Complete() { completed?.Invoke(this); }

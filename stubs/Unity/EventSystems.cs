@@ -68,7 +68,6 @@ namespace UnityEngine.EventSystems
 		public int clickCount { get; set; }
 		public bool dragging { get; set; }
 		public InputButton button { get; set; }
-		public List<GameObject> hovered { get; } = new List<GameObject>();
 	}
 
 	public abstract class BaseInputModule : UIBehaviour { }
@@ -83,8 +82,6 @@ namespace UnityEngine.EventSystems
 		static EventSystem currentField;
 		public static EventSystem current { get { return currentField != null ? currentField : (currentField = FindObjectOfType<EventSystem>()); } set { currentField = value; } }
 		public GameObject currentSelectedGameObject { get; private set; }
-		public bool sendNavigationEvents { get; set; } = true;
-		public int pixelDragThreshold { get; set; } = 10;
 		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { currentSelectedGameObject = selected; }
 		/// <summary>The stand-in has no pointer over the screen unless the host is delivering a tap.</summary>

@@ -19,8 +19,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return delta * timeScale; } }
 		public static float unscaledTime { get { return unscaled; } }
 		public static float realtimeSinceStartup { get { return unscaled; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static int frameCount { get { return Engine.Frame; } }
 		public static int captureFramerate { get; set; }
 		internal static void Advance(float step)
@@ -139,7 +137,6 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
 		public static string deviceModel { get { return "StandIn"; } }
 		public static string deviceName { get { return "StandIn"; } }
 	}

@@ -24,11 +24,8 @@ namespace TMPro
 		public float fontSize { get; set; } = 36;
 		public FontStyles fontStyle { get; set; }
 		public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
-		public bool richText { get; set; } = true;
-		public bool enableWordWrapping { get; set; } = true;
 		public float lineSpacing { get; set; }
 		public Vector4 margin { get; set; }
-		public int maxVisibleCharacters { get; set; } = 99999;
 		public override float preferredWidth { get { return text.Length * fontSize * 0.5f; } }
 		public override float preferredHeight { get { return fontSize; } }
 		public void SetText(string value) { text = value; }

@@ -34,7 +34,6 @@ namespace UnityEngine.UI
 	public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender, MaxUpdateValue }
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable { get; set; } = true;
 	}
 
 	public class Text : MaskableGraphic
@@ -46,7 +45,6 @@ namespace UnityEngine.UI
 		public FontStyle fontStyle { get; set; }
 		public float lineSpacing { get; set; } = 1;
 		public TextAnchor alignment { get; set; }
-		public bool supportRichText { get; set; } = true;
 		public override float preferredWidth { get { return text.Length * fontSize * 0.5f; } }
 		public override float preferredHeight { get { return (text.Count(c => c == '\n') + 1) * fontSize * lineSpacing; } }
 		public float pixelsPerUnit { get { return 1; } }
@@ -61,8 +59,6 @@ namespace UnityEngine.UI
 		public Type type { get; set; }
 		float fill = 1;
 		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
-		public bool fillClockwise { get; set; } = true;
-		public bool fillCenter { get; set; } = true;
 		public bool preserveAspect { get; set; }
 		public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
 		public override void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = sprite.rect.size; }
@@ -197,7 +193,6 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
-		public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 		string textField = "";
 		public string text
 		{
@@ -216,7 +211,6 @@ namespace UnityEngine.UI
 		public Graphic placeholder { get; set; }
 		public int characterLimit { get; set; }
 		public bool isFocused { get; private set; }
-		public int caretPosition { get; set; }
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 		public OnChangeEvent onValueChange { get { return onValueChanged; } set { onValueChanged = value; } }
@@ -235,11 +229,7 @@ namespace UnityEngine.UI
 		public RectTransform viewport { get; set; }
 		public bool horizontal { get; set; } = true;
 		public bool vertical { get; set; } = true;
-		public MovementType movementType { get; set; } = MovementType.Elastic;
-		public float elasticity { get; set; } = 0.1f;
 		public bool inertia { get; set; } = true;
-		public float decelerationRate { get; set; } = 0.135f;
-		public float scrollSensitivity { get; set; } = 1;
 		public Vector2 velocity { get; set; }
 		public Scrollbar horizontalScrollbar { get; set; }
 		public Scrollbar verticalScrollbar { get; set; }
@@ -283,31 +273,21 @@ namespace UnityEngine.UI
 	}
 	public abstract class LayoutGroup : UIBehaviour
 	{
-		public RectOffset padding { get; set; } = new RectOffset();
 		public TextAnchor childAlignment { get; set; }
-		public virtual void SetLayoutHorizontal() { }
-		public virtual void SetLayoutVertical() { }
 		public float preferredWidth { get { return 0; } }
 		public float preferredHeight { get { return 0; } }
 	}
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
 		public float spacing { get; set; }
-		public bool childForceExpandWidth { get; set; } = true;
-		public bool childForceExpandHeight { get; set; } = true;
-		public bool childControlWidth { get; set; } = true;
-		public bool childControlHeight { get; set; } = true;
 	}
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 	public class CanvasScaler : UIBehaviour
 	{
-		public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
 		public float scaleFactor { get; set; } = 1;
-		public float referencePixelsPerUnit { get; set; } = 100;
 	}
 	public class GraphicRaycaster : BaseRaycaster
 	{
-		public bool ignoreReversedGraphics { get; set; } = true;
 		public override int sortOrderPriority { get { var c = GetComponent<Canvas>(); return c != null && c.renderMode == RenderMode.ScreenSpaceOverlay ? c.sortingOrder : base.sortOrderPriority; } }
 	}
 
@@ -343,9 +323,6 @@ namespace UnityEngine.UI
 	}
 	public class Shadow : BaseMeshEffect
 	{
-		public Color effectColor { get; set; } = new Color(0, 0, 0, 0.5f);
-		public Vector2 effectDistance { get; set; } = new Vector2(1, -1);
-		public bool useGraphicAlpha { get; set; } = true;
 		public override void ModifyMesh(VertexHelper vh) { }
 	}
 }
