@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using App.Usr.Data;
 using UnityEngine;
-using Map;
 using Lib.Ui.Evt;
 using Event = Lib.Ui.Evt.Event;
 using System.Linq;
@@ -330,8 +329,8 @@ namespace App
                 }
             }
 
-            WorldMap map = FindObjectOfType<WorldMap>();
-            if (map == null || !map.Active)
+            App.Map.Map map = FindObjectOfType<App.Map.Map>();
+            if (map == null || !map.Enabled)
             {
                 return;
             }
@@ -340,7 +339,7 @@ namespace App
             {
                 if (map != null)
                 {
-                    map.CancelAutomaticActions("versuswindow");
+                    map.OpenVersusFlag = false;
                 }
 
                 // Pops before invoking, so a window that fails to open is not retried.

@@ -391,6 +391,8 @@ namespace App
             });
 			this.Session.ResumeSequence.OnFinished += this.NotificationManager.OnSessionResume;
 			this.Session.ResumeSequence.OnFinished += this.SupportController.RefreshUnreadMessageCount;
+			this.Session.ResumeSequence.OnFinished += this.InboxController.ResumeFromSuspend;
+			this.Session.ResumeSequence.OnFinished += this.InboxController.CheckInbox;
 
 			var options = new Options();
 			options.Init();

@@ -51,6 +51,8 @@ namespace GameServer
 					return BuyCoins(action, changed);
 				case "start_mission":
 					return StartMission(action, changed);
+				case "inbox":
+					return DeleteInbox(action, changed);
 				default:
 					return new JObject();
 			}
@@ -89,6 +91,15 @@ namespace GameServer
 			Pay(0, (int)pack["HC"]);
 			Property["soft"] = (int)Property["soft"] + amount;
 			changed.Add("property");
+			return new JObject();
+		}
+
+		/// <summary>Removes the inbox messages (an object of messages by id, as the client reads it) that the client deletes.</summary>
+		JObject DeleteInbox(JObject action, HashSet<string> changed)
+		{
+			var ids = ((JArray)action["deleteIds"] ?? new JArray()).Select(i => (int)i).ToList();
+			foreach (var m in Profile["inbox"]["messages"].Children<JProperty>().Where(m => ids.Contains((int)m.Value["inboxId"])).ToList()) m.Remove();
+			changed.Add("inbox");
 			return new JObject();
 		}
 

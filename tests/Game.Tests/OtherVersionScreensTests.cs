@@ -126,5 +126,20 @@ namespace Game.Tests
 			Assert.True(claimed);
 			Assert.False(windows.IsOpen("TrophyExchangeWindow"));
 		}
+
+		[Fact]
+		public void InboxMessageArrivingOnResumePopsUpOverTheMapAndOkDeletesIt()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			var inbox = GameRun.Server.PlayerOf(root.Session.UserId).Profile["inbox"];
+			inbox["messages"] = Newtonsoft.Json.Linq.JObject.Parse("{'4': {inboxId: 4, type: 3, payload: {text: 'Hello'}, actionsTaken: 0}}");
+			root.gameObject.SendMessage("OnApplicationPause", false);
+			var windows = root.UiManager.WindowManager;
+			Assert.True(GameRun.Run(() => windows.IsOpen("InboxMessageWindow")));
+			((InboxMsgView)windows.GetWindow("InboxMessageWindow").View).BtnOK.onClick.Invoke();
+			Assert.True(GameRun.Run(() => !inbox["messages"].HasValues));
+			Assert.Equal(4, root.DataSaver.GetInt(RCUiConfig.DataKey.SeenInboxMsg));
+		}
 	}
 }

@@ -80,6 +80,8 @@ namespace App.Ui
 
 			if (this.OnInitialize != null)
 				this.OnInitialize(this);
+
+			Root.Instance.InboxController.CheckInbox();
 		}
 
 		private void InitButtons() {
