@@ -1,5 +1,6 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): a supported device with no ad ready.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): a supported device with no ad ready (a test may load one).
 using System;
+using System.Collections.Generic;
 using SdkStandIn;
 
 namespace UnityEngine.Advertisements
@@ -18,13 +19,17 @@ namespace UnityEngine.Advertisements
 
 		public static void Initialize(string appId, bool testMode) { SdkLog.Add("Advertisement", "Initialize", appId, testMode); }
 
-		public static bool IsReady(string placementId) { return false; }
+		/// <summary>Stand-in only, for tests: the placements with an ad loaded (none on a device with no account).</summary>
+		public static readonly HashSet<string> Loaded = new HashSet<string>();
 
-		/// <summary>No ad is loaded, so the show fails at once.</summary>
+		public static bool IsReady(string placementId) { return Loaded.Contains(placementId); }
+
+		/// <summary>A loaded ad plays to the end and is used up; with none loaded the show fails at once.</summary>
 		public static void Show(string placementId, ShowOptions showOptions)
 		{
 			SdkLog.Add("Advertisement", "Show", placementId);
-			if (showOptions != null && showOptions.resultCallback != null) showOptions.resultCallback(ShowResult.Failed);
+			var result = Loaded.Remove(placementId) ? ShowResult.Finished : ShowResult.Failed;
+			if (showOptions != null && showOptions.resultCallback != null) showOptions.resultCallback(result);
 		}
 	}
 }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The services Root starts on the mobile SDKs: push notifications, support, analytics and gem purchases.</summary>
+	/// <summary>The services Root starts on the mobile SDKs: push notifications, support, analytics, gem purchases and rewarded ads.</summary>
 	public class SdkServicesTests
 	{
 		static List<string> CallsSince(int start) { return SdkLog.Calls.Skip(start).ToList(); }
@@ -159,6 +159,22 @@ namespace Game.Tests
 			Assert.Equal(new[] { "80 Gems", "€2.99", "EUR", "873575" },
 				new[] { product.title, product.localizedPrice, product.priceCurrencyCode, product.priceInMicropennies });
 			Assert.Equal("android:android_2", bought);
+		}
+
+		[Fact]
+		public void RewardedAdPaysOnceWhenAnAdIsLoadedAndAFailedShowPaysNothing()
+		{
+			var root = GameRun.Boot();
+			root.Experimentation.Data = new Dictionary<string, bool> { { "unity_ads", true } };
+			Assert.False(root.AdController.IsReady());
+			UnityEngine.Advertisements.Advertisement.Loaded.Add("rewardedVideo");
+			Assert.True(root.AdController.IsReady());
+			int rewards = 0;
+			root.AdController.Show(() => rewards++);
+			root.AdController.Show(() => rewards++);
+			Assert.Equal(1, rewards);
+			Assert.NotNull(LastEvent("ad_watched"));
+			Assert.NotNull(LastEvent("ad_failed"));
 		}
 	}
 }
