@@ -141,5 +141,29 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => !inbox["messages"].HasValues));
 			Assert.Equal(4, root.DataSaver.GetInt(RCUiConfig.DataKey.SeenInboxMsg));
 		}
+
+		[Fact]
+		public void InboxSpecialDealShowsItsCoinPriceBuysTheOfferAndIsSeenButAStoreDealClosesWithoutAStore()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			var windows = root.UiManager.WindowManager;
+			var deal = new App.Usr.Data.Inbox.ShopOfferMessage { Id = 8, Key = "deal_1", Name = "deal", PrefabName = "SpecialDeal", PriceSoft = 50, LastsUntil = -1, ShowPopup = "Once" };
+			root.Session.User.Inbox.Messages.Add(deal.Id, deal);
+			root.InboxController.CheckInbox();
+			var view = (ShopSpecialDealView)windows.GetWindow("ShopSpecialDealWindow").View;
+			Assert.True(GameRun.Run(() => view.transform.Find("content").childCount == 1));
+			Assert.Equal("50", view.transform.Find("inGamePrice/lblPrice").GetComponent<TMPro.TextMeshProUGUI>().text);
+			view.BtnBuy.onClick.Invoke();
+			Assert.True(GameRun.Run(() => !windows.IsOpen("ShopSpecialDealWindow")));
+			Assert.Contains("buy_offer", GameRun.Server.Received);
+			Assert.Equal(8, root.DataSaver.GetInt(RCUiConfig.DataKey.SeenInboxMsg));
+
+			var storeDeal = new App.Usr.Data.Inbox.ShopOfferMessage { Id = 9, Key = "deal_2", Name = "deal", PrefabName = "SpecialDeal", StoreIds = new System.Collections.Generic.Dictionary<string, string> { { "android", "pack_1" } }, LastsUntil = -1, ShowPopup = "Once" };
+			root.Session.User.Inbox.Messages.Add(storeDeal.Id, storeDeal);
+			root.InboxController.CheckInbox();
+			Assert.True(GameRun.Run(() => !windows.IsOpen("ShopSpecialDealWindow")));
+			Assert.Equal(8, root.DataSaver.GetInt(RCUiConfig.DataKey.SeenInboxMsg));
+		}
 	}
 }
