@@ -121,7 +121,7 @@ namespace GameServer
 				var type = (string)action["type"];
 				Received.Add(type);
 				JObject detail;
-				try { detail = player.Perform(type, action, changed); }
+				try { detail = type == "get_leaderboard" || type == "get_user_details" ? Public(type, action) : player.Perform(type, action, changed); }
 				catch (InvalidOperationException e) { detail = new JObject { ["status"] = "error", ["message"] = "Invalid/" + e.Message }; }
 				if (detail["status"] == null) detail["status"] = "ok";
 				if (detail["message"] == null) detail["message"] = "";
@@ -144,6 +144,16 @@ namespace GameServer
 				["updates"] = updates,
 				["reactions"] = reactions,
 			};
+		}
+
+		/// <summary>Answers from every player's public profile: the leaderboard of an arena (all players) or one player's details by id.</summary>
+		JObject Public(string type, JObject action)
+		{
+			if (type == "get_leaderboard")
+				return new JObject { ["records"] = new JArray(players.Values.Select(p => p.Record((string)action["arena"]))) };
+			var found = players.Values.FirstOrDefault(p => (string)p.Profile["info"]["id"] == (string)action["key"]);
+			if (found == null) throw new InvalidOperationException("no user " + action["key"]);
+			return new JObject { ["info"] = found.PublicInfo() };
 		}
 
 		static void Reply(HttpListenerContext ctx, int status, string reason, byte[] body, bool gzip)

@@ -29,6 +29,26 @@ namespace GameServer
 		}
 
 		JObject Property { get { return (JObject)Profile["property"]; } }
+
+		/// <summary>The player's row in an arena's leaderboard.</summary>
+		public JObject Record(string arena)
+		{
+			return new JObject { ["id"] = Info["id"], ["nick"] = Info["nick"], ["level"] = Info["level"], ["trophies"] = Match["trophies"][arena ?? ""] ?? 0, ["visual"] = Profile["visual"].DeepClone() };
+		}
+
+		/// <summary>The player's public profile, with the units of the first team.</summary>
+		public JObject PublicInfo()
+		{
+			var units = ((JArray)Profile["units"]["all"]).ToDictionary(u => (string)u["typeId"]);
+			var team = ((JArray)Profile["units"]["teams"][0]).Select(s => units[(string)s["Id"]]);
+			return new JObject
+			{
+				["key"] = Key, ["id"] = Info["id"], ["nick"] = Info["nick"], ["level"] = Info["level"],
+				["trophies"] = Match["trophies"].DeepClone(), ["leagueIndexes"] = Match["leagueIndexes"].DeepClone(),
+				["visual"] = Profile["visual"].DeepClone(), ["teamPower"] = Match["teamPower"],
+				["team"] = new JArray(team.Select(u => new JObject { ["prototypeId"] = u["typeId"], ["level"] = u["level"], ["equippedPerks"] = u["perks"] ?? new JArray() })),
+			};
+		}
 		JObject Info { get { return (JObject)Profile["info"]; } }
 
 		/// <summary>Applies one action; adds the names of the profile sections it changed; returns the reaction's detail.</summary>

@@ -165,5 +165,18 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => !windows.IsOpen("ShopSpecialDealWindow")));
 			Assert.Equal(8, root.DataSaver.GetInt(RCUiConfig.DataKey.SeenInboxMsg));
 		}
+
+		[Fact]
+		public void LeaderboardWindowListsThePlayersLeagueAndTheirRowOpensTheirDetails()
+		{
+			var root = GameRun.Boot();
+			var windows = root.UiManager.WindowManager;
+			var window = windows.OpenWindow("LeaderboardWindow", new LeaderboardWindowController.ArenaContentControllerParams());
+			Assert.True(GameRun.Run(() => window.GetComponentsInChildren<LeaderboardItem>().Any(r => r.Id == root.Session.User.Id)));
+			var row = window.GetComponentsInChildren<LeaderboardItem>().First(r => r.Id == root.Session.User.Id);
+			row.transform.Find("btn").GetComponent<Lib.Ui.Comp.CButton>().onClick.Invoke();
+			Assert.True(GameRun.Run(() => windows.IsOpen("UserDetailsWindow")));
+			Assert.Equal(root.Session.User.Id, ((UserDetailsWindowView)windows.GetWindow("UserDetailsWindow").View).PlayerNameTxt.text);
+		}
 	}
 }
