@@ -178,5 +178,22 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => windows.IsOpen("UserDetailsWindow")));
 			Assert.Equal(root.Session.User.Id, ((UserDetailsWindowView)windows.GetWindow("UserDetailsWindow").View).PlayerNameTxt.text);
 		}
+
+		[Fact]
+		public void ChestSlotsShowTheirChestsAndAnUnlockingChestOpensWhenItsTimeIsUp()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
+			long now = TimeUtils.UnixTimeNowMilliseconds();
+			root.Session.User.ChestSlots.Add(new App.Usr.Data.ChestSlot { SlotId = 0, ChestId = "wood_chest" });
+			root.Session.User.ChestSlots.Add(new App.Usr.Data.ChestSlot { SlotId = 1, ChestId = "wood_chest", ChestStatus = App.Usr.Data.ChestSlot.Status.Unlocking, UnlockingFrom = now, AvailableFrom = now + 300 });
+			var frame = root.UiManager.GetController<Lib.Ui.MainFrameController>();
+			frame.OpenContent("CRArenaContent");
+			var slots = frame.MiddleContent<CRArenaContentController>().GetComponentsInChildren<ChestSlotController>();
+			Assert.Equal(CRArenaDefs.ChestSlotState.LockedForGems, slots[0].Data.State);
+			Assert.Equal(root.Text.GetText("STR_PVP") + " 1", slots[0].transform.Find("state").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.True(GameRun.Run(() => { Thread.Sleep(1); return slots[1].Data.State == CRArenaDefs.ChestSlotState.Open; }));
+			Assert.Equal(CRArenaDefs.ChestSlotState.Locked, slots[0].Data.State);
+		}
 	}
 }
