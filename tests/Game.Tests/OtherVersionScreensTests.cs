@@ -195,5 +195,18 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => { Thread.Sleep(1); return slots[1].Data.State == CRArenaDefs.ChestSlotState.Open; }));
 			Assert.Equal(CRArenaDefs.ChestSlotState.Locked, slots[0].Data.State);
 		}
+
+		[Fact]
+		public void ArenaTitleNamesAndNumbersTheFirstArenasLeague()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
+			root.Session.User.LeagueIndexes["arena"] = 2;
+			var frame = root.UiManager.GetController<Lib.Ui.MainFrameController>();
+			frame.OpenContent("CRArenaContent");
+			var content = frame.MiddleContent<CRArenaContentController>().transform;
+			Assert.Equal(root.Text.GetText("STR_LEAGUE_1"), content.Find("leagueName").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.Equal(root.Text.GetText("STR_ARENA_UNIVERSAL_NAME") + " 1", content.Find("leagueNumber").GetComponent<TMPro.TextMeshProUGUI>().text);
+		}
 	}
 }
