@@ -5,8 +5,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
+using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -24,6 +26,8 @@ namespace GameServer
 		readonly Thread thread;
 		readonly object gate = new object();
 		readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
+		/// <summary>The PvP server's websockets (ws://.../pvp/KEY), one per player waiting for a sync PvP battle.</summary>
+		readonly Dictionary<string, WebSocket> pvpSockets = new Dictionary<string, WebSocket>();
 		readonly string newPlayerFile;
 		readonly JObject gameData;
 
@@ -73,6 +77,11 @@ namespace GameServer
 		void Handle(HttpListenerContext ctx)
 		{
 			var path = ctx.Request.Url.AbsolutePath;
+			if (path.StartsWith("/pvp/") && ctx.Request.IsWebSocketRequest)
+			{
+				ServePvp(ctx.AcceptWebSocketAsync(null).Result.WebSocket, path.Substring(5));
+				return;
+			}
 			if (path != "/api")
 			{
 				Reply(ctx, 404, "Not Found", new byte[0], false);
@@ -121,7 +130,7 @@ namespace GameServer
 				var type = (string)action["type"];
 				Received.Add(type);
 				JObject detail;
-				try { detail = type == "get_leaderboard" || type == "get_user_details" ? Public(type, action) : player.Perform(type, action, changed); }
+				try { detail = Public(player, type, action) ?? player.Perform(type, action, changed); }
 				catch (InvalidOperationException e) { detail = new JObject { ["status"] = "error", ["message"] = "Invalid/" + e.Message }; }
 				if (detail["status"] == null) detail["status"] = "ok";
 				if (detail["message"] == null) detail["message"] = "";
@@ -146,14 +155,45 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>Answers from every player's public profile: the leaderboard of an arena (all players) or one player's details by id.</summary>
-		JObject Public(string type, JObject action)
+		/// <summary>The actions answered from every player or the PvP server: the leaderboard of an arena (all players), one player's details by id, a sync PvP battle's
+		/// address and its cancel (sent to the player's socket as the battle's Cancelled update); null for the others.</summary>
+		JObject Public(Player player, string type, JObject action)
 		{
 			if (type == "get_leaderboard")
 				return new JObject { ["records"] = new JArray(players.Values.Select(p => p.Record((string)action["arena"]))) };
+			if (type == "start_sync_pvp_mission")
+				return new JObject { ["url"] = Url + "/pvp/" + player.Key };
+			if (type == "cancel_sync_pvp_mission")
+			{
+				WebSocket socket;
+				if (!pvpSockets.TryGetValue(player.Key, out socket)) throw new InvalidOperationException("no sync pvp battle");
+				var cancelled = Encoding.UTF8.GetBytes("{\"event\":\"BattleUpdated\",\"param\":{\"battle\":{\"state\":\"Cancelled\"}}}");
+				socket.SendAsync(new ArraySegment<byte>(cancelled), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+				return new JObject();
+			}
+			if (type != "get_user_details") return null;
 			var found = players.Values.FirstOrDefault(p => (string)p.Profile["info"]["id"] == (string)action["key"]);
 			if (found == null) throw new InvalidOperationException("no user " + action["key"]);
 			return new JObject { ["info"] = found.PublicInfo() };
+		}
+
+		/// <summary>Reads the client's messages (pings) until it closes, answers its close and forgets the socket.</summary>
+		void ServePvp(WebSocket socket, string key)
+		{
+			lock (gate) pvpSockets[key] = socket;
+			Task.Run(async () =>
+			{
+				var buffer = new byte[4096];
+				try
+				{
+					while (socket.State == WebSocketState.Open)
+						if ((await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None)).MessageType == WebSocketMessageType.Close)
+							await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+				}
+				catch (WebSocketException) { }
+				lock (gate) pvpSockets.Remove(key);
+				socket.Dispose();
+			});
 		}
 
 		static void Reply(HttpListenerContext ctx, int status, string reason, byte[] body, bool gzip)

@@ -208,5 +208,31 @@ namespace Game.Tests
 			Assert.Equal(root.Text.GetText("STR_LEAGUE_1"), content.Find("leagueName").GetComponent<TMPro.TextMeshProUGUI>().text);
 			Assert.Equal(root.Text.GetText("STR_ARENA_UNIVERSAL_NAME") + " 1", content.Find("leagueNumber").GetComponent<TMPro.TextMeshProUGUI>().text);
 		}
+
+		[Fact]
+		public void SyncPvpFromTheLeaderboardWaitsOnThePvpServerAndACancelClosesItAndTheSocket()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
+			var windows = root.UiManager.WindowManager;
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "sync_pvp", true } };
+			var leaderboard = windows.OpenWindow("LeaderboardWindow", new LeaderboardWindowController.ArenaContentControllerParams());
+			try
+			{
+				leaderboard.transform.Find("btnSyncPvp").GetComponent<Lib.Ui.Comp.CButton>().onClick.Invoke();
+				Assert.True(GameRun.Run(() => windows.IsOpen("SyncPvpMatchmakerWindow")));
+				var window = windows.GetWindow("SyncPvpMatchmakerWindow");
+				var status = window.transform.Find("lblStatus").GetComponent<UnityEngine.UI.Text>();
+				Assert.True(GameRun.Run(() => { Thread.Sleep(1); return status.text == "Waiting for opponent.."; }), status.text);
+				((SyncPvpMatchmakerView)window.View).BtnCancel.onClick.Invoke();
+				Assert.True(GameRun.Run(() => { Thread.Sleep(1); return !windows.IsOpen("SyncPvpMatchmakerWindow"); }));
+				Assert.Contains("cancel_sync_pvp_mission", GameRun.Server.Received);
+				Assert.True(GameRun.Run(() => { Thread.Sleep(1); return !root.Session.PvpServerConnection.IsConnected(); }));
+			}
+			finally
+			{
+				root.Session.PvpServerConnection.Disconnect();
+			}
+		}
 	}
 }
