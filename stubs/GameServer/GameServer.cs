@@ -100,6 +100,7 @@ namespace GameServer
 				{
 					key = Guid.NewGuid().ToString("N");
 					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)), gameData);
+					player.Everyone = players.Values;
 					players[key] = player;
 				}
 				else if (!players.TryGetValue(key, out player))

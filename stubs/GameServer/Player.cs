@@ -15,6 +15,11 @@ namespace GameServer
 		public readonly JObject Match;
 		/// <summary>The push tokens the client registered.</summary>
 		public readonly List<string> DeviceTokens = new List<string>();
+		/// <summary>Every player of the stand-in (this one too): the leaderboard's cohort and the PvP candidates.</summary>
+		public IEnumerable<Player> Everyone = new Player[0];
+		/// <summary>The opponent last offered by get_pvp_candidate, and the PvP missions started.</summary>
+		JObject candidate;
+		long pvpMissions;
 
 		readonly JObject data;
 
@@ -51,6 +56,14 @@ namespace GameServer
 					return BuyCoins(action, changed);
 				case "start_mission":
 					return StartMission(action, changed);
+				case "get_leaderboard":
+					return Leaderboard(action);
+				case "get_pvp_candidate":
+					return PvpCandidate(action);
+				case "start_pvp_mission":
+					return StartPvpMission(action, changed);
+				case "claim_quest_reward":
+					return ClaimQuestReward(action, changed);
 				default:
 					return new JObject();
 			}
@@ -111,6 +124,86 @@ namespace GameServer
 			changed.Add("property");
 			changed.Add("currentMission");
 			return new JObject();
+		}
+
+		int Trophies(string arena) { return (int?)Match["trophies"][arena] ?? 0; }
+
+		/// <summary>The arena's cohort: every player of the stand-in with their trophies there.</summary>
+		JObject Leaderboard(JObject action)
+		{
+			var arena = (string)action["arena"];
+			return new JObject { ["records"] = new JArray(Everyone.Select(p => new JObject
+			{
+				["id"] = p.Info["id"], ["nick"] = p.Info["nick"], ["level"] = p.Info["level"],
+				["trophies"] = p.Trophies(arena), ["visual"] = p.Profile["visual"].DeepClone(),
+			})) };
+		}
+
+		/// <summary>The player as an opponent in the arena sees them (UserUpdater.ReadUserInfo's shape): one who has not played there is in its first league with no trophies.</summary>
+		JObject PublicInfo(string arena)
+		{
+			var trophies = (JObject)Match["trophies"].DeepClone();
+			var leagues = (JObject)Match["leagueIndexes"].DeepClone();
+			if (trophies[arena] == null) trophies[arena] = 0;
+			if (leagues[arena] == null) leagues[arena] = 0;
+			return new JObject
+			{
+				["key"] = Key, ["id"] = Info["id"], ["nick"] = Info["nick"], ["level"] = Info["level"],
+				["trophies"] = trophies, ["leagueIndexes"] = leagues,
+				["teamPower"] = Match["teamPower"], ["visual"] = Profile["visual"].DeepClone(),
+				["team"] = new JArray(((JArray)Profile["units"]["teams"][0]).Select(s => ((JArray)Profile["units"]["all"]).First(u => (string)u["typeId"] == (string)s["Id"]))
+					.Select(u => new JObject { ["prototypeId"] = u["typeId"], ["level"] = u["level"], ["equippedPerks"] = u["perks"].DeepClone() })),
+			};
+		}
+
+		/// <summary>With no other player on the stand-in: a bot with this player's team.</summary>
+		JObject Bot(string arena)
+		{
+			var bot = PublicInfo(arena);
+			bot["key"] = bot["id"] = "bot";
+			bot["nick"] = "Bot";
+			return bot;
+		}
+
+		/// <summary>Another player of the stand-in (or a bot) whose team the AI plays; a refresh offers the next one.</summary>
+		JObject PvpCandidate(JObject action)
+		{
+			var arena = (string)action["arena"];
+			var others = Everyone.Where(p => p != this).Select(p => p.PublicInfo(arena)).ToList();
+			if (others.Count == 0) others.Add(Bot(arena));
+			int last = candidate == null ? -1 : others.FindIndex(p => (string)p["key"] == (string)candidate["key"]);
+			candidate = others[(bool?)action["refresh"] == true ? (last + 1) % others.Count : Math.Max(last, 0)];
+			return new JObject { ["candidate"] = candidate.DeepClone() };
+		}
+
+		/// <summary>Takes the PvP stamina (game data) for a fight against the offered candidate, or a revenge or retry of an inbox message; the first mission is the battle's template.</summary>
+		JObject StartPvpMission(JObject action, HashSet<string> changed)
+		{
+			var enemyKey = (string)action["enemyKey"];
+			if (enemyKey != null && (candidate == null || (string)candidate["key"] != enemyKey)) throw new InvalidOperationException("no such candidate");
+			if (enemyKey == null && !((JArray)Profile["inbox"]["messages"]).Any(m => (int)m["id"] == (int)action["messageIndex"])) throw new InvalidOperationException("no such message");
+			int stamina = (int)Property["stamina"], cost = (int)data["Globals"]["PVPBattleStaminaCost"];
+			if (stamina < cost) throw new InvalidOperationException("not enough stamina");
+			Property["stamina"] = stamina - cost;
+			changed.Add("property");
+			var template = ((JObject)data["Missions"]).Properties().OrderBy(m => (int)m.Value["Order"]).First().Name;
+			return new JObject { ["missionTemplate"] = template, ["pvpMissionId"] = ++pvpMissions, ["seed"] = new Random().Next(1000000) };
+		}
+
+		/// <summary>A quest whose first task has progress is claimed once: its chest's Amount in coins.</summary>
+		JObject ClaimQuestReward(JObject action, HashSet<string> changed)
+		{
+			var id = (string)action["questId"];
+			var quests = (JObject)Profile["questprogress"];
+			var running = ((JArray)quests["progress"]).FirstOrDefault(q => (string)q["questId"] == id);
+			if (running == null || (int)running["progress"][0] < 1) throw new InvalidOperationException("quest not done");
+			running.Remove();
+			((JArray)quests["claimed"]).Add(id);
+			int coins = (int)data["Chests"][(string)data["Quests"][id]["RewardChest"]]["Amount"];
+			Property["soft"] = (int)Property["soft"] + coins;
+			changed.Add("questprogress");
+			changed.Add("property");
+			return new JObject { ["content"] = new JObject { ["SC"] = coins, ["HC"] = 0, ["Units"] = new JObject() } };
 		}
 	}
 }

@@ -72,7 +72,7 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			var windows = root.UiManager.WindowManager;
-			root.DataSaver.Save(RCUiConfig.DataKey.LastPlayedArenaId, "Arena1");
+			root.DataSaver.Save(RCUiConfig.DataKey.LastPlayedArenaId, "ep01_arena01");
 			root.DataSaver.Save(RCUiConfig.DataKey.LeagueReward, "1");
 			new ArenaOpenChecker().PerformOnOpenPrechecks();
 			Assert.False(root.DataSaver.HasKey(RCUiConfig.DataKey.LeagueReward));
