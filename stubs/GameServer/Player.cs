@@ -176,14 +176,22 @@ namespace GameServer
 			return new JObject { ["candidate"] = candidate.DeepClone() };
 		}
 
-		/// <summary>Takes the PvP stamina (game data) for a fight against the offered candidate, or a revenge or retry of an inbox message; the first mission is the battle's template.</summary>
+		/// <summary>Takes the PvP stamina (game data) for a fight against the offered candidate, or for a revenge or retry of a fight in the inbox, once, at its cost (game data); the first mission is the battle's template.</summary>
 		JObject StartPvpMission(JObject action, HashSet<string> changed)
 		{
 			var enemyKey = (string)action["enemyKey"];
 			if (enemyKey != null && (candidate == null || (string)candidate["key"] != enemyKey)) throw new InvalidOperationException("no such candidate");
-			if (enemyKey == null && !((JArray)Profile["inbox"]["messages"]).Any(m => (int)m["id"] == (int)action["messageIndex"])) throw new InvalidOperationException("no such message");
 			int stamina = (int)Property["stamina"], cost = (int)data["Globals"]["PVPBattleStaminaCost"];
 			if (stamina < cost) throw new InvalidOperationException("not enough stamina");
+			if (enemyKey == null)
+			{
+				var message = Profile["inbox"]["messages"][(string)action["messageIndex"]];
+				if (message == null || (int)message["actionsTaken"] > 0) throw new InvalidOperationException("no such fight to revenge or retry");
+				var price = data["CumulativeCosts"][(bool)message["payload"]["attacker"] ? "Retry" : "Revenge"][0];
+				Pay((int)price["DirectSC"], (int)price["DirectHC"]);
+				message["actionsTaken"] = 1;
+				changed.Add("inbox");
+			}
 			Property["stamina"] = stamina - cost;
 			changed.Add("property");
 			var template = ((JObject)data["Missions"]).Properties().OrderBy(m => (int)m.Value["Order"]).First().Name;

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using App.Usr.Data;
+using Newtonsoft.Json.Linq;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -63,6 +65,33 @@ namespace Game.Tests
 			Assert.Equal(coins + user.Data.Chests["ArenaQuestChest"].Amount, user.Profile.SoftCurrency);
 			Assert.Contains(easy, user.QuestProgress.Claimed);
 			Assert.False(Player.Host.Find(Window + "EasyQuest/btnClaim").activeSelf);
+		}
+
+		[Fact]
+		public void RevengeOfALostDefenceFromTheFightLogPaysItsCostAndStartsTheBattle()
+		{
+			var user = OpenArena(u =>
+			{
+				App.Root.Instance.Experimentation.Data = new Dictionary<string, bool> { { App.Experimentation.ArenaRevenge, true } };
+				var server = GameRun.Server.PlayerOf(App.Root.Instance.Session.UserId);
+				var enemy = JObject.Parse("{key: 'bot', id: 'bot', nick: 'Bot', level: 1, trophies: {ep01_arena01: 10}, leagueIndexes: {ep01_arena01: 0}, visual: {bodyTypeId: null, sprites: {}}, team: [{prototypeId: 'Knight', level: 1, equippedPerks: []}]}");
+				server.Profile["inbox"]["messages"] = new JObject { ["7"] = new JObject { ["inboxId"] = 7, ["type"] = 4, ["created"] = "2026-01-01T00:00:00Z", ["actionsTaken"] = 0, ["payload"] = new JObject
+				{
+					["enemy"] = enemy, ["arena"] = "ep01_arena01", ["trophiesUpdate"] = -5, ["attacker"] = false, ["timeOfBattle"] = "2026-01-01T00:00:00Z", ["duration"] = 60,
+				} } };
+				App.Root.Instance.Session.UserUpdater.UpdateFrom(new Dictionary<string, JObject> { { "inbox", (JObject)server.Profile["inbox"].DeepClone() } }, server.Match);
+			});
+			int coins = user.Profile.SoftCurrency, price = user.Data.Utils.GetDirectCumulativeCost(user, "Revenge").Soft;
+			// The fight log's row is named by message id and creation time, which holds slashes: it is found by its component.
+			var revenge = UnityEngine.Object.FindObjectOfType<App.Ui.ArenaBattleLogController>().View.RevengeBtn.gameObject;
+			Assert.True(revenge.activeInHierarchy);
+			Assert.True(UnityEngine.EventSystems.ExecuteEvents.Tap(revenge));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			UnityEngine.Object.FindObjectOfType<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			Assert.Equal(coins - price, user.Profile.SoftCurrency);
+			Assert.Equal(1, user.Inbox.Messages[7].ActionsTaken);
 		}
 	}
 }
