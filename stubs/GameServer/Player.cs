@@ -59,7 +59,7 @@ namespace GameServer
 				case "get_leaderboard":
 					return Leaderboard(action);
 				case "get_pvp_candidate":
-					return PvpCandidate(action);
+					return PvpCandidate(action, changed);
 				case "start_pvp_mission":
 					return StartPvpMission(action, changed);
 				case "claim_quest_reward":
@@ -165,14 +165,21 @@ namespace GameServer
 			return bot;
 		}
 
-		/// <summary>Another player of the stand-in (or a bot) whose team the AI plays; a refresh offers the next one.</summary>
-		JObject PvpCandidate(JObject action)
+		/// <summary>Another player of the stand-in (or a bot) whose team the AI plays; a refresh offers the next one at the Replace cost (game data).</summary>
+		JObject PvpCandidate(JObject action, HashSet<string> changed)
 		{
 			var arena = (string)action["arena"];
+			bool refresh = (bool?)action["refresh"] == true;
+			if (refresh)
+			{
+				var price = data["CumulativeCosts"]["Replace"][0];
+				Pay((int)price["DirectSC"], (int)price["DirectHC"]);
+				changed.Add("property");
+			}
 			var others = Everyone.Where(p => p != this).Select(p => p.PublicInfo(arena)).ToList();
 			if (others.Count == 0) others.Add(Bot(arena));
 			int last = candidate == null ? -1 : others.FindIndex(p => (string)p["key"] == (string)candidate["key"]);
-			candidate = others[(bool?)action["refresh"] == true ? (last + 1) % others.Count : Math.Max(last, 0)];
+			candidate = others[refresh ? (last + 1) % others.Count : Math.Max(last, 0)];
 			return new JObject { ["candidate"] = candidate.DeepClone() };
 		}
 

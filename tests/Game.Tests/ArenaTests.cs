@@ -35,6 +35,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheArenaIsLockedUntilItsMissionIsFinished()
+		{
+			GameRun.Boot();
+			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
+			Assert.True(Player.Host.Tap("Map/Episodes/E1/Arena"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("MessageWindow")));
+			Assert.DoesNotContain("ArenaWindow", Player.Host.Where());
+		}
+
+		[Fact]
 		public void FightFromTheArenaPaysPvpStaminaAndStartsTheBattleAgainstTheOfferedOpponent()
 		{
 			var user = OpenArena();
@@ -48,6 +58,19 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
 			Assert.Equal(stamina - user.Data.Globals.PVPBattleStaminaCost, user.Stamina.Currency.Value);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
+		}
+
+		[Fact]
+		public void ChangingTheOpponentInVersusPaysTheReplaceCostAndReopensVersus()
+		{
+			var user = OpenArena();
+			Assert.True(Player.Host.Tap(Window + "EasyQuest/btnFight"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			int coins = user.Profile.SoftCurrency, price = user.Data.Utils.GetDirectCumulativeCost(user, "Replace").Soft;
+			var first = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/ChangeOpponentBtn"));
+			Assert.True(GameRun.Run(() => first == null && Player.Host.Where().Contains("VersusWindow")));
+			Assert.Equal(coins - price, user.Profile.SoftCurrency);
 		}
 
 		[Fact]
