@@ -17,9 +17,10 @@ namespace GameServer
 		public readonly List<string> DeviceTokens = new List<string>();
 		/// <summary>Every player of the stand-in (this one too): the leaderboard's cohort and the PvP candidates.</summary>
 		public IEnumerable<Player> Everyone = new Player[0];
-		/// <summary>The opponent last offered by get_pvp_candidate, and the PvP missions started.</summary>
+		/// <summary>The opponent last offered by get_pvp_candidate, and the PvP missions started (by id: arena and enemy) till they finish.</summary>
 		JObject candidate;
 		long pvpMissions;
+		readonly Dictionary<long, JObject> fights = new Dictionary<long, JObject>();
 
 		readonly JObject data;
 
@@ -62,6 +63,8 @@ namespace GameServer
 					return PvpCandidate(action, changed);
 				case "start_pvp_mission":
 					return StartPvpMission(action, changed);
+				case "finish_pvp_mission":
+					return FinishPvpMission(action, changed);
 				case "claim_quest_reward":
 					return ClaimQuestReward(action, changed);
 				default:
@@ -190,6 +193,7 @@ namespace GameServer
 			if (enemyKey != null && (candidate == null || (string)candidate["key"] != enemyKey)) throw new InvalidOperationException("no such candidate");
 			int stamina = (int)Property["stamina"], cost = (int)data["Globals"]["PVPBattleStaminaCost"];
 			if (stamina < cost) throw new InvalidOperationException("not enough stamina");
+			var enemy = candidate;
 			if (enemyKey == null)
 			{
 				var message = Profile["inbox"]["messages"][(string)action["messageIndex"]];
@@ -197,12 +201,83 @@ namespace GameServer
 				var price = data["CumulativeCosts"][(bool)message["payload"]["attacker"] ? "Retry" : "Revenge"][0];
 				Pay((int)price["DirectSC"], (int)price["DirectHC"]);
 				message["actionsTaken"] = 1;
+				enemy = (JObject)message["payload"]["enemy"];
 				changed.Add("inbox");
 			}
 			Property["stamina"] = stamina - cost;
 			changed.Add("property");
 			var template = ((JObject)data["Missions"]).Properties().OrderBy(m => (int)m.Value["Order"]).First().Name;
-			return new JObject { ["missionTemplate"] = template, ["pvpMissionId"] = ++pvpMissions, ["seed"] = new Random().Next(1000000) };
+			fights[++pvpMissions] = new JObject { ["arena"] = action["arena"], ["enemy"] = enemy.DeepClone() };
+			return new JObject { ["missionTemplate"] = template, ["pvpMissionId"] = pvpMissions, ["seed"] = new Random().Next(1000000) };
+		}
+
+		/// <summary>
+		/// Ends a started PvP mission: a win gains the league's TrophyReward, a loss loses half of it (the opponent, if a
+		/// player, the reverse); the league follows the trophies (game data), the arena's trophy quests count them, a win
+		/// pays a silver chest's Amount in coins, and both sides find the fight in their inbox.
+		/// </summary>
+		JObject FinishPvpMission(JObject action, HashSet<string> changed)
+		{
+			JObject fight;
+			if (!fights.TryGetValue((long)action["pvpMissionId"], out fight)) throw new InvalidOperationException("no such PvP mission");
+			fights.Remove((long)action["pvpMissionId"]);
+			var arena = (string)fight["arena"];
+			var enemy = (JObject)fight["enemy"];
+			bool win = (bool)action["win"];
+			int oldLeague = (int?)Match["leagueIndexes"][arena] ?? 0;
+			int reward = (int)Leagues(arena)[oldLeague]["TrophyReward"];
+			int change = AddTrophies(arena, win ? reward : -reward / 2);
+			bool newLeague = (int)Match["leagueIndexes"][arena] > oldLeague;
+			foreach (JObject running in (JArray)Profile["questprogress"]["progress"])
+			{
+				var quest = data["Quests"][(string)running["questId"]];
+				if (quest != null && (string)quest["QuestType"] == "Pvp_" + arena && (string)quest["Tasks"][0]["Type"] == "wonTrophies" && Trophies(arena) >= int.Parse((string)quest["Tasks"][0]["Param"]))
+					running["progress"][0] = 1;
+			}
+			int coins = win ? ((JObject)data["Chests"]).Properties().Where(c => (string)c.Value["ChestType"] == "silver").Select(c => (int)c.Value["Amount"]).FirstOrDefault() : 0;
+			Property["soft"] = (int)Property["soft"] + coins;
+			PostFight(arena, change, true, enemy, (long)action["pvpMissionId"]);
+			var defender = Everyone.FirstOrDefault(p => p.Key == (string)enemy["key"] && p != this);
+			if (defender != null) defender.PostFight(arena, defender.AddTrophies(arena, -change), false, PublicInfo(arena), (long)action["pvpMissionId"]);
+			changed.Add("property");
+			changed.Add("questprogress");
+			changed.Add("inbox");
+			var none = new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = new JObject() };
+			return new JObject
+			{
+				["content"] = new JObject { ["SC"] = coins, ["HC"] = 0, ["Units"] = new JObject() }, ["chestType"] = "silver",
+				["trophies"] = change, ["newLeagueReached"] = newLeague, ["leagueReward"] = none,
+			};
+		}
+
+		List<JToken> Leagues(string arena) { return ((JArray)data["Leagues"]).Where(l => (string)l["Arena"] == arena).OrderBy(l => (int)l["Start"]).ToList(); }
+
+		/// <summary>Adds trophies in the arena (never below 0) and moves the player to the last league they reach; returns the change made.</summary>
+		int AddTrophies(string arena, int change)
+		{
+			int before = Trophies(arena), after = Math.Max(0, before + change);
+			Match["trophies"][arena] = after;
+			Match["leagueIndexes"][arena] = Math.Max(0, Leagues(arena).FindLastIndex(l => after >= (int)l["Start"]));
+			return after - before;
+		}
+
+		/// <summary>An attacked message (the client's inbox type 4) in an inbox keyed by message id.</summary>
+		void PostFight(string arena, int trophies, bool attacker, JObject enemy, long pvpMissionId)
+		{
+			var inbox = (JObject)Profile["inbox"];
+			if (!(inbox["messages"] is JObject)) inbox["messages"] = new JObject();
+			int id = (int)inbox["lastId"] + 1;
+			inbox["lastId"] = id;
+			var now = DateTime.UtcNow.ToString("o");
+			inbox["messages"][id.ToString()] = new JObject
+			{
+				["inboxId"] = id, ["type"] = 4, ["created"] = now, ["actionsTaken"] = 0,
+				["payload"] = new JObject
+				{
+					["enemy"] = enemy.DeepClone(), ["arena"] = arena, ["trophiesUpdate"] = trophies, ["attacker"] = attacker,
+					["timeOfBattle"] = now, ["duration"] = 0, ["pvpMissionId"] = pvpMissionId,
+				},
+			};
 		}
 
 		/// <summary>A quest whose first task has progress is claimed once: its chest's Amount in coins.</summary>
