@@ -35,6 +35,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AStoredLeagueRewardOpensTheLeagueChestOnce()
+		{
+			// As a won PvP fight that reached a new league leaves them.
+			OpenArena(u =>
+			{
+				App.Root.Instance.DataSaver.Save(App.Ui.RCUiConfig.DataKey.LastPlayedArenaId, "ep01_arena01");
+				App.Root.Instance.DataSaver.Save(App.Ui.RCUiConfig.DataKey.LeagueReward, new App.Ui.Data.LeagueReward(new App.Db.Reward { Soft = 100 }));
+			});
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("LeagueChestWindow")));
+			Assert.False(App.Root.Instance.DataSaver.HasKey(App.Ui.RCUiConfig.DataKey.LeagueReward));
+			// The chest waits for the league animation (the engine's event).
+			Assert.False(Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/btnChest").activeSelf);
+			Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/pvpLeagueAnimHelpCntr").GetComponent<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/btnChest").activeSelf));
+		}
+
+		[Fact]
 		public void TheArenaIsLockedUntilItsMissionIsFinished()
 		{
 			GameRun.Boot();
