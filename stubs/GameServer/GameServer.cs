@@ -26,6 +26,7 @@ namespace GameServer
 		readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
 		readonly string newPlayerFile;
 		readonly JObject gameData;
+		readonly Clans clans = new Clans();
 
 		/// <summary>The base URL, e.g. http://127.0.0.1:5123</summary>
 		public string Url { get; private set; }
@@ -73,6 +74,13 @@ namespace GameServer
 		void Handle(HttpListenerContext ctx)
 		{
 			var path = ctx.Request.Url.AbsolutePath;
+			if (path == "/clanchatpolling")
+			{
+				long updated;
+				lock (gate) updated = clans.ChatUpdated(ctx.Request.QueryString["key"]);
+				Reply(ctx, 200, "OK", Encoding.UTF8.GetBytes(updated.ToString()), false);
+				return;
+			}
 			if (path != "/api")
 			{
 				Reply(ctx, 404, "Not Found", new byte[0], false);
@@ -121,7 +129,7 @@ namespace GameServer
 				var type = (string)action["type"];
 				Received.Add(type);
 				JObject detail;
-				try { detail = player.Perform(type, action, changed); }
+				try { detail = clans.Perform(player, type, action, changed) ?? player.Perform(type, action, changed); }
 				catch (InvalidOperationException e) { detail = new JObject { ["status"] = "error", ["message"] = "Invalid/" + e.Message }; }
 				if (detail["status"] == null) detail["status"] = "ok";
 				if (detail["message"] == null) detail["message"] = "";

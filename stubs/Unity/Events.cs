@@ -11,7 +11,15 @@ namespace UnityEngine.Events
 
 	public abstract class UnityEventBase
 	{
+		/// <summary>A call set in the editor (in a prefab): a method without arguments of a component, run on Invoke before the listeners added in code.</summary>
+		[Serializable] public class PersistentCall { public Component target; public string method; }
+		public List<PersistentCall> persistentCalls = new List<PersistentCall>();
 		public abstract void RemoveAllListeners();
+		protected void InvokePersistent()
+		{
+			foreach (var p in persistentCalls)
+				if (p.target != null) p.target.GetType().GetMethod(p.method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(p.target, null);
+		}
 	}
 	[Serializable]
 	public class UnityEvent : UnityEventBase
@@ -20,7 +28,7 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public override void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+		public void Invoke() { InvokePersistent(); foreach (var c in calls.ToArray()) c(); }
 	}
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
@@ -29,7 +37,7 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 		public override void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
+		public void Invoke(T0 arg0) { InvokePersistent(); foreach (var c in calls.ToArray()) c(arg0); }
 	}
 	[Serializable]
 	public class UnityEvent<T0, T1> : UnityEventBase
@@ -38,6 +46,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0, T1> call) { calls.Add(call); }
 		public void RemoveListener(UnityAction<T0, T1> call) { calls.Remove(call); }
 		public override void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke(T0 arg0, T1 arg1) { foreach (var c in calls.ToArray()) c(arg0, arg1); }
+		public void Invoke(T0 arg0, T1 arg1) { InvokePersistent(); foreach (var c in calls.ToArray()) c(arg0, arg1); }
 	}
 }
