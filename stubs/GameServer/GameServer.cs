@@ -129,7 +129,7 @@ namespace GameServer
 				var type = (string)action["type"];
 				Received.Add(type);
 				JObject detail;
-				try { detail = clans.Perform(player, type, action, changed) ?? player.Perform(type, action, changed); }
+				try { detail = type == "recover_account" ? RecoverAccount(action) : clans.Perform(player, type, action, changed) ?? player.Perform(type, action, changed); }
 				catch (InvalidOperationException e) { detail = new JObject { ["status"] = "error", ["message"] = "Invalid/" + e.Message }; }
 				if (detail["status"] == null) detail["status"] = "ok";
 				if (detail["message"] == null) detail["message"] = "";
@@ -152,6 +152,14 @@ namespace GameServer
 				["updates"] = updates,
 				["reactions"] = reactions,
 			};
+		}
+
+		/// <summary>The keys of the account whose id and recovery token were given, else an error.</summary>
+		JObject RecoverAccount(JObject action)
+		{
+			var found = players.Values.FirstOrDefault(p => (string)p.Profile["info"]["id"] == (string)action["accountId"] && p.RecoveryToken == (string)action["recoveryToken"]);
+			if (found == null) return new JObject { ["error"] = "no such account" };
+			return new JObject { ["useKey"] = found.Key, ["useSessionKey"] = found.SessionKey, ["lastResponseKey"] = 0 };
 		}
 
 		static void Reply(HttpListenerContext ctx, int status, string reason, byte[] body, bool gzip)

@@ -11,12 +11,18 @@ namespace GameServer
 	{
 		public readonly string Key;
 		public readonly string SessionKey = Guid.NewGuid().ToString("N");
+		/// <summary>What the player gives, with the account id (info.id), to recover this account on another device.</summary>
+		public readonly string RecoveryToken = Guid.NewGuid().ToString("N").Substring(0, 8);
 		public readonly JObject Profile;
 		public readonly JObject Match;
 		/// <summary>The push tokens the client registered.</summary>
 		public readonly List<string> DeviceTokens = new List<string>();
 
 		readonly JObject data;
+		readonly HashSet<string> usedCodes = new HashSet<string>();
+
+		/// <summary>The promo codes the stand-in knows and what each gives (made-up values).</summary>
+		static readonly Dictionary<string, JObject> PromoCodes = new Dictionary<string, JObject> { ["WELCOME"] = new JObject { ["SC"] = 100, ["HC"] = 10 } };
 
 		public Player(string key, JObject newPlayer, JObject gameData)
 		{
@@ -51,6 +57,11 @@ namespace GameServer
 					return BuyCoins(action, changed);
 				case "start_mission":
 					return StartMission(action, changed);
+				case "consume_promo_code":
+					return ConsumePromoCode(action, changed);
+				case "find_facebook_friends":
+					// No account of the stand-in is ever linked to Facebook (its SDK is never logged in): 1 asks the client to log in.
+					return new JObject { ["responseCode"] = 1 };
 				default:
 					return new JObject();
 			}
@@ -90,6 +101,21 @@ namespace GameServer
 			Property["soft"] = (int)Property["soft"] + amount;
 			changed.Add("property");
 			return new JObject();
+		}
+
+		/// <summary>A known promo code gives its currency once per player: Valid, then UsedUp; any other code is Invalid.</summary>
+		JObject ConsumePromoCode(JObject action, HashSet<string> changed)
+		{
+			var code = ((string)action["code"] ?? "").Trim().ToUpperInvariant();
+			JObject reward;
+			if (!PromoCodes.TryGetValue(code, out reward)) return new JObject { ["Result"] = "Invalid" };
+			if (!usedCodes.Add(code)) return new JObject { ["Result"] = "UsedUp" };
+			Property["soft"] = (int)Property["soft"] + (int)reward["SC"];
+			Property["hard"] = (int)Property["hard"] + (int)reward["HC"];
+			changed.Add("property");
+			var detail = (JObject)reward.DeepClone();
+			detail["Result"] = "Valid";
+			return detail;
 		}
 
 		/// <summary>Takes the mission's stamina (game data) and records the mission and the team that plays it.</summary>

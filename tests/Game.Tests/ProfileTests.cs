@@ -1,0 +1,106 @@
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The profile window (PlayerProfileWindow) as the player reaches it from the HUD, and the windows it opens.</summary>
+	public class ProfileTests
+	{
+		const string Window = "SceneCanvas/TopPanel/PlayerProfileWindow/";
+
+		static App.Root OpenProfile()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Hud/BtnProfile"));
+			Assert.True(GameRun.Run(() => Player.Host.Find(Window) != null), Player.Host.Where());
+			return root;
+		}
+
+		static void Type(string path, string text)
+		{
+			Assert.True(Player.Host.Tap(path), path);
+			Player.Host.Find(path).GetComponent<UnityEngine.UI.InputField>().text = text;
+		}
+
+		[Fact]
+		public void ChangedNameIsSavedAndShownInTheProfile()
+		{
+			var root = OpenProfile();
+			Assert.Equal(root.Session.User.Id, Player.Host.Find(Window + "lblName").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(Player.Host.Tap(Window + "BtnChangeName"));
+			var names = "SceneCanvas/TopPanel/PlayerNameWindow/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(names) != null));
+			Type(names + "InputNameField", "Hero_1");
+			Assert.True(Player.Host.Tap(names + "BtnContinue"));
+			Assert.True(GameRun.Run(() => Player.Host.Find(names) == null), Player.Host.Describe());
+			Assert.Equal("Hero_1", Player.Host.Find(Window + "lblName").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.Equal("Hero_1", (string)GameRun.Server.PlayerOf(root.Session.UserId).Profile["info"]["nick"]);
+		}
+
+		[Fact]
+		public void PromoCodeGivesItsRewardInTheRewardWindow()
+		{
+			var root = OpenProfile();
+			Assert.True(Player.Host.Tap(Window + "BtnPromoCode"));
+			var promo = "SceneCanvas/TopPanel/PromoCodeWindow/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(promo) != null));
+			Type(promo + "InputAccoundID", "welcome");
+			Assert.True(Player.Host.Tap(promo + "BtnAddFriend"));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/PromoRewardWindow") != null), Player.Host.Describe());
+			Assert.Equal(600, root.Session.User.SoftCurrency);
+			Assert.Equal(root.Text.GetText("STR_PROMO_CODE_SUCCESS"), Player.Host.Find(promo + "lblResult").GetComponent<UnityEngine.UI.Text>().text);
+		}
+
+		static void OpenOptions()
+		{
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Options"));
+			GameRun.Run(() => false);
+		}
+
+		[Fact]
+		public void FacebookLoginEndsUnlinkedWhenTheSdkIsNotLoggedIn()
+		{
+			var root = GameRun.Boot();
+			OpenOptions();
+			int sent = GameRun.Server.Received.Count(t => t == "facebook_login");
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Content/OptionsContent/BtnFbLogin"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/FacebookLoginWindow/BtnLogin")));
+			Assert.True(GameRun.Run(() => !root.UiManager.WindowManager.IsOpen("FacebookLoginWindow")), Player.Host.Where());
+			Assert.Contains(SdkStandIn.SdkLog.Calls, c => c.Contains("LogInWithReadPermissions"));
+			Assert.Equal(sent, GameRun.Server.Received.Count(t => t == "facebook_login"));
+		}
+
+		[Fact]
+		public void FacebookFriendsOfAnUnlinkedPlayerAskForALoginThatTheSdkRefuses()
+		{
+			var root = GameRun.Boot();
+			OpenOptions();
+			var windows = root.UiManager.WindowManager;
+			windows.OpenWindow("FacebookFriendsWindow");
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/FacebookLoginWindow/BtnLogin")), Player.Host.Where());
+			Assert.True(GameRun.Run(() => windows.IsOpen("MessageWindow")));
+			var message = windows.GetWindow("MessageWindow");
+			Assert.Contains(message.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == root.Text.GetText("STR_FACEBOOK_LOGIN_REQUIRED"));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/MessageWindow/BtnOK"), Player.Host.Describe());
+			Assert.True(GameRun.Run(() => !windows.IsOpen("FacebookFriendsWindow")));
+		}
+
+		[Fact]
+		public void AccountRecoveryWithIdAndTokenRestartsAsTheRecoveredUser()
+		{
+			var lost = GameRun.Boot();
+			string key = lost.Session.UserId, id = lost.Session.User.Id;
+			var root = GameRun.Boot();
+			OpenOptions();
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Content/OptionsContent/BtnRecover"));
+			var window = "SceneCanvas/TopPanel/AccountRecoveryWindow/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(window) != null));
+			Type(window + "InputIdField", id);
+			Type(window + "InputTokenField", GameRun.Server.PlayerOf(key).RecoveryToken);
+			Assert.True(Player.Host.Tap(window + "BtnRecover"));
+			Assert.True(GameRun.Run(() => App.Root.BootFinished && App.Root.instance.Session.UserId == key && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"), Player.Host.Where());
+		}
+	}
+}
