@@ -59,6 +59,12 @@ namespace GameServer
 					return StartMission(action, changed);
 				case "consume_promo_code":
 					return ConsumePromoCode(action, changed);
+				case "refill_stamina":
+					Pay(0, (int)data["Globals"]["StaminaRefillCostHC"]);
+					Property["stamina"] = Property["staminaMax"];
+					Property["staminaLastRefill"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+					changed.Add("property");
+					return new JObject();
 				case "find_facebook_friends":
 					// No account of the stand-in is ever linked to Facebook (its SDK is never logged in): 1 asks the client to log in.
 					return new JObject { ["responseCode"] = 1 };

@@ -37,5 +37,70 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/EulaWindow/BtnBack")));
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/EulaWindow") == null), Player.Host.Where());
 		}
+
+		static App.Root OpenOptions(bool cheats = false)
+		{
+			var root = GameRun.Boot();
+			// The server's answer to get_experiments for a tester's account.
+			if (cheats) root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { App.Experimentation.CheatEnabled, true } };
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Options"));
+			GameRun.Run(() => false);
+			return root;
+		}
+
+		const string Content = "SceneCanvas/MiddlePanel/MainFrame/Content/OptionsContent/";
+
+		[Fact]
+		public void LanguageArrowsCycleTheTextsAndKeepTheChosenLocale()
+		{
+			var root = OpenOptions();
+			Assert.True(Player.Host.Tap(Content + "BtnNextLang"));
+			Assert.Equal("Stufe", root.Text.GetText("STR_LEVEL"));
+			Assert.Equal("German", root.DataSaver.GetString(App.Ui.RCUiConfig.DataKey.Locale));
+			Assert.True(Player.Host.Tap(Content + "BtnNextLang"));
+			Assert.Equal("Level", root.Text.GetText("STR_LEVEL"));
+		}
+
+		[Fact]
+		public void CheatResetShowsOnlyForCheatEnabledAndAfterConfirmationRestartsAsANewPlayer()
+		{
+			OpenOptions();
+			Assert.False(Player.Host.Tap(Content + "BtnReset"));
+			var root = OpenOptions(true);
+			string key = root.Session.UserId;
+			Assert.True(Player.Host.Tap(Content + "BtnReset"));
+			var window = "SceneCanvas/TopPanel/ConfirmationWindow";
+			Assert.True(GameRun.Run(() => Player.Host.Find(window) != null));
+			var view = Player.Host.Find(window).GetComponent<Lib.Ui.Window>();
+			Assert.True(Player.Host.Tap(window + "/BtnOK"));
+			// The end of the window's close animation (the stand-in plays no animation clips), which the OK action waits for.
+			view.OnEvent(Lib.Ui.UiDefs.Triggers.CloseFinished);
+			Assert.True(GameRun.Run(() => App.Root.BootFinished && App.Root.instance.Session.UserId != key && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"), Player.Host.Where());
+		}
+
+		[Fact]
+		public void HudStaminaButtonAsksToRefillAndTheRefillFillsStaminaForGems()
+		{
+			var root = OpenOptions();
+			var user = (App.Usr.User)root.Session.User;
+			bool started = false;
+			user.Actions.StartMission("M1_01", r => started = true);
+			Assert.True(GameRun.Run(() => started));
+			int hard = user.HardCurrency;
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Hud/BtnBuyStamina"), Player.Host.Describe());
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/QuestionWindow/btnConfirm")));
+			Assert.True(GameRun.Run(() => user.Stamina.Currency.Value == user.Stamina.Currency.MaxValue));
+			Assert.Equal(hard - user.Data.Globals.StaminaRechargeCost.Hard, user.HardCurrency);
+		}
+
+		[Fact]
+		public void HudCurrencyButtonsOpenTheShopAtTheirCategory()
+		{
+			OpenOptions();
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Hud/BtnBuySC"));
+			var panel = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(panel + "CoinsShopCategory") != null));
+		}
 	}
 }
