@@ -72,6 +72,16 @@ namespace Player
 			return true;
 		}
 
+		/// <summary>A user's typing into the input field at the path (a tap to focus it, then the text): false if there is no active one there.</summary>
+		public static bool Type(string path, string text)
+		{
+			var go = Find(path);
+			if (go == null || !go.activeInHierarchy || go.GetComponent<UnityEngine.UI.InputField>() == null) return false;
+			ExecuteEvents.Tap(go);
+			go.GetComponent<UnityEngine.UI.InputField>().text = text;
+			return true;
+		}
+
 		static string PathOf(Transform t)
 		{
 			var names = new List<string>();
@@ -100,6 +110,8 @@ namespace Player
 				.Distinct();
 			foreach (var b in buttons)
 				sb.AppendLine("  button " + PathOf(b));
+			foreach (var f in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.InputField>().Where(f => f.IsActive() && f.interactable))
+				sb.AppendLine("  input  " + PathOf(f.transform));
 			return sb.ToString();
 		}
 
@@ -132,7 +144,7 @@ namespace Player
 			{
 				Configure(root, server.Url, data);
 				Console.WriteLine("Player: game server stand-in at " + server.Url + "; log in " + Path.Combine(data, "log.txt"));
-				Console.WriteLine("Type the path of a button to tap it, 'wait' to let time pass, 'quit' to end.");
+				Console.WriteLine("Type the path of a button to tap it, 'type PATH TEXT' to fill an input field, 'wait' to let time pass, 'quit' to end.");
 				Start(args.Length > 0 ? args[0] : Scenes[0]);
 				while (true)
 				{
@@ -143,6 +155,12 @@ namespace Player
 					if (line == null || line.Trim() == "quit" || UnityEngine.Application.Quitting) return 0;
 					line = line.Trim();
 					if (line == "" || line == "wait") continue;
+					if (line.StartsWith("type "))
+					{
+						var parts = line.Substring(5).Trim().Split(new[] { ' ' }, 2);
+						if (!Type(parts[0], parts.Length > 1 ? parts[1] : "")) Console.WriteLine("no input field at " + parts[0]);
+						continue;
+					}
 					if (!Tap(line)) Console.WriteLine("nothing to tap at " + line);
 				}
 			}

@@ -22,12 +22,6 @@ namespace Game.Tests
 			return root;
 		}
 
-		static void Type(string path, string text)
-		{
-			Assert.True(Player.Host.Tap(path));
-			Player.Host.Find(path).GetComponent<UnityEngine.UI.InputField>().text = text;
-		}
-
 		static string Shown(string path)
 		{
 			var go = Player.Host.Find(path);
@@ -41,11 +35,11 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap(Content + "MyClan/NoClan/CreateClanBtn"));
 			var window = "SceneCanvas/TopPanel/ClanNameWindow/";
 			int sent = GameRun.Server.Received.Count(t => t == "create_clan");
-			Type(window + "InputNameField", "");
+			Assert.True(Player.Host.Type(window + "InputNameField", "Wolves") && Player.Host.Type(window + "InputNameField", ""));
 			Assert.True(Player.Host.Tap(window + "BtnOk"));
 			GameRun.Run(() => false);
 			Assert.Equal(sent, GameRun.Server.Received.Count(t => t == "create_clan"));
-			Type(window + "InputNameField", "Wolves");
+			Assert.True(Player.Host.Type(window + "InputNameField", "Wolves"));
 			Assert.True(Player.Host.Tap(window + "BtnOk"));
 			Assert.True(GameRun.Run(() => Shown(Content + "MyClan/HasClan/NameTxt") == "Wolves"), Player.Host.Describe());
 			Assert.NotNull(root.Session.User.ClanKey);
@@ -57,7 +51,7 @@ namespace Game.Tests
 			var root = OpenClans("Bears");
 			var chat = Content + "MyClan/HasClan/Chat/";
 			Assert.True(GameRun.Run(() => Shown(Content + "MyClan/HasClan/NameTxt") == "Bears"));
-			Type(chat + "ChatInputField", "hello clan");
+			Assert.True(Player.Host.Type(chat + "ChatInputField", "hello clan"));
 			Assert.True(Player.Host.Tap(chat + "ChatBtn"));
 			Assert.True(GameRun.Run(() => Player.Host.Find(chat + "Scroll/Viewport/Content").GetComponentsInChildren<UnityEngine.UI.Text>().Length == 1), Player.Host.Describe());
 			Assert.Equal("hello clan", Player.Host.Find(chat + "Scroll/Viewport/Content").GetComponentInChildren<UnityEngine.UI.Text>().text);
@@ -72,7 +66,7 @@ namespace Game.Tests
 			OpenClans("Foxes Den");
 			var root = OpenClans();
 			Assert.True(Player.Host.Tap(Content + "MyClan/GiveClansBtn"));
-			Type(Content + "Search/SearchIF", "foxes");
+			Assert.True(Player.Host.Type(Content + "Search/SearchIF", "foxes"));
 			Assert.True(Player.Host.Tap(Content + "Search/SearchBtn"));
 			Assert.True(GameRun.Run(() => Player.Host.Tap(Content + "Search/Clans/ClanItem(Clone)/JoinBtn")), Player.Host.Describe());
 			Assert.True(GameRun.Run(() => root.Session.User.ClanKey != null));

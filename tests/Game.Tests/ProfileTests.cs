@@ -17,12 +17,6 @@ namespace Game.Tests
 			return root;
 		}
 
-		static void Type(string path, string text)
-		{
-			Assert.True(Player.Host.Tap(path), path);
-			Player.Host.Find(path).GetComponent<UnityEngine.UI.InputField>().text = text;
-		}
-
 		[Fact]
 		public void ChangedNameIsSavedAndShownInTheProfile()
 		{
@@ -31,7 +25,7 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap(Window + "BtnChangeName"));
 			var names = "SceneCanvas/TopPanel/PlayerNameWindow/";
 			Assert.True(GameRun.Run(() => Player.Host.Find(names) != null));
-			Type(names + "InputNameField", "Hero_1");
+			Assert.True(Player.Host.Type(names + "InputNameField", "Hero_1"));
 			Assert.True(Player.Host.Tap(names + "BtnContinue"));
 			Assert.True(GameRun.Run(() => Player.Host.Find(names) == null), Player.Host.Describe());
 			Assert.Equal("Hero_1", Player.Host.Find(Window + "lblName").GetComponent<UnityEngine.UI.Text>().text);
@@ -45,7 +39,7 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap(Window + "BtnPromoCode"));
 			var promo = "SceneCanvas/TopPanel/PromoCodeWindow/";
 			Assert.True(GameRun.Run(() => Player.Host.Find(promo) != null));
-			Type(promo + "InputAccoundID", "welcome");
+			Assert.True(Player.Host.Type(promo + "InputAccoundID", "welcome"));
 			Assert.True(Player.Host.Tap(promo + "BtnAddFriend"));
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/PromoRewardWindow") != null), Player.Host.Describe());
 			Assert.Equal(600, root.Session.User.SoftCurrency);
@@ -97,8 +91,8 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Content/OptionsContent/BtnRecover"));
 			var window = "SceneCanvas/TopPanel/AccountRecoveryWindow/";
 			Assert.True(GameRun.Run(() => Player.Host.Find(window) != null));
-			Type(window + "InputIdField", id);
-			Type(window + "InputTokenField", GameRun.Server.PlayerOf(key).RecoveryToken);
+			Assert.True(Player.Host.Type(window + "InputIdField", id));
+			Assert.True(Player.Host.Type(window + "InputTokenField", GameRun.Server.PlayerOf(key).RecoveryToken));
 			Assert.True(Player.Host.Tap(window + "BtnRecover"));
 			Assert.True(GameRun.Run(() => App.Root.BootFinished && App.Root.instance.Session.UserId == key && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"), Player.Host.Where());
 		}
