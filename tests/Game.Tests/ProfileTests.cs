@@ -82,7 +82,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AccountRecoveryWithIdAndTokenRestartsAsTheRecoveredUser()
+		public void AccountRecoveryRefusesAWrongTokenAndWithTheRightOneRestartsAsTheRecoveredUser()
 		{
 			var lost = GameRun.Boot();
 			string key = lost.Session.UserId, id = lost.Session.User.Id;
@@ -92,6 +92,11 @@ namespace Game.Tests
 			var window = "SceneCanvas/TopPanel/AccountRecoveryWindow/";
 			Assert.True(GameRun.Run(() => Player.Host.Find(window) != null));
 			Assert.True(Player.Host.Type(window + "InputIdField", id));
+			Assert.True(Player.Host.Type(window + "InputTokenField", "wrong"));
+			Assert.True(Player.Host.Tap(window + "BtnRecover"));
+			Assert.True(GameRun.Run(() => root.UiManager.WindowManager.IsOpen("MessageWindow")));
+			Assert.Contains(root.UiManager.WindowManager.GetWindow("MessageWindow").GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == root.Text.GetText("STR_ACCOUNT_RECOVERY_INCORRECT_DATA"));
+			Assert.True(Player.Host.Tap("TopCanvas/MessageWindow/BtnOK"));
 			Assert.True(Player.Host.Type(window + "InputTokenField", GameRun.Server.PlayerOf(key).RecoveryToken));
 			Assert.True(Player.Host.Tap(window + "BtnRecover"));
 			Assert.True(GameRun.Run(() => App.Root.BootFinished && App.Root.instance.Session.UserId == key && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"), Player.Host.Where());
