@@ -52,6 +52,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void UnderChooseNameAnUnnamedPlayerIsAskedForANameOnce()
+		{
+			OpenArena(u => App.Root.Instance.Experimentation.Data = new Dictionary<string, bool> { { "choose_name", true } });
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("PlayerNameWindow")));
+			Assert.True(App.Root.Instance.DataSaver.HasKey(App.Ui.RCUiConfig.DataKey.SeenChangeName));
+		}
+
+		[Fact]
 		public void TheArenaIsLockedUntilItsMissionIsFinished()
 		{
 			GameRun.Boot();
