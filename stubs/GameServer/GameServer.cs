@@ -30,6 +30,7 @@ namespace GameServer
 		readonly Dictionary<string, WebSocket> pvpSockets = new Dictionary<string, WebSocket>();
 		readonly string newPlayerFile;
 		readonly JObject gameData;
+		readonly Clans clans = new Clans();
 
 		/// <summary>The base URL, e.g. http://127.0.0.1:5123</summary>
 		public string Url { get; private set; }
@@ -82,6 +83,13 @@ namespace GameServer
 				ServePvp(ctx.AcceptWebSocketAsync(null).Result.WebSocket, path.Substring(5));
 				return;
 			}
+			if (path == "/clanchatpolling")
+			{
+				long updated;
+				lock (gate) updated = clans.ChatUpdated(ctx.Request.QueryString["key"]);
+				Reply(ctx, 200, "OK", Encoding.UTF8.GetBytes(updated.ToString()), false);
+				return;
+			}
 			if (path != "/api")
 			{
 				Reply(ctx, 404, "Not Found", new byte[0], false);
@@ -109,6 +117,7 @@ namespace GameServer
 				{
 					key = Guid.NewGuid().ToString("N");
 					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)), gameData);
+					player.Everyone = players.Values;
 					players[key] = player;
 				}
 				else if (!players.TryGetValue(key, out player))
@@ -130,7 +139,7 @@ namespace GameServer
 				var type = (string)action["type"];
 				Received.Add(type);
 				JObject detail;
-				try { detail = Public(player, type, action) ?? player.Perform(type, action, changed); }
+				try { detail = type == "recover_account" ? RecoverAccount(action) : SyncPvp(player, type) ?? clans.Perform(player, type, action, changed) ?? player.Perform(type, action, changed); }
 				catch (InvalidOperationException e) { detail = new JObject { ["status"] = "error", ["message"] = "Invalid/" + e.Message }; }
 				if (detail["status"] == null) detail["status"] = "ok";
 				if (detail["message"] == null) detail["message"] = "";
@@ -155,26 +164,17 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>The actions answered from every player or the PvP server: the leaderboard of an arena (all players), one player's details by id, a sync PvP battle's
-		/// address and its cancel (sent to the player's socket as the battle's Cancelled update); null for the others.</summary>
-		JObject Public(Player player, string type, JObject action)
+		/// <summary>The PvP server's part of a sync PvP battle: its address, and its cancel (sent to the player's socket as the battle's Cancelled update); null for other actions.</summary>
+		JObject SyncPvp(Player player, string type)
 		{
-			if (type == "get_leaderboard")
-				return new JObject { ["records"] = new JArray(players.Values.Select(p => p.Record((string)action["arena"]))) };
 			if (type == "start_sync_pvp_mission")
 				return new JObject { ["url"] = Url + "/pvp/" + player.Key };
-			if (type == "cancel_sync_pvp_mission")
-			{
-				WebSocket socket;
-				if (!pvpSockets.TryGetValue(player.Key, out socket)) throw new InvalidOperationException("no sync pvp battle");
-				var cancelled = Encoding.UTF8.GetBytes("{\"event\":\"BattleUpdated\",\"param\":{\"battle\":{\"state\":\"Cancelled\"}}}");
-				socket.SendAsync(new ArraySegment<byte>(cancelled), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
-				return new JObject();
-			}
-			if (type != "get_user_details") return null;
-			var found = players.Values.FirstOrDefault(p => (string)p.Profile["info"]["id"] == (string)action["key"]);
-			if (found == null) throw new InvalidOperationException("no user " + action["key"]);
-			return new JObject { ["info"] = found.PublicInfo() };
+			if (type != "cancel_sync_pvp_mission") return null;
+			WebSocket socket;
+			if (!pvpSockets.TryGetValue(player.Key, out socket)) throw new InvalidOperationException("no sync pvp battle");
+			var cancelled = Encoding.UTF8.GetBytes("{\"event\":\"BattleUpdated\",\"param\":{\"battle\":{\"state\":\"Cancelled\"}}}");
+			socket.SendAsync(new ArraySegment<byte>(cancelled), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+			return new JObject();
 		}
 
 		/// <summary>Reads the client's messages (pings) until it closes, answers its close and forgets the socket.</summary>
@@ -194,6 +194,14 @@ namespace GameServer
 				lock (gate) pvpSockets.Remove(key);
 				socket.Dispose();
 			});
+		}
+
+		/// <summary>The keys of the account whose id and recovery token were given, else an error.</summary>
+		JObject RecoverAccount(JObject action)
+		{
+			var found = players.Values.FirstOrDefault(p => (string)p.Profile["info"]["id"] == (string)action["accountId"] && p.RecoveryToken == (string)action["recoveryToken"]);
+			if (found == null) return new JObject { ["error"] = "no such account" };
+			return new JObject { ["useKey"] = found.Key, ["useSessionKey"] = found.SessionKey, ["lastResponseKey"] = 0 };
 		}
 
 		static void Reply(HttpListenerContext ctx, int status, string reason, byte[] body, bool gzip)

@@ -1,0 +1,145 @@
+using System.Collections.Generic;
+using App.Usr.Data;
+using Newtonsoft.Json.Linq;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The arena (ArenaWindow: ArenaContentController, its loader and handler) as the player reaches it from the map's arena.</summary>
+	public class ArenaTests
+	{
+		const string Window = "SceneCanvas/TopPanel/ArenaWindow/";
+
+		/// <summary>Boots a player who has finished the arena's required mission and taps the arena on the map.</summary>
+		static App.Usr.User OpenArena(System.Action<App.Usr.User> before = null)
+		{
+			var user = (App.Usr.User)GameRun.Boot().Session.User;
+			user.Profile.Progress.CompletedMissions["M1_03"] = new Progress.MissionRecord(System.DateTime.Now);
+			if (before != null) before(user);
+			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
+			Assert.True(Player.Host.Tap("Map/Episodes/E1/Arena"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("ArenaWindow")));
+			return user;
+		}
+
+		[Fact]
+		public void ArenaWindowShowsTheLeagueAndTheCohortLeaderboard()
+		{
+			var user = OpenArena();
+			Assert.True(GameRun.Run(() => Player.Host.Find(Window + "Ranks/" + user.Id) != null));
+			Assert.Contains("get_leaderboard", GameRun.Server.Received);
+			Assert.Equal(App.Root.Instance.Text.GetText("STR_LEAGUE_1"), Player.Host.Find(Window + "League/leagueName").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(Player.Host.Tap(Window + "btnClose"));
+			Assert.True(GameRun.Run(() => !Player.Host.Where().Contains("ArenaWindow")));
+		}
+
+		[Fact]
+		public void AStoredLeagueRewardOpensTheLeagueChestOnce()
+		{
+			// As a won PvP fight that reached a new league leaves them.
+			OpenArena(u =>
+			{
+				App.Root.Instance.DataSaver.Save(App.Ui.RCUiConfig.DataKey.LastPlayedArenaId, "ep01_arena01");
+				App.Root.Instance.DataSaver.Save(App.Ui.RCUiConfig.DataKey.LeagueReward, new App.Ui.Data.LeagueReward(new App.Db.Reward { Soft = 100 }));
+			});
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("LeagueChestWindow")));
+			Assert.False(App.Root.Instance.DataSaver.HasKey(App.Ui.RCUiConfig.DataKey.LeagueReward));
+			// The chest waits for the league animation (the engine's event).
+			Assert.False(Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/btnChest").activeSelf);
+			Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/pvpLeagueAnimHelpCntr").GetComponent<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/btnChest").activeSelf));
+		}
+
+		[Fact]
+		public void UnderChooseNameAnUnnamedPlayerIsAskedForANameOnce()
+		{
+			OpenArena(u => App.Root.Instance.Experimentation.Data = new Dictionary<string, bool> { { "choose_name", true } });
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("PlayerNameWindow")));
+			Assert.True(App.Root.Instance.DataSaver.HasKey(App.Ui.RCUiConfig.DataKey.SeenChangeName));
+		}
+
+		[Fact]
+		public void TheArenaIsLockedUntilItsMissionIsFinished()
+		{
+			GameRun.Boot();
+			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
+			Assert.True(Player.Host.Tap("Map/Episodes/E1/Arena"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("MessageWindow")));
+			Assert.DoesNotContain("ArenaWindow", Player.Host.Where());
+		}
+
+		[Fact]
+		public void FightFromTheArenaPaysPvpStaminaAndStartsTheBattleAgainstTheOfferedOpponent()
+		{
+			var user = OpenArena();
+			Assert.True(Player.Host.Tap(Window + "EasyQuest/btnFight"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			var versus = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
+			Assert.NotNull(versus.Parameters.Opponent.Key);
+			UnityEngine.Object.FindObjectOfType<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			int stamina = user.Stamina.Currency.Value;
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			Assert.Equal(stamina - user.Data.Globals.PVPBattleStaminaCost, user.Stamina.Currency.Value);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
+		}
+
+		[Fact]
+		public void ChangingTheOpponentInVersusPaysTheReplaceCostAndReopensVersus()
+		{
+			var user = OpenArena();
+			Assert.True(Player.Host.Tap(Window + "EasyQuest/btnFight"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			int coins = user.Profile.SoftCurrency, price = user.Data.Utils.GetDirectCumulativeCost(user, "Replace").Soft;
+			var first = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/ChangeOpponentBtn"));
+			Assert.True(GameRun.Run(() => first == null && Player.Host.Where().Contains("VersusWindow")));
+			Assert.Equal(coins - price, user.Profile.SoftCurrency);
+		}
+
+		[Fact]
+		public void ADoneArenaQuestIsClaimedForItsChestOnce()
+		{
+			const string easy = "Pvp_ep01_arena01_League1_Easy";
+			var user = OpenArena(u =>
+			{
+				GameRun.Server.PlayerOf(App.Root.Instance.Session.UserId).Profile["questprogress"]["progress"][0]["progress"][0] = 1;
+				u.QuestProgress.Progress.Find(q => q.Id == easy).TaskProgress[0] = 1;
+			});
+			int coins = user.Profile.SoftCurrency;
+			Assert.True(Player.Host.Tap(Window + "EasyQuest/btnClaim"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("WinChestWindow")));
+			Assert.Equal(coins + user.Data.Chests["ArenaQuestChest"].Amount, user.Profile.SoftCurrency);
+			Assert.Contains(easy, user.QuestProgress.Claimed);
+			Assert.False(Player.Host.Find(Window + "EasyQuest/btnClaim").activeSelf);
+		}
+
+		[Fact]
+		public void RevengeOfALostDefenceFromTheFightLogPaysItsCostAndStartsTheBattle()
+		{
+			var user = OpenArena(u =>
+			{
+				App.Root.Instance.Experimentation.Data = new Dictionary<string, bool> { { App.Experimentation.ArenaRevenge, true } };
+				var server = GameRun.Server.PlayerOf(App.Root.Instance.Session.UserId);
+				var enemy = JObject.Parse("{key: 'bot', id: 'bot', nick: 'Bot', level: 1, trophies: {ep01_arena01: 10}, leagueIndexes: {ep01_arena01: 0}, visual: {bodyTypeId: null, sprites: {}}, team: [{prototypeId: 'Knight', level: 1, equippedPerks: []}]}");
+				server.Profile["inbox"]["messages"] = new JObject { ["7"] = new JObject { ["inboxId"] = 7, ["type"] = 4, ["created"] = "2026-01-01T00:00:00Z", ["actionsTaken"] = 0, ["payload"] = new JObject
+				{
+					["enemy"] = enemy, ["arena"] = "ep01_arena01", ["trophiesUpdate"] = -5, ["attacker"] = false, ["timeOfBattle"] = "2026-01-01T00:00:00Z", ["duration"] = 60,
+				} } };
+				App.Root.Instance.Session.UserUpdater.UpdateFrom(new Dictionary<string, JObject> { { "inbox", (JObject)server.Profile["inbox"].DeepClone() } }, server.Match);
+			});
+			int coins = user.Profile.SoftCurrency, price = user.Data.Utils.GetDirectCumulativeCost(user, "Revenge").Soft;
+			// The fight log's row is named by message id and creation time, which holds slashes: it is found by its component.
+			var revenge = UnityEngine.Object.FindObjectOfType<App.Ui.ArenaBattleLogController>().View.RevengeBtn.gameObject;
+			Assert.True(revenge.activeInHierarchy);
+			Assert.True(UnityEngine.EventSystems.ExecuteEvents.Tap(revenge));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			UnityEngine.Object.FindObjectOfType<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			Assert.Equal(coins - price, user.Profile.SoftCurrency);
+			Assert.Equal(1, user.Inbox.Messages[7].ActionsTaken);
+		}
+	}
+}
