@@ -18,6 +18,16 @@ namespace Game.Tests
 			ExecuteEvents.Execute(go, data, ExecuteEvents.endDragHandler);
 		}
 
+		/// <summary>Opens the Cards tab, then (a few frames later, as a user would) the Knight's detail, and taps its upgrade button.</summary>
+		static void TapKnightUpgradeInItsDetail()
+		{
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			int frames = 0;
+			GameRun.Run(() => ++frames > 2);
+			Assert.True(Player.Host.Tap(Content + "Slots/Slot0/Content/Knight/Btn_Knight"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap(Content + "Slots/Slot0/Content/Knight/Detail/BtnUpgrade_Knight")));
+		}
+
 		[Fact]
 		public void TeamBuildingDragsACardOutOfTheTeamAndSavesItOnTheNextTabPress()
 		{
@@ -38,12 +48,21 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
-			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
 			((App.Usr.User)root.Session.User).Profile.SoftCurrency = 0;
-			Assert.True(Player.Host.Tap(Content + "Slots/Slot0/Content/Knight/BtnUpgrade_Knight"));
+			TapKnightUpgradeInItsDetail();
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/NotEnoughResourcesWindow/btnConfirm")));
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/CoinsShopCategory") != null));
 			Assert.Equal(1, root.Session.User.Cards["Knight"].Level);
+		}
+
+		[Fact]
+		public void LevelUpWithEnoughCoinsShowsTheLevelUpWindowAndRaisesTheCard()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			TapKnightUpgradeInItsDetail();
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow") != null));
+			Assert.True(GameRun.Run(() => root.Session.User.Cards["Knight"].Level == 2));
 		}
 	}
 }
