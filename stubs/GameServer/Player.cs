@@ -51,6 +51,8 @@ namespace GameServer
 					return BuyCoins(action, changed);
 				case "start_mission":
 					return StartMission(action, changed);
+				case "buy_shop_chest":
+					return BuyShopChest(action, changed);
 				default:
 					return new JObject();
 			}
@@ -90,6 +92,45 @@ namespace GameServer
 			Property["soft"] = (int)Property["soft"] + amount;
 			changed.Add("property");
 			return new JObject();
+		}
+
+		/// <summary>
+		/// A chest of the game data's store (StoreItems[shopId]): the free chest (Globals.FreeChestId) once per
+		/// "FreeChest" lock of 4 hours, any other for its price. It holds the chest's Amount cards, one of each
+		/// unit of the game data in turn.
+		/// </summary>
+		JObject BuyShopChest(JObject action, HashSet<string> changed)
+		{
+			var chestId = (string)action["chestId"];
+			var item = ((JArray)data["StoreItems"][(string)action["shopId"]] ?? new JArray()).FirstOrDefault(i => (string)i["Value"] == chestId);
+			var chest = data["Chests"][chestId];
+			if (item == null || chest == null) throw new InvalidOperationException("no chest " + chestId);
+			var locks = (JArray)Info["timedLocks"];
+			if (chestId == (string)data["Globals"]["FreeChestId"])
+			{
+				if (locks.Any(l => (string)l["effectType"] == "FreeChest")) throw new InvalidOperationException("free chest not ready");
+				var now = DateTime.UtcNow;
+				locks.Add(new JObject { ["effectType"] = "FreeChest", ["startedAt"] = now.ToString("o"), ["lastsUntil"] = now.AddHours(4).ToString("o"), ["counter"] = 1 });
+				changed.Add("info");
+			}
+			else Pay((int?)item["SC"] ?? 0, (int?)item["HC"] ?? 0);
+			var drops = new JObject();
+			var unitIds = ((JObject)data["Minions"]).Properties().Select(p => p.Name).ToList();
+			for (int i = 0; i < (int)chest["Amount"]; i++)
+			{
+				var id = unitIds[i % unitIds.Count];
+				drops[id] = ((int?)drops[id] ?? 0) + 1;
+			}
+			var all = (JArray)Profile["units"]["all"];
+			foreach (var drop in drops.Properties())
+			{
+				var card = all.FirstOrDefault(c => (string)c["typeId"] == drop.Name);
+				if (card == null) all.Add(new JObject { ["typeId"] = drop.Name, ["count"] = (int)drop.Value, ["level"] = 1, ["perks"] = new JArray() });
+				else card["count"] = (int)card["count"] + (int)drop.Value;
+			}
+			changed.Add("units");
+			changed.Add("property");
+			return new JObject { ["contentList"] = new JArray(new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = drops }) };
 		}
 
 		/// <summary>Takes the mission's stamina (game data) and records the mission and the team that plays it.</summary>

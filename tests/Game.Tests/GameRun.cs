@@ -38,15 +38,16 @@ namespace Game.Tests
 			return App.Root.instance;
 		}
 
-		/// <summary>Runs frames (waiting for answers on their way) until the condition holds; false after 3000 frames.</summary>
+		/// <summary>Runs frames (waiting for answers on their way) until the condition holds (asked once a frame: it may tap); false after 3000 frames.</summary>
 		public static bool Run(Func<bool> condition)
 		{
-			for (int i = 0; i < 3000 && !condition(); i++)
+			for (int i = 0; ; i++)
 			{
+				if (condition()) return true;
+				if (i == 3000) return false;
 				while (WWW.InFlight > 0) System.Threading.Thread.Sleep(2);
 				Engine.RunFrame();
 			}
-			return condition();
 		}
 	}
 }

@@ -5,6 +5,8 @@ namespace Game.Tests
 	/// <summary>The Shop tab (ShopContent) as the player reaches it from the main frame's buttons.</summary>
 	public class ShopTests
 	{
+		const string Panel = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
+
 		[Fact]
 		public void ShopTabShowsTheChestCoinsAndGemsCategories()
 		{
@@ -29,6 +31,37 @@ namespace Game.Tests
 			var profile = ((App.Usr.User)root.Session.User).Profile;
 			Assert.True(GameRun.Run(() => profile.SoftCurrency == 600), profile.SoftCurrency.ToString());
 			Assert.Equal(90, profile.HardCurrency);
+		}
+
+		[Fact]
+		public void TheFreeChestShowsItsCardsOnceAndIsThenLocked()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			var chest = Panel + "ChestShopCategory/pnlItemsGrid/FreeChestBronze/FreeChestBronze";
+			int sent = GameRun.Server.Received.Count, frames = 0;
+			Assert.True(GameRun.Run(() => Player.Host.Tap(chest)));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewards/UnitChestCard(Clone)") != null));
+			Assert.Equal(5, root.Session.User.Cards["Knight"].Count);
+			Assert.Equal(2, root.Session.User.Cards["Archer"].Count);
+			Assert.True(Player.Host.Tap(chest));
+			GameRun.Run(() => ++frames > 30);
+			Assert.Single(GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent).FindAll(t => t == "buy_shop_chest"));
+		}
+
+		[Fact]
+		public void APaidChestIsBoughtWithGemsAfterItsConfirmation()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap(Panel + "ChestShopCategory/pnlItemsGrid/ChestSilver/ShopItem_ChestSilver")));
+			Assert.Equal("4 cards", Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow/lblDescription").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopBuyConfirmWindow/btnBuy"));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewards/UnitChestCard(Clone)") != null));
+			Assert.Equal(70, ((App.Usr.User)root.Session.User).Profile.HardCurrency);
+			Assert.Null(Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow"));
 		}
 	}
 }
