@@ -53,6 +53,10 @@ namespace GameServer
 					return StartMission(action, changed);
 				case "buy_shop_chest":
 					return BuyShopChest(action, changed);
+				case "purchase":
+					return Purchase(action, changed);
+				case "claim_free_gems":
+					return ClaimFreeGems(action, changed);
 				default:
 					return new JObject();
 			}
@@ -105,12 +109,10 @@ namespace GameServer
 			var item = ((JArray)data["StoreItems"][(string)action["shopId"]] ?? new JArray()).FirstOrDefault(i => (string)i["Value"] == chestId);
 			var chest = data["Chests"][chestId];
 			if (item == null || chest == null) throw new InvalidOperationException("no chest " + chestId);
-			var locks = (JArray)Info["timedLocks"];
 			if (chestId == (string)data["Globals"]["FreeChestId"])
 			{
-				if (locks.Any(l => (string)l["effectType"] == "FreeChest")) throw new InvalidOperationException("free chest not ready");
-				var now = DateTime.UtcNow;
-				locks.Add(new JObject { ["effectType"] = "FreeChest", ["startedAt"] = now.ToString("o"), ["lastsUntil"] = now.AddHours(4).ToString("o"), ["counter"] = 1 });
+				if (HasTimed("timedLocks", "FreeChest")) throw new InvalidOperationException("free chest not ready");
+				AddTimed("timedLocks", "FreeChest", TimeSpan.FromHours(4));
 				changed.Add("info");
 			}
 			else Pay((int?)item["SC"] ?? 0, (int?)item["HC"] ?? 0);
@@ -131,6 +133,53 @@ namespace GameServer
 			changed.Add("units");
 			changed.Add("property");
 			return new JObject { ["contentList"] = new JArray(new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = drops }) };
+		}
+
+		JToken Package(string platform, Func<JToken, bool> which)
+		{
+			var package = ((JArray)data["StorePackages"][platform] ?? new JArray()).FirstOrDefault(which);
+			if (package == null) throw new InvalidOperationException("no package");
+			return package;
+		}
+
+		void AddTimed(string section, string type, TimeSpan length)
+		{
+			var now = DateTime.UtcNow;
+			((JArray)Info[section]).Add(new JObject { ["effectType"] = type, ["startedAt"] = now.ToString("o"), ["lastsUntil"] = now.Add(length).ToString("o"), ["counter"] = 1 });
+		}
+
+		bool HasTimed(string section, string type) { return ((JArray)Info[section]).Any(l => (string)l["effectType"] == type && DateTime.Parse((string)l["lastsUntil"]).ToUniversalTime() > DateTime.UtcNow); }
+
+		/// <summary>
+		/// A paid store purchase (the store's purchase data names the product, a package of StorePackages):
+		/// its gems and bonus; a "monthly" package also starts the 30 day "monthly" effect.
+		/// </summary>
+		JObject Purchase(JObject action, HashSet<string> changed)
+		{
+			var productId = (string)JObject.Parse((string)action["purchaseData"])["productId"];
+			var package = Package("Android", p => (string)p["ID"] == productId);
+			int gems = (int)package["BonusGems"] + ((string)package["Type"] == "monthly" ? 0 : (int)package["GemAmount"]);
+			if ((string)package["Type"] == "monthly") { AddTimed("timedEffects", "monthly", TimeSpan.FromDays(30)); changed.Add("info"); }
+			Property["hard"] = (int)Property["hard"] + gems;
+			changed.Add("property");
+			return new JObject { ["reward"] = new JObject { ["SC"] = 0, ["HC"] = gems, ["Units"] = new JObject() } };
+		}
+
+		/// <summary>
+		/// The free gems package once per "FreeHCBundle" lock of a day, or, while the "monthly" effect lasts, its
+		/// daily gems once per "monthlyPickedUp" lock of a day.
+		/// </summary>
+		JObject ClaimFreeGems(JObject action, HashSet<string> changed)
+		{
+			var monthly = (string)action["packageType"] == "monthly";
+			var lockType = monthly ? "monthlyPickedUp" : "FreeHCBundle";
+			if (HasTimed("timedLocks", lockType) || monthly && !HasTimed("timedEffects", "monthly")) throw new InvalidOperationException("nothing to claim");
+			var package = Package((string)action["platform"], p => (string)p["Type"] == (monthly ? "monthly" : "free"));
+			AddTimed("timedLocks", lockType, TimeSpan.FromDays(1));
+			Property["hard"] = (int)Property["hard"] + (int)package["GemAmount"];
+			changed.Add("info");
+			changed.Add("property");
+			return new JObject();
 		}
 
 		/// <summary>Takes the mission's stamina (game data) and records the mission and the team that plays it.</summary>

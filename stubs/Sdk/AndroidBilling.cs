@@ -1,4 +1,4 @@
-// Stand-in for the device side of Android billing (the store plugin the game's AndroidIAPManager calls): a device with no store account, so nothing is paid.
+// Stand-in for the device side of Android billing (the store plugin the game's AndroidIAPManager calls): the store lists the products asked for, but the device has no store account, so nothing is paid.
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using SdkStandIn;
@@ -19,7 +19,10 @@ public static class AndroidBilling
 	public static void getItems(string productIdsJson)
 	{
 		SdkLog.Add("AndroidBilling", "getItems", productIdsJson);
-		Error("get_items");
+		var products = new JObject();
+		foreach (var id in JArray.Parse(productIdsJson).Values<string>())
+			products[id] = new JObject { { "productId", id }, { "title", id }, { "price", "€0.99" }, { "price_currency_code", "EUR" }, { "price_amount_micros", "990000" } };
+		Send("get_items", 0, products);
 	}
 
 	public static void buy(string itemId, string userId)

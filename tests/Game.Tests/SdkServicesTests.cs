@@ -116,12 +116,13 @@ namespace Game.Tests
 			iap.OnBuy += (platform, productId, data, signature) => bought.Add(productId);
 			iap.OnBuyError += (code, message) => errors.Add(code);
 
+			int sent = GameRun.Server.Received.Count;
 			iap.Buy("android_2", root.Session.UserId);
 			GameRun.Run(() => errors.Count > 0);
 
 			Assert.Empty(bought);
 			Assert.Equal(new[] { AndroidBilling.BillingUnavailable }, errors);
-			Assert.DoesNotContain("purchase", GameRun.Server.Received);
+			Assert.DoesNotContain("purchase", GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent));
 			Assert.Equal(gems, root.Session.User.Profile.HardCurrency);
 		}
 

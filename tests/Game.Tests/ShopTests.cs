@@ -63,5 +63,24 @@ namespace Game.Tests
 			Assert.Equal(70, ((App.Usr.User)root.Session.User).Profile.HardCurrency);
 			Assert.Null(Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow"));
 		}
+
+		[Fact]
+		public void AGemPackEndsUnpaidAndAPaidOneIsGrantedWhenTheShopOpensAgain()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			int sent = GameRun.Server.Received.Count, frames = 0;
+			Assert.True(GameRun.Run(() => Player.Host.Tap(Panel + "GemsShopCategory/pnlItemsGrid/gems_80/Btn_gems_80")));
+			GameRun.Run(() => ++frames > 30);
+			Assert.DoesNotContain("purchase", GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent));
+			AndroidBilling.Pay("gems_80");
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			var profile = ((App.Usr.User)root.Session.User).Profile;
+			Assert.True(GameRun.Run(() => profile.HardCurrency == 180), profile.HardCurrency.ToString());
+			Assert.True(GameRun.Run(() => root.UiManager.WindowManager.IsOpen("MessageWindow")));
+			Assert.Single(GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent).FindAll(t => t == "purchase"));
+		}
 	}
 }
