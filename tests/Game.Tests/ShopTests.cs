@@ -82,5 +82,26 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => root.UiManager.WindowManager.IsOpen("MessageWindow")));
 			Assert.Single(GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent).FindAll(t => t == "purchase"));
 		}
+
+		[Fact]
+		public void TheMonthlySubscriptionEndsUnpaidAndOncePaidGivesADailyClaim()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "daily_supplies", true } };
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			var subscription = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/Subscription/";
+			int sent = GameRun.Server.Received.Count, frames = 0;
+			Assert.True(GameRun.Run(() => Player.Host.Tap(subscription + "BtnBuySubscription")));
+			GameRun.Run(() => ++frames > 30);
+			Assert.DoesNotContain("purchase", GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent));
+			AndroidBilling.Pay("gems_monthly");
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			var profile = ((App.Usr.User)root.Session.User).Profile;
+			Assert.True(GameRun.Run(() => Player.Host.Tap(subscription + "BtnCollectSubscription")));
+			Assert.True(GameRun.Run(() => profile.HardCurrency == 160), profile.HardCurrency.ToString());
+			Assert.NotNull(root.Session.User.TimedLocks.Find(l => l.EffectType == "monthlyPickedUp"));
+		}
 	}
 }
