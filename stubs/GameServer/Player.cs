@@ -26,6 +26,7 @@ namespace GameServer
 			Match = (JObject)newPlayer["matchProfile"];
 			Profile["info"]["id"] = key.Substring(0, 8);
 			Profile["property"]["staminaLastRefill"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			Profile["offers"]["cardOfferRefreshTimestamp"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		}
 
 		JObject Property { get { return (JObject)Profile["property"]; } }
@@ -53,6 +54,8 @@ namespace GameServer
 					return StartMission(action, changed);
 				case "buy_shop_chest":
 					return BuyShopChest(action, changed);
+				case "buy_cards_offer":
+					return BuyCardsOffer(action, changed);
 				case "purchase":
 					return Purchase(action, changed);
 				case "claim_free_gems":
@@ -178,6 +181,30 @@ namespace GameServer
 			AddTimed("timedLocks", lockType, TimeSpan.FromDays(1));
 			Property["hard"] = (int)Property["hard"] + (int)package["GemAmount"];
 			changed.Add("info");
+			changed.Add("property");
+			return new JObject();
+		}
+
+		/// <summary>
+		/// One card of the day's offer in a slot: slot 0 free for its first card; each card costs its base price
+		/// times the cards of that slot bought before plus one.
+		/// </summary>
+		JObject BuyCardsOffer(JObject action, HashSet<string> changed)
+		{
+			int slot = (int)action["slotId"];
+			var offers = (JArray)Profile["offers"]["cardOffers"];
+			var bought = (JArray)Profile["offers"]["cardOfferPurchases"];
+			if (slot < 0 || slot >= offers.Count || (string)offers[slot]["prototypeId"] != (string)action["prototypeId"]) throw new InvalidOperationException("no offer in slot " + slot);
+			int before = (int)bought[slot];
+			if (slot != 0 || before > 0) Pay(((int?)offers[slot]["baseSC"] ?? 0) * (before + 1), ((int?)offers[slot]["baseHC"] ?? (int)offers[slot]["baseCost"]) * (before + 1));
+			bought[slot] = before + 1;
+			var id = (string)action["prototypeId"];
+			var all = (JArray)Profile["units"]["all"];
+			var card = all.FirstOrDefault(c => (string)c["typeId"] == id);
+			if (card == null) all.Add(new JObject { ["typeId"] = id, ["count"] = 1, ["level"] = 1, ["perks"] = new JArray() });
+			else card["count"] = (int)card["count"] + 1;
+			changed.Add("offers");
+			changed.Add("units");
 			changed.Add("property");
 			return new JObject();
 		}

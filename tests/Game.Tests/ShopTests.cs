@@ -103,5 +103,23 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => profile.HardCurrency == 160), profile.HardCurrency.ToString());
 			Assert.NotNull(root.Session.User.TimedLocks.Find(l => l.EffectType == "monthlyPickedUp"));
 		}
+
+		[Fact]
+		public void DailyCardOffersGiveTheFirstSlotFreeAndRaiseAPaidSlotsPrice()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "card_offers", true } };
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap(Panel + "OffersShopCategory/pnlItemsGrid/FreeOfferCard/Btn_FreeOfferCard")));
+			Assert.True(GameRun.Run(() => root.Session.User.Cards["Archer"].Count == 2));
+			Assert.True(Player.Host.Tap(Panel + "OffersShopCategory/pnlItemsGrid/Golem/Btn_Golem"));
+			var cost = Player.Host.Find("SceneCanvas/TopPanel/ShopOfferConfirmWindow/lblCost").GetComponent<UnityEngine.UI.Text>();
+			Assert.Equal("50", cost.text);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopOfferConfirmWindow/BtnBuy"));
+			Assert.True(GameRun.Run(() => cost.text == "100"), cost.text);
+			Assert.Equal(1, root.Session.User.Cards["Golem"].Count);
+			Assert.Equal(450, ((App.Usr.User)root.Session.User).Profile.SoftCurrency);
+		}
 	}
 }
