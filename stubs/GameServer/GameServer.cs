@@ -26,6 +26,7 @@ namespace GameServer
 		readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
 		readonly string newPlayerFile;
 		readonly JObject gameData;
+		readonly Clans clans = new Clans();
 
 		/// <summary>The base URL, e.g. http://127.0.0.1:5123</summary>
 		public string Url { get; private set; }
@@ -73,6 +74,13 @@ namespace GameServer
 		void Handle(HttpListenerContext ctx)
 		{
 			var path = ctx.Request.Url.AbsolutePath;
+			if (path == "/clanchatpolling")
+			{
+				long updated;
+				lock (gate) updated = clans.ChatUpdated(ctx.Request.QueryString["key"]);
+				Reply(ctx, 200, "OK", Encoding.UTF8.GetBytes(updated.ToString()), false);
+				return;
+			}
 			if (path != "/api")
 			{
 				Reply(ctx, 404, "Not Found", new byte[0], false);
@@ -100,6 +108,7 @@ namespace GameServer
 				{
 					key = Guid.NewGuid().ToString("N");
 					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)), gameData);
+					player.Everyone = players.Values;
 					players[key] = player;
 				}
 				else if (!players.TryGetValue(key, out player))
@@ -121,7 +130,7 @@ namespace GameServer
 				var type = (string)action["type"];
 				Received.Add(type);
 				JObject detail;
-				try { detail = player.Perform(type, action, changed); }
+				try { detail = type == "recover_account" ? RecoverAccount(action) : clans.Perform(player, type, action, changed) ?? player.Perform(type, action, changed); }
 				catch (InvalidOperationException e) { detail = new JObject { ["status"] = "error", ["message"] = "Invalid/" + e.Message }; }
 				if (detail["status"] == null) detail["status"] = "ok";
 				if (detail["message"] == null) detail["message"] = "";
@@ -144,6 +153,14 @@ namespace GameServer
 				["updates"] = updates,
 				["reactions"] = reactions,
 			};
+		}
+
+		/// <summary>The keys of the account whose id and recovery token were given, else an error.</summary>
+		JObject RecoverAccount(JObject action)
+		{
+			var found = players.Values.FirstOrDefault(p => (string)p.Profile["info"]["id"] == (string)action["accountId"] && p.RecoveryToken == (string)action["recoveryToken"]);
+			if (found == null) return new JObject { ["error"] = "no such account" };
+			return new JObject { ["useKey"] = found.Key, ["useSessionKey"] = found.SessionKey, ["lastResponseKey"] = 0 };
 		}
 
 		static void Reply(HttpListenerContext ctx, int status, string reason, byte[] body, bool gzip)

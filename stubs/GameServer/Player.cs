@@ -11,12 +11,24 @@ namespace GameServer
 	{
 		public readonly string Key;
 		public readonly string SessionKey = Guid.NewGuid().ToString("N");
+		/// <summary>What the player gives, with the account id (info.id), to recover this account on another device.</summary>
+		public readonly string RecoveryToken = Guid.NewGuid().ToString("N").Substring(0, 8);
 		public readonly JObject Profile;
 		public readonly JObject Match;
 		/// <summary>The push tokens the client registered.</summary>
 		public readonly List<string> DeviceTokens = new List<string>();
+		/// <summary>Every player of the stand-in (this one too): the leaderboard's cohort and the PvP candidates.</summary>
+		public IEnumerable<Player> Everyone = new Player[0];
+		/// <summary>The opponent last offered by get_pvp_candidate, and the PvP missions started (by id: arena and enemy) till they finish.</summary>
+		JObject candidate;
+		long pvpMissions;
+		readonly Dictionary<long, JObject> fights = new Dictionary<long, JObject>();
 
 		readonly JObject data;
+		readonly HashSet<string> usedCodes = new HashSet<string>();
+
+		/// <summary>The promo codes the stand-in knows and what each gives (made-up values).</summary>
+		static readonly Dictionary<string, JObject> PromoCodes = new Dictionary<string, JObject> { ["WELCOME"] = new JObject { ["SC"] = 100, ["HC"] = 10 } };
 
 		public Player(string key, JObject newPlayer, JObject gameData)
 		{
@@ -60,6 +72,27 @@ namespace GameServer
 					return Purchase(action, changed);
 				case "claim_free_gems":
 					return ClaimFreeGems(action, changed);
+				case "get_leaderboard":
+					return Leaderboard(action);
+				case "get_pvp_candidate":
+					return PvpCandidate(action, changed);
+				case "start_pvp_mission":
+					return StartPvpMission(action, changed);
+				case "finish_pvp_mission":
+					return FinishPvpMission(action, changed);
+				case "claim_quest_reward":
+					return ClaimQuestReward(action, changed);
+				case "consume_promo_code":
+					return ConsumePromoCode(action, changed);
+				case "refill_stamina":
+					Pay(0, (int)data["Globals"]["StaminaRefillCostHC"]);
+					Property["stamina"] = Property["staminaMax"];
+					Property["staminaLastRefill"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+					changed.Add("property");
+					return new JObject();
+				case "find_facebook_friends":
+					// No account of the stand-in is ever linked to Facebook (its SDK is never logged in): 1 asks the client to log in.
+					return new JObject { ["responseCode"] = 1 };
 				default:
 					return new JObject();
 			}
@@ -209,6 +242,21 @@ namespace GameServer
 			return new JObject();
 		}
 
+		/// <summary>A known promo code gives its currency once per player: Valid, then UsedUp; any other code is Invalid.</summary>
+		JObject ConsumePromoCode(JObject action, HashSet<string> changed)
+		{
+			var code = ((string)action["code"] ?? "").Trim().ToUpperInvariant();
+			JObject reward;
+			if (!PromoCodes.TryGetValue(code, out reward)) return new JObject { ["Result"] = "Invalid" };
+			if (!usedCodes.Add(code)) return new JObject { ["Result"] = "UsedUp" };
+			Property["soft"] = (int)Property["soft"] + (int)reward["SC"];
+			Property["hard"] = (int)Property["hard"] + (int)reward["HC"];
+			changed.Add("property");
+			var detail = (JObject)reward.DeepClone();
+			detail["Result"] = "Valid";
+			return detail;
+		}
+
 		/// <summary>Takes the mission's stamina (game data) and records the mission and the team that plays it.</summary>
 		JObject StartMission(JObject action, HashSet<string> changed)
 		{
@@ -228,6 +276,173 @@ namespace GameServer
 			changed.Add("property");
 			changed.Add("currentMission");
 			return new JObject();
+		}
+
+		int Trophies(string arena) { return (int?)Match["trophies"][arena] ?? 0; }
+
+		/// <summary>The arena's cohort: every player of the stand-in with their trophies there.</summary>
+		JObject Leaderboard(JObject action)
+		{
+			var arena = (string)action["arena"];
+			return new JObject { ["records"] = new JArray(Everyone.Select(p => new JObject
+			{
+				["id"] = p.Info["id"], ["nick"] = p.Info["nick"], ["level"] = p.Info["level"],
+				["trophies"] = p.Trophies(arena), ["visual"] = p.Profile["visual"].DeepClone(),
+			})) };
+		}
+
+		/// <summary>The player as an opponent in the arena sees them (UserUpdater.ReadUserInfo's shape): one who has not played there is in its first league with no trophies.</summary>
+		JObject PublicInfo(string arena)
+		{
+			var trophies = (JObject)Match["trophies"].DeepClone();
+			var leagues = (JObject)Match["leagueIndexes"].DeepClone();
+			if (trophies[arena] == null) trophies[arena] = 0;
+			if (leagues[arena] == null) leagues[arena] = 0;
+			return new JObject
+			{
+				["key"] = Key, ["id"] = Info["id"], ["nick"] = Info["nick"], ["level"] = Info["level"],
+				["trophies"] = trophies, ["leagueIndexes"] = leagues,
+				["teamPower"] = Match["teamPower"], ["visual"] = Profile["visual"].DeepClone(),
+				["team"] = new JArray(((JArray)Profile["units"]["teams"][0]).Select(s => ((JArray)Profile["units"]["all"]).First(u => (string)u["typeId"] == (string)s["Id"]))
+					.Select(u => new JObject { ["prototypeId"] = u["typeId"], ["level"] = u["level"], ["equippedPerks"] = u["perks"].DeepClone() })),
+			};
+		}
+
+		/// <summary>With no other player on the stand-in: a bot with this player's team.</summary>
+		JObject Bot(string arena)
+		{
+			var bot = PublicInfo(arena);
+			bot["key"] = bot["id"] = "bot";
+			bot["nick"] = "Bot";
+			return bot;
+		}
+
+		/// <summary>Another player of the stand-in (or a bot) whose team the AI plays; a refresh offers the next one at the Replace cost (game data).</summary>
+		JObject PvpCandidate(JObject action, HashSet<string> changed)
+		{
+			var arena = (string)action["arena"];
+			bool refresh = (bool?)action["refresh"] == true;
+			if (refresh)
+			{
+				var price = data["CumulativeCosts"]["Replace"][0];
+				Pay((int)price["DirectSC"], (int)price["DirectHC"]);
+				changed.Add("property");
+			}
+			var others = Everyone.Where(p => p != this).Select(p => p.PublicInfo(arena)).ToList();
+			if (others.Count == 0) others.Add(Bot(arena));
+			int last = candidate == null ? -1 : others.FindIndex(p => (string)p["key"] == (string)candidate["key"]);
+			candidate = others[refresh ? (last + 1) % others.Count : Math.Max(last, 0)];
+			return new JObject { ["candidate"] = candidate.DeepClone() };
+		}
+
+		/// <summary>Takes the PvP stamina (game data) for a fight against the offered candidate, or for a revenge or retry of a fight in the inbox, once, at its cost (game data); the first mission is the battle's template.</summary>
+		JObject StartPvpMission(JObject action, HashSet<string> changed)
+		{
+			var enemyKey = (string)action["enemyKey"];
+			if (enemyKey != null && (candidate == null || (string)candidate["key"] != enemyKey)) throw new InvalidOperationException("no such candidate");
+			int stamina = (int)Property["stamina"], cost = (int)data["Globals"]["PVPBattleStaminaCost"];
+			if (stamina < cost) throw new InvalidOperationException("not enough stamina");
+			var enemy = candidate;
+			if (enemyKey == null)
+			{
+				var message = Profile["inbox"]["messages"][(string)action["messageIndex"]];
+				if (message == null || (int)message["actionsTaken"] > 0) throw new InvalidOperationException("no such fight to revenge or retry");
+				var price = data["CumulativeCosts"][(bool)message["payload"]["attacker"] ? "Retry" : "Revenge"][0];
+				Pay((int)price["DirectSC"], (int)price["DirectHC"]);
+				message["actionsTaken"] = 1;
+				enemy = (JObject)message["payload"]["enemy"];
+				changed.Add("inbox");
+			}
+			Property["stamina"] = stamina - cost;
+			changed.Add("property");
+			var template = ((JObject)data["Missions"]).Properties().OrderBy(m => (int)m.Value["Order"]).First().Name;
+			fights[++pvpMissions] = new JObject { ["arena"] = action["arena"], ["enemy"] = enemy.DeepClone() };
+			return new JObject { ["missionTemplate"] = template, ["pvpMissionId"] = pvpMissions, ["seed"] = new Random().Next(1000000) };
+		}
+
+		/// <summary>
+		/// Ends a started PvP mission: a win gains the league's TrophyReward, a loss loses half of it (the opponent, if a
+		/// player, the reverse); the league follows the trophies (game data), the arena's trophy quests count them, a win
+		/// pays a silver chest's Amount in coins, and both sides find the fight in their inbox.
+		/// </summary>
+		JObject FinishPvpMission(JObject action, HashSet<string> changed)
+		{
+			JObject fight;
+			if (!fights.TryGetValue((long)action["pvpMissionId"], out fight)) throw new InvalidOperationException("no such PvP mission");
+			fights.Remove((long)action["pvpMissionId"]);
+			var arena = (string)fight["arena"];
+			var enemy = (JObject)fight["enemy"];
+			bool win = (bool)action["win"];
+			int oldLeague = (int?)Match["leagueIndexes"][arena] ?? 0;
+			int reward = (int)Leagues(arena)[oldLeague]["TrophyReward"];
+			int change = AddTrophies(arena, win ? reward : -reward / 2);
+			bool newLeague = (int)Match["leagueIndexes"][arena] > oldLeague;
+			foreach (JObject running in (JArray)Profile["questprogress"]["progress"])
+			{
+				var quest = data["Quests"][(string)running["questId"]];
+				if (quest != null && (string)quest["QuestType"] == "Pvp_" + arena && (string)quest["Tasks"][0]["Type"] == "wonTrophies" && Trophies(arena) >= int.Parse((string)quest["Tasks"][0]["Param"]))
+					running["progress"][0] = 1;
+			}
+			int coins = win ? ((JObject)data["Chests"]).Properties().Where(c => (string)c.Value["ChestType"] == "silver").Select(c => (int)c.Value["Amount"]).FirstOrDefault() : 0;
+			Property["soft"] = (int)Property["soft"] + coins;
+			PostFight(arena, change, true, enemy, (long)action["pvpMissionId"]);
+			var defender = Everyone.FirstOrDefault(p => p.Key == (string)enemy["key"] && p != this);
+			if (defender != null) defender.PostFight(arena, defender.AddTrophies(arena, -change), false, PublicInfo(arena), (long)action["pvpMissionId"]);
+			changed.Add("property");
+			changed.Add("questprogress");
+			changed.Add("inbox");
+			var none = new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = new JObject() };
+			return new JObject
+			{
+				["content"] = new JObject { ["SC"] = coins, ["HC"] = 0, ["Units"] = new JObject() }, ["chestType"] = "silver",
+				["trophies"] = change, ["newLeagueReached"] = newLeague, ["leagueReward"] = none,
+			};
+		}
+
+		List<JToken> Leagues(string arena) { return ((JArray)data["Leagues"]).Where(l => (string)l["Arena"] == arena).OrderBy(l => (int)l["Start"]).ToList(); }
+
+		/// <summary>Adds trophies in the arena (never below 0) and moves the player to the last league they reach; returns the change made.</summary>
+		int AddTrophies(string arena, int change)
+		{
+			int before = Trophies(arena), after = Math.Max(0, before + change);
+			Match["trophies"][arena] = after;
+			Match["leagueIndexes"][arena] = Math.Max(0, Leagues(arena).FindLastIndex(l => after >= (int)l["Start"]));
+			return after - before;
+		}
+
+		/// <summary>An attacked message (the client's inbox type 4) in an inbox keyed by message id.</summary>
+		void PostFight(string arena, int trophies, bool attacker, JObject enemy, long pvpMissionId)
+		{
+			var inbox = (JObject)Profile["inbox"];
+			if (!(inbox["messages"] is JObject)) inbox["messages"] = new JObject();
+			int id = (int)inbox["lastId"] + 1;
+			inbox["lastId"] = id;
+			var now = DateTime.UtcNow.ToString("o");
+			inbox["messages"][id.ToString()] = new JObject
+			{
+				["inboxId"] = id, ["type"] = 4, ["created"] = now, ["actionsTaken"] = 0,
+				["payload"] = new JObject
+				{
+					["enemy"] = enemy.DeepClone(), ["arena"] = arena, ["trophiesUpdate"] = trophies, ["attacker"] = attacker,
+					["timeOfBattle"] = now, ["duration"] = 0, ["pvpMissionId"] = pvpMissionId,
+				},
+			};
+		}
+
+		/// <summary>A quest whose first task has progress is claimed once: its chest's Amount in coins.</summary>
+		JObject ClaimQuestReward(JObject action, HashSet<string> changed)
+		{
+			var id = (string)action["questId"];
+			var quests = (JObject)Profile["questprogress"];
+			var running = ((JArray)quests["progress"]).FirstOrDefault(q => (string)q["questId"] == id);
+			if (running == null || (int)running["progress"][0] < 1) throw new InvalidOperationException("quest not done");
+			running.Remove();
+			((JArray)quests["claimed"]).Add(id);
+			int coins = (int)data["Chests"][(string)data["Quests"][id]["RewardChest"]]["Amount"];
+			Property["soft"] = (int)Property["soft"] + coins;
+			changed.Add("questprogress");
+			changed.Add("property");
+			return new JObject { ["content"] = new JObject { ["SC"] = coins, ["HC"] = 0, ["Units"] = new JObject() } };
 		}
 	}
 }

@@ -42,7 +42,7 @@ namespace Game.Tests
 			var chest = Panel + "ChestShopCategory/pnlItemsGrid/FreeChestBronze/FreeChestBronze";
 			int sent = GameRun.Server.Received.Count, frames = 0;
 			Assert.True(GameRun.Run(() => Player.Host.Tap(chest)));
-			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewards/UnitChestCard(Clone)") != null));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewardIcons/UnitChestCard(Clone)") != null));
 			Assert.Equal(5, root.Session.User.Cards["Knight"].Count);
 			Assert.Equal(2, root.Session.User.Cards["Archer"].Count);
 			Assert.True(Player.Host.Tap(chest));
@@ -59,7 +59,7 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Tap(Panel + "ChestShopCategory/pnlItemsGrid/ChestSilver/ShopItem_ChestSilver")));
 			Assert.Equal("4 cards", Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow/lblDescription").GetComponent<UnityEngine.UI.Text>().text);
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopBuyConfirmWindow/btnBuy"));
-			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewards/UnitChestCard(Clone)") != null));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewardIcons/UnitChestCard(Clone)") != null));
 			Assert.Equal(70, ((App.Usr.User)root.Session.User).Profile.HardCurrency);
 			Assert.Null(Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow"));
 		}
