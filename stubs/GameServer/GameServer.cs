@@ -32,6 +32,8 @@ namespace GameServer
 		public string Url { get; private set; }
 		/// <summary>Stand-in only, for tests: when set, the next batch is answered with this HTTP status and no body.</summary>
 		public int FailNextWith;
+		/// <summary>The experiments the stand-in passes for every player, as for a tester's account (get_experiments); none unless set.</summary>
+		public readonly HashSet<string> Experiments = new HashSet<string>();
 		/// <summary>Every action type asked for, in order (what the client sent).</summary>
 		public readonly List<string> Received = new List<string>();
 
@@ -107,7 +109,7 @@ namespace GameServer
 				if (string.IsNullOrEmpty(key) || key == "new")
 				{
 					key = Guid.NewGuid().ToString("N");
-					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)), gameData);
+					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)), gameData) { Experiments = Experiments };
 					player.Everyone = players.Values;
 					players[key] = player;
 				}

@@ -15,6 +15,8 @@ namespace GameServer
 		public readonly string RecoveryToken = Guid.NewGuid().ToString("N").Substring(0, 8);
 		public readonly JObject Profile;
 		public readonly JObject Match;
+		/// <summary>The experiments passed (the server's setting).</summary>
+		public ISet<string> Experiments = new HashSet<string>();
 		/// <summary>The push tokens the client registered.</summary>
 		public readonly List<string> DeviceTokens = new List<string>();
 		/// <summary>Every player of the stand-in (this one too): the leaderboard's cohort and the PvP candidates.</summary>
@@ -54,7 +56,7 @@ namespace GameServer
 					foreach (var p in Profile.Properties()) changed.Add(p.Name);
 					return new JObject();
 				case "get_experiments":
-					return new JObject { ["experiments"] = new JObject(((JArray)action["experiments"] ?? new JArray()).Select(e => new JProperty((string)e, false))) };
+					return new JObject { ["experiments"] = new JObject(((JArray)action["experiments"] ?? new JArray()).Select(e => new JProperty((string)e, Experiments.Contains((string)e)))) };
 				case "register_for_notifications":
 					DeviceTokens.Add((string)action["deviceToken"]);
 					return new JObject();

@@ -142,6 +142,8 @@ namespace Player
 			UnityEngine.Debug.Output = log;
 			using (var server = new GameServer.Server(0, Path.Combine(root, "stubs", "GameServer", "NewPlayer.json"), Path.Combine(root, "Resources", "Data", "gamedb.txt")))
 			{
+				foreach (var a in args.Where(a => a.StartsWith("--experiments="))) server.Experiments.UnionWith(a.Substring(14).Split(','));
+				args = args.Where(a => !a.StartsWith("--")).ToArray();
 				Configure(root, server.Url, data);
 				Console.WriteLine("Player: game server stand-in at " + server.Url + "; log in " + Path.Combine(data, "log.txt"));
 				Console.WriteLine("Type the path of a button to tap it, 'type PATH TEXT' to fill an input field, 'wait' to let time pass, 'quit' to end.");
