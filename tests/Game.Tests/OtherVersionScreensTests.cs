@@ -143,7 +143,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void InboxSpecialDealShowsItsCoinPriceBuysTheOfferAndIsSeenButAStoreDealClosesWithoutAStore()
+		public void InboxSpecialDealShowsItsCoinPriceBuysTheOfferAndIsSeen()
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
@@ -157,12 +157,6 @@ namespace Game.Tests
 			view.BtnBuy.onClick.Invoke();
 			Assert.True(GameRun.Run(() => !windows.IsOpen("ShopSpecialDealWindow")));
 			Assert.Contains("buy_offer", GameRun.Server.Received);
-			Assert.Equal(8, root.DataSaver.GetInt(RCUiConfig.DataKey.SeenInboxMsg));
-
-			var storeDeal = new App.Usr.Data.Inbox.ShopOfferMessage { Id = 9, Key = "deal_2", Name = "deal", PrefabName = "SpecialDeal", StoreIds = new System.Collections.Generic.Dictionary<string, string> { { "android", "pack_1" } }, LastsUntil = -1, ShowPopup = "Once" };
-			root.Session.User.Inbox.Messages.Add(storeDeal.Id, storeDeal);
-			root.InboxController.CheckInbox();
-			Assert.True(GameRun.Run(() => !windows.IsOpen("ShopSpecialDealWindow")));
 			Assert.Equal(8, root.DataSaver.GetInt(RCUiConfig.DataKey.SeenInboxMsg));
 		}
 

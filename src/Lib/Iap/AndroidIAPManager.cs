@@ -28,7 +28,6 @@ namespace Lib.Iap {
 		public AndroidIAPManager() {
 			// The GameObject name must match the target the native side sends messages to.
 			handlerObject	= new GameObject("IAPCallbackHandlerObject");
-			GameObject.DontDestroyOnLoad(handlerObject);
 			handlerObject.AddComponent<IAPCallbackHandler>();
 			handlerObject.GetComponent<IAPCallbackHandler>().SetManager(this);
 		}
