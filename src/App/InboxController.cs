@@ -14,7 +14,7 @@ namespace App
 {
     /// <summary>
     /// Turns inbox messages into queued pop-up windows and shows them one at a time, and only while
-    /// the world map is active with no other window or tutorial step open.
+    /// the map is enabled with no other window or tutorial step open.
     /// </summary>
     public class InboxController : MonoBehaviour, IInboxMessageVisitor
     {
