@@ -161,6 +161,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void InboxStoreDealEndsUnpaidAndATestPaidOneIsGranted()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			var windows = root.UiManager.WindowManager;
+			var deal = new App.Usr.Data.Inbox.ShopOfferMessage { Id = 9, Key = "deal_2", Name = "deal", LocalizedName = "deal", PrefabName = "SpecialDeal", LastsUntil = -1, ShowPopup = "Once",
+				StoreIds = new System.Collections.Generic.Dictionary<string, string> { { "android", "deal_pack" } } };
+			root.Session.User.Inbox.Messages.Add(deal.Id, deal);
+			root.InboxController.CheckInbox();
+			var view = (ShopSpecialDealView)windows.GetWindow("ShopSpecialDealWindow").View;
+			Assert.True(GameRun.Run(() => view.BtnBuy.interactable));
+			Assert.Equal("€0.99", view.transform.Find("lblLocalizedPrice").GetComponent<TMPro.TextMeshProUGUI>().text);
+			int sent = GameRun.Server.Received.Count, calls = SdkStandIn.SdkLog.Calls.Count;
+			view.BtnBuy.onClick.Invoke();
+			Assert.True(windows.IsOpen("ShopSpecialDealWindow") && view.BtnBuy.interactable);
+			AndroidBilling.PayNextBuy = true;
+			view.BtnBuy.onClick.Invoke();
+			Assert.True(GameRun.Run(() => !windows.IsOpen("ShopSpecialDealWindow") && windows.IsOpen("MessageWindow")));
+			Assert.Single(GameRun.Server.Received.Skip(sent), t => t == "purchase");
+			Assert.Single(SdkStandIn.SdkLog.Calls.Skip(calls), c => c.StartsWith("AndroidBilling.consumePurchase("));
+		}
+
+		[Fact]
 		public void LeaderboardWindowListsThePlayersLeagueAndTheirRowOpensTheirDetails()
 		{
 			var root = GameRun.Boot();

@@ -58,7 +58,8 @@ namespace App.Ui
             {
                 if (iapManager == null)
                 {
-                    iapManager = new AndroidIAPManager();
+                    // The store answers one callback object: the shop shares the IapController's manager.
+                    iapManager = Root.Instance.IapController.IapManager;
                 }
 
                 // get prices from server packages
@@ -405,7 +406,7 @@ namespace App.Ui
 
                 if (iapManager != null)
                 {
-                    iapManager.OnDestroy();
+                    RemoveIapCallbacks();
                 }
             }
         }

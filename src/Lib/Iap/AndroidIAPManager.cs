@@ -28,6 +28,7 @@ namespace Lib.Iap {
 		public AndroidIAPManager() {
 			// The GameObject name must match the target the native side sends messages to.
 			handlerObject	= new GameObject("IAPCallbackHandlerObject");
+			GameObject.DontDestroyOnLoad(handlerObject);
 			handlerObject.AddComponent<IAPCallbackHandler>();
 			handlerObject.GetComponent<IAPCallbackHandler>().SetManager(this);
 		}
