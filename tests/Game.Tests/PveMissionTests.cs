@@ -22,6 +22,19 @@ namespace Game.Tests
 			return stamina;
 		}
 
+		/// <summary>Taps both unit buttons every 100 frames until the condition holds; false after 6000 frames.</summary>
+		internal static bool Fight(System.Func<bool> until)
+		{
+			for (int i = 0; i < 60; i++)
+			{
+				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/BtnUnit_0");
+				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/BtnUnit_1");
+				int frames = 0;
+				if (GameRun.Run(() => until() || ++frames > 100) && until()) return true;
+			}
+			return false;
+		}
+
 		[Fact]
 		public void BattleFromVersusPaysStaminaLoadsTheBattleAndAUnitButtonTapSpawnsItsUnit()
 		{
@@ -31,6 +44,15 @@ namespace Game.Tests
 			Assert.NotNull(Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
 			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/BtnUnit_1"));
 			Assert.True(GameRun.Run(() => Object.FindObjectsOfType<App.Vis.Visual>().Any(v => v.name == "Archer")));
+		}
+
+		[Fact]
+		public void UnitsFightUntilTheEnemySummonerFallsAndTheBattleIsWon()
+		{
+			var root = GameRun.Boot();
+			StartFirstMission(root);
+			Assert.True(Fight(() => root.PersistentData.GetData(App.Ui.RCUiConfig.DataKey.MissionRecord) != null));
+			Assert.True(((App.Battle.MissionRecord)root.PersistentData.GetData(App.Ui.RCUiConfig.DataKey.MissionRecord)).IsPlayerVictory());
 		}
 	}
 }
