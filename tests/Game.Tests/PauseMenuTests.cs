@@ -8,7 +8,7 @@ namespace Game.Tests
 	public class PauseMenuTests
 	{
 		[Fact]
-		public void ContinueResumesTheBattleAndHomeReturnsToTheMap()
+		public void ContinueResumesTheBattleAndHomeReleasesItAndReturnsToTheMap()
 		{
 			PveMissionTests.StartFirstMission(GameRun.Boot());
 			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
@@ -18,8 +18,11 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: ") && !session.IsPaused());
 			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/BtnPause"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: PvpPauseMenuWindow"));
+			var log = new System.IO.StringWriter();
+			Debug.Output = log;
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/PvpPauseMenuWindow/BtnHome"));
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map"));
+			Assert.DoesNotContain("Exception", log.ToString()); // the session releases its battle pool as it goes
 		}
 	}
 }

@@ -203,6 +203,7 @@ namespace App.Vis
 
             battleVisual = new BattleVisual(this);
             yield return StartCoroutine(BattleVisual.Load(reinitBattle));
+            BattleCache.Init(BattleVisual.Context, BattleVisual.Factory.Cfg);
 
             MissionEnvParam.Param missionRec = battleVisual.Context.BattleEnv.MissionUnityParams.Params.Find(x => x.Mission == CurrentMission.Id);
             // The mission's slowdown coefficient becomes the starting speed, and 1 is used when
