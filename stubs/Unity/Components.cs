@@ -174,6 +174,20 @@ namespace UnityEngine
 		public void Rebind() { values.Clear(); }
 		public void Update(float deltaTime) { }
 		public void Stop() { }
+		float clipTime;
+		int tickedFrame = -1;
+		/// <summary>The engine's step: an active animator plays its controller's first clip (the default state) once from when it became active, raising the clip's events on its object as their times pass.</summary>
+		internal void Tick(float deltaTime)
+		{
+			var clips = runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : null;
+			if (clips == null || clips.Length == 0) return;
+			if (tickedFrame != Engine.Frame - 1) clipTime = 0;
+			tickedFrame = Engine.Frame;
+			float from = clipTime;
+			clipTime += deltaTime * speed;
+			foreach (var e in clips[0].events)
+				if (e.time >= from && e.time < clipTime) gameObject.SendMessage(e.functionName, string.IsNullOrEmpty(e.stringParameter) ? (object)e.intParameter : e.stringParameter, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{

@@ -12,6 +12,7 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		static readonly List<Animator> animators = new List<Animator>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<float, Object>> destroyQueue = new List<KeyValuePair<float, Object>>();
 		static readonly List<Action> endOfFrame = new List<Action>();
@@ -32,6 +33,8 @@ namespace UnityEngine
 				if (!b.started && b.awoken && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
 			foreach (var b in behaviours.ToArray())
 				if (b.started && b.isActiveAndEnabled) Call(b, "Update");
+			foreach (var a in animators.ToArray())
+				if (!a.destroyed && a.isActiveAndEnabled) a.Tick(Time.deltaTime);
 			foreach (var c in coroutines.ToArray())
 				if (!c.done && c.lastFrame < Frame && !c.atEndOfFrame) c.Step();
 			foreach (var b in behaviours.ToArray())
@@ -58,7 +61,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (var go in Objects.ToArray().Reverse()) if (go.transform.parent == null) DestroyNow(go);
-			Objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
+			Objects.Clear(); behaviours.Clear(); animators.Clear(); coroutines.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
 			Time.Reset();
 			GUI.Pressed = null;
 			SceneManagement.SceneManager.Reset();
@@ -69,6 +72,7 @@ namespace UnityEngine
 
 		internal static void ComponentAdded(Component c)
 		{
+			if (c is Animator && !c.gameObject.isAsset) animators.Add((Animator)c);
 			var b = c as MonoBehaviour;
 			if (b == null || c.gameObject.isAsset) return;
 			behaviours.Add(b);
@@ -143,6 +147,7 @@ namespace UnityEngine
 				if (b.awoken) Call(b, "OnDestroy");
 				behaviours.Remove(b);
 			}
+			if (c is Animator) animators.Remove((Animator)c);
 			c.destroyed = true;
 		}
 

@@ -8,7 +8,7 @@ namespace Game.Tests
 	public class CampaignMapTests
 	{
 		[Fact]
-		public void TapOnAnUnlockedMissionOpensVersusWithItsEnemyTeamAndALockedOneDoesNot()
+		public void TapOnAnUnlockedMissionOpensVersusWithItsEnemyTeamAndBattleAfterItsIntroAndALockedOneDoesNot()
 		{
 			GameRun.Boot();
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
@@ -19,6 +19,10 @@ namespace Game.Tests
 			var versus = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
 			var enemies = App.Root.Instance.Session.Data.Missions["M1_01"].EnemyTeam.Units;
 			Assert.Equal(enemies.Count, versus.EnemySlots.Count(s => s.Card != null));
+			// Its Battle button waits for the end event of the window's intro animation.
+			var battle = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton;
+			Assert.False(battle.enabled);
+			Assert.True(GameRun.Run(() => battle.enabled));
 		}
 	}
 }

@@ -14,8 +14,8 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
 			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot1/MissionTemplate(Clone)"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
-			// The engine's pre-battle animation event (the stand-in plays no animation clips).
-			Object.FindObjectOfType<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			// The Battle button waits for the pre-battle animation's end event.
+			Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
 			int stamina = root.Session.User.Stamina.Currency.Value;
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
