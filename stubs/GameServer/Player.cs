@@ -51,6 +51,8 @@ namespace GameServer
 					return BuyCoins(action, changed);
 				case "start_mission":
 					return StartMission(action, changed);
+				case "finish_mission":
+					return FinishMission(action, changed);
 				default:
 					return new JObject();
 			}
@@ -111,6 +113,36 @@ namespace GameServer
 			changed.Add("property");
 			changed.Add("currentMission");
 			return new JObject();
+		}
+
+		/// <summary>Reads the battle's record: a win (the enemy's PlayerDeath) marks the mission completed and grants coins and XP by the mission's level, with the game data's level-ups (UserProgression); a loss grants nothing.</summary>
+		JObject FinishMission(JObject action, HashSet<string> changed)
+		{
+			var missionId = (string)action["levelId"];
+			var mission = data["Missions"][missionId];
+			if (mission == null) throw new InvalidOperationException("no mission " + missionId);
+			var death = ((JArray)action["record"]["events"]).FirstOrDefault(e => (string)e["eventType"] == "2" || (string)e["eventType"] == "PlayerDeath");
+			if (death == null || ((string)death["side"] != "1" && (string)death["side"] != "Enemy")) return new JObject();
+			var progress = (JObject)Profile["progress"];
+			var records = (JArray)progress["records"];
+			foreach (var r in records.Where(r => (string)r["missionId"] == missionId).ToList()) r.Remove();
+			records.Add(new JObject { ["missionId"] = missionId, ["lastRun"] = DateTime.UtcNow.ToString("o") });
+			progress["pveMissionsWon"] = (int)progress["pveMissionsWon"] + 1;
+			int level = (int)mission["Level"], soft = 20 * level, xp = 25 * level;
+			Property["soft"] = (int)Property["soft"] + soft;
+			Info["xp"] = (int)Info["xp"] + xp;
+			var levels = (JArray)data["UserProgression"];
+			for (int l = (int)Info["level"]; l <= levels.Count && (int)Info["xp"] >= (int)levels[l - 1]["XPNeeded"]; l++)
+			{
+				Info["xp"] = (int)Info["xp"] - (int)levels[l - 1]["XPNeeded"];
+				Info["level"] = l + 1;
+				Property["soft"] = (int)Property["soft"] + (int)levels[l - 1]["SC"];
+				Property["hard"] = (int)Property["hard"] + (int)levels[l - 1]["HC"];
+			}
+			changed.Add("progress");
+			changed.Add("property");
+			changed.Add("info");
+			return new JObject { ["content"] = new JObject { ["SC"] = soft, ["HC"] = 0, ["Xp"] = xp, ["Units"] = new JObject() }, ["chestType"] = "wooden" };
 		}
 	}
 }

@@ -54,5 +54,42 @@ namespace Game.Tests
 			Assert.True(Fight(() => root.PersistentData.GetData(App.Ui.RCUiConfig.DataKey.MissionRecord) != null));
 			Assert.True(((App.Battle.MissionRecord)root.PersistentData.GetData(App.Ui.RCUiConfig.DataKey.MissionRecord)).IsPlayerVictory());
 		}
+
+		[Fact]
+		public void AWonMissionIsFinishedOnTheServerItsChestRevealedAndBackOnTheMapTheNextMissionIsUnlocked()
+		{
+			var root = GameRun.Boot();
+			StartFirstMission(root);
+			int soft = root.Session.User.SoftCurrency;
+			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
+			Assert.True(root.Session.User.IsMissionFinished("M1_01"));
+			Assert.Equal(soft + 20, root.Session.User.SoftCurrency);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/BtnChest")); // opens the chest
+			int frames = 0;
+			GameRun.Run(() => ++frames > 30);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/BtnChest")); // shows the rewards
+			// OK skips the rewards' bumps, then leaves for the map.
+			Assert.True(GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/BtnOK");
+				return Player.Host.Where() == "scene Map | windows: ";
+			}));
+			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot2/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+		}
+
+		[Fact]
+		public void ALostMissionShowsTheLoseWindowWhoseContinueGoesBackToTheMap()
+		{
+			var root = GameRun.Boot();
+			StartFirstMission(root);
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: LoseWindow"));
+			var log = new System.IO.StringWriter();
+			Debug.Output = log;
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/LoseWindow/BtnContinue"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			Assert.DoesNotContain("Exception", log.ToString()); // a campaign loss goes on to the map, opening no PvP arena window
+			Assert.False(root.Session.User.IsMissionFinished("M1_01"));
+		}
 	}
 }

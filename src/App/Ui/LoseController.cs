@@ -155,7 +155,7 @@ namespace App.Ui
 
 		private void OnContinueClick ()
 		{
-			if (battleResult.Mode == Battle.BattleModes.Story) { // Continue to level map
+			if (battleResult.Mode == Battle.BattleModes.Pve) { // Continue to level map
 				var param = new LoadSceneParam ();
 				param.UsedTransition = new LoadSceneParam.Transition (RCUiConfig.Transition.LoadingTransparent);
 				param.OnFinished = () => {

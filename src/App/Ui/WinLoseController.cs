@@ -51,7 +51,7 @@ namespace App.Ui
                 winLoseView.Initialize(battleResult.Won);
 
 
-                if (battleResult.Mode == BattleModes.Campaign)
+                if (battleResult.Mode == BattleModes.Pve)
                 {
                     Context.User.Actions.FinishMission(battleResult.BattleId, missionRecord.Record, OnFinishMissionResponse);
                 }

@@ -80,7 +80,7 @@ namespace App.Vis
         {
             // The last finished mission is saved only for campaign battles outside the "Tutorial"
             // episode.
-            if (BattleVisual.Context.BattleSession.BattleMode == BattleModes.Campaign
+            if (BattleVisual.Context.BattleSession.BattleMode == BattleModes.Pve
                 && !BattleVisual.Context.BattleSession.CurrentMission.EpisodeId.Equals("Tutorial"))
             {
                 Root.Instance.DataSaver.Save("LastFinishedMission", BattleVisual.Context.BattleSession.CurrentMission.Id);
@@ -731,7 +731,7 @@ namespace App.Vis
                     ArenaId = BattleVisual.Context.BattleSession.BattleParams.Arena
                 });
             }
-            else if (missionRecord.Mode == BattleModes.Campaign)
+            else if (missionRecord.Mode == BattleModes.Pve)
             {
                 var selectedM = Root.Instance.PersistentData.GetData(RCUiConfig.DataKey.SelectedMission) as Db.Mission;
                 var flow = Root.Instance.UiManager.Tutorial.FlowV2;
