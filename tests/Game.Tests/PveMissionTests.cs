@@ -64,14 +64,14 @@ namespace Game.Tests
 			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
 			Assert.True(root.Session.User.IsMissionFinished("M1_01"));
 			Assert.Equal(soft + 20, root.Session.User.SoftCurrency);
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/BtnChest")); // opens the chest
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest")); // opens the chest
 			int frames = 0;
 			GameRun.Run(() => ++frames > 30);
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/BtnChest")); // shows the rewards
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest")); // shows the rewards
 			// OK skips the rewards' bumps, then leaves for the map.
 			Assert.True(GameRun.Run(() =>
 			{
-				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/BtnOK");
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
 				return Player.Host.Where() == "scene Map | windows: ";
 			}));
 			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot2/MissionTemplate(Clone)"));
