@@ -72,6 +72,14 @@ namespace Player
 			return true;
 		}
 
+		/// <summary>A user's touch on the screen away from any button, as screens that read Input's touches see it: one frame with an ended touch.</summary>
+		public static void Touch()
+		{
+			UnityEngine.Input.touches = new[] { new UnityEngine.Touch { phase = UnityEngine.TouchPhase.Ended } };
+			UnityEngine.Engine.RunFrame();
+			UnityEngine.Input.touches = new UnityEngine.Touch[0];
+		}
+
 		/// <summary>A user's typing into the input field at the path (a tap to focus it, then the text): false if there is no active one there.</summary>
 		public static bool Type(string path, string text)
 		{
@@ -146,7 +154,7 @@ namespace Player
 				args = args.Where(a => !a.StartsWith("--")).ToArray();
 				Configure(root, server.Url, data);
 				Console.WriteLine("Player: game server stand-in at " + server.Url + "; log in " + Path.Combine(data, "log.txt"));
-				Console.WriteLine("Type the path of a button to tap it, 'type PATH TEXT' to fill an input field, 'wait' to let time pass, 'quit' to end.");
+				Console.WriteLine("Type the path of a button to tap it, 'type PATH TEXT' to fill an input field, 'touch' to touch the screen away from buttons, 'wait' to let time pass, 'quit' to end.");
 				Start(args.Length > 0 ? args[0] : Scenes[0]);
 				while (true)
 				{
@@ -157,6 +165,7 @@ namespace Player
 					if (line == null || line.Trim() == "quit" || UnityEngine.Application.Quitting) return 0;
 					line = line.Trim();
 					if (line == "" || line == "wait") continue;
+					if (line == "touch") { Touch(); continue; }
 					if (line.StartsWith("type "))
 					{
 						var parts = line.Substring(5).Trim().Split(new[] { ' ' }, 2);

@@ -91,5 +91,28 @@ namespace Game.Tests
 			Assert.DoesNotContain("Exception", log.ToString()); // a campaign loss goes on to the map, opening no PvP arena window
 			Assert.False(root.Session.User.IsMissionFinished("M1_01"));
 		}
+
+		[Fact]
+		public void AWinThatLevelsTheSummonerUpShowsTheLevelUpWindowWhoseTapsGoOnToTheMap()
+		{
+			var root = GameRun.Boot();
+			GameRun.Server.PlayerOf(root.Session.UserId).Profile["info"]["xp"] = 45; // the mission's 25 XP pass the 50 of level 1
+			StartFirstMission(root);
+			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
+			Assert.Equal(2, root.Session.User.Level);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
+			int frames = 0;
+			GameRun.Run(() => ++frames > 30);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
+			Assert.True(GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return Player.Host.Where().Contains("NewSummonerLevelUpWindow");
+			}));
+			// A tap anywhere ends the window's animation, the next one leaves for the map.
+			Player.Host.Touch();
+			Player.Host.Touch();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+		}
 	}
 }
