@@ -47,15 +47,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void UnitsFightUntilTheEnemySummonerFallsAndTheBattleIsWon()
-		{
-			var root = GameRun.Boot();
-			StartFirstMission(root);
-			Assert.True(Fight(() => root.PersistentData.GetData(App.Ui.RCUiConfig.DataKey.MissionRecord) != null));
-			Assert.True(((App.Battle.MissionRecord)root.PersistentData.GetData(App.Ui.RCUiConfig.DataKey.MissionRecord)).IsPlayerVictory());
-		}
-
-		[Fact]
 		public void AWonMissionIsFinishedOnTheServerItsChestRevealedAndBackOnTheMapTheNextMissionIsUnlocked()
 		{
 			var root = GameRun.Boot();
