@@ -14,12 +14,25 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
 			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot1/MissionTemplate(Clone)"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
-			// The engine's pre-battle animation event (the stand-in plays no animation clips).
-			Object.FindObjectOfType<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			// The Battle button waits for the pre-battle animation's end event.
+			Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
 			int stamina = root.Session.User.Stamina.Currency.Value;
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
 			return stamina;
+		}
+
+		/// <summary>Taps both unit buttons every 100 frames until the condition holds; false after 6000 frames.</summary>
+		internal static bool Fight(System.Func<bool> until)
+		{
+			for (int i = 0; i < 60; i++)
+			{
+				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/BtnUnit_0");
+				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/BtnUnit_1");
+				int frames = 0;
+				if (GameRun.Run(() => until() || ++frames > 100) && until()) return true;
+			}
+			return false;
 		}
 
 		[Fact]
@@ -31,6 +44,66 @@ namespace Game.Tests
 			Assert.NotNull(Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
 			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/BtnUnit_1"));
 			Assert.True(GameRun.Run(() => Object.FindObjectsOfType<App.Vis.Visual>().Any(v => v.name == "Archer")));
+		}
+
+		[Fact]
+		public void AWonMissionIsFinishedOnTheServerItsChestRevealedAndBackOnTheMapTheNextMissionIsUnlocked()
+		{
+			var root = GameRun.Boot();
+			StartFirstMission(root);
+			int soft = root.Session.User.SoftCurrency;
+			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
+			Assert.True(root.Session.User.IsMissionFinished("M1_01"));
+			Assert.Equal(soft + 20, root.Session.User.SoftCurrency);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest")); // opens the chest
+			int frames = 0;
+			GameRun.Run(() => ++frames > 30);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest")); // shows the rewards
+			// OK skips the rewards' bumps, then leaves for the map.
+			Assert.True(GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return Player.Host.Where() == "scene Map | windows: ";
+			}));
+			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot2/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+		}
+
+		[Fact]
+		public void ALostMissionShowsTheLoseWindowWhoseContinueGoesBackToTheMap()
+		{
+			var root = GameRun.Boot();
+			StartFirstMission(root);
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: LoseWindow"));
+			var log = new System.IO.StringWriter();
+			Debug.Output = log;
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/LoseWindow/BtnContinue"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			Assert.DoesNotContain("Exception", log.ToString()); // a campaign loss goes on to the map, opening no PvP arena window
+			Assert.False(root.Session.User.IsMissionFinished("M1_01"));
+		}
+
+		[Fact]
+		public void AWinThatLevelsTheSummonerUpShowsTheLevelUpWindowWhoseTapsGoOnToTheMap()
+		{
+			var root = GameRun.Boot();
+			GameRun.Server.PlayerOf(root.Session.UserId).Profile["info"]["xp"] = 45; // the mission's 25 XP pass the 50 of level 1
+			StartFirstMission(root);
+			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
+			Assert.Equal(2, root.Session.User.Level);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
+			int frames = 0;
+			GameRun.Run(() => ++frames > 30);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
+			Assert.True(GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return Player.Host.Where().Contains("NewSummonerLevelUpWindow");
+			}));
+			// A tap anywhere ends the window's animation, the next one leaves for the map.
+			Player.Host.Touch();
+			Player.Host.Touch();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
 		}
 	}
 }
