@@ -85,6 +85,51 @@ namespace Game.Tests
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
 		}
 
+		/// <summary>Opens the arena, taps the easy fight and Versus' Battle button once its animation has ended.</summary>
+		static App.Usr.User StartArenaFight()
+		{
+			var user = OpenArena();
+			Assert.True(Player.Host.Tap(Window + "EasyQuest/btnFight"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			return user;
+		}
+
+		[Fact]
+		public void AWonFightIsFinishedOnTheServerItsChestRevealedAndBackInTheArenaWithItsTrophies()
+		{
+			var user = StartArenaFight();
+			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
+			Assert.Contains("finish_pvp_mission", GameRun.Server.Received);
+			Assert.Equal(10, user.Trophies["ep01_arena01"]);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
+			int frames = 0;
+			GameRun.Run(() => ++frames > 30);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
+			Assert.True(GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return Player.Host.Where() == "scene Map | windows: ArenaWindow";
+			}));
+			Assert.True(GameRun.Run(() => Player.Host.Find(Window + "EasyQuest/CounterProgressTxt").GetComponent<UnityEngine.UI.Text>().text == "10"));
+		}
+
+		[Fact]
+		public void RetryAfterALostFightPaysTheRetryCostAndStartsANewBattleAgainstTheSameOpponent()
+		{
+			var user = StartArenaFight();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: LoseWindow"));
+			int gems = user.Profile.HardCurrency;
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/LoseWindow/BtnRetry"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			Assert.Equal(gems - user.Data.Utils.GetDirectCumulativeCost(user, "Retry").Hard, user.Profile.HardCurrency);
+		}
+
 		[Fact]
 		public void ChangingTheOpponentInVersusPaysTheReplaceCostAndReopensVersus()
 		{
