@@ -77,7 +77,7 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			var versus = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
 			Assert.NotNull(versus.Parameters.Opponent.Key);
-			UnityEngine.Object.FindObjectOfType<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
 			int stamina = user.Stamina.Currency.Value;
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
@@ -180,7 +180,7 @@ namespace Game.Tests
 			Assert.True(revenge.activeInHierarchy);
 			Assert.True(UnityEngine.EventSystems.ExecuteEvents.Tap(revenge));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
-			UnityEngine.Object.FindObjectOfType<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
 			Assert.Equal(coins - price, user.Profile.SoftCurrency);

@@ -45,6 +45,13 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewardIcons/UnitChestCard(Clone)") != null));
 			Assert.Equal(5, root.Session.User.Cards["Knight"].Count);
 			Assert.Equal(2, root.Session.User.Cards["Archer"].Count);
+			// The chest opens, each tap shows a card; OK comes once they have turned over and closes the reveal over the shop.
+			Assert.True(GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest");
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return Player.Host.Where() == "scene Map | windows: ";
+			}));
 			Assert.True(Player.Host.Tap(chest));
 			GameRun.Run(() => ++frames > 30);
 			Assert.Single(GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent).FindAll(t => t == "buy_shop_chest"));
