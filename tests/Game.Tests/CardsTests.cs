@@ -63,6 +63,11 @@ namespace Game.Tests
 			TapKnightUpgradeInItsDetail();
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow") != null));
 			Assert.True(GameRun.Run(() => root.Session.User.Cards["Knight"].Level == 2));
+			// A touch anywhere ends the window's animations, the next one closes it.
+			Player.Host.Touch();
+			Assert.NotNull(Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow"));
+			Player.Host.Touch();
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow") == null));
 		}
 	}
 }
