@@ -25,14 +25,15 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>A fresh install booting: new player files, the first scene, frames until the boot sequence has finished.</summary>
-		public static App.Root Boot()
+		/// <summary>A fresh install booting: new player files (with a cached game data update, if given), the first scene, frames until the boot sequence has finished.</summary>
+		public static App.Root Boot(string cachedWorld = null)
 		{
 			Engine.Reset();
 			App.Root.BootFinished = false;
 			Debug.Output = System.Environment.GetEnvironmentVariable("GAME_TEST_LOG") == null ? null : System.Console.Out;
 			var data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Player.Host.Configure(Player.Host.FindRoot(), Server.Url, data);
+			if (cachedWorld != null) UserSerializer.SaveWorldToCache(cachedWorld);
 			Player.Host.Start(Player.Host.Scenes[0]);
 			Assert.True(Run(() => App.Root.BootFinished), "the boot sequence did not finish");
 			return App.Root.instance;

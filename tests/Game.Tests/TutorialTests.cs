@@ -1,3 +1,6 @@
+using System.IO;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -13,6 +16,46 @@ namespace Game.Tests
 			flow.FlowMissions.Add("M1_01"); // the game data's first mission stands for a Tutorial-episode one
 			Assert.True(flow.CanStartNextTutMission());
 			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Game"), "scene: " + root.UiManager.CurrentScene());
+		}
+
+		/// <summary>The game data as a world update that adds a Tutorial-episode mission T0_01 (a copy of M1_01) and the given tutorial flow steps.</summary>
+		static string TutorialWorld(params object[] steps)
+		{
+			var db = JObject.Parse(File.ReadAllText(Path.Combine(Player.Host.FindRoot(), "Resources", "Data", "gamedb.txt")));
+			var mission = (JObject)db["Missions"]["M1_01"].DeepClone();
+			mission["Id"] = "T0_01";
+			mission["Episode"] = "Tutorial";
+			db["Missions"]["T0_01"] = mission;
+			db["Ai"]["Missions"]["T0_01"] = db["Ai"]["Missions"]["M1_01"].DeepClone();
+			db["Env"]["MissionEnvironments"]["T0_01"] = db["Env"]["MissionEnvironments"]["M1_01"].DeepClone();
+			db["TutorialFlow"] = JArray.FromObject(steps);
+			return db.ToString();
+		}
+
+		[Fact]
+		public void FirstTutorialMissionPausesForTheNarratorThenHighlightsTheUnitButtonUntilTapped()
+		{
+			var root = GameRun.Boot(TutorialWorld(new { Id = "UnitSpawn_V2", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "T0_01", Enabled = true }));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where());
+			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
+			Assert.True(session.IsPaused());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			Assert.True(session.IsPaused());
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/BtnUnit_0"));
+			Assert.False(session.IsPaused());
+		}
+
+		[Fact]
+		public void EpisodeIntroPausesTheTutorialBattleUntilContinueClosesIt()
+		{
+			GameRun.Boot(TutorialWorld(new { Id = "Episode2Intro", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "T0_01", Enabled = true }));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/EpisodeIntroWindow/BtnContinue")?.activeInHierarchy == true), Player.Host.Where());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/EpisodeIntroWindow/BtnContinue"));
+			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
+			Assert.True(session.IsPaused());
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			Assert.False(session.IsPaused());
 		}
 	}
 }
