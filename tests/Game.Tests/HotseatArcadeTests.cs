@@ -1,0 +1,33 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The hotseat arcade as WthOMatRoot joins it from its own first scene: landing, versus (team pick on the keyboard), Game in Hotseat mode.</summary>
+	public class HotseatArcadeTests
+	{
+		static void Press(KeyCode key)
+		{
+			Event.current = new Event { type = EventType.KeyDown, keyCode = key };
+			Engine.RunFrame();
+		}
+
+		[Fact]
+		public void PlayersPickTeamsAndBothReadyStartAHotseatBattleOfThoseTeams()
+		{
+			Engine.Reset();
+			Player.Host.Configure(Player.Host.FindRoot(), GameRun.Server.Url, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")));
+			Player.Host.Start("WthOMatIntro");
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene WthOMatLanding | windows: WthOMatVersusWindow"), Player.Host.Where());
+			Press(KeyCode.E); // player 1: team 2
+			Press(KeyCode.X); // player 2: team 1
+			Press(KeyCode.Y); // player 1 ready
+			Press(KeyCode.N); // player 2 ready
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
+			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
+			Assert.Equal(App.Battle.BattleModes.Hotseat, session.BattleMode);
+			Assert.Equal("MovingFront1", App.Root.Instance.Session.User.Profile.Cards.Teams[0][0]);
+			Assert.Equal("Tiny1", session.BattleParams.Opponent.Units[0].Id);
+		}
+	}
+}
