@@ -1,9 +1,10 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The hotseat arcade as WthOMatRoot joins it from its own first scene: landing, versus (team pick on the keyboard), Game in Hotseat mode.</summary>
+	/// <summary>The hotseat arcade as WthOMatRoot joins it from its own first scene: landing, versus (team pick on the keyboard), Game in Hotseat mode, win/lose, versus again.</summary>
 	public class HotseatArcadeTests
 	{
 		static void Press(KeyCode key)
@@ -13,7 +14,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PlayersPickTeamsAndBothReadyStartAHotseatBattleOfThoseTeams()
+		public void PlayersPickTeamsOnTheKeyboardPlayAHotseatBattleAndTheResultReturnsToVersus()
 		{
 			Engine.Reset();
 			Player.Host.Configure(Player.Host.FindRoot(), GameRun.Server.Url, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")));
@@ -28,6 +29,13 @@ namespace Game.Tests
 			Assert.Equal(App.Battle.BattleModes.Hotseat, session.BattleMode);
 			Assert.Equal("MovingFront1", App.Root.Instance.Session.User.Profile.Cards.Teams[0][0]);
 			Assert.Equal("Tiny1", session.BattleParams.Opponent.Units[0].Id);
+			Assert.True(GameRun.Run(() => { Press(KeyCode.Q); return Object.FindObjectsOfType<App.Vis.Visual>().Any(v => v.name == "MovingFront1"); }), "player 1's key summoned nothing");
+			// player 2's summoner falls: player 1 wins, the result window shows, and when its banner ends the versus screen is back
+			session.BattleLogic.Lookup.Health.RemoveComponent(session.BattleLogic.EnemyId);
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: WthOMatWinLoseWindow"), Player.Host.Where());
+			Assert.True(Player.Host.Find("SceneCanvas/TopPanel/WthOMatWinLoseWindow/Win").activeSelf);
+			Player.Host.Find("SceneCanvas/TopPanel/WthOMatWinLoseWindow/Win").GetComponent<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: WthOMatVersusWindow"), Player.Host.Where());
 		}
 	}
 }
