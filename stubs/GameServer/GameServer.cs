@@ -5,8 +5,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
+using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -24,13 +26,18 @@ namespace GameServer
 		readonly Thread thread;
 		readonly object gate = new object();
 		readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
+		/// <summary>The PvP server's websockets (ws://.../pvp/KEY), one per player waiting for a sync PvP battle.</summary>
+		readonly Dictionary<string, WebSocket> pvpSockets = new Dictionary<string, WebSocket>();
 		readonly string newPlayerFile;
 		readonly JObject gameData;
+		readonly Clans clans = new Clans();
 
 		/// <summary>The base URL, e.g. http://127.0.0.1:5123</summary>
 		public string Url { get; private set; }
 		/// <summary>Stand-in only, for tests: when set, the next batch is answered with this HTTP status and no body.</summary>
 		public int FailNextWith;
+		/// <summary>The experiments the stand-in passes for every player, as for a tester's account (get_experiments); none unless set.</summary>
+		public readonly HashSet<string> Experiments = new HashSet<string>();
 		/// <summary>Every action type asked for, in order (what the client sent).</summary>
 		public readonly List<string> Received = new List<string>();
 
@@ -73,6 +80,18 @@ namespace GameServer
 		void Handle(HttpListenerContext ctx)
 		{
 			var path = ctx.Request.Url.AbsolutePath;
+			if (path.StartsWith("/pvp/") && ctx.Request.IsWebSocketRequest)
+			{
+				ServePvp(ctx.AcceptWebSocketAsync(null).Result.WebSocket, path.Substring(5));
+				return;
+			}
+			if (path == "/clanchatpolling")
+			{
+				long updated;
+				lock (gate) updated = clans.ChatUpdated(ctx.Request.QueryString["key"]);
+				Reply(ctx, 200, "OK", Encoding.UTF8.GetBytes(updated.ToString()), false);
+				return;
+			}
 			if (path != "/api")
 			{
 				Reply(ctx, 404, "Not Found", new byte[0], false);
@@ -99,7 +118,8 @@ namespace GameServer
 				if (string.IsNullOrEmpty(key) || key == "new")
 				{
 					key = Guid.NewGuid().ToString("N");
-					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)), gameData);
+					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)), gameData) { Experiments = Experiments };
+					player.Everyone = players.Values;
 					players[key] = player;
 				}
 				else if (!players.TryGetValue(key, out player))
@@ -121,7 +141,7 @@ namespace GameServer
 				var type = (string)action["type"];
 				Received.Add(type);
 				JObject detail;
-				try { detail = player.Perform(type, action, changed); }
+				try { detail = type == "recover_account" ? RecoverAccount(action) : SyncPvp(player, type) ?? clans.Perform(player, type, action, changed) ?? player.Perform(type, action, changed); }
 				catch (InvalidOperationException e) { detail = new JObject { ["status"] = "error", ["message"] = "Invalid/" + e.Message }; }
 				if (detail["status"] == null) detail["status"] = "ok";
 				if (detail["message"] == null) detail["message"] = "";
@@ -144,6 +164,46 @@ namespace GameServer
 				["updates"] = updates,
 				["reactions"] = reactions,
 			};
+		}
+
+		/// <summary>The PvP server's part of a sync PvP battle: its address, and its cancel (sent to the player's socket as the battle's Cancelled update); null for other actions.</summary>
+		JObject SyncPvp(Player player, string type)
+		{
+			if (type == "start_sync_pvp_mission")
+				return new JObject { ["url"] = Url + "/pvp/" + player.Key };
+			if (type != "cancel_sync_pvp_mission") return null;
+			WebSocket socket;
+			if (!pvpSockets.TryGetValue(player.Key, out socket)) throw new InvalidOperationException("no sync pvp battle");
+			var cancelled = Encoding.UTF8.GetBytes("{\"event\":\"BattleUpdated\",\"param\":{\"battle\":{\"state\":\"Cancelled\"}}}");
+			socket.SendAsync(new ArraySegment<byte>(cancelled), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+			return new JObject();
+		}
+
+		/// <summary>Reads the client's messages (pings) until it closes, answers its close and forgets the socket.</summary>
+		void ServePvp(WebSocket socket, string key)
+		{
+			lock (gate) pvpSockets[key] = socket;
+			Task.Run(async () =>
+			{
+				var buffer = new byte[4096];
+				try
+				{
+					while (socket.State == WebSocketState.Open)
+						if ((await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None)).MessageType == WebSocketMessageType.Close)
+							await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+				}
+				catch (WebSocketException) { }
+				lock (gate) pvpSockets.Remove(key);
+				socket.Dispose();
+			});
+		}
+
+		/// <summary>The keys of the account whose id and recovery token were given, else an error.</summary>
+		JObject RecoverAccount(JObject action)
+		{
+			var found = players.Values.FirstOrDefault(p => (string)p.Profile["info"]["id"] == (string)action["accountId"] && p.RecoveryToken == (string)action["recoveryToken"]);
+			if (found == null) return new JObject { ["error"] = "no such account" };
+			return new JObject { ["useKey"] = found.Key, ["useSessionKey"] = found.SessionKey, ["lastResponseKey"] = 0 };
 		}
 
 		static void Reply(HttpListenerContext ctx, int status, string reason, byte[] body, bool gzip)

@@ -72,7 +72,7 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			var windows = root.UiManager.WindowManager;
-			root.DataSaver.Save(RCUiConfig.DataKey.LastPlayedArenaId, "Arena1");
+			root.DataSaver.Save(RCUiConfig.DataKey.LastPlayedArenaId, "ep01_arena01");
 			root.DataSaver.Save(RCUiConfig.DataKey.LeagueReward, "1");
 			new ArenaOpenChecker().PerformOnOpenPrechecks();
 			Assert.False(root.DataSaver.HasKey(RCUiConfig.DataKey.LeagueReward));
@@ -125,6 +125,124 @@ namespace Game.Tests
 			view.BtnClaim.onClick.Invoke();
 			Assert.True(claimed);
 			Assert.False(windows.IsOpen("TrophyExchangeWindow"));
+		}
+
+		[Fact]
+		public void InboxMessageArrivingOnResumePopsUpOverTheMapAndOkDeletesIt()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			var inbox = GameRun.Server.PlayerOf(root.Session.UserId).Profile["inbox"];
+			inbox["messages"] = Newtonsoft.Json.Linq.JObject.Parse("{'4': {inboxId: 4, type: 3, payload: {text: 'Hello'}, actionsTaken: 0}}");
+			root.gameObject.SendMessage("OnApplicationPause", false);
+			var windows = root.UiManager.WindowManager;
+			Assert.True(GameRun.Run(() => windows.IsOpen("InboxMessageWindow")));
+			((InboxMsgView)windows.GetWindow("InboxMessageWindow").View).BtnOK.onClick.Invoke();
+			Assert.True(GameRun.Run(() => !inbox["messages"].HasValues));
+			Assert.Equal(4, root.DataSaver.GetInt(RCUiConfig.DataKey.SeenInboxMsg));
+		}
+
+		[Fact]
+		public void InboxSpecialDealShowsItsCoinPriceBuysTheOfferAndIsSeen()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			var windows = root.UiManager.WindowManager;
+			var deal = new App.Usr.Data.Inbox.ShopOfferMessage { Id = 8, Key = "deal_1", Name = "deal", PrefabName = "SpecialDeal", PriceSoft = 50, LastsUntil = -1, ShowPopup = "Once" };
+			root.Session.User.Inbox.Messages.Add(deal.Id, deal);
+			root.InboxController.CheckInbox();
+			var view = (ShopSpecialDealView)windows.GetWindow("ShopSpecialDealWindow").View;
+			Assert.True(GameRun.Run(() => view.transform.Find("content").childCount == 1));
+			Assert.Equal("50", view.transform.Find("inGamePrice/lblPrice").GetComponent<TMPro.TextMeshProUGUI>().text);
+			view.BtnBuy.onClick.Invoke();
+			Assert.True(GameRun.Run(() => !windows.IsOpen("ShopSpecialDealWindow")));
+			Assert.Contains("buy_offer", GameRun.Server.Received);
+			Assert.Equal(8, root.DataSaver.GetInt(RCUiConfig.DataKey.SeenInboxMsg));
+		}
+
+		[Fact]
+		public void LeaderboardWindowListsThePlayersLeagueAndTheirRowOpensTheirDetails()
+		{
+			var root = GameRun.Boot();
+			var windows = root.UiManager.WindowManager;
+			var window = windows.OpenWindow("LeaderboardWindow", new LeaderboardWindowController.ArenaContentControllerParams());
+			Assert.True(GameRun.Run(() => window.GetComponentsInChildren<LeaderboardItem>().Any(r => r.Id == root.Session.User.Id)));
+			var row = window.GetComponentsInChildren<LeaderboardItem>().First(r => r.Id == root.Session.User.Id);
+			row.transform.Find("btn").GetComponent<Lib.Ui.Comp.CButton>().onClick.Invoke();
+			Assert.True(GameRun.Run(() => windows.IsOpen("UserDetailsWindow")));
+			Assert.Equal(root.Session.User.Id, ((UserDetailsWindowView)windows.GetWindow("UserDetailsWindow").View).PlayerNameTxt.text);
+		}
+
+		[Fact]
+		public void ChestSlotsShowTheirChestsAndAnUnlockingChestOpensWhenItsTimeIsUp()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
+			long now = TimeUtils.UnixTimeNowMilliseconds();
+			root.Session.User.ChestSlots.Add(new App.Usr.Data.ChestSlot { SlotId = 0, ChestId = "wood_chest" });
+			root.Session.User.ChestSlots.Add(new App.Usr.Data.ChestSlot { SlotId = 1, ChestId = "wood_chest", ChestStatus = App.Usr.Data.ChestSlot.Status.Unlocking, UnlockingFrom = now, AvailableFrom = now + 300 });
+			var frame = root.UiManager.GetController<Lib.Ui.MainFrameController>();
+			frame.OpenContent("CRArenaContent");
+			var slots = frame.MiddleContent<CRArenaContentController>().GetComponentsInChildren<ChestSlotController>();
+			Assert.Equal(CRArenaDefs.ChestSlotState.LockedForGems, slots[0].Data.State);
+			Assert.Equal(root.Text.GetText("STR_PVP") + " 1", slots[0].transform.Find("state").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.True(GameRun.Run(() => { Thread.Sleep(1); return slots[1].Data.State == CRArenaDefs.ChestSlotState.Open; }));
+			Assert.Equal(CRArenaDefs.ChestSlotState.Locked, slots[0].Data.State);
+		}
+
+		[Fact]
+		public void ArenaTitleNamesAndNumbersTheFirstArenasLeague()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
+			root.Session.User.LeagueIndexes["arena"] = 2;
+			var frame = root.UiManager.GetController<Lib.Ui.MainFrameController>();
+			frame.OpenContent("CRArenaContent");
+			var content = frame.MiddleContent<CRArenaContentController>().transform;
+			Assert.Equal(root.Text.GetText("STR_LEAGUE_1"), content.Find("leagueName").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.Equal(root.Text.GetText("STR_ARENA_UNIVERSAL_NAME") + " 1", content.Find("leagueNumber").GetComponent<TMPro.TextMeshProUGUI>().text);
+		}
+
+		[Fact]
+		public void SyncPvpFromTheLeaderboardWaitsOnThePvpServerAndACancelClosesItAndTheSocket()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
+			var windows = root.UiManager.WindowManager;
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "sync_pvp", true } };
+			var leaderboard = windows.OpenWindow("LeaderboardWindow", new LeaderboardWindowController.ArenaContentControllerParams());
+			try
+			{
+				leaderboard.transform.Find("btnSyncPvp").GetComponent<Lib.Ui.Comp.CButton>().onClick.Invoke();
+				Assert.True(GameRun.Run(() => windows.IsOpen("SyncPvpMatchmakerWindow")));
+				var window = windows.GetWindow("SyncPvpMatchmakerWindow");
+				var status = window.transform.Find("lblStatus").GetComponent<UnityEngine.UI.Text>();
+				Assert.True(GameRun.Run(() => { Thread.Sleep(1); return status.text == "Waiting for opponent.."; }), status.text);
+				((SyncPvpMatchmakerView)window.View).BtnCancel.onClick.Invoke();
+				Assert.True(GameRun.Run(() => { Thread.Sleep(1); return !windows.IsOpen("SyncPvpMatchmakerWindow"); }));
+				Assert.Contains("cancel_sync_pvp_mission", GameRun.Server.Received);
+				Assert.True(GameRun.Run(() => { Thread.Sleep(1); return !root.Session.PvpServerConnection.IsConnected(); }));
+			}
+			finally
+			{
+				root.Session.PvpServerConnection.Disconnect();
+			}
+		}
+
+		[Fact]
+		public void CustomisationListsTheSummonersAndBuysTheChosenOneForItsGems()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
+			var view = (CustomisationView)root.UiManager.WindowManager.OpenWindow("CustomisationWindow", new UnityEngine.GameObject("profile")).View;
+			Assert.True(GameRun.Run(() => view.SprCharacter.SpriteObj != null));
+			view.BtnSummoners.onClick.Invoke();
+			var female = view.GetComponentsInChildren<SummonerCustomItemCntr>().Single(i => i.GearDef.ID == "SummonerFemale");
+			int gems = root.Session.User.Profile.HardCurrency;
+			female.BtnSelect.onClick.Invoke();
+			view.BtnBuyAllCustoms.onClick.Invoke();
+			Assert.True(GameRun.Run(() => root.Session.User.Profile.HardCurrency == gems - 5));
+			Assert.Contains("buy_summoner_gear", GameRun.Server.Received);
 		}
 	}
 }

@@ -5,6 +5,8 @@ namespace Game.Tests
 	/// <summary>The Shop tab (ShopContent) as the player reaches it from the main frame's buttons.</summary>
 	public class ShopTests
 	{
+		const string Panel = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
+
 		[Fact]
 		public void ShopTabShowsTheChestCoinsAndGemsCategories()
 		{
@@ -29,6 +31,95 @@ namespace Game.Tests
 			var profile = ((App.Usr.User)root.Session.User).Profile;
 			Assert.True(GameRun.Run(() => profile.SoftCurrency == 600), profile.SoftCurrency.ToString());
 			Assert.Equal(90, profile.HardCurrency);
+		}
+
+		[Fact]
+		public void TheFreeChestShowsItsCardsOnceAndIsThenLocked()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			var chest = Panel + "ChestShopCategory/pnlItemsGrid/FreeChestBronze/FreeChestBronze";
+			int sent = GameRun.Server.Received.Count, frames = 0;
+			Assert.True(GameRun.Run(() => Player.Host.Tap(chest)));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewardIcons/UnitChestCard(Clone)") != null));
+			Assert.Equal(5, root.Session.User.Cards["Knight"].Count);
+			Assert.Equal(2, root.Session.User.Cards["Archer"].Count);
+			Assert.True(Player.Host.Tap(chest));
+			GameRun.Run(() => ++frames > 30);
+			Assert.Single(GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent).FindAll(t => t == "buy_shop_chest"));
+		}
+
+		[Fact]
+		public void APaidChestIsBoughtWithGemsAfterItsConfirmation()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap(Panel + "ChestShopCategory/pnlItemsGrid/ChestSilver/ShopItem_ChestSilver")));
+			Assert.Equal("4 cards", Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow/lblDescription").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopBuyConfirmWindow/btnBuy"));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewardIcons/UnitChestCard(Clone)") != null));
+			Assert.Equal(70, ((App.Usr.User)root.Session.User).Profile.HardCurrency);
+			Assert.Null(Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow"));
+		}
+
+		[Fact]
+		public void AGemPackEndsUnpaidAndAPaidOneIsGrantedWhenTheShopOpensAgain()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			int sent = GameRun.Server.Received.Count, frames = 0;
+			Assert.True(GameRun.Run(() => Player.Host.Tap(Panel + "GemsShopCategory/pnlItemsGrid/gems_80/Btn_gems_80")));
+			GameRun.Run(() => ++frames > 30);
+			Assert.DoesNotContain("purchase", GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent));
+			AndroidBilling.Pay("gems_80");
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			var profile = ((App.Usr.User)root.Session.User).Profile;
+			Assert.True(GameRun.Run(() => profile.HardCurrency == 180), profile.HardCurrency.ToString());
+			Assert.True(GameRun.Run(() => root.UiManager.WindowManager.IsOpen("MessageWindow")));
+			Assert.Single(GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent).FindAll(t => t == "purchase"));
+		}
+
+		[Fact]
+		public void TheMonthlySubscriptionEndsUnpaidAndOncePaidGivesADailyClaim()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "daily_supplies", true } };
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			var subscription = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/Subscription/";
+			int sent = GameRun.Server.Received.Count, frames = 0;
+			Assert.True(GameRun.Run(() => Player.Host.Tap(subscription + "BtnBuySubscription")));
+			GameRun.Run(() => ++frames > 30);
+			Assert.DoesNotContain("purchase", GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent));
+			AndroidBilling.Pay("gems_monthly");
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			var profile = ((App.Usr.User)root.Session.User).Profile;
+			Assert.True(GameRun.Run(() => Player.Host.Tap(subscription + "BtnCollectSubscription")));
+			Assert.True(GameRun.Run(() => profile.HardCurrency == 160), profile.HardCurrency.ToString());
+			Assert.NotNull(root.Session.User.TimedLocks.Find(l => l.EffectType == "monthlyPickedUp"));
+		}
+
+		[Fact]
+		public void DailyCardOffersGiveTheFirstSlotFreeAndRaiseAPaidSlotsPrice()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "card_offers", true } };
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap(Panel + "OffersShopCategory/pnlItemsGrid/FreeOfferCard/Btn_FreeOfferCard")));
+			Assert.True(GameRun.Run(() => root.Session.User.Cards["Archer"].Count == 2));
+			Assert.True(Player.Host.Tap(Panel + "OffersShopCategory/pnlItemsGrid/Golem/Btn_Golem"));
+			var cost = Player.Host.Find("SceneCanvas/TopPanel/ShopOfferConfirmWindow/lblCost").GetComponent<UnityEngine.UI.Text>();
+			Assert.Equal("50", cost.text);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopOfferConfirmWindow/BtnBuy"));
+			Assert.True(GameRun.Run(() => cost.text == "100"), cost.text);
+			Assert.Equal(1, root.Session.User.Cards["Golem"].Count);
+			Assert.Equal(450, ((App.Usr.User)root.Session.User).Profile.SoftCurrency);
 		}
 	}
 }
