@@ -40,6 +40,8 @@ namespace GameServer
 		public readonly HashSet<string> Experiments = new HashSet<string>();
 		/// <summary>Every action type asked for, in order (what the client sent).</summary>
 		public readonly List<string> Received = new List<string>();
+		/// <summary>Stand-in only, for tests: the game data the stand-in reads, where a test adds what its world update adds.</summary>
+		public JObject GameData { get { return gameData; } }
 
 		/// <param name="gameDataFile">The game data the client ships (Resources/Data/gamedb.txt): costs come from it.</param>
 		public Server(int port, string newPlayerFile, string gameDataFile)

@@ -18,7 +18,7 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Game"), "scene: " + root.UiManager.CurrentScene());
 		}
 
-		/// <summary>The game data as a world update that adds a Tutorial-episode mission T0_02 (a copy of M1_01) and the given tutorial flow steps.</summary>
+		/// <summary>The game data as a world update that adds a Tutorial-episode mission T0_02 (a copy of M1_01, known to the server too) and the given tutorial flow steps.</summary>
 		static string TutorialWorld(params object[] steps)
 		{
 			var db = JObject.Parse(File.ReadAllText(Path.Combine(Player.Host.FindRoot(), "Resources", "Data", "gamedb.txt")));
@@ -26,6 +26,7 @@ namespace Game.Tests
 			mission["Id"] = "T0_02";
 			mission["Episode"] = "Tutorial";
 			db["Missions"]["T0_02"] = mission;
+			GameRun.Server.GameData["Missions"]["T0_02"] = mission.DeepClone(); // the server knows the update too
 			db["Ai"]["Missions"]["T0_02"] = db["Ai"]["Missions"]["M1_01"].DeepClone();
 			db["Env"]["MissionEnvironments"]["T0_02"] = db["Env"]["MissionEnvironments"]["M1_01"].DeepClone();
 			db["TutorialFlow"] = JArray.FromObject(steps);
@@ -56,6 +57,18 @@ namespace Game.Tests
 			Assert.True(session.IsPaused());
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
 			Assert.False(session.IsPaused());
+		}
+
+		[Fact]
+		public void WinningTheLastTutorialMissionEndsTheTutorialWithTheOnboardingRewardThenTheMap()
+		{
+			var root = GameRun.Boot(TutorialWorld());
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
+			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: OnboardingRewardWindow"), Player.Host.Where());
+			Assert.True(root.Session.User.IsMissionFinished("T0_02"));
+			Assert.True(root.UiManager.Tutorial.FlowV2.IsTutV2Finished());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/OnboardingRewardWindow/BtnOK"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: PlayerNameWindow"), Player.Host.Where());
 		}
 	}
 }
