@@ -426,7 +426,7 @@ namespace GameServer
 			}
 			Property["stamina"] = stamina - cost;
 			changed.Add("property");
-			var template = ((JObject)data["Missions"]).Properties().OrderBy(m => (int)m.Value["Order"]).First().Name;
+			var template = ((JObject)data["Missions"]).Properties().Where(m => (string)m.Value["Episode"] != "Tutorial").OrderBy(m => (int)m.Value["Order"]).First().Name;
 			fights[++pvpMissions] = new JObject { ["arena"] = action["arena"], ["enemy"] = enemy.DeepClone() };
 			return new JObject { ["missionTemplate"] = template, ["pvpMissionId"] = pvpMissions, ["seed"] = new Random().Next(1000000) };
 		}

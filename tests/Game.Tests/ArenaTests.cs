@@ -15,7 +15,7 @@ namespace Game.Tests
 		static App.Usr.User OpenArena(System.Action<App.Usr.User> before = null)
 		{
 			var user = (App.Usr.User)GameRun.Boot().Session.User;
-			user.Profile.Progress.CompletedMissions["M1_03"] = new Progress.MissionRecord(System.DateTime.Now);
+			user.Profile.Progress.CompletedMissions["ep01_main03"] = new Progress.MissionRecord(System.DateTime.Now);
 			if (before != null) before(user);
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
 			Assert.True(Player.Host.Tap("Map/Episodes/E1/Arena"));

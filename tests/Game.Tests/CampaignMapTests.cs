@@ -17,7 +17,7 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot1/MissionTemplate(Clone)"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			var versus = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
-			var enemies = App.Root.Instance.Session.Data.Missions["M1_01"].EnemyTeam.Units;
+			var enemies = App.Root.Instance.Session.Data.Missions["ep01_main01"].EnemyTeam.Units;
 			Assert.Equal(enemies.Count, versus.EnemySlots.Count(s => s.Card != null));
 			// Its Battle button waits for the end event of the window's intro animation.
 			var battle = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton;

@@ -35,10 +35,10 @@ namespace Game.Tests
 		public void GameDataLoadsFromResources()
 		{
 			var data = LoadData(null);
-			Assert.Equal(MissionTypes.Boss, data.Missions["M1_03"].MissionType);
-			Assert.Equal("Archer", data.Missions["M1_02"].EnemyTeam.Units[1].UnitId);
+			Assert.Equal(MissionTypes.Boss, data.Missions["ep01_main03"].MissionType);
+			Assert.Equal("Archer", data.Missions["ep01_main02"].EnemyTeam.Units[1].UnitId);
 			Assert.Equal(1000, data.UserLevels[0].Health);
-			Assert.Equal("M1_03", data.MapLeagueRewards[0].LastMission);
+			Assert.Equal("ep01_main03", data.MapLeagueRewards[0].LastMission);
 		}
 
 		[Fact]

@@ -85,7 +85,7 @@ namespace Game.Tests
 			var root = OpenOptions();
 			var user = (App.Usr.User)root.Session.User;
 			bool started = false;
-			user.Actions.StartMission("M1_01", r => started = true);
+			user.Actions.StartMission("ep01_main01", r => started = true);
 			Assert.True(GameRun.Run(() => started));
 			int hard = user.HardCurrency;
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Hud/BtnBuyStamina"), Player.Host.Describe());

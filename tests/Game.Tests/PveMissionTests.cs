@@ -40,33 +40,38 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			int stamina = StartFirstMission(root);
-			Assert.Equal(stamina - root.Session.Data.Missions["M1_01"].Cost.Stamina, root.Session.User.Stamina.Currency.Value);
+			Assert.Equal(stamina - root.Session.Data.Missions["ep01_main01"].Cost.Stamina, root.Session.User.Stamina.Currency.Value);
 			Assert.NotNull(Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
 			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/BtnUnit_1"));
 			Assert.True(GameRun.Run(() => Object.FindObjectsOfType<App.Vis.Visual>().Any(v => v.name == "Archer")));
 		}
 
 		[Fact]
-		public void AWonMissionIsFinishedOnTheServerItsChestRevealedAndBackOnTheMapTheNextMissionIsUnlocked()
+		public void AWonMissionIsFinishedOnTheServerItsChestRevealedAndBackOnTheMapTheUnlockAnimationOpensTheNextMission()
 		{
 			var root = GameRun.Boot();
 			StartFirstMission(root);
 			int soft = root.Session.User.SoftCurrency;
 			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
-			Assert.True(root.Session.User.IsMissionFinished("M1_01"));
+			Assert.True(root.Session.User.IsMissionFinished("ep01_main01"));
 			Assert.Equal(soft + 20, root.Session.User.SoftCurrency);
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest")); // opens the chest
 			int frames = 0;
 			GameRun.Run(() => ++frames > 30);
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest")); // shows the rewards
+			var log = new System.IO.StringWriter();
+			Debug.Output = log;
 			// OK skips the rewards' bumps, then leaves for the map.
 			Assert.True(GameRun.Run(() =>
 			{
 				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
 				return Player.Host.Where() == "scene Map | windows: ";
 			}));
-			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot2/MissionTemplate(Clone)"));
+			// The map's unlock animation runs from the finished mission to the next and opens Versus with it.
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			Assert.Equal("ep01_main02", (root.PersistentData.GetData(App.Ui.RCUiConfig.DataKey.SelectedMission) as App.Db.Mission).Id);
+			Assert.False(root.DataSaver.HasKey("LastFinishedMission"));
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]
@@ -80,7 +85,7 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/LoseWindow/BtnContinue"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
 			Assert.DoesNotContain("Exception", log.ToString()); // a campaign loss goes on to the map, opening no PvP arena window
-			Assert.False(root.Session.User.IsMissionFinished("M1_01"));
+			Assert.False(root.Session.User.IsMissionFinished("ep01_main01"));
 		}
 
 		[Fact]

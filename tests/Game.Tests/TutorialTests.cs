@@ -10,7 +10,7 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			var flow = root.UiManager.Tutorial.FlowV2;
-			flow.FlowMissions.Add("M1_01"); // the game data's first mission stands for a Tutorial-episode one
+			flow.FlowMissions.Add("ep01_main01"); // the game data's first mission stands for a Tutorial-episode one
 			Assert.True(flow.CanStartNextTutMission());
 			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Game"), "scene: " + root.UiManager.CurrentScene());
 		}

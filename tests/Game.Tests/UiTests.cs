@@ -94,7 +94,7 @@ namespace Game.Tests
 			var frame = root.UiManager.GetController<MainFrameController>();
 			frame.SetButtonActive(RCMainFrameHandler.BTN_CLANS);
 			var window = root.UiManager.WindowManager.GetWindow("MessageWindow");
-			string mission = TextUtils.GetMissionName(root.Session.User.Data.Missions["M1_03"]);
+			string mission = TextUtils.GetMissionName(root.Session.User.Data.Missions["ep01_main03"]);
 			string message = root.Text.GetText("STR_BUILDING_LOCKED_MISSION", "mission", mission, "building", root.Text.GetText("STR_CLAN"));
 			Assert.Contains(window.GetComponentsInChildren<UnityEngine.UI.Text>(true), t => t.text == message);
 			Assert.Equal("PveContent", frame.MiddleContent<MainFrameMiddleController>().Name);
