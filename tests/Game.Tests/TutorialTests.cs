@@ -18,19 +18,19 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Game"), "scene: " + root.UiManager.CurrentScene());
 		}
 
-		/// <summary>The game data as a world update that adds the given tutorial flow steps and a Tutorial-episode mission T0_02 (a copy of M1_01, known to the server too) unless withMission is false.</summary>
+		/// <summary>The game data as a world update that adds the given tutorial flow steps and a Tutorial-episode mission ep00_main02 (a copy of ep01_main01, known to the server too) unless withMission is false.</summary>
 		static string TutorialWorld(bool withMission, params object[] steps)
 		{
 			var db = JObject.Parse(File.ReadAllText(Path.Combine(Player.Host.FindRoot(), "Resources", "Data", "gamedb.txt")));
 			if (withMission)
 			{
-				var mission = (JObject)db["Missions"]["M1_01"].DeepClone();
-				mission["Id"] = "T0_02";
+				var mission = (JObject)db["Missions"]["ep01_main01"].DeepClone();
+				mission["Id"] = "ep00_main02";
 				mission["Episode"] = "Tutorial";
-				db["Missions"]["T0_02"] = mission;
-				GameRun.Server.GameData["Missions"]["T0_02"] = mission.DeepClone(); // the server knows the update too
-				db["Ai"]["Missions"]["T0_02"] = db["Ai"]["Missions"]["M1_01"].DeepClone();
-				db["Env"]["MissionEnvironments"]["T0_02"] = db["Env"]["MissionEnvironments"]["M1_01"].DeepClone();
+				db["Missions"]["ep00_main02"] = mission;
+				GameRun.Server.GameData["Missions"]["ep00_main02"] = mission.DeepClone(); // the server knows the update too
+				db["Ai"]["Missions"]["ep00_main02"] = db["Ai"]["Missions"]["ep01_main01"].DeepClone();
+				db["Env"]["MissionEnvironments"]["ep00_main02"] = db["Env"]["MissionEnvironments"]["ep01_main01"].DeepClone();
 			}
 			db["TutorialFlow"] = JArray.FromObject(steps);
 			return db.ToString();
@@ -39,7 +39,7 @@ namespace Game.Tests
 		[Fact]
 		public void FirstTutorialMissionPausesForTheNarratorThenHighlightsTheUnitButtonUntilTapped()
 		{
-			var root = GameRun.Boot(TutorialWorld(true, new { Id = "UnitSpawn_V2", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "T0_02", Enabled = true }));
+			var root = GameRun.Boot(TutorialWorld(true, new { Id = "UnitSpawn_V2", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "ep00_main02", Enabled = true }));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where());
 			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
 			Assert.True(session.IsPaused());
@@ -53,7 +53,7 @@ namespace Game.Tests
 		[Fact]
 		public void EpisodeIntroPausesTheTutorialBattleUntilContinueClosesIt()
 		{
-			GameRun.Boot(TutorialWorld(true, new { Id = "Episode2Intro", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "T0_02", Enabled = true }));
+			GameRun.Boot(TutorialWorld(true, new { Id = "Episode2Intro", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "ep00_main02", Enabled = true }));
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/EpisodeIntroWindow/BtnContinue")?.activeInHierarchy == true), Player.Host.Where());
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/EpisodeIntroWindow/BtnContinue"));
 			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
@@ -68,7 +68,7 @@ namespace Game.Tests
 			var root = GameRun.Boot(TutorialWorld(true));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
 			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: OnboardingRewardWindow"), Player.Host.Where());
-			Assert.True(root.Session.User.IsMissionFinished("T0_02"));
+			Assert.True(root.Session.User.IsMissionFinished("ep00_main02"));
 			Assert.True(root.UiManager.Tutorial.FlowV2.IsTutV2Finished());
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/OnboardingRewardWindow/BtnOK"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: PlayerNameWindow"), Player.Host.Where());
@@ -77,7 +77,7 @@ namespace Game.Tests
 		[Fact]
 		public void OpeningTheCardsTabPastTheFirstMissionShowsTheChangeUnitNarratorUntilTapped()
 		{
-			var root = GameRun.Boot(TutorialWorld(false, new { Id = "ChangeUnit", FlowID = "FlowV2", Trigger = "Cards", Group = 0, Order = 0, Condition1 = "T0_01", Condition2 = "1", Enabled = true }));
+			var root = GameRun.Boot(TutorialWorld(false, new { Id = "ChangeUnit", FlowID = "FlowV2", Trigger = "Cards", Group = 0, Order = 0, Condition1 = "ep00_main01", Condition2 = "1", Enabled = true }));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: TutorialNarrator"), Player.Host.Where());
