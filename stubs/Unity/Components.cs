@@ -147,7 +147,7 @@ namespace UnityEngine
 		{
 			if (!parameterList.Any(p => p.name == name)) parameterList.Add(new AnimatorControllerParameter { name = name, type = type });
 		}
-		public void SetTrigger(string name) { Param(name, AnimatorControllerParameterType.Trigger); values[StringToHash(name)] = true; }
+		public void SetTrigger(string name) { Param(name, AnimatorControllerParameterType.Trigger); values[StringToHash(name)] = true; PlayClipOf(name); }
 		public void SetTrigger(int id) { values[id] = true; }
 		public void ResetTrigger(string name) { values[StringToHash(name)] = false; }
 		public void ResetTrigger(int id) { values[id] = false; }
@@ -175,17 +175,25 @@ namespace UnityEngine
 		public void Update(float deltaTime) { }
 		public void Stop() { }
 		float clipTime;
-		int tickedFrame = -1;
-		/// <summary>The engine's step: an active animator plays its controller's first clip (the default state) once from when it became active, raising the clip's events on its object as their times pass.</summary>
+		int tickedFrame = -1, clipIndex;
+		bool triggered;
+		/// <summary>A trigger starts the controller's clip whose name ends with the trigger's name, if it has one.</summary>
+		void PlayClipOf(string trigger)
+		{
+			int i = runtimeAnimatorController == null ? -1 : System.Array.FindIndex(runtimeAnimatorController.animationClips, c => c.name != null && c.name.EndsWith(trigger));
+			if (i >= 0) { clipIndex = i; clipTime = 0; triggered = true; }
+		}
+		/// <summary>The engine's step: an active animator plays its controller's first clip (the default state) once from when it became active, or the clip a trigger started, raising the clip's events on its object as their times pass.</summary>
 		internal void Tick(float deltaTime)
 		{
 			var clips = runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : null;
 			if (clips == null || clips.Length == 0) return;
-			if (tickedFrame != Engine.Frame - 1) clipTime = 0;
+			if (tickedFrame != Engine.Frame - 1 && !triggered) { clipTime = 0; clipIndex = 0; }
+			triggered = false;
 			tickedFrame = Engine.Frame;
 			float from = clipTime;
 			clipTime += deltaTime * speed;
-			foreach (var e in clips[0].events)
+			foreach (var e in clips[clipIndex].events)
 				if (e.time >= from && e.time < clipTime) gameObject.SendMessage(e.functionName, string.IsNullOrEmpty(e.stringParameter) ? (object)e.intParameter : e.stringParameter, SendMessageOptions.DontRequireReceiver);
 		}
 	}

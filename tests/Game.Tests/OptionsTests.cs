@@ -72,10 +72,7 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap(Content + "BtnReset"));
 			var window = "SceneCanvas/TopPanel/ConfirmationWindow";
 			Assert.True(GameRun.Run(() => Player.Host.Find(window) != null));
-			var view = Player.Host.Find(window).GetComponent<Lib.Ui.Window>();
 			Assert.True(Player.Host.Tap(window + "/BtnOK"));
-			// The end of the window's close animation, which the OK action waits for: the Animator stand-in plays only a controller's first clip from activation, not the close clip a trigger starts.
-			view.OnEvent(Lib.Ui.UiDefs.Triggers.CloseFinished);
 			Assert.True(GameRun.Run(() => App.Root.BootFinished && App.Root.instance.Session.UserId != key && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"), Player.Host.Where());
 		}
 
