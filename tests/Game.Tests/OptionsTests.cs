@@ -72,10 +72,7 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap(Content + "BtnReset"));
 			var window = "SceneCanvas/TopPanel/ConfirmationWindow";
 			Assert.True(GameRun.Run(() => Player.Host.Find(window) != null));
-			var view = Player.Host.Find(window).GetComponent<Lib.Ui.Window>();
 			Assert.True(Player.Host.Tap(window + "/BtnOK"));
-			// The end of the window's close animation (the stand-in plays no animation clips), which the OK action waits for.
-			view.OnEvent(Lib.Ui.UiDefs.Triggers.CloseFinished);
 			Assert.True(GameRun.Run(() => App.Root.BootFinished && App.Root.instance.Session.UserId != key && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"), Player.Host.Where());
 		}
 
@@ -85,7 +82,7 @@ namespace Game.Tests
 			var root = OpenOptions();
 			var user = (App.Usr.User)root.Session.User;
 			bool started = false;
-			user.Actions.StartMission("M1_01", r => started = true);
+			user.Actions.StartMission("ep01_main01", r => started = true);
 			Assert.True(GameRun.Run(() => started));
 			int hard = user.HardCurrency;
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Hud/BtnBuyStamina"), Player.Host.Describe());
