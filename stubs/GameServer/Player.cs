@@ -76,8 +76,6 @@ namespace GameServer
 					return BuySummonerGear(action, changed);
 				case "finish_mission":
 					return FinishMission(action, changed);
-				case "double_reward":
-					return DoubleReward(changed);
 				case "buy_shop_chest":
 					return BuyShopChest(action, changed);
 				case "buy_cards_offer":
@@ -348,25 +346,10 @@ namespace GameServer
 				Property["soft"] = (int)Property["soft"] + (int)levels[l - 1]["SC"];
 				Property["hard"] = (int)Property["hard"] + (int)levels[l - 1]["HC"];
 			}
-			// The win's coins may be doubled once by a watched ad (double_reward).
-			Profile["doublableReward"] = new JObject { ["SC"] = soft, ["HC"] = 0, ["Units"] = new JObject() };
-			changed.Add("doublableReward");
 			changed.Add("progress");
 			changed.Add("property");
 			changed.Add("info");
 			return new JObject { ["content"] = new JObject { ["SC"] = soft, ["HC"] = 0, ["Xp"] = xp, ["Units"] = new JObject() }, ["chestType"] = "wooden" };
-		}
-
-		/// <summary>Pays the doublable reward's coins once more, once (a watched ad after a win).</summary>
-		JObject DoubleReward(HashSet<string> changed)
-		{
-			var reward = Profile["doublableReward"];
-			if (reward == null || (int)reward["SC"] == 0) throw new InvalidOperationException("nothing to double");
-			Property["soft"] = (int)Property["soft"] + (int)reward["SC"];
-			Profile["doublableReward"] = new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = new JObject() };
-			changed.Add("property");
-			changed.Add("doublableReward");
-			return new JObject { ["reward"] = reward };
 		}
 
 		int Trophies(string arena) { return (int?)Match["trophies"][arena] ?? 0; }

@@ -75,25 +75,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AWinsCoinsAreDoublableOnceByAWatchedAd()
-		{
-			var root = GameRun.Boot();
-			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "unity_ads", true } };
-			UnityEngine.Advertisements.Advertisement.Loaded.Add("rewardedVideo");
-			StartFirstMission(root);
-			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
-			Assert.Equal(20, root.Session.User.DoublableReward.Soft);
-			int soft = root.Session.User.SoftCurrency;
-			App.Net.Api.DoubleRewardResponse doubled = null;
-			// As the win chest's watch-ad button (WinChestWatchAd) does.
-			root.AdController.Show(() => root.Session.User.Actions.DoubleReward(r => doubled = r));
-			Assert.True(GameRun.Run(() => doubled != null));
-			Assert.Equal(20, doubled.Reward.Soft);
-			Assert.Equal(soft + 20, root.Session.User.SoftCurrency);
-			Assert.Equal(0, root.Session.User.DoublableReward.Soft);
-		}
-
-		[Fact]
 		public void ALostMissionShowsTheLoseWindowWhoseContinueGoesBackToTheMap()
 		{
 			var root = GameRun.Boot();

@@ -48,7 +48,6 @@ namespace App.Net {
             if (userProfile.TryGetValue("analyticsdata", out value)) UpdateAnalyticsData(value);
             if (userProfile.TryGetValue("inbox", out value)) UpdateInbox(value);
             if (userProfile.TryGetValue("offers", out value)) UpdateOffers(value);
-            if (userProfile.TryGetValue("doublableReward", out value)) user.DoublableReward = RewardParser.ParseReward(value);
             UpdateFromMatchProfile(matchProfile);
         }
 
