@@ -49,6 +49,12 @@ namespace Player
 			SceneManager.Load(scene, LoadSceneMode.Single);
 		}
 
+		/// <summary>The battle preview, as a developer opens its scene in the running game: the BattlePreview scene, served by the booted Root (kept across loads).</summary>
+		public static void OpenBattlePreview()
+		{
+			SceneManager.LoadScene("BattlePreview");
+		}
+
 		/// <summary>The object at a path such as "Root/UiManager/Button" (inactive ones included); null if none.</summary>
 		public static GameObject Find(string path)
 		{
@@ -155,7 +161,19 @@ namespace Player
 				Configure(root, server.Url, data);
 				Console.WriteLine("Player: game server stand-in at " + server.Url + "; log in " + Path.Combine(data, "log.txt"));
 				Console.WriteLine("Type the path of a button to tap it, 'type PATH TEXT' to fill an input field, 'touch' to touch the screen away from buttons, 'wait' to let time pass, 'quit' to end.");
-				Start(args.Length > 0 ? args[0] : Scenes[0]);
+				var preview = args.Length > 0 && args[0] == "BattlePreview";
+				Start(args.Length > 0 && !preview ? args[0] : Scenes[0]);
+				if (preview)
+				{
+					// The game boots as usual; once the Map is on, the preview scene loads.
+					for (int i = 0; i < 6000 && !(App.Root.BootFinished && SceneManager.GetActiveScene().name == "Map"); i++)
+					{
+						while (WWW.InFlight > 0) System.Threading.Thread.Sleep(5);
+						Engine.RunFrame();
+					}
+					Settle(Console.Out, 60, 3000);
+					OpenBattlePreview();
+				}
 				while (true)
 				{
 					Settle(Console.Out, 180, 6000);
