@@ -38,6 +38,8 @@ namespace GameServer
 		public int FailNextWith;
 		/// <summary>The experiments the stand-in passes for every player, as for a tester's account (get_experiments); none unless set.</summary>
 		public readonly HashSet<string> Experiments = new HashSet<string>();
+		/// <summary>Stand-in only: new players start before the tutorial, as a fresh install's first user (without the finished records of the game data's Tutorial-episode missions).</summary>
+		public bool NewUsersBeforeTutorial;
 		/// <summary>Every action type asked for, in order (what the client sent).</summary>
 		public readonly List<string> Received = new List<string>();
 		/// <summary>Stand-in only, for tests: the game data the stand-in reads, where a test adds what its world update adds.</summary>
@@ -120,7 +122,10 @@ namespace GameServer
 				if (string.IsNullOrEmpty(key) || key == "new")
 				{
 					key = Guid.NewGuid().ToString("N");
-					player = new Player(key, JObject.Parse(File.ReadAllText(newPlayerFile)), gameData) { Experiments = Experiments };
+					var newPlayer = JObject.Parse(File.ReadAllText(newPlayerFile));
+					if (NewUsersBeforeTutorial)
+						foreach (var r in newPlayer["userProfile"]["progress"]["records"].Where(r => (string)gameData["Missions"][(string)r["missionId"]]?["Episode"] == "Tutorial").ToList()) r.Remove();
+					player = new Player(key, newPlayer, gameData) { Experiments = Experiments };
 					player.Everyone = players.Values;
 					players[key] = player;
 				}

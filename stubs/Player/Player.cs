@@ -157,6 +157,7 @@ namespace Player
 			using (var server = new GameServer.Server(0, Path.Combine(root, "stubs", "GameServer", "NewPlayer.json"), Path.Combine(root, "Resources", "Data", "gamedb.txt")))
 			{
 				foreach (var a in args.Where(a => a.StartsWith("--experiments="))) server.Experiments.UnionWith(a.Substring(14).Split(','));
+				server.NewUsersBeforeTutorial = args.Contains("--new-user");
 				args = args.Where(a => !a.StartsWith("--")).ToArray();
 				Configure(root, server.Url, data);
 				Console.WriteLine("Player: game server stand-in at " + server.Url + "; log in " + Path.Combine(data, "log.txt"));

@@ -11,11 +11,16 @@ namespace Game.Tests
 		[Fact]
 		public void NewUsersFirstBootStartsTheTutorialMissionInsteadOfTheMap()
 		{
-			var root = GameRun.Boot();
-			var flow = root.UiManager.Tutorial.FlowV2;
-			flow.FlowMissions.Add("M1_01"); // the game data's first mission stands for a Tutorial-episode one
-			Assert.True(flow.CanStartNextTutMission());
-			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Game"), "scene: " + root.UiManager.CurrentScene());
+			GameRun.Server.NewUsersBeforeTutorial = true; // as the Player's --new-user
+			try
+			{
+				var root = GameRun.Boot();
+				Assert.True(root.UiManager.Tutorial.FlowV2.CanStartNextTutMission());
+				Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Game"), "scene: " + root.UiManager.CurrentScene());
+				Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Vis.BattleSession>()?.CurrentMission != null));
+				Assert.Equal("Tutorial", Object.FindObjectOfType<App.Vis.BattleSession>().CurrentMission.EpisodeId);
+			}
+			finally { GameRun.Server.NewUsersBeforeTutorial = false; }
 		}
 
 		/// <summary>The game data as a world update that adds the given tutorial flow steps and a Tutorial-episode mission T0_02 (a copy of M1_01, known to the server too) unless withMission is false.</summary>
