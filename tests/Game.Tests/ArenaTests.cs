@@ -15,7 +15,7 @@ namespace Game.Tests
 		static App.Usr.User OpenArena(System.Action<App.Usr.User> before = null)
 		{
 			var user = (App.Usr.User)GameRun.Boot().Session.User;
-			user.Profile.Progress.CompletedMissions["M1_03"] = new Progress.MissionRecord(System.DateTime.Now);
+			user.Profile.Progress.CompletedMissions["ep01_main03"] = new Progress.MissionRecord(System.DateTime.Now);
 			if (before != null) before(user);
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
 			Assert.True(Player.Host.Tap("Map/Episodes/E1/Arena"));
@@ -77,12 +77,57 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			var versus = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
 			Assert.NotNull(versus.Parameters.Opponent.Key);
-			UnityEngine.Object.FindObjectOfType<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
 			int stamina = user.Stamina.Currency.Value;
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
 			Assert.Equal(stamina - user.Data.Globals.PVPBattleStaminaCost, user.Stamina.Currency.Value);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
+		}
+
+		/// <summary>Opens the arena, taps the easy fight and Versus' Battle button once its animation has ended.</summary>
+		static App.Usr.User StartArenaFight()
+		{
+			var user = OpenArena();
+			Assert.True(Player.Host.Tap(Window + "EasyQuest/btnFight"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			return user;
+		}
+
+		[Fact]
+		public void AWonFightIsFinishedOnTheServerItsChestRevealedAndBackInTheArenaWithItsTrophies()
+		{
+			var user = StartArenaFight();
+			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
+			Assert.Contains("finish_pvp_mission", GameRun.Server.Received);
+			Assert.Equal(10, user.Trophies["ep01_arena01"]);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
+			int frames = 0;
+			GameRun.Run(() => ++frames > 30);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
+			Assert.True(GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return Player.Host.Where() == "scene Map | windows: ArenaWindow";
+			}));
+			Assert.True(GameRun.Run(() => Player.Host.Find(Window + "EasyQuest/CounterProgressTxt").GetComponent<UnityEngine.UI.Text>().text == "10"));
+		}
+
+		[Fact]
+		public void RetryAfterALostFightPaysTheRetryCostAndStartsANewBattleAgainstTheSameOpponent()
+		{
+			var user = StartArenaFight();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: LoseWindow"));
+			int gems = user.Profile.HardCurrency;
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/LoseWindow/BtnRetry"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			Assert.Equal(gems - user.Data.Utils.GetDirectCumulativeCost(user, "Retry").Hard, user.Profile.HardCurrency);
 		}
 
 		[Fact]
@@ -135,7 +180,7 @@ namespace Game.Tests
 			Assert.True(revenge.activeInHierarchy);
 			Assert.True(UnityEngine.EventSystems.ExecuteEvents.Tap(revenge));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
-			UnityEngine.Object.FindObjectOfType<App.Ui.AnimationHelpController>().OnAnimationEnd();
+			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
 			Assert.Equal(coins - price, user.Profile.SoftCurrency);

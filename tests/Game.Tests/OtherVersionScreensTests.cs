@@ -161,6 +161,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void InboxStoreDealEndsUnpaidAndATestPaidOneIsGranted()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			var windows = root.UiManager.WindowManager;
+			var deal = new App.Usr.Data.Inbox.ShopOfferMessage { Id = 9, Key = "deal_2", Name = "deal", LocalizedName = "deal", PrefabName = "SpecialDeal", LastsUntil = -1, ShowPopup = "Once",
+				StoreIds = new System.Collections.Generic.Dictionary<string, string> { { "android", "deal_pack" } } };
+			root.Session.User.Inbox.Messages.Add(deal.Id, deal);
+			root.InboxController.CheckInbox();
+			var view = (ShopSpecialDealView)windows.GetWindow("ShopSpecialDealWindow").View;
+			Assert.True(GameRun.Run(() => view.BtnBuy.interactable));
+			Assert.Equal("€0.99", view.transform.Find("lblLocalizedPrice").GetComponent<TMPro.TextMeshProUGUI>().text);
+			int sent = GameRun.Server.Received.Count, calls = SdkStandIn.SdkLog.Calls.Count;
+			view.BtnBuy.onClick.Invoke();
+			Assert.True(windows.IsOpen("ShopSpecialDealWindow") && view.BtnBuy.interactable);
+			AndroidBilling.PayNextBuy = true;
+			view.BtnBuy.onClick.Invoke();
+			Assert.True(GameRun.Run(() => !windows.IsOpen("ShopSpecialDealWindow") && windows.IsOpen("MessageWindow")));
+			Assert.Single(GameRun.Server.Received.Skip(sent), t => t == "purchase");
+			Assert.Single(SdkStandIn.SdkLog.Calls.Skip(calls), c => c.StartsWith("AndroidBilling.consumePurchase("));
+		}
+
+		[Fact]
 		public void LeaderboardWindowListsThePlayersLeagueAndTheirRowOpensTheirDetails()
 		{
 			var root = GameRun.Boot();
@@ -243,6 +266,23 @@ namespace Game.Tests
 			view.BtnBuyAllCustoms.onClick.Invoke();
 			Assert.True(GameRun.Run(() => root.Session.User.Profile.HardCurrency == gems - 5));
 			Assert.Contains("buy_summoner_gear", GameRun.Server.Received);
+		}
+
+		[Fact]
+		public void CustomisationHatsTabListsTheHatsAndBuysTheChosenOneForItsCoins()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
+			var view = (CustomisationView)root.UiManager.WindowManager.OpenWindow("CustomisationWindow", new UnityEngine.GameObject("profile")).View;
+			Assert.True(GameRun.Run(() => view.SprCharacter.SpriteObj != null));
+			view.BtnHats.onClick.Invoke();
+			SummonerCustomItemCntr cap = null;
+			Assert.True(GameRun.Run(() => (cap = view.GetComponentsInChildren<SummonerCustomItemCntr>().SingleOrDefault(i => i.GearDef.ID == "hat_cap")) != null));
+			int coins = root.Session.User.Profile.SoftCurrency;
+			cap.BtnSelect.onClick.Invoke();
+			view.BtnBuyAllCustoms.onClick.Invoke();
+			Assert.True(GameRun.Run(() => root.Session.User.Profile.SoftCurrency == coins - 50));
+			Assert.Equal("hat_cap", UnityEngine.Object.FindObjectsOfType<App.Vis.CustomVisualData>().Single(d => d.Type == "hat").VisualId);
 		}
 	}
 }
