@@ -79,12 +79,12 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			StartFirstMission(root);
-			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: LoseWindow"));
 			var log = new System.IO.StringWriter();
 			Debug.Output = log;
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: LoseWindow"));
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/LoseWindow/BtnContinue"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
-			Assert.DoesNotContain("Exception", log.ToString()); // a campaign loss goes on to the map, opening no PvP arena window
+			Assert.DoesNotContain("Exception", log.ToString()); // the battle (its end-time meteor storm's effects) and a campaign loss going on to the map, opening no PvP arena window
 			Assert.False(root.Session.User.IsMissionFinished("ep01_main01"));
 		}
 
