@@ -75,6 +75,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WinningTheMapsLastMissionUnlocksNoneOfTheArcadesTemplates()
+		{
+			var root = GameRun.Boot();
+			StartFirstMission(root);
+			var log = new System.IO.StringWriter();
+			for (int m = 1; m <= 3; m++) // the map's missions ep01_main01..03, each next one opened by the unlock animation
+			{
+				Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
+				Debug.Output = log;
+				Assert.True(GameRun.Run(() =>
+				{
+					Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest");
+					Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+					if (Player.Host.Where().Contains("LevelUpWindow")) Player.Host.Touch();
+					return Player.Host.Where() == "scene Map | windows: " + (m < 3 ? "VersusWindow" : "");
+				}));
+				if (m == 3) break;
+				Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			}
+			int frames = 0;
+			GameRun.Run(() => ++frames > 600);
+			Assert.Equal("scene Map | windows: ", Player.Host.Where());
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		[Fact]
 		public void ALostMissionShowsTheLoseWindowWhoseContinueGoesBackToTheMap()
 		{
 			var root = GameRun.Boot();
