@@ -40,6 +40,8 @@ namespace GameServer
 		public readonly HashSet<string> Experiments = new HashSet<string>();
 		/// <summary>Stand-in only: new players start before the tutorial, as a fresh install's first user (without the finished records of the game data's Tutorial-episode missions).</summary>
 		public bool NewUsersBeforeTutorial;
+		/// <summary>Stand-in only, for tests: changes the next new players' files (e.g. their team) before they are made.</summary>
+		public Action<JObject> EditNewPlayer;
 		/// <summary>Every action type asked for, in order (what the client sent).</summary>
 		public readonly List<string> Received = new List<string>();
 		/// <summary>Stand-in only, for tests: the game data the stand-in reads, where a test adds what its world update adds.</summary>
@@ -125,6 +127,7 @@ namespace GameServer
 					var newPlayer = JObject.Parse(File.ReadAllText(newPlayerFile));
 					if (NewUsersBeforeTutorial)
 						foreach (var r in newPlayer["userProfile"]["progress"]["records"].Where(r => (string)gameData["Missions"][(string)r["missionId"]]?["Episode"] == "Tutorial").ToList()) r.Remove();
+					if (EditNewPlayer != null) EditNewPlayer(newPlayer);
 					player = new Player(key, newPlayer, gameData) { Experiments = Experiments };
 					player.Everyone = players.Values;
 					players[key] = player;

@@ -27,8 +27,8 @@ namespace Game.Tests
 		{
 			for (int i = 0; i < 60; i++)
 			{
-				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/BtnUnit_0");
-				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/BtnUnit_1");
+				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/Unit/BtnUnit_0");
+				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/Unit/BtnUnit_1");
 				int frames = 0;
 				if (GameRun.Run(() => until() || ++frames > 100) && until()) return true;
 			}
@@ -42,7 +42,7 @@ namespace Game.Tests
 			int stamina = StartFirstMission(root);
 			Assert.Equal(stamina - root.Session.Data.Missions["ep01_main01"].Cost.Stamina, root.Session.User.Stamina.Currency.Value);
 			Assert.NotNull(Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
-			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/BtnUnit_1"));
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/Unit/BtnUnit_1"));
 			Assert.True(GameRun.Run(() => Object.FindObjectsOfType<App.Vis.Visual>().Any(v => v.name == "Archer")));
 		}
 

@@ -51,7 +51,7 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
 			Assert.True(session.IsPaused());
-			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/BtnUnit_0"));
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/Unit/BtnUnit_0"));
 			Assert.False(session.IsPaused());
 		}
 
@@ -89,6 +89,23 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
 			Assert.True(root.UiManager.Tutorial.IsTutorialPartFinished("ChangeUnit"));
+		}
+		[Fact]
+		public void EnergyHintPausesTheBattleWhenTheThirdUnitButtonIsReadyUntilItIsTapped()
+		{
+			GameRun.Server.EditNewPlayer = p => // a third unit in the team
+			{
+				((JArray)p["userProfile"]["units"]["all"]).Add(JObject.FromObject(new { typeId = "Golem", count = 1, level = 1, perks = new object[0] }));
+				((JArray)p["userProfile"]["units"]["teams"][0]).Add(JObject.FromObject(new { Slot = 2, Id = "Golem" }));
+			};
+			try { GameRun.Boot(TutorialWorld(true, new { Id = "EnergyUse_V2", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "ep00_main02", Enabled = true })); }
+			finally { GameRun.Server.EditNewPlayer = null; }
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where() + "\n" + Player.Host.Describe());
+			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
+			Assert.True(session.IsPaused());
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot3/Unit(Clone)/Unit/BtnUnit_2"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
+			Assert.False(session.IsPaused());
 		}
 	}
 }
