@@ -90,20 +90,42 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
 			Assert.True(root.UiManager.Tutorial.IsTutorialPartFinished("ChangeUnit"));
 		}
+		/// <summary>Boots into the tutorial mission with the given step, the new player's team having the given units after Knight and Archer.</summary>
+		static void BootTutorialBattleWithTeam(object step, params string[] units)
+		{
+			GameRun.Server.EditNewPlayer = p =>
+			{
+				foreach (var unit in units)
+				{
+					((JArray)p["userProfile"]["units"]["all"]).Add(JObject.FromObject(new { typeId = unit, count = 1, level = 1, perks = new object[0] }));
+					var team = (JArray)p["userProfile"]["units"]["teams"][0];
+					team.Add(JObject.FromObject(new { Slot = team.Count, Id = unit }));
+				}
+			};
+			try { GameRun.Boot(TutorialWorld(true, step)); }
+			finally { GameRun.Server.EditNewPlayer = null; }
+		}
+
 		[Fact]
 		public void EnergyHintPausesTheBattleWhenTheThirdUnitButtonIsReadyUntilItIsTapped()
 		{
-			GameRun.Server.EditNewPlayer = p => // a third unit in the team
-			{
-				((JArray)p["userProfile"]["units"]["all"]).Add(JObject.FromObject(new { typeId = "Golem", count = 1, level = 1, perks = new object[0] }));
-				((JArray)p["userProfile"]["units"]["teams"][0]).Add(JObject.FromObject(new { Slot = 2, Id = "Golem" }));
-			};
-			try { GameRun.Boot(TutorialWorld(true, new { Id = "EnergyUse_V2", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "ep00_main02", Enabled = true })); }
-			finally { GameRun.Server.EditNewPlayer = null; }
-			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where() + "\n" + Player.Host.Describe());
+			BootTutorialBattleWithTeam(new { Id = "EnergyUse_V2", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "ep00_main02", Enabled = true }, "Golem");
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where());
 			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
 			Assert.True(session.IsPaused());
 			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot3/Unit(Clone)/Unit/BtnUnit_2"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
+			Assert.False(session.IsPaused());
+		}
+
+		[Fact]
+		public void SpellHintPausesTheBattleWhenTheFourthButtonIsReadyUntilItIsTapped()
+		{
+			BootTutorialBattleWithTeam(new { Id = "SpellUse_V2", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "ep00_main02", Enabled = true }, "Golem", "Lightning1");
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where());
+			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
+			Assert.True(session.IsPaused());
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot4/Unit(Clone)/Unit/BtnUnit_3"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
 			Assert.False(session.IsPaused());
 		}
