@@ -129,5 +129,17 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
 			Assert.False(session.IsPaused());
 		}
+	
+		[Fact]
+		public void ConsumableHintPausesTheBattleAtItsLoadUntilItsHintIsClosed()
+		{
+			GameRun.Boot(TutorialWorld(true, new { Id = "ConsumableUse_V2", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "ep00_main02", Enabled = true }));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: TutV2Hint"), Player.Host.Where());
+			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
+			Assert.True(session.IsPaused());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutV2Hint/BtnOK"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
+			Assert.True(GameRun.Run(() => !session.IsPaused()));
+		}
 	}
 }
