@@ -167,8 +167,18 @@ namespace UnityEngine
 				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 			}
 			foreach (var go in Engine.Objects.ToArray())
-				if (!go.destroyed && go.activeInHierarchy && go.name == name) return go;
+				if (!go.destroyed && go.activeInHierarchy && (go.name == name || EndsWithPath(go.transform, name))) return go;
 			return null;
+		}
+
+		/// <summary>A path not from a root ("Episodes/Episode1"): the object's own name and its parents' names end with it.</summary>
+		static bool EndsWithPath(Transform t, string path)
+		{
+			var parts = path.Split('/');
+			if (parts.Length < 2) return false;
+			for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+				if (t == null || t.name != parts[i]) return false;
+			return true;
 		}
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)

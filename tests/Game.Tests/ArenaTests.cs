@@ -18,7 +18,7 @@ namespace Game.Tests
 			user.Profile.Progress.CompletedMissions["ep01_main03"] = new Progress.MissionRecord(System.DateTime.Now);
 			if (before != null) before(user);
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
-			Assert.True(Player.Host.Tap("Map/Episodes/E1/Arena"));
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Arena"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("ArenaWindow")));
 			return user;
 		}
@@ -64,7 +64,7 @@ namespace Game.Tests
 		{
 			GameRun.Boot();
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
-			Assert.True(Player.Host.Tap("Map/Episodes/E1/Arena"));
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Arena"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("MessageWindow")));
 			Assert.DoesNotContain("ArenaWindow", Player.Host.Where());
 		}

@@ -12,9 +12,9 @@ namespace Game.Tests
 		{
 			GameRun.Boot();
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
-			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot2/MissionTemplate(Clone)"));
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot2/MissionTemplate(Clone)"));
 			Assert.False(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
-			Assert.True(Player.Host.Tap("Map/Episodes/E1/Slot1/MissionTemplate(Clone)"));
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot1/MissionTemplate(Clone)"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			var versus = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
 			var enemies = App.Root.Instance.Session.Data.Missions["ep01_main01"].EnemyTeam.Units;

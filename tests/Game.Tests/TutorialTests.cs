@@ -141,5 +141,25 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
 			Assert.True(GameRun.Run(() => !session.IsPaused()));
 		}
+	
+		[Fact]
+		public void FirstMissionPartLeadsFromTheClosedNameWindowThroughTheFirstMissionToItsBattleButton()
+		{
+			var root = GameRun.Boot(TutorialWorld(false, new { Id = "FirstMission_V2", FlowID = "FlowV2", Trigger = "PlayerNameWindow", Group = 0, Order = 0, Condition1 = "", Enabled = true }));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Hud/BtnProfile"));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/PlayerProfileWindow/BtnChangeName") != null));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/PlayerProfileWindow/BtnChangeName"));
+			var names = "SceneCanvas/TopPanel/PlayerNameWindow/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(names) != null));
+			Assert.True(Player.Host.Type(names + "InputNameField", "Hero_1"));
+			Assert.True(Player.Host.Tap(names + "BtnContinue"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().EndsWith("TutorialNarrator")), Player.Host.Where());
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot1/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow") && !Player.Host.Where().Contains("TutorialNarrator")), Player.Host.Where());
+			Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("FirstMission_V2")));
+		}
 	}
 }
