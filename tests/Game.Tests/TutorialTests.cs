@@ -161,5 +161,17 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
 			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("FirstMission_V2")));
 		}
+	
+		[Fact]
+		public void RateAppAsksAfterTheNextMissionsUnlockOnTheMapInsteadOfVersusAndAYesAsksToRate()
+		{
+			var root = GameRun.Boot(TutorialWorld(false, new { Id = "RateApp", FlowID = "FlowV2", Trigger = "Map", Group = 0, Order = 0, Condition1 = "ep01_main01", Enabled = true }));
+			PveMissionTests.StartFirstMission(root);
+			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
+			Assert.True(GameRun.Run(() => { Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"); Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk"); return Player.Host.Where() == "scene Map | windows: "; }));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: ConfirmationWindow"), Player.Host.Where());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ConfirmationWindow/BtnOK"));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/ConfirmationWindow/Text")?.GetComponent<UnityEngine.UI.Text>().text == root.Text.GetText("STR_RATE_GAME_QUESTION")), Player.Host.Describe());
+		}
 	}
 }
