@@ -24,8 +24,8 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
 			int frames = 0;
 			GameRun.Run(() => ++frames > 2);
-			Assert.True(Player.Host.Tap(Content + "Slots/Slot0/Content/Knight/Btn_Knight"));
-			Assert.True(GameRun.Run(() => Player.Host.Tap(Content + "Slots/Slot0/Content/Knight/Detail/BtnUpgrade_Knight")));
+			Assert.True(Player.Host.Tap(Content + "Slots/Slot0/Content/Knight/Root/Btn_Knight"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap(Content + "Slots/Slot0/Content/Knight/DetailContainer/Bookm1Content/BtnUpgrade_Knight")));
 		}
 
 		[Fact]

@@ -173,5 +173,19 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ConfirmationWindow/BtnOK"));
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/ConfirmationWindow/Text")?.GetComponent<UnityEngine.UI.Text>().text == root.Text.GetText("STR_RATE_GAME_QUESTION")), Player.Host.Describe());
 		}
+
+		[Fact]
+		public void UpgradeUnitLeadsFromVersusThroughTheUnitsCardToItsUpgradeButton()
+		{
+			var root = GameRun.Boot(TutorialWorld(false, new { Id = "UpgradeUnit", FlowID = "FlowV2", Trigger = "VersusWindow", Group = 0, Order = 0, Condition1 = "ep00_main01", Condition2 = "Knight", Enabled = true }));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot1/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>()?.BattleButton.enabled == true));
+			var knight = "SceneCanvas/TopPanel/VersusWindow/PlayerSlots/Slot0/Content/Knight/";
+			Assert.True(Player.Host.Find(knight + "Root/TutorialCardGlow(Clone)") != null, Player.Host.Describe());
+			Assert.True(Player.Host.Tap(knight + "Root/Btn_Knight"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap(knight + "DetailContainer/Bookm1Content/BtnUpgrade_Knight")), Player.Host.Describe());
+			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("UpgradeUnit")));
+		}
 	}
 }
