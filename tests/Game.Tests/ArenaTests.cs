@@ -104,15 +104,7 @@ namespace Game.Tests
 			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
 			Assert.Contains("finish_pvp_mission", GameRun.Server.Received);
 			Assert.Equal(10, user.Trophies["ep01_arena01"]);
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
-			int frames = 0;
-			GameRun.Run(() => ++frames > 30);
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
-			Assert.True(GameRun.Run(() =>
-			{
-				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
-				return Player.Host.Where() == "scene Map | windows: ArenaWindow";
-			}));
+			Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where() == "scene Map | windows: ArenaWindow"));
 			Assert.True(GameRun.Run(() => Player.Host.Find(Window + "EasyQuest/CounterProgressTxt").GetComponent<UnityEngine.UI.Text>().text == "10"));
 		}
 

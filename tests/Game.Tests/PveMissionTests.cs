@@ -35,6 +35,20 @@ namespace Game.Tests
 			return false;
 		}
 
+		/// <summary>Opens the win chest, shows its rewards and taps OK (which skips the rewards' bumps) until the condition holds.</summary>
+		internal static bool OpenWinChestAndLeave(System.Func<bool> until)
+		{
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest")); // opens the chest
+			int frames = 0;
+			GameRun.Run(() => ++frames > 30);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest")); // shows the rewards
+			return GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return until();
+			});
+		}
+
 		[Fact]
 		public void BattleFromVersusPaysStaminaLoadsTheBattleAndAUnitButtonTapSpawnsItsUnit()
 		{
@@ -55,18 +69,9 @@ namespace Game.Tests
 			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
 			Assert.True(root.Session.User.IsMissionFinished("ep01_main01"));
 			Assert.Equal(soft + 20, root.Session.User.SoftCurrency);
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest")); // opens the chest
-			int frames = 0;
-			GameRun.Run(() => ++frames > 30);
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest")); // shows the rewards
 			var log = new System.IO.StringWriter();
 			Debug.Output = log;
-			// OK skips the rewards' bumps, then leaves for the map.
-			Assert.True(GameRun.Run(() =>
-			{
-				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
-				return Player.Host.Where() == "scene Map | windows: ";
-			}));
+			Assert.True(OpenWinChestAndLeave(() => Player.Host.Where() == "scene Map | windows: "));
 			// The map's unlock animation runs from the finished mission to the next and opens Versus with it.
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			Assert.Equal("ep01_main02", (root.PersistentData.GetData(App.Ui.RCUiConfig.DataKey.SelectedMission) as App.Db.Mission).Id);
@@ -124,15 +129,7 @@ namespace Game.Tests
 			StartFirstMission(root);
 			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
 			Assert.Equal(2, root.Session.User.Level);
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
-			int frames = 0;
-			GameRun.Run(() => ++frames > 30);
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest"));
-			Assert.True(GameRun.Run(() =>
-			{
-				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
-				return Player.Host.Where().Contains("NewSummonerLevelUpWindow");
-			}));
+			Assert.True(OpenWinChestAndLeave(() => Player.Host.Where().Contains("NewSummonerLevelUpWindow")));
 			// A tap anywhere ends the window's animation, the next one leaves for the map.
 			Player.Host.Touch();
 			Player.Host.Touch();
