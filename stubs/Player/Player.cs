@@ -151,6 +151,7 @@ namespace Player
 		{
 			var root = FindRoot();
 			var data = Path.Combine(Directory.GetCurrentDirectory(), "player-data");
+			if (Directory.Exists(data)) Directory.Delete(data, true); // a fresh install each run: the server stand-in keeps its profiles in memory only
 			Directory.CreateDirectory(data);
 			var log = new StreamWriter(Path.Combine(data, "log.txt")) { AutoFlush = true };
 			UnityEngine.Debug.Output = log;

@@ -25,7 +25,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>A fresh install booting: new player files (with a cached game data update, if given), the first scene, frames until the boot sequence has finished.</summary>
+		/// <summary>A fresh install booting: new player files (with a cached game data update, if given; else past the shipped tutorial unless the server makes new users before it), the first scene, frames until the boot sequence has finished.</summary>
 		public static App.Root Boot(string cachedWorld = null)
 		{
 			Engine.Reset();
@@ -34,6 +34,12 @@ namespace Game.Tests
 			var data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Player.Host.Configure(Player.Host.FindRoot(), Server.Url, data);
 			if (cachedWorld != null) UserSerializer.SaveWorldToCache(cachedWorld);
+			else if (!Server.NewUsersBeforeTutorial) // a player who went through the shipped tutorial on this device
+			{
+				foreach (var step in Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(Player.Host.FindRoot(), "Resources", "Data", "gamedb.txt")))["TutorialFlow"])
+					PlayerPrefs.SetInt((string)step["Id"], 1);
+				PlayerPrefs.Save();
+			}
 			Player.Host.Start(Player.Host.Scenes[0]);
 			Assert.True(Run(() => App.Root.BootFinished), "the boot sequence did not finish");
 			return App.Root.instance;

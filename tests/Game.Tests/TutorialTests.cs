@@ -9,16 +9,31 @@ namespace Game.Tests
 	public class TutorialTests
 	{
 		[Fact]
-		public void NewUsersFirstBootStartsTheTutorialMissionInsteadOfTheMap()
+		public void NewUsersFirstBootRunsTheShippedTutorialFromItsMissionsUnitSpawnHintToTheFirstMissionNarrator()
 		{
 			GameRun.Server.NewUsersBeforeTutorial = true; // as the Player's --new-user
 			try
 			{
 				var root = GameRun.Boot();
 				Assert.True(root.UiManager.Tutorial.FlowV2.CanStartNextTutMission());
-				Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Game"), "scene: " + root.UiManager.CurrentScene());
-				Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Vis.BattleSession>()?.CurrentMission != null));
-				Assert.Equal("Tutorial", Object.FindObjectOfType<App.Vis.BattleSession>().CurrentMission.EpisodeId);
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where());
+				var session = Object.FindObjectOfType<App.Vis.BattleSession>();
+				Assert.Equal("Tutorial", session.CurrentMission.EpisodeId);
+				Assert.True(session.IsPaused());
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+				Assert.True(session.IsPaused());
+				Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/Unit/BtnUnit_0"));
+				Assert.False(session.IsPaused());
+				Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where()); // won: the second narrator
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: OnboardingRewardWindow"), Player.Host.Where());
+				Assert.True(root.UiManager.Tutorial.FlowV2.IsTutV2Finished());
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/OnboardingRewardWindow/BtnOK"));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: PlayerNameWindow"), Player.Host.Where());
+				Assert.True(Player.Host.Type("SceneCanvas/TopPanel/PlayerNameWindow/InputNameField", "Hero_1"));
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/PlayerNameWindow/BtnContinue"));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: TutorialNarrator"), Player.Host.Where());
 			}
 			finally { GameRun.Server.NewUsersBeforeTutorial = false; }
 		}
@@ -42,20 +57,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FirstTutorialMissionPausesForTheNarratorThenHighlightsTheUnitButtonUntilTapped()
-		{
-			var root = GameRun.Boot(TutorialWorld(true, new { Id = "UnitSpawn_V2", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "ep00_main02", Enabled = true }));
-			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where());
-			var session = Object.FindObjectOfType<App.Vis.BattleSession>();
-			Assert.True(session.IsPaused());
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
-			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
-			Assert.True(session.IsPaused());
-			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/Unit/BtnUnit_0"));
-			Assert.False(session.IsPaused());
-		}
-
-		[Fact]
 		public void EpisodeIntroPausesTheTutorialBattleUntilContinueClosesIt()
 		{
 			GameRun.Boot(TutorialWorld(true, new { Id = "Episode2Intro", FlowID = "FlowV2", Trigger = "", Group = 0, Order = 0, Condition1 = "ep00_main02", Enabled = true }));
@@ -65,18 +66,6 @@ namespace Game.Tests
 			Assert.True(session.IsPaused());
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
 			Assert.False(session.IsPaused());
-		}
-
-		[Fact]
-		public void WinningTheLastTutorialMissionEndsTheTutorialWithTheOnboardingRewardThenTheMap()
-		{
-			var root = GameRun.Boot(TutorialWorld(true));
-			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
-			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: OnboardingRewardWindow"), Player.Host.Where());
-			Assert.True(root.Session.User.IsMissionFinished("ep00_main02"));
-			Assert.True(root.UiManager.Tutorial.FlowV2.IsTutV2Finished());
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/OnboardingRewardWindow/BtnOK"));
-			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: PlayerNameWindow"), Player.Host.Where());
 		}
 
 		[Fact]
