@@ -176,5 +176,31 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Tap(knight + "DetailContainer/Bookm1Content/BtnUpgrade_Knight")), Player.Host.Describe());
 			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("UpgradeUnit")));
 		}
+
+		[Fact]
+		public void NewUserUnderFlowV3BootsIntoItsOneMissionWhoseEpisodeIntroLeadsToTheFirstUnitButton()
+		{
+			GameRun.Server.NewUsersBeforeTutorial = true;
+			GameRun.Server.Experiments.Add("FlowV3");
+			GameRun.Server.EditNewPlayer = p => // the part prompts three unit buttons
+			{
+				((JArray)p["userProfile"]["units"]["all"]).Add(JObject.FromObject(new { typeId = "Golem", count = 1, level = 1, perks = new object[0] }));
+				((JArray)p["userProfile"]["units"]["teams"][0]).Add(JObject.FromObject(new { Slot = 2, Id = "Golem" }));
+			};
+			try
+			{
+				GameRun.Boot();
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: EpisodeIntroWindow"), Player.Host.Where());
+				var session = Object.FindObjectOfType<App.Vis.BattleSession>();
+				Assert.Equal("ep00_main00", session.CurrentMission.Id);
+				Assert.True(session.IsPaused());
+				Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/EpisodeIntroWindow/BtnContinue")));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
+				Assert.True(session.IsPaused());
+				Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/Unit/BtnUnit_0"));
+				Assert.False(session.IsPaused());
+			}
+			finally { GameRun.Server.NewUsersBeforeTutorial = false; GameRun.Server.Experiments.Remove("FlowV3"); GameRun.Server.EditNewPlayer = null; }
+		}
 	}
 }
