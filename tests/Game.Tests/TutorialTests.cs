@@ -187,5 +187,18 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Tap(knight + "DetailContainer/Bookm1Content/BtnUpgrade_Knight")), Player.Host.Describe());
 			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("UpgradeUnit")));
 		}
+
+		[Fact]
+		public void OpeningTheShopPastTheFirstMissionHighlightsTheFreeOfferCardUntilTapped()
+		{
+			var root = GameRun.Boot(TutorialWorld(false, new { Id = "ShopFreeItems", FlowID = "FlowV2", Trigger = "Shop", Group = 0, Order = 0, Condition1 = "ep00_main01", Enabled = true }));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "card_offers", true } };
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			var card = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/OffersShopCategory/pnlItemsGrid/FreeOfferCard/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(card + "TutorialCardGlow(Clone)") != null), Player.Host.Describe());
+			Assert.True(Player.Host.Tap(card + "Btn_FreeOfferCard"));
+			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("ShopFreeItems")));
+		}
 	}
 }

@@ -69,6 +69,7 @@ namespace App.Ui
         public void OnShopLoaded()
         {
             ShopLoaded = true;
+            new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.MainFrameSectionLoaded, RCMainFrameHandler.BTN_SHOP, null).Send();
         }
 
         void Update()
