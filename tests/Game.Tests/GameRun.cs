@@ -36,7 +36,7 @@ namespace Game.Tests
 			if (cachedWorld != null) UserSerializer.SaveWorldToCache(cachedWorld);
 			else if (!Server.NewUsersBeforeTutorial) // a player who went through the shipped tutorial on this device
 			{
-				foreach (var step in Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(Player.Host.FindRoot(), "Resources", "Data", "gamedb.txt")))["TutorialFlow"])
+				foreach (var step in Server.GameData["TutorialFlow"])
 					PlayerPrefs.SetInt((string)step["Id"], 1);
 				PlayerPrefs.Save();
 			}

@@ -79,10 +79,10 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
 			Assert.True(root.UiManager.Tutorial.IsTutorialPartFinished("ChangeUnit"));
 		}
-		/// <summary>Boots into the tutorial mission with the given step, the new player's team having the given units after Knight and Archer.</summary>
-		static void BootTutorialBattleWithTeam(object step, params string[] units)
+		/// <summary>A new player's edit: the given units join the team after Knight and Archer.</summary>
+		static System.Action<JObject> AddToTeam(params string[] units)
 		{
-			GameRun.Server.EditNewPlayer = p =>
+			return p =>
 			{
 				foreach (var unit in units)
 				{
@@ -91,6 +91,12 @@ namespace Game.Tests
 					team.Add(JObject.FromObject(new { Slot = team.Count, Id = unit }));
 				}
 			};
+		}
+
+		/// <summary>Boots into the tutorial mission with the given step, the new player's team having the given units after Knight and Archer.</summary>
+		static void BootTutorialBattleWithTeam(object step, params string[] units)
+		{
+			GameRun.Server.EditNewPlayer = AddToTeam(units);
 			try { GameRun.Boot(TutorialWorld(true, step)); }
 			finally { GameRun.Server.EditNewPlayer = null; }
 		}
@@ -195,11 +201,7 @@ namespace Game.Tests
 		{
 			GameRun.Server.NewUsersBeforeTutorial = true;
 			GameRun.Server.Experiments.Add("FlowV3");
-			GameRun.Server.EditNewPlayer = p => // the part prompts three unit buttons
-			{
-				((JArray)p["userProfile"]["units"]["all"]).Add(JObject.FromObject(new { typeId = "Golem", count = 1, level = 1, perks = new object[0] }));
-				((JArray)p["userProfile"]["units"]["teams"][0]).Add(JObject.FromObject(new { Slot = 2, Id = "Golem" }));
-			};
+			GameRun.Server.EditNewPlayer = AddToTeam("Golem"); // the part prompts three unit buttons
 			try
 			{
 				GameRun.Boot();
