@@ -121,7 +121,7 @@ namespace GameServer
 			{
 				["key"] = MemberKey(player),
 				["id"] = player.Key,
-				["nick"] = player.Profile["info"]["nick"],
+				["nick"] = (string)player.Profile["info"]["nick"] == "" ? player.Profile["info"]["id"] : player.Profile["info"]["nick"], // the name the game shows for the player: the account id till a name is chosen
 				["level"] = player.Profile["info"]["level"],
 				["highestMissionId"] = null,
 				["trophies"] = player.Match["trophies"].DeepClone(),

@@ -53,7 +53,9 @@ namespace GameServer
 		{
 			switch (type)
 			{
-				case "user_info":
+				case "user_info": // a session's start
+					Profile["analyticsdata"]["lastSessionStartTimestamp"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+					goto case "refresh";
 				case "refresh":
 					foreach (var p in Profile.Properties()) changed.Add(p.Name);
 					return new JObject();
@@ -322,7 +324,7 @@ namespace GameServer
 			return new JObject();
 		}
 
-		/// <summary>Reads the battle's record: a win (the enemy's PlayerDeath) marks the mission completed and grants coins and XP by the mission's level, with the game data's level-ups (UserProgression); a loss grants nothing.</summary>
+		/// <summary>Reads the battle's record: a win (the enemy's PlayerDeath) marks the mission completed and grants coins and XP by the mission's level, with the game data's level-ups (UserProgression: each new level's row grants its coins, gems and stamina, as the level-up window shows them); a loss grants nothing.</summary>
 		JObject FinishMission(JObject action, HashSet<string> changed)
 		{
 			var missionId = (string)action["levelId"];
@@ -339,12 +341,13 @@ namespace GameServer
 			Property["soft"] = (int)Property["soft"] + soft;
 			Info["xp"] = (int)Info["xp"] + xp;
 			var levels = (JArray)data["UserProgression"];
-			for (int l = (int)Info["level"]; l <= levels.Count && (int)Info["xp"] >= (int)levels[l - 1]["XPNeeded"]; l++)
+			for (int l = (int)Info["level"]; l < levels.Count && (int)Info["xp"] >= (int)levels[l - 1]["XPNeeded"]; l++)
 			{
 				Info["xp"] = (int)Info["xp"] - (int)levels[l - 1]["XPNeeded"];
 				Info["level"] = l + 1;
-				Property["soft"] = (int)Property["soft"] + (int)levels[l - 1]["SC"];
-				Property["hard"] = (int)Property["hard"] + (int)levels[l - 1]["HC"];
+				Property["soft"] = (int)Property["soft"] + (int)levels[l]["SC"];
+				Property["hard"] = (int)Property["hard"] + (int)levels[l]["HC"];
+				Property["stamina"] = (int)Property["stamina"] + (int)levels[l]["StaminaReward"];
 			}
 			changed.Add("progress");
 			changed.Add("property");

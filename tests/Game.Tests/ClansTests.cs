@@ -63,8 +63,11 @@ namespace Game.Tests
 		[Fact]
 		public void SearchFindsAnotherPlayersClanAndJoinsIt()
 		{
-			OpenClans("Foxes Den");
+			var founder = OpenClans("Foxes Den");
+			string founderName = founder.Session.User.Id;
 			var root = OpenClans();
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
 			Assert.True(Player.Host.Tap(Content + "MyClan/GiveClansBtn"));
 			Assert.True(Player.Host.Type(Content + "Search/SearchIF", "foxes"));
 			Assert.True(Player.Host.Tap(Content + "Search/SearchBtn"));
@@ -73,6 +76,9 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap(Content + "Bookmarks/MyClan"));
 			Assert.True(GameRun.Run(() => Shown(Content + "MyClan/HasClan/NameTxt") == "Foxes Den"), Player.Host.Describe());
 			Assert.Equal(2, Player.Host.Find(Content + "MyClan/HasClan/Members").transform.childCount);
+			// each member row shows the name the game shows for that player (no name chosen: the account id)
+			Assert.Equal(new[] { founderName, root.Session.User.Id }.OrderBy(n => n), Player.Host.Find(Content + "MyClan/HasClan/Members").GetComponentsInChildren<App.Ui.ClanMember>().Select(m => m.MemberNameTxt.text).OrderBy(n => n));
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 	}
 }

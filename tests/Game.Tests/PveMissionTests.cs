@@ -126,14 +126,21 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			GameRun.Server.PlayerOf(root.Session.UserId).Profile["info"]["xp"] = 45; // the mission's 25 XP pass the 50 of level 1
-			StartFirstMission(root);
+			var user = root.Session.User;
+			int soft = user.SoftCurrency, hard = user.HardCurrency, stamina = StartFirstMission(root) - root.Session.Data.Missions["ep01_main01"].Cost.Stamina;
+			var log = new System.IO.StringWriter();
+			Debug.Output = log;
 			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
-			Assert.Equal(2, root.Session.User.Level);
+			Assert.Equal(2, user.Level);
 			Assert.True(OpenWinChestAndLeave(() => Player.Host.Where().Contains("NewSummonerLevelUpWindow")));
+			// the player gets what the window shows: the new level's coins, gems and stamina
+			var shown = Object.FindObjectOfType<App.Ui.SummonerLevelUpView>();
+			Assert.Equal(new[] { soft + 20 + int.Parse(shown.ResCoinsTxt.text), hard + int.Parse(shown.ResGemsTxt.text), stamina + int.Parse(shown.ResStaminaTxt.text) }, new[] { user.SoftCurrency, user.HardCurrency, user.Stamina.Currency.Value });
 			// A tap anywhere ends the window's animation, the next one leaves for the map.
 			Player.Host.Touch();
 			Player.Host.Touch();
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 	}
 }

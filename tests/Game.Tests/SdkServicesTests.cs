@@ -97,6 +97,7 @@ namespace Game.Tests
 			Assert.Equal(root.Session.UserId, ids["registered"]);
 			Assert.Equal(root.Session.User.Profile.HardCurrency, props["gems_balance"]);
 			Assert.Equal(root.Session.User.Level, props["user_level"]);
+			Assert.InRange((long)props["time_in_game"], 0, 60); // since the session's start
 
 			int calls = SdkLog.Calls.Count;
 			root.gameObject.SendMessage("OnApplicationPause", true);
