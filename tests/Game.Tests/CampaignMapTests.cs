@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The campaign map: a tap on a mission node of the Battle tab's map opens the Versus window, as the map's handler routes it.</summary>
+	/// <summary>The Battle tab: a tap on a mission node of its campaign map opens the Versus window, as the map's handler routes it; its quest feed and free-chest notification (PveContent).</summary>
 	public class CampaignMapTests
 	{
 		[Fact]
@@ -23,6 +23,48 @@ namespace Game.Tests
 			var battle = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton;
 			Assert.False(battle.enabled);
 			Assert.True(GameRun.Run(() => battle.enabled));
+		}
+
+		const string Content = "SceneCanvas/MiddlePanel/MainFrame/Content/PveContent/";
+
+		static App.Root BootToTheBattleTab(System.IO.StringWriter log)
+		{
+			var root = GameRun.Boot();
+			UnityEngine.Debug.Output = log;
+			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
+			return root;
+		}
+
+		[Fact]
+		public void TheQuestFeedShowsTheDailyQuestWhoseTapOpensItsInfo()
+		{
+			var log = new System.IO.StringWriter();
+			var root = BootToTheBattleTab(log);
+			Assert.True(GameRun.Run(() => Player.Host.Tap(Content + "questFeedCntr/QuestFeedItem(Clone)/Quest_Daily_WinMissions")), Player.Host.Describe());
+			Assert.Equal(root.Text.GetText("STR_QUEST_DAILY_WIN_MISSIONS"), Player.Host.Find(Content + "questWindowCntr/lblName").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.Equal(root.Text.GetText("STR_QUEST_TASK_WON_MISSION_PVE") + " (0/3)", Player.Host.Find(Content + "questWindowCntr/Task0/lblTask").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(Player.Host.Tap(Content + "questWindowCntr/btnClose"));
+			Assert.False(Player.Host.Find(Content + "questWindowCntr").activeSelf);
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		[Fact]
+		public void TheFreeChestNotificationClaimsTheChestIntoTheWinChestWindowAndGoes()
+		{
+			var log = new System.IO.StringWriter();
+			var root = BootToTheBattleTab(log);
+			int knights = root.Session.User.Cards["Knight"].Count;
+			Assert.True(Player.Host.Tap(Content + "notifiactionCntr/pnlNotif/ChestNotifItem/BtnMapNotif_CHEST"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: WinChestWindow"));
+			Assert.Equal(knights + 1, root.Session.User.Cards["Knight"].Count);
+			Assert.Null(Player.Host.Find(Content + "notifiactionCntr/pnlNotif/ChestNotifItem"));
+			Assert.True(GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest");
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return Player.Host.Where() == "scene Map | windows: ";
+			}));
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 	}
 }

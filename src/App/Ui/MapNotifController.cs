@@ -21,6 +21,7 @@ namespace App.Ui {
 
 		public override void Init () {
 			this.view = GetComponent <MapNotifView> ();
+			CreateChestNotif();
 		}
 
 		private void CreateChestNotif() {
