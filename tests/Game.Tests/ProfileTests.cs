@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The profile window (PlayerProfileWindow) as the player reaches it from the HUD, and the windows it opens.</summary>
+	/// <summary>The profile window (PlayerProfileWindow) as the player reaches it from the HUD, the Profile tab's content that holds the same profile, and the windows they open.</summary>
 	public class ProfileTests
 	{
 		const string Window = "SceneCanvas/TopPanel/PlayerProfileWindow/";
@@ -30,6 +30,22 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Find(names) == null), Player.Host.Describe());
 			Assert.Equal("Hero_1", Player.Host.Find(Window + "lblName").GetComponent<UnityEngine.UI.Text>().text);
 			Assert.Equal("Hero_1", (string)GameRun.Server.PlayerOf(root.Session.UserId).Profile["info"]["nick"]);
+		}
+
+		[Fact]
+		public void TheProfileTabShowsTheProfileWhoseButtonsOpenTheirWindows()
+		{
+			var root = GameRun.Boot();
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Profile"));
+			var content = "SceneCanvas/MiddlePanel/MainFrame/Content/ProfileContent/Profile/";
+			Assert.Equal(root.Session.User.Id, Player.Host.Find(content + "lblName").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.Equal("0/50", Player.Host.Find(content + "lblXP").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(Player.Host.Tap(content + "BtnChangeName"));
+			Assert.True(GameRun.Run(() => root.UiManager.WindowManager.IsOpen("PlayerNameWindow")));
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]
