@@ -97,7 +97,28 @@ namespace Game.Tests
 			string mission = TextUtils.GetMissionName(root.Session.User.Data.Missions["ep01_main03"]);
 			string message = root.Text.GetText("STR_BUILDING_LOCKED_MISSION", "mission", mission, "building", root.Text.GetText("STR_CLAN"));
 			Assert.Contains(window.GetComponentsInChildren<UnityEngine.UI.Text>(true), t => t.text == message);
+			Assert.Contains(mission, message);
 			Assert.Equal("PveContent", frame.MiddleContent<MainFrameMiddleController>().Name);
+		}
+
+		[Fact]
+		public void WithoutStaminaTheTimerReadsShortUnitsAndBattleAsksToRefillForItsCost()
+		{
+			GameRun.Server.EditNewPlayer = p => p["userProfile"]["property"]["stamina"] = 0;
+			App.Root root;
+			try { root = BootToMap(); }
+			finally { GameRun.Server.EditNewPlayer = null; }
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			Assert.Matches(@"^\d+m \d+s$", Player.Host.Find("SceneCanvas/MiddlePanel/MainFrame/Hud/lblStaminaCountdown").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot1/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<VersusWindowView>() != null && UnityEngine.Object.FindObjectOfType<VersusWindowView>().BattleButton.enabled));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			string cost = root.Session.User.Data.Utils.GetStaminaCost(root.Session.User).Hard.ToString();
+			Assert.Equal(root.Text.GetText("STR_NOT_ENOUGH_STAMINA", "value", cost), Player.Host.Find("SceneCanvas/TopPanel/QuestionWindow/lblQuestion").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.Contains(cost, Player.Host.Find("SceneCanvas/TopPanel/QuestionWindow/lblQuestion").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 	}
 }
