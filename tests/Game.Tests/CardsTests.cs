@@ -60,9 +60,14 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
 			TapKnightUpgradeInItsDetail();
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow") != null));
 			Assert.True(GameRun.Run(() => root.Session.User.Cards["Knight"].Level == 2));
+			// The visual's fade swaps in the new level's visual, then the stats' gains are revealed.
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow/StatHPAddonValueTxt").activeSelf));
+			Assert.DoesNotContain("Exception", log.ToString());
 			// A touch anywhere ends the window's animations, the next one closes it.
 			Player.Host.Touch();
 			Assert.NotNull(Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow"));
