@@ -58,7 +58,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void APaidChestIsBoughtWithGemsAfterItsConfirmation()
+		public void APaidChestIsBoughtWithGemsAfterItsConfirmationAndItsNewCardIsRevealed()
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
@@ -69,6 +69,17 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewardIcons/UnitChestCard(Clone)") != null));
 			Assert.Equal(70, ((App.Usr.User)root.Session.User).Profile.HardCurrency);
 			Assert.Null(Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow"));
+			// It holds a card the player did not have: each tap shows a card, the new one drops in, then OK closes the reveal.
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<App.Ui.UnitChestCardController>(), c => c.IsNewCard);
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
+			Assert.True(GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest");
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return Player.Host.Where() == "scene Map | windows: ";
+			}));
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]
