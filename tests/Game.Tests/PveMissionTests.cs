@@ -56,8 +56,15 @@ namespace Game.Tests
 			int stamina = StartFirstMission(root);
 			Assert.Equal(stamina - root.Session.Data.Missions["ep01_main01"].Cost.Stamina, root.Session.User.Stamina.Currency.Value);
 			Assert.NotNull(Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
+			// The energy bar's text counts its full segments (ten to the maximum energy); a spawn spends its cost.
+			var log = new System.IO.StringWriter();
+			Debug.Output = log;
+			var energy = Player.Host.Find("SceneCanvas/BottomPanel/UiSceneGame/EnergyBar/energyValue").GetComponent<UnityEngine.UI.Text>();
+			Assert.True(GameRun.Run(() => energy.text == "10"));
 			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/Unit/BtnUnit_1"));
+			Assert.True(GameRun.Run(() => energy.text == "9"));
 			Assert.True(GameRun.Run(() => Object.FindObjectsOfType<App.Vis.Visual>().Any(v => v.name == "Archer")));
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]
