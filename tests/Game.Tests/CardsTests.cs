@@ -1,3 +1,4 @@
+using System.Linq;
 using Lib.Ui;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -41,6 +42,25 @@ namespace Game.Tests
 			Assert.Equal("Knight,Archer", team());
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
 			Assert.True(GameRun.Run(() => team() == "Knight"), team());
+		}
+
+		[Fact]
+		public void AClassFilterHidesItsCardsAndTheClassBookmarkSortsTheInventoryByClass()
+		{
+			GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			Assert.True(Player.Host.Tap(Content + "Filters/filter_Fighter"));
+			Assert.False(Player.Host.Find(Content + "Scroll/Viewport/Content/Peasant1").activeSelf);
+			Assert.True(Player.Host.Find(Content + "Scroll/Viewport/Content/Golem").activeSelf);
+			Assert.True(Player.Host.Tap(Content + "Filters/filter_Fighter"));
+			Assert.True(Player.Host.Find(Content + "Scroll/Viewport/Content/Peasant1").activeSelf);
+			Assert.True(Player.Host.Tap(Content + "Sorts/sort_class"));
+			var classes = Player.Host.Find(Content + "Scroll/Viewport/Content").GetComponentsInChildren<App.Ui.CardController>(true).Select(c => c.Definition.UnitType).ToList();
+			Assert.Equal(classes.OrderBy(c => System.Array.IndexOf(App.Vis.PrototypeDefs.ClassesList(), c)), classes);
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]

@@ -53,6 +53,8 @@ namespace App.Ui
 
 			this.FilterInventoryBookmarsk.BookmarkChanged += OnFilterChanged;
 			this.FilterInventoryBookmarsk.OnBookmarkClick(this.FilterInventoryBookmarsk.Bookmarks.Find(x => x.Name == "filter_All"));
+			this.SortInventoryBookmarks.SetOneBookMarkActive("sort_level");
+			this.SortInventoryBookmarks.BookmarkChanged += OnSortBookmarkChanged;
 
 			Root.Instance.Session.User.Events.OnUnitsAdded += this.OnUnitsAdded;
 
@@ -252,7 +254,7 @@ namespace App.Ui
 
 		private List<string> GetActiveCardFilters()
 		{
-			return PrototypeDefs.ClassesList().ToList();
+			return PrototypeDefs.ClassesList().Where(x => this.FilterInventoryBookmarsk.ActiveBookmarks.Exists(b => b.Name == "filter_" + x)).ToList();
 		}
 
 		private void OnFilterChanged(List<Bookmark> bookmarks, Bookmark clickedBookmark) {
@@ -267,8 +269,7 @@ namespace App.Ui
 			else {
 				activeFiltersNames.AddRange(GetActiveCardFilters());
 
-				// GetActiveCardFilters returns every class, so this is always true and selecting
-				// any filter selects all bookmarks again.
+				// With every class filter on, filter_All is selected too.
 				bool isAllSelected = PrototypeDefs.ClassesList().ToList().TrueForAll(x => activeFiltersNames.Contains(x));
 				if (isAllSelected) {
 					activeFiltersNames.Add("All");
