@@ -12,11 +12,18 @@ namespace Game.Tests
 		{
 			GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
 			var panel = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
 			Assert.True(GameRun.Run(() => Player.Host.Find(panel + "GemsShopCategory") != null));
 			Assert.NotNull(Player.Host.Find(panel + "ChestShopCategory"));
 			Assert.NotNull(Player.Host.Find(panel + "CoinsShopCategory"));
+			// The monthly subscription is priced once the store's items load, and stays hidden without its experiment.
+			var subscription = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/Subscription/pnlSubscription/pnlSubscriptionContent/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(subscription + "BtnBuySubscription/lblSubscriptionPrice").GetComponent<UnityEngine.UI.Text>().text != ""));
+			Assert.False(Player.Host.Find(subscription + "BtnBuySubscription").activeInHierarchy);
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]
@@ -108,7 +115,7 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
 			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "daily_supplies", true } };
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
-			var subscription = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/Subscription/";
+			var subscription = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/Subscription/pnlSubscription/pnlSubscriptionContent/";
 			int sent = GameRun.Server.Received.Count, frames = 0;
 			Assert.True(GameRun.Run(() => Player.Host.Tap(subscription + "BtnBuySubscription")));
 			GameRun.Run(() => ++frames > 30);
