@@ -159,6 +159,7 @@ namespace Player
 			{
 				foreach (var a in args.Where(a => a.StartsWith("--experiments="))) server.Experiments.UnionWith(a.Substring(14).Split(','));
 				server.NewUsersBeforeTutorial = args.Contains("--new-user");
+				var intro = args.Contains("--intro"); // the first prompt comes at the Intro's logo, before its timer starts the boot
 				args = args.Where(a => !a.StartsWith("--")).ToArray();
 				Configure(root, server.Url, data);
 				Console.WriteLine("Player: game server stand-in at " + server.Url + "; log in " + Path.Combine(data, "log.txt"));
@@ -178,7 +179,8 @@ namespace Player
 				}
 				while (true)
 				{
-					Settle(Console.Out, 180, 6000);
+					Settle(Console.Out, intro ? 1 : 180, 6000);
+					intro = false;
 					Console.Write(Describe());
 					Console.Write("> ");
 					var line = Console.ReadLine();

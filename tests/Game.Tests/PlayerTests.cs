@@ -15,5 +15,20 @@ namespace Game.Tests
 			Assert.Contains("MainFrame/Hud/lblSoftCurrency: 500", screen);
 			Assert.Contains("button SceneCanvas/MiddlePanel/MainFrame/Buttons/Battle", screen);
 		}
+
+		[Fact]
+		public void ATapOnTheIntroStopsTheLogoTimerAndTheIntroAnimationsEndStartsTheBoot()
+		{
+			UnityEngine.Engine.Reset();
+			App.Root.BootFinished = false;
+			Player.Host.Configure(Player.Host.FindRoot(), GameRun.Server.Url, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")));
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
+			Player.Host.Start("Intro");
+			UnityEngine.Engine.RunFrame();
+			Assert.True(Player.Host.Tap("Intro/TapArea"));
+			Assert.True(GameRun.Run(() => App.Root.BootFinished && SceneManager.GetActiveScene().name == "Map"));
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
 	}
 }
