@@ -181,10 +181,11 @@ namespace Player
 				{
 					Settle(Console.Out, intro ? 1 : 180, 6000);
 					intro = false;
+					if (UnityEngine.Application.Quitting) return 0;
 					Console.Write(Describe());
 					Console.Write("> ");
 					var line = Console.ReadLine();
-					if (line == null || line.Trim() == "quit" || UnityEngine.Application.Quitting) return 0;
+					if (line == null || line.Trim() == "quit") return 0;
 					line = line.Trim();
 					if (line == "" || line == "wait") continue;
 					if (line == "touch") { Touch(); continue; }

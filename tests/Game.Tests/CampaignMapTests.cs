@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The campaign map: a tap on a mission node of the Battle tab's map opens the Versus window, as the map's handler routes it.</summary>
+	/// <summary>The campaign map: a tap on a mission node of the Battle tab's map opens the Versus window, as the map's handler routes it; the map scene's quit button.</summary>
 	public class CampaignMapTests
 	{
 		[Fact]
@@ -23,6 +23,23 @@ namespace Game.Tests
 			var battle = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton;
 			Assert.False(battle.enabled);
 			Assert.True(GameRun.Run(() => battle.enabled));
+		}
+
+		[Fact]
+		public void TheQuitButtonAsksWhetherToQuitWhereNoClosesTheQuestionAndYesQuits()
+		{
+			GameRun.Boot();
+			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneMap/BtnQuit"));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/QuitWindow/btnCancel"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			Assert.DoesNotContain("[Application] Quit", log.ToString());
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneMap/BtnQuit"));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/QuitWindow/btnConfirm"));
+			Assert.Contains("[Application] Quit", log.ToString());
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 	}
 }
