@@ -9,7 +9,7 @@ namespace Game.Tests
 	public class TutorialTests
 	{
 		[Fact]
-		public void NewUsersFirstBootRunsTheShippedTutorialFromItsMissionsUnitSpawnHintToTheFirstMissionNarrator()
+		public void NewUsersFirstBootRunsTheShippedTutorialFromItsMissionsUnitSpawnHintToTheFirstMissionsVersus()
 		{
 			GameRun.Server.NewUsersBeforeTutorial = true; // as the Player's --new-user
 			try
@@ -34,6 +34,9 @@ namespace Game.Tests
 				Assert.True(Player.Host.Type("SceneCanvas/TopPanel/PlayerNameWindow/InputNameField", "Hero_1"));
 				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/PlayerNameWindow/BtnContinue"));
 				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: TutorialNarrator"), Player.Host.Where());
+				Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot1/MissionTemplate(Clone)"));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: VersusWindow"), Player.Host.Where());
+				Assert.Equal(root.Session.Data.Missions["ep01_main01"].Cost.Stamina + "x", Player.Host.Find("SceneCanvas/TopPanel/VersusWindow/StaminaText").GetComponent<UnityEngine.UI.Text>().text); // the tapped mission, not the tutorial's
 			}
 			finally { GameRun.Server.NewUsersBeforeTutorial = false; }
 		}

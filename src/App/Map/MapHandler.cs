@@ -165,7 +165,7 @@ namespace App.Map {
             if (fromMission != toMission) {
                 yield return map.StartCoroutine(new ChangeCurrentMissionAnim().Play(map, fromMission, toMission));
             }
-            Root.Instance.PersistentData.PushData(Ui.RCUiConfig.DataKey.SelectedMission, toMission.Mission);
+            Root.Instance.PersistentData.PushData(Ui.RCUiConfig.DataKey.SelectedMission, toMission.Mission, true);
             Root.Instance.UiManager.WindowManager.OpenWindow(Ui.RCUiConfig.Window.VersusWindow);
         }
 
@@ -177,7 +177,7 @@ namespace App.Map {
             if (fromMission != toMission) {
                 yield return map.StartCoroutine(new ChangeCurrentMissionAnim().Play(map, fromMission, toMission));
             }
-            Root.Instance.PersistentData.PushData(Ui.RCUiConfig.DataKey.SelectedMission, toMission.Mission);
+            Root.Instance.PersistentData.PushData(Ui.RCUiConfig.DataKey.SelectedMission, toMission.Mission, true);
             new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.Click, toMission.Id).Send();
             App.Ui.ArenaContentController.ArenaContentControllerParams param = new App.Ui.ArenaContentController.ArenaContentControllerParams() {
                 Arena = toMission.Id
