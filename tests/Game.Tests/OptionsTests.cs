@@ -60,6 +60,7 @@ namespace Game.Tests
 			Assert.Equal("German", root.DataSaver.GetString(App.Ui.RCUiConfig.DataKey.Locale));
 			Assert.True(Player.Host.Tap(Content + "BtnNextLang"));
 			Assert.Equal("Level", root.Text.GetText("STR_LEVEL"));
+			Assert.Equal("English", root.DataSaver.GetString(App.Ui.RCUiConfig.DataKey.Locale)); // the language shown is the one saved
 		}
 
 		[Fact]

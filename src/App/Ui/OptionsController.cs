@@ -251,11 +251,11 @@ namespace App.Ui
 			// language.
 			this.RefreshTexts();
 
-			// Only a change away from the language loaded on entry is saved. Returning to the
-			// original language leaves the stored key as it was.
+			// Only a change away from the last saved language is saved.
 			if (this.tmpLangIndex != this.currentLangIndex)
 			{
 				global::App.Root.Instance.DataSaver.Save(RCUiConfig.DataKey.Locale, Context.TextManager.GetAvailableLocalizations()[this.tmpLangIndex].ToString());
+				this.currentLangIndex = this.tmpLangIndex;
 			}
 		}
 
