@@ -9,7 +9,7 @@ namespace Game.Tests
 	public class TutorialTests
 	{
 		[Fact]
-		public void NewUsersFirstBootRunsTheShippedTutorialFromItsMissionsUnitSpawnHintToTheFirstMissionsVersus()
+		public void NewUsersFirstBootRunsTheShippedTutorialFromItsMissionsUnitSpawnHintToTheFirstMissionsBattleButton()
 		{
 			GameRun.Server.NewUsersBeforeTutorial = true; // as the Player's --new-user
 			try
@@ -37,6 +37,9 @@ namespace Game.Tests
 				Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot1/MissionTemplate(Clone)"));
 				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: VersusWindow"), Player.Host.Where());
 				Assert.Equal(root.Session.Data.Missions["ep01_main01"].Cost.Stamina + "x", Player.Host.Find("SceneCanvas/TopPanel/VersusWindow/StaminaText").GetComponent<UnityEngine.UI.Text>().text); // the tapped mission, not the tutorial's
+				Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+				Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("FirstMission_V2")));
 			}
 			finally { GameRun.Server.NewUsersBeforeTutorial = false; }
 		}
@@ -141,23 +144,19 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void FirstMissionPartLeadsFromTheClosedNameWindowThroughTheFirstMissionToItsBattleButton()
+		public void NameChangedInTheProfileOnAnotherTabThanTheMapsStartsNoFirstMissionPart()
 		{
 			var root = GameRun.Boot(TutorialWorld(false, new { Id = "FirstMission_V2", FlowID = "FlowV2", Trigger = "PlayerNameWindow", Group = 0, Order = 0, Condition1 = "", Enabled = true }));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Options")); // hides the map
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Hud/BtnProfile"));
-			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/PlayerProfileWindow/BtnChangeName") != null));
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/PlayerProfileWindow/BtnChangeName"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/PlayerProfileWindow/BtnChangeName")));
 			var names = "SceneCanvas/TopPanel/PlayerNameWindow/";
 			Assert.True(GameRun.Run(() => Player.Host.Find(names) != null));
 			Assert.True(Player.Host.Type(names + "InputNameField", "Hero_1"));
 			Assert.True(Player.Host.Tap(names + "BtnContinue"));
-			Assert.True(GameRun.Run(() => Player.Host.Where().EndsWith("TutorialNarrator")), Player.Host.Where());
-			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot1/MissionTemplate(Clone)"));
-			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow") && !Player.Host.Where().Contains("TutorialNarrator")), Player.Host.Where());
-			Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
-			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
-			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("FirstMission_V2")));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: PlayerProfileWindow"), Player.Host.Where());
+			Assert.Equal("", root.UiManager.Tutorial.GetActualTutorialStep()); // the part waits for the onboarding's name window
 		}
 	
 		[Fact]

@@ -33,6 +33,9 @@ namespace App.Tut {
                     Param = stepData.Trigger
                 };
             }
+            // The onboarding's name window closes onto the map with no window open; one opened
+            // over another window (the profile's) starts nothing.
+            part.Conditions.Add(new NoWindowOpenedCondition());
 
             #region Part structure
 
