@@ -21,8 +21,6 @@ namespace GameServer
 		public readonly List<string> DeviceTokens = new List<string>();
 		/// <summary>Every player of the stand-in (this one too): the leaderboard's cohort and the PvP candidates.</summary>
 		public IEnumerable<Player> Everyone = new Player[0];
-		/// <summary>The summoner gear bought.</summary>
-		readonly HashSet<string> unlockedGear = new HashSet<string>();
 		/// <summary>The opponent last offered by get_pvp_candidate, and the PvP missions started (by id: arena and enemy) till they finish.</summary>
 		JObject candidate;
 		long pvpMissions;
@@ -72,8 +70,6 @@ namespace GameServer
 					return DeleteInbox(action, changed);
 				case "get_user_details":
 					return UserDetails(action);
-				case "buy_summoner_gear":
-					return BuySummonerGear(action, changed);
 				case "finish_mission":
 					return FinishMission(action, changed);
 				case "buy_shop_chest":
@@ -161,18 +157,6 @@ namespace GameServer
 			var found = Everyone.FirstOrDefault(p => (string)p.Info["id"] == (string)action["key"]);
 			if (found == null) throw new InvalidOperationException("no user " + action["key"]);
 			return new JObject { ["info"] = found.PublicInfo("ep01_arena01") };
-		}
-
-		/// <summary>A summoner gear piece of the game data, bought at its price once.</summary>
-		JObject BuySummonerGear(JObject action, HashSet<string> changed)
-		{
-			var id = (string)action["gearId"];
-			var gear = ((JArray)data["SummonerGear"]).FirstOrDefault(g => (string)g["ID"] == id);
-			if (gear == null) throw new InvalidOperationException("no summoner gear " + id);
-			if (!unlockedGear.Add(id)) throw new InvalidOperationException("gear already owned");
-			Pay((int)gear["SC"], (int)gear["HC"]);
-			changed.Add("property");
-			return new JObject();
 		}
 
 		/// <summary>

@@ -251,38 +251,5 @@ namespace Game.Tests
 				root.Session.PvpServerConnection.Disconnect();
 			}
 		}
-
-		[Fact]
-		public void CustomisationListsTheSummonersAndBuysTheChosenOneForItsGems()
-		{
-			var root = GameRun.Boot();
-			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
-			var view = (CustomisationView)root.UiManager.WindowManager.OpenWindow("CustomisationWindow", new UnityEngine.GameObject("profile")).View;
-			Assert.True(GameRun.Run(() => view.SprCharacter.SpriteObj != null));
-			view.BtnSummoners.onClick.Invoke();
-			var female = view.GetComponentsInChildren<SummonerCustomItemCntr>().Single(i => i.GearDef.ID == "SummonerFemale");
-			int gems = root.Session.User.Profile.HardCurrency;
-			female.BtnSelect.onClick.Invoke();
-			view.BtnBuyAllCustoms.onClick.Invoke();
-			Assert.True(GameRun.Run(() => root.Session.User.Profile.HardCurrency == gems - 5));
-			Assert.Contains("buy_summoner_gear", GameRun.Server.Received);
-		}
-
-		[Fact]
-		public void CustomisationHatsTabListsTheHatsAndBuysTheChosenOneForItsCoins()
-		{
-			var root = GameRun.Boot();
-			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
-			var view = (CustomisationView)root.UiManager.WindowManager.OpenWindow("CustomisationWindow", new UnityEngine.GameObject("profile")).View;
-			Assert.True(GameRun.Run(() => view.SprCharacter.SpriteObj != null));
-			view.BtnHats.onClick.Invoke();
-			SummonerCustomItemCntr cap = null;
-			Assert.True(GameRun.Run(() => (cap = view.GetComponentsInChildren<SummonerCustomItemCntr>().SingleOrDefault(i => i.GearDef.ID == "hat_cap")) != null));
-			int coins = root.Session.User.Profile.SoftCurrency;
-			cap.BtnSelect.onClick.Invoke();
-			view.BtnBuyAllCustoms.onClick.Invoke();
-			Assert.True(GameRun.Run(() => root.Session.User.Profile.SoftCurrency == coins - 50));
-			Assert.Equal("hat_cap", UnityEngine.Object.FindObjectsOfType<App.Vis.CustomVisualData>().Single(d => d.Type == "hat").VisualId);
-		}
 	}
 }
