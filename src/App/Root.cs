@@ -337,7 +337,6 @@ namespace App
 
 			// Network.
 			this.Session = new Net.Session();
-			this.Session.PvpServerConnection = new Net.PvpServerConnection();
 			this.Session.OnNetError += (err) => {
 
 				App.Ui.UiMessageBox.OpenMessage("Error", err.Message, err.Resume, true, MessageController.FontType.SMALL);

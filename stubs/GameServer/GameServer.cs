@@ -5,10 +5,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -26,8 +24,6 @@ namespace GameServer
 		readonly Thread thread;
 		readonly object gate = new object();
 		readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
-		/// <summary>The PvP server's websockets (ws://.../pvp/KEY), one per player waiting for a sync PvP battle.</summary>
-		readonly Dictionary<string, WebSocket> pvpSockets = new Dictionary<string, WebSocket>();
 		readonly string newPlayerFile;
 		readonly JObject gameData;
 		readonly Clans clans = new Clans();
@@ -86,11 +82,6 @@ namespace GameServer
 		void Handle(HttpListenerContext ctx)
 		{
 			var path = ctx.Request.Url.AbsolutePath;
-			if (path.StartsWith("/pvp/") && ctx.Request.IsWebSocketRequest)
-			{
-				ServePvp(ctx.AcceptWebSocketAsync(null).Result.WebSocket, path.Substring(5));
-				return;
-			}
 			if (path == "/clanchatpolling")
 			{
 				long updated;
@@ -151,7 +142,7 @@ namespace GameServer
 				var type = (string)action["type"];
 				Received.Add(type);
 				JObject detail;
-				try { detail = type == "recover_account" ? RecoverAccount(action) : SyncPvp(player, type) ?? clans.Perform(player, type, action, changed) ?? player.Perform(type, action, changed); }
+				try { detail = type == "recover_account" ? RecoverAccount(action) : clans.Perform(player, type, action, changed) ?? player.Perform(type, action, changed); }
 				catch (InvalidOperationException e) { detail = new JObject { ["status"] = "error", ["message"] = "Invalid/" + e.Message }; }
 				if (detail["status"] == null) detail["status"] = "ok";
 				if (detail["message"] == null) detail["message"] = "";
@@ -174,38 +165,6 @@ namespace GameServer
 				["updates"] = updates,
 				["reactions"] = reactions,
 			};
-		}
-
-		/// <summary>The PvP server's part of a sync PvP battle: its address, and its cancel (sent to the player's socket as the battle's Cancelled update); null for other actions.</summary>
-		JObject SyncPvp(Player player, string type)
-		{
-			if (type == "start_sync_pvp_mission")
-				return new JObject { ["url"] = Url + "/pvp/" + player.Key };
-			if (type != "cancel_sync_pvp_mission") return null;
-			WebSocket socket;
-			if (!pvpSockets.TryGetValue(player.Key, out socket)) throw new InvalidOperationException("no sync pvp battle");
-			var cancelled = Encoding.UTF8.GetBytes("{\"event\":\"BattleUpdated\",\"param\":{\"battle\":{\"state\":\"Cancelled\"}}}");
-			socket.SendAsync(new ArraySegment<byte>(cancelled), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
-			return new JObject();
-		}
-
-		/// <summary>Reads the client's messages (pings) until it closes, answers its close and forgets the socket.</summary>
-		void ServePvp(WebSocket socket, string key)
-		{
-			lock (gate) pvpSockets[key] = socket;
-			Task.Run(async () =>
-			{
-				var buffer = new byte[4096];
-				try
-				{
-					while (socket.State == WebSocketState.Open)
-						if ((await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None)).MessageType == WebSocketMessageType.Close)
-							await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
-				}
-				catch (WebSocketException) { }
-				lock (gate) pvpSockets.Remove(key);
-				socket.Dispose();
-			});
 		}
 
 		/// <summary>The keys of the account whose id and recovery token were given, else an error.</summary>

@@ -68,8 +68,6 @@ namespace GameServer
 					return StartMission(action, changed);
 				case "inbox":
 					return DeleteInbox(action, changed);
-				case "get_user_details":
-					return UserDetails(action);
 				case "finish_mission":
 					return FinishMission(action, changed);
 				case "buy_shop_chest":
@@ -149,14 +147,6 @@ namespace GameServer
 			foreach (var m in Profile["inbox"]["messages"].Children<JProperty>().Where(m => ids.Contains((int)m.Value["inboxId"])).ToList()) m.Remove();
 			changed.Add("inbox");
 			return new JObject();
-		}
-
-		/// <summary>A player's public profile by id, with their trophies in the map's arena.</summary>
-		JObject UserDetails(JObject action)
-		{
-			var found = Everyone.FirstOrDefault(p => (string)p.Info["id"] == (string)action["key"]);
-			if (found == null) throw new InvalidOperationException("no user " + action["key"]);
-			return new JObject { ["info"] = found.PublicInfo("ep01_arena01") };
 		}
 
 		/// <summary>

@@ -43,16 +43,14 @@ namespace App.Net
             this.socket = socket;
         }
 
-        // websocket-sharp's own ConnectAsync and CloseAsync use Delegate.BeginInvoke, which .NET
-        // does not run; the blocking calls run on a pool thread instead.
         void IWebSocket.CloseAsync()
         {
-            System.Threading.Tasks.Task.Run(() => socket.Close());
+            socket.CloseAsync();
         }
 
         void IWebSocket.ConnectAsync()
         {
-            System.Threading.Tasks.Task.Run(() => socket.Connect());
+            socket.ConnectAsync();
         }
 
         void IWebSocket.Send(string data)

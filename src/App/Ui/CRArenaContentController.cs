@@ -220,7 +220,7 @@ namespace App.Ui
 			List<LeagueDefinition> defs = ArenaUtils.GetLeaguesDefinition( App.Map.Arena.FIRST_ARENA );
 			string leagueName = Root.Instance.Text.GetText( defs[index].LeagueName );
 			// Shown number is 1-based: league index 0 reads as "... 1".
-			string number = Root.Instance.Text.GetText( "STR_ARENA_UNIVERSAL_NAME" ) + " " + ( index + 1 );
+			string number = Root.Instance.Text.GetText( "STR_ARENA_UNIVERSAL_NAME" ) + " " + ( ArenaUtils.GetLeagueIndex( "arena" ) + 1 );
 			this.view.SetLeagueTitle( leagueName, number );
 		}
 
