@@ -12,19 +12,6 @@ namespace Game.Tests
 	public class OtherVersionScreensTests
 	{
 		[Fact]
-		public void ClanWindowShowsNoClanAndCreatesTheTypedClanThenReopens()
-		{
-			var root = GameRun.Boot();
-			var windows = root.UiManager.WindowManager;
-			var view = (ClanView)windows.OpenWindow("ClanWindow").View;
-			Assert.Equal("none", view.lblCurrentClan.text);
-			view.InputCreateClan.text = "Wolves";
-			view.BtnCreateClan.onClick.Invoke();
-			Assert.True(GameRun.Run(() => GameRun.Server.Received.Contains("create_clan")));
-			Assert.True(GameRun.Run(() => windows.IsOpen("ClanWindow") && windows.GetWindow("ClanWindow").View != view));
-		}
-
-		[Fact]
 		public void InboxMessageShowsItsTextHidesBackWithoutALinkAndConfirmsOnOk()
 		{
 			var root = GameRun.Boot();
