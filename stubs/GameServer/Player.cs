@@ -208,9 +208,6 @@ namespace GameServer
 		JObject Purchase(JObject action, HashSet<string> changed)
 		{
 			var productId = (string)JObject.Parse((string)action["purchaseData"])["productId"];
-			// A special deal's product is no package: its content is the offer's, which the stand-in does not hold (as buy_offer).
-			if (!((JArray)data["StorePackages"]["Android"]).Any(p => (string)p["ID"] == productId))
-				return new JObject { ["reward"] = new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = new JObject() } };
 			var package = Package("Android", p => (string)p["ID"] == productId);
 			int gems = (int)package["BonusGems"] + ((string)package["Type"] == "monthly" ? 0 : (int)package["GemAmount"]);
 			if ((string)package["Type"] == "monthly") { AddTimed("timedEffects", "monthly", TimeSpan.FromDays(30)); changed.Add("info"); }

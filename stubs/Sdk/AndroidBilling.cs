@@ -28,9 +28,7 @@ public static class AndroidBilling
 	public static void buy(string itemId, string userId)
 	{
 		SdkLog.Add("AndroidBilling", "buy", itemId, userId);
-		if (!PayNextBuy) { Error("buy"); return; }
-		PayNextBuy = false;
-		Send("buy", 0, new JObject { { "purchaseData", Pay(itemId) }, { "signature", "" } });
+		Error("buy");
 	}
 
 	public static void getPurchases()
@@ -49,9 +47,6 @@ public static class AndroidBilling
 		lock (owned) owned.Remove(purchaseData);
 		Send("consume_purchase", 0, new JObject());
 	}
-
-	/// <summary>Stand-in only, for tests: the user pays the next buy in the store's dialog.</summary>
-	public static bool PayNextBuy;
 
 	/// <summary>Stand-in only, for tests: the user has paid for productId and the purchase waits to be consumed.</summary>
 	public static string Pay(string productId)
