@@ -3,7 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -78,6 +80,51 @@ namespace Player
 			return true;
 		}
 
+		/// <summary>A user's finger moving from one object to another (paths as for Tap): false if either is no active object or nothing there is dragged.</summary>
+		public static bool Drag(string from, string to)
+		{
+			GameObject a = Find(from), b = Find(to);
+			return a != null && a.activeInHierarchy && b != null && b.activeInHierarchy && ExecuteEvents.Drag(a, b);
+		}
+
+		/// <summary>One key press as the code reads it: the GUI event of the next frame's OnGUI, and Input's key down for that frame. False for no such key.</summary>
+		public static bool Key(string name)
+		{
+			KeyCode key;
+			if (!Enum.TryParse(name, true, out key)) return false;
+			UnityEngine.Event.current = new UnityEngine.Event { type = EventType.KeyDown, keyCode = key };
+			UnityEngine.Input.keysDown.Add(key);
+			Engine.RunFrame();
+			UnityEngine.Input.keysDown.Clear();
+			return true;
+		}
+
+		/// <summary>A user moving the slider at the path to the value: false if there is no active one there.</summary>
+		public static bool Set(string path, float value)
+		{
+			var go = Find(path);
+			var slider = go == null ? null : go.GetComponent<UnityEngine.UI.Slider>();
+			if (slider == null || !slider.IsActive()) return false;
+			slider.value = value;
+			return true;
+		}
+
+		/// <summary>A message the engine sends every active object's scripts (OnApplicationPause, OnApplicationQuit).</summary>
+		public static void SendToAll(string message, object value)
+		{
+			foreach (var go in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
+				go.BroadcastMessage(message, value, SendMessageOptions.DontRequireReceiver);
+		}
+
+		/// <summary>A scene object that a tap reaches (no pointer handler at or above it) and whose scripts take OnMouseDown or OnMouseUp.</summary>
+		static bool TakesMouse(MonoBehaviour b)
+		{
+			if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(b.gameObject) != null || ExecuteEvents.GetEventHandler<IPointerDownHandler>(b.gameObject) != null) return false;
+			for (var t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				if (t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(m => m.Name == "OnMouseDown" || m.Name == "OnMouseUp")) return true;
+			return false;
+		}
+
 		/// <summary>A user's touch on the screen away from any button, as screens that read Input's touches see it: one frame with an ended touch.</summary>
 		public static void Touch()
 		{
@@ -110,7 +157,7 @@ namespace Player
 			return "scene " + SceneManager.GetActiveScene().name + " | windows: " + string.Join(", ", windows);
 		}
 
-		/// <summary>What the screen shows: the scene and windows, the active texts, and the buttons a user can tap.</summary>
+		/// <summary>What the screen shows: the scene and windows, the active texts, the buttons and scene objects a user can tap, input fields and sliders.</summary>
 		public static string Describe()
 		{
 			var sb = new StringBuilder();
@@ -126,6 +173,10 @@ namespace Player
 				sb.AppendLine("  button " + PathOf(b));
 			foreach (var f in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.InputField>().Where(f => f.IsActive() && f.interactable))
 				sb.AppendLine("  input  " + PathOf(f.transform));
+			foreach (var o in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled && TakesMouse(b)).Select(b => b.transform).Distinct())
+				sb.AppendLine("  object " + PathOf(o));
+			foreach (var s in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Slider>().Where(s => s.IsActive() && s.interactable))
+				sb.AppendLine("  slider " + PathOf(s.transform) + " = " + s.value);
 			return sb.ToString();
 		}
 
@@ -159,10 +210,18 @@ namespace Player
 			{
 				foreach (var a in args.Where(a => a.StartsWith("--experiments="))) server.Experiments.UnionWith(a.Substring(14).Split(','));
 				server.NewUsersBeforeTutorial = args.Contains("--new-user");
+				foreach (var a in args.Where(a => a.StartsWith("--inbox=")))
+				{
+					// An operator's plain text message (the client's inbox type 3), with its link if given, in each new profile's inbox.
+					var text = a.Substring(8).Split(new[] { '|' }, 2);
+					var message = new JObject { ["inboxId"] = 1, ["type"] = 3, ["created"] = DateTime.UtcNow.ToString("o"), ["actionsTaken"] = 0,
+						["payload"] = new JObject { ["text"] = text[0], ["url"] = text.Length > 1 ? text[1] : null } };
+					server.EditNewPlayer = p => p["userProfile"]["inbox"] = new JObject { ["lastId"] = 1, ["messages"] = new JObject { ["1"] = message.DeepClone() } };
+				}
 				args = args.Where(a => !a.StartsWith("--")).ToArray();
 				Configure(root, server.Url, data);
 				Console.WriteLine("Player: game server stand-in at " + server.Url + "; log in " + Path.Combine(data, "log.txt"));
-				Console.WriteLine("Type the path of a button to tap it, 'type PATH TEXT' to fill an input field, 'touch' to touch the screen away from buttons, 'wait' to let time pass, 'quit' to end.");
+				Console.WriteLine("Type the path of a button or object to tap it, 'drag FROM TO' to drag, 'type PATH TEXT' to fill an input field, 'set PATH VALUE' to move a slider, 'key K' to press a key, 'touch' to touch the screen away from buttons, 'pause' and 'resume' to leave and come back to the app, 'wait' to let time pass, 'quit' to end.");
 				var preview = args.Length > 0 && args[0] == "BattlePreview";
 				Start(args.Length > 0 && !preview ? args[0] : Scenes[0]);
 				if (preview)
@@ -182,10 +241,24 @@ namespace Player
 					Console.Write(Describe());
 					Console.Write("> ");
 					var line = Console.ReadLine();
-					if (line == null || line.Trim() == "quit" || UnityEngine.Application.Quitting) return 0;
+					if (line == null || line.Trim() == "quit" || UnityEngine.Application.Quitting)
+					{
+						SendToAll("OnApplicationQuit", null);
+						return 0;
+					}
 					line = line.Trim();
 					if (line == "" || line == "wait") continue;
 					if (line == "touch") { Touch(); continue; }
+					if (line == "pause" || line == "resume") { SendToAll("OnApplicationPause", line == "pause"); continue; }
+					var words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					float value;
+					if (words[0] == "drag" && words.Length == 3) { if (!Drag(words[1], words[2])) Console.WriteLine("nothing to drag from " + words[1] + " to " + words[2]); continue; }
+					if (words[0] == "key" && words.Length == 2) { if (!Key(words[1])) Console.WriteLine("no key " + words[1]); continue; }
+					if (words[0] == "set" && words.Length == 3 && float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+					{
+						if (!Set(words[1], value)) Console.WriteLine("no slider at " + words[1]);
+						continue;
+					}
 					if (line.StartsWith("type "))
 					{
 						var parts = line.Substring(5).Trim().Split(new[] { ' ' }, 2);

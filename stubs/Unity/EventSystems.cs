@@ -124,6 +124,7 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerUpHandler> pointerUpHandler { get { return (h, e) => h.OnPointerUp((PointerEventData)e); } }
 
 		public static EventFunction<IBeginDragHandler> beginDragHandler { get { return (h, e) => h.OnBeginDrag((PointerEventData)e); } }
+		public static EventFunction<IDragHandler> dragHandler { get { return (h, e) => h.OnDrag((PointerEventData)e); } }
 		public static EventFunction<IEndDragHandler> endDragHandler { get { return (h, e) => h.OnEndDrag((PointerEventData)e); } }
 		public static EventFunction<IDropHandler> dropHandler { get { return (h, e) => h.OnDrop((PointerEventData)e); } }
 
@@ -169,6 +170,24 @@ namespace UnityEngine.EventSystems
 			ExecuteHierarchy(target, data, pointerDownHandler);
 			ExecuteHierarchy(target, data, pointerUpHandler);
 			return ExecuteHierarchy(target, data, pointerClickHandler) != null;
+		}
+
+		/// <summary>The stand-in's drag: a finger pressing on one object, moving and lifting over another. Pointer down on the first handler at or above
+		/// the first, begin drag and drag on its drag handler, then pointer up, drop on the first drop handler at or above the second and end drag; no click.
+		/// False if nothing at or above the first object is dragged.</summary>
+		public static bool Drag(GameObject from, GameObject to)
+		{
+			var data = new PointerEventData(EventSystem.current) { rawPointerPress = from, position = to.transform.position, delta = to.transform.position - from.transform.position };
+			data.pointerDrag = GetEventHandler<IDragHandler>(from);
+			if (data.pointerDrag == null) return false;
+			data.pointerPress = ExecuteHierarchy(from, data, pointerDownHandler);
+			data.dragging = true;
+			Execute(data.pointerDrag, data, beginDragHandler);
+			Execute(data.pointerDrag, data, dragHandler);
+			Execute(data.pointerPress, data, pointerUpHandler);
+			ExecuteHierarchy(to, data, dropHandler);
+			Execute(data.pointerDrag, data, endDragHandler);
+			return true;
 		}
 	}
 }
