@@ -122,6 +122,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void UnderCheatsTheTimeSliderSetsTheTimeScaleTillTheBattleIsLeft()
+		{
+			var root = GameRun.Boot();
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { App.Experimentation.CheatEnabled, true } };
+			StartFirstMission(root);
+			Assert.True(Player.Host.Set("SceneCanvas/BottomPanel/UiSceneGame/TimeSlider", 0.5f));
+			Assert.Equal(0.5f, Time.timeScale);
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/BtnPause"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/PvpPauseMenuWindow/BtnHome")));
+			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map"));
+			Assert.Equal(1f, Time.timeScale);
+		}
+
+		[Fact]
 		public void AWinThatLevelsTheSummonerUpShowsTheLevelUpWindowWhoseTapsGoOnToTheMap()
 		{
 			var root = GameRun.Boot();
