@@ -17,5 +17,19 @@ namespace Game.Tests
 			Assert.True(root.DeepLinker.LinkTo("wth://openshop?category=gems"));
 			Assert.Equal("ShopContent", frame.MiddleContent<MainFrameMiddleController>().Name);
 		}
+
+		[Fact]
+		public void AnInboxMessagesLinkOpensOnItsOk()
+		{
+			GameRun.Server.EditNewPlayer = p => p["userProfile"]["inbox"] = Newtonsoft.Json.Linq.JObject.Parse(
+				"{lastId: 1, messages: {'1': {inboxId: 1, type: 3, actionsTaken: 0, payload: {text: 'Coins on sale', url: 'wth://openshop?category=coins'}}}}");
+			App.Root root;
+			try { root = GameRun.Boot(); }
+			finally { GameRun.Server.EditNewPlayer = null; }
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: InboxMessageWindow"));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/InboxMessageWindow/btnOK"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			Assert.Equal("ShopContent", root.UiManager.GetController<MainFrameController>().MiddleContent<MainFrameMiddleController>().Name);
+		}
 	}
 }
