@@ -40,7 +40,7 @@ namespace GameServer
 		public readonly HashSet<string> Experiments = new HashSet<string>();
 		/// <summary>Stand-in only: new players start before the tutorial, as a fresh install's first user (without the finished records of the game data's Tutorial-episode missions).</summary>
 		public bool NewUsersBeforeTutorial;
-		/// <summary>Stand-in only, for tests: changes the next new players' files (e.g. their team) before they are made.</summary>
+		/// <summary>Stand-in only, for tests and the Player's --inbox: changes the next new players' files (e.g. their team, their inbox) before they are made.</summary>
 		public Action<JObject> EditNewPlayer;
 		/// <summary>Every action type asked for, in order (what the client sent).</summary>
 		public readonly List<string> Received = new List<string>();
