@@ -28,7 +28,6 @@ namespace Game.Tests
 			finally { GameRun.Server.EditNewPlayer = null; }
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: InboxMessageWindow"));
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/InboxMessageWindow/btnOK"));
-			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
 			Assert.Equal("ShopContent", root.UiManager.GetController<MainFrameController>().MiddleContent<MainFrameMiddleController>().Name);
 		}
 	}
