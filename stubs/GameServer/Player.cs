@@ -21,8 +21,6 @@ namespace GameServer
 		public readonly List<string> DeviceTokens = new List<string>();
 		/// <summary>Every player of the stand-in (this one too): the leaderboard's cohort and the PvP candidates.</summary>
 		public IEnumerable<Player> Everyone = new Player[0];
-		/// <summary>The summoner gear bought.</summary>
-		readonly HashSet<string> unlockedGear = new HashSet<string>();
 		/// <summary>The opponent last offered by get_pvp_candidate, and the PvP missions started (by id: arena and enemy) till they finish.</summary>
 		JObject candidate;
 		long pvpMissions;
@@ -70,10 +68,6 @@ namespace GameServer
 					return StartMission(action, changed);
 				case "inbox":
 					return DeleteInbox(action, changed);
-				case "get_user_details":
-					return UserDetails(action);
-				case "buy_summoner_gear":
-					return BuySummonerGear(action, changed);
 				case "finish_mission":
 					return FinishMission(action, changed);
 				case "buy_shop_chest":
@@ -155,26 +149,6 @@ namespace GameServer
 			return new JObject();
 		}
 
-		/// <summary>A player's public profile by id, with their trophies in the map's arena.</summary>
-		JObject UserDetails(JObject action)
-		{
-			var found = Everyone.FirstOrDefault(p => (string)p.Info["id"] == (string)action["key"]);
-			if (found == null) throw new InvalidOperationException("no user " + action["key"]);
-			return new JObject { ["info"] = found.PublicInfo("ep01_arena01") };
-		}
-
-		/// <summary>A summoner gear piece of the game data, bought at its price once.</summary>
-		JObject BuySummonerGear(JObject action, HashSet<string> changed)
-		{
-			var id = (string)action["gearId"];
-			var gear = ((JArray)data["SummonerGear"]).FirstOrDefault(g => (string)g["ID"] == id);
-			if (gear == null) throw new InvalidOperationException("no summoner gear " + id);
-			if (!unlockedGear.Add(id)) throw new InvalidOperationException("gear already owned");
-			Pay((int)gear["SC"], (int)gear["HC"]);
-			changed.Add("property");
-			return new JObject();
-		}
-
 		/// <summary>
 		/// A chest of the game data's store (StoreItems[shopId]): the free chest (Globals.FreeChestId) once per
 		/// "FreeChest" lock of 4 hours, any other for its price. It holds the chest's Amount cards, one of each
@@ -234,9 +208,6 @@ namespace GameServer
 		JObject Purchase(JObject action, HashSet<string> changed)
 		{
 			var productId = (string)JObject.Parse((string)action["purchaseData"])["productId"];
-			// A special deal's product is no package: its content is the offer's, which the stand-in does not hold (as buy_offer).
-			if (!((JArray)data["StorePackages"]["Android"]).Any(p => (string)p["ID"] == productId))
-				return new JObject { ["reward"] = new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = new JObject() } };
 			var package = Package("Android", p => (string)p["ID"] == productId);
 			int gems = (int)package["BonusGems"] + ((string)package["Type"] == "monthly" ? 0 : (int)package["GemAmount"]);
 			if ((string)package["Type"] == "monthly") { AddTimed("timedEffects", "monthly", TimeSpan.FromDays(30)); changed.Add("info"); }
