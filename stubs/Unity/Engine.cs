@@ -120,14 +120,15 @@ namespace UnityEngine
 			if ((go != null && go.isAsset) || (obj is Component && ((Component)obj).gameObject.isAsset)) return;
 			destroyQueue.Add(new KeyValuePair<float, Object>(Time.time + t, obj));
 		}
+		/// <summary>Destroys at once: an object's components (OnDestroy) before its children, so a parent's OnDestroy still finds them, as in the engine.</summary>
 		internal static void DestroyNow(Object obj)
 		{
 			if (obj == null) return;
 			var go = obj as GameObject;
 			if (go != null)
 			{
-				foreach (var child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
 				foreach (var c in go.components.ToArray()) DestroyComponent(c);
+				foreach (var child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
 				if (go.transform.parentField != null) go.transform.parentField.children.Remove(go.transform);
 				go.destroyed = true;
 				Objects.Remove(go);
