@@ -31,20 +31,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CardLevelUpIsAnsweredByTheLocalServer()
+		public void CardLevelUpIsAnsweredByTheLocalServerWhileABatchIsInFlightAndAlsoReachesTheServer()
 		{
 			var root = GameRun.Boot();
 			var user = root.Session.User;
+			App.Net.NetError error = null;
+			root.Session.OnNetError += e => error = e;
+			EmptyResponse coins = null;
 			LevelUpUnitResponse reply = null;
+			// The coins batch fails and waits for its retry, in flight all the while.
+			GameRun.Server.FailNextWith = 902;
+			user.Actions.BuyCoins(100, r => coins = r);
+			Assert.True(GameRun.Run(() => error != null));
 			user.Actions.LevelUpUnit("Knight", r => reply = r);
 			Assert.True(GameRun.Run(() => reply != null));
+			Assert.Equal(5, reply.XpGained);
+			Assert.Null(coins);
+			error.Resume();
+			Assert.True(GameRun.Run(() => coins != null));
+			var onServer = GameRun.Server.PlayerOf(root.Session.UserId).Profile;
+			Assert.True(GameRun.Run(() => (int)onServer["units"]["all"][0]["level"] == 2));
+			int frames = 0;
+			GameRun.Run(() => ++frames > 5);
 			var knight = user.Cards["Knight"];
 			Assert.Equal(2, knight.Level);
 			Assert.Equal(2, knight.Count);
-			Assert.Equal(480, user.Profile.SoftCurrency);
-			Assert.Equal(5, reply.XpGained);
+			Assert.Equal(580, user.Profile.SoftCurrency);
 			Assert.Equal(5, user.Profile.CurrentXp);
-			Assert.DoesNotContain("level_up_unit", GameRun.Server.Received);
 		}
 
 		[Fact]

@@ -41,6 +41,7 @@ namespace App.Net
 		private Queue<ActionOrder> requestOrderQueue = new Queue<ActionOrder>();
 		private Queue<ActionOrder> delayedOrderQueue = new Queue<ActionOrder>();
 		private Queue<ActionOrder> waitingOrderQueue = new Queue<ActionOrder>();
+		private Queue<ActionOrder> localOrderQueue = new Queue<ActionOrder>();
 		private Queue<ActionOrder> uploadQueue = new Queue<ActionOrder>();
 		private Queue<ActionResponse> responseQueue = new Queue<ActionResponse>();
 
@@ -124,7 +125,9 @@ namespace App.Net
 		/// <param name="response">From the local server layer</param>
 		private void OnResponseReceived(ActionResponse response)
 		{
-			responseQueue.Enqueue(response);
+			// Local replies come in the order their orders were sent to the local server, apart
+			// from any batch in flight.
+			HandleResponse(response, localOrderQueue.Dequeue());
 		}
 
 		public void ProcessResponses()
@@ -132,15 +135,16 @@ namespace App.Net
 			// Replies are paired with waiting orders strictly first in, first out. They must
 			// arrive in the order the orders were batched, or the id check throws.
 			while (responseQueue.Count > 0)
-			{
-				var response = responseQueue.Dequeue();
-				var request = waitingOrderQueue.Dequeue();
-				if (response.Id != request.Id)
-					throw new ActionIdMismatchException(request.Id, response.Id);
+				HandleResponse(responseQueue.Dequeue(), waitingOrderQueue.Dequeue());
+		}
 
-				response.OriginalRequest = request.Type;
-				request.Handler(response);
-			}
+		private void HandleResponse(ActionResponse response, ActionOrder request)
+		{
+			if (response.Id != request.Id)
+				throw new ActionIdMismatchException(request.Id, response.Id);
+
+			response.OriginalRequest = request.Type;
+			request.Handler(response);
 		}
 
 		public void Update(int time)
@@ -165,13 +169,14 @@ namespace App.Net
 				// Only one order is moved per tick.
 				var order = requestOrderQueue.Dequeue();
 
+				// A locally answered order is answered at once and still goes to the server in a
+				// batch, whose reaction to it is skipped.
 				if (local.HandledBy(order.Type))
 				{
-					waitingOrderQueue.Enqueue(order);
 					local.SendRequest(order.Type);
+					localOrderQueue.Enqueue(order);
 				}
-				else
-					uploadQueue.Enqueue(order);
+				uploadQueue.Enqueue(order);
 			}
 
 			if (IsUploadQueueReady())
@@ -309,7 +314,8 @@ namespace App.Net
 			foreach (var order in delayedOrderQueue)
 				waitingOrderQueue.Enqueue(order);
 			foreach (var order in uploadQueue)
-				waitingOrderQueue.Enqueue(order);
+				if (!local.HandledBy(order.Type))
+					waitingOrderQueue.Enqueue(order);
 
 			uploadQueue.Clear();
 			delayedOrderQueue.Clear();
