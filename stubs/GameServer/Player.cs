@@ -102,6 +102,14 @@ namespace GameServer
 					Property["staminaLastRefill"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 					changed.Add("property");
 					return new JObject();
+				case "level_up_unit":
+					return LevelUpUnit(action, changed);
+				case "update_team":
+					Profile["units"]["teams"] = new JArray(((JArray)action["teams"]).Select(t => new JArray(t.Select(u => new JObject { ["Slot"] = u["slot"], ["Id"] = u["id"] }))));
+					changed.Add("units");
+					return new JObject();
+				case "apply_cheat":
+					return ApplyCheat(action, changed);
 				case "find_facebook_friends":
 					// No account of the stand-in is ever linked to Facebook (its SDK is never logged in): 1 asks the client to log in.
 					return new JObject { ["responseCode"] = 1 };
@@ -337,6 +345,16 @@ namespace GameServer
 			progress["pveMissionsWon"] = (int)progress["pveMissionsWon"] + 1;
 			int level = (int)mission["Level"], soft = 20 * level, xp = 25 * level;
 			Property["soft"] = (int)Property["soft"] + soft;
+			AddXp(xp);
+			changed.Add("progress");
+			changed.Add("property");
+			changed.Add("info");
+			return new JObject { ["content"] = new JObject { ["SC"] = soft, ["HC"] = 0, ["Xp"] = xp, ["Units"] = new JObject() }, ["chestType"] = "wooden" };
+		}
+
+		/// <summary>Adds XP, with the game data's level-ups (UserProgression) and their coins and gems.</summary>
+		void AddXp(int xp)
+		{
 			Info["xp"] = (int)Info["xp"] + xp;
 			var levels = (JArray)data["UserProgression"];
 			for (int l = (int)Info["level"]; l <= levels.Count && (int)Info["xp"] >= (int)levels[l - 1]["XPNeeded"]; l++)
@@ -346,10 +364,42 @@ namespace GameServer
 				Property["soft"] = (int)Property["soft"] + (int)levels[l - 1]["SC"];
 				Property["hard"] = (int)Property["hard"] + (int)levels[l - 1]["HC"];
 			}
-			changed.Add("progress");
+		}
+
+		/// <summary>As the client's LevelUpUnitHandler: the card's copies and coins for its level (UnitStatsProgression by its rarity) are spent, it goes up a level and the player gains that level's XP.</summary>
+		JObject LevelUpUnit(JObject action, HashSet<string> changed)
+		{
+			var id = (string)action["unitId"];
+			var card = ((JArray)Profile["units"]["all"]).FirstOrDefault(c => (string)c["typeId"] == id);
+			if (card == null) throw new InvalidOperationException("no unit " + id);
+			var stats = data["UnitStatsProgression"];
+			var rarity = (string)data["Minions"][id]["Rarity"];
+			int level = (int)card["level"];
+			Pay((int)stats[rarity + "SC"][level - 1], 0);
+			card["count"] = (int)card["count"] - (int)stats[rarity + "Copies"][level - 1];
+			card["level"] = level + 1;
+			AddXp((int)stats[rarity + "XP"][level - 1]);
+			changed.Add("units");
 			changed.Add("property");
 			changed.Add("info");
-			return new JObject { ["content"] = new JObject { ["SC"] = soft, ["HC"] = 0, ["Xp"] = xp, ["Units"] = new JObject() }, ["chestType"] = "wooden" };
+			return new JObject();
+		}
+
+		/// <summary>The options' cheats: UnlockContent finishes every mission of the game data; with neither flag set, coins and gems (made-up amounts).</summary>
+		JObject ApplyCheat(JObject action, HashSet<string> changed)
+		{
+			var records = (JArray)Profile["progress"]["records"];
+			if ((bool)action["unlockContent"])
+				foreach (var id in ((JObject)data["Missions"]).Properties().Select(m => m.Name).Where(id => !records.Any(r => (string)r["missionId"] == id)).ToList())
+					records.Add(new JObject { ["missionId"] = id });
+			else if (!(bool)action["unlockInbox"])
+			{
+				Property["soft"] = (int)Property["soft"] + 10000;
+				Property["hard"] = (int)Property["hard"] + 1000;
+			}
+			changed.Add("progress");
+			changed.Add("property");
+			return new JObject();
 		}
 
 		int Trophies(string arena) { return (int?)Match["trophies"][arena] ?? 0; }
