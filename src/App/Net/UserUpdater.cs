@@ -225,6 +225,7 @@ namespace App.Net {
 
         private void UpdateUnits(JObject data) {
             CardTeams cards = new CardTeams();
+            var hadIds = user.Cards.OwnedCards.Keys.ToList();
 
             foreach (JToken each in data["all"].ToList()) {
                 // Clears user.Cards.OwnedCards, not the OwnedCards of the new collection built
@@ -256,6 +257,10 @@ namespace App.Net {
             }
 
             user.Cards = cards;
+            var addedIds = cards.OwnedCards.Keys.Except(hadIds).ToList();
+            if (session.User != null && addedIds.Count > 0) {
+                session.User.Events.FireUnitsAdded(addedIds);
+            }
         }
 
         private void UpdateVisual(JObject data) {

@@ -359,13 +359,19 @@ namespace App.Ui
 				CardController controller = null;
 
 				// An existing card, first looked up in the slots and then in inventory, is
-				// refilled in place; only an unknown id gets a new card in the sorted inventory.
+				// refilled in place; an unknown id, or one listed locked as not owned, gets a new
+				// owned card in the sorted inventory.
 				var slotController = Slots.Find(x => x.Card != null && x.Card.Name == unitId);
 				if (slotController != null) {
 					controller = slotController.Card;
 				}
 				if (controller == null) {
 					controller = Inventory.Find(x => x.Name == unitId);
+					if (controller != null && !controller.Owned) {
+						PopCardFromInventory(controller);
+						controller.Destroy();
+						controller = null;
+					}
 				}
 				if (controller != null) {
 					BaseCardContentLoader.FillCard(cardInfo, controller);
@@ -373,6 +379,7 @@ namespace App.Ui
 				else {
 					var newCardPrefab = BaseCardContentLoader.LoadCardPrefab();
 					var newCard = BaseCardContentLoader.CreateCard(newCardPrefab);
+					newCard.Owned = true;
 					BaseCardContentLoader.FillCard(cardInfo, newCard);
 
 					AddCardToInventory(newCard, -1, true);
