@@ -29,7 +29,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TeamBuildingDragsACardOutOfTheTeamAndSavesItOnTheNextTabPress()
+		public void TeamBuildingDragsACardOutOfTheTeamAndSavesItOnTheNextTabPressForGood()
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
@@ -41,6 +41,9 @@ namespace Game.Tests
 			Assert.Equal("Knight,Archer", team());
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
 			Assert.True(GameRun.Run(() => team() == "Knight"), team());
+			// The server got the change too: the free chest's reply, which brings the teams, keeps it.
+			OpenChest("FreeChestBronze/FreeChestBronze");
+			Assert.Equal("Knight", team());
 		}
 
 		[Fact]
@@ -55,8 +58,17 @@ namespace Game.Tests
 			Assert.Equal(1, root.Session.User.Cards["Knight"].Level);
 		}
 
+		/// <summary>Opens the Shop tab and taps a chest (and its confirmation, if given) until its cards show.</summary>
+		static void OpenChest(string chest, string confirm = null)
+		{
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/ChestShopCategory/pnlItemsGrid/" + chest)));
+			if (confirm != null) Assert.True(Player.Host.Tap(confirm));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewardIcons/UnitChestCard(Clone)") != null));
+		}
+
 		[Fact]
-		public void LevelUpWithEnoughCoinsShowsTheLevelUpWindowAndRaisesTheCard()
+		public void LevelUpWithEnoughCoinsShowsTheLevelUpWindowAndRaisesTheCardForGood()
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
@@ -68,6 +80,25 @@ namespace Game.Tests
 			Assert.NotNull(Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow"));
 			Player.Host.Touch();
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow") == null));
+			// The server got the level-up too: the free chest's reply, which brings the cards and coins, keeps it.
+			OpenChest("FreeChestBronze/FreeChestBronze");
+			var knight = root.Session.User.Cards["Knight"];
+			Assert.Equal(2, knight.Level);
+			Assert.Equal(3, knight.Count);
+			Assert.Equal(480, root.Session.User.Profile.SoftCurrency);
+		}
+
+		[Fact]
+		public void ACardAChestBringsShowsOwnedOnTheCardsTabAtOnce()
+		{
+			GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			int frames = 0;
+			GameRun.Run(() => ++frames > 2);
+			OpenChest("ChestSilver/ShopItem_ChestSilver", "SceneCanvas/TopPanel/ShopBuyConfirmWindow/btnBuy");
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			Assert.True(Player.Host.Find(Content + "Scroll/Viewport/Content/Golem").GetComponent<App.Ui.CardController>().Owned);
 		}
 	}
 }

@@ -77,6 +77,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CheatCashGivesCoinsAndGemsAndUnlockFinishesEveryMission()
+		{
+			var root = OpenOptions(true);
+			var profile = root.Session.User.Profile;
+			Assert.True(Player.Host.Tap(Content + "BtnCash"));
+			Assert.True(GameRun.Run(() => profile.SoftCurrency > 500 && profile.HardCurrency > 100));
+			Assert.True(Player.Host.Tap(Content + "BtnUnlock"));
+			Assert.True(GameRun.Run(() => profile.Progress.CompletedMissions.Count == root.Session.Data.Missions.Count));
+		}
+
+		[Fact]
 		public void HudStaminaButtonAsksToRefillAndTheRefillFillsStaminaForGems()
 		{
 			var root = OpenOptions();
