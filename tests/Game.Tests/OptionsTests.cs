@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Game.Tests
@@ -85,7 +86,7 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap(Content + "BtnCash"));
 			Assert.True(GameRun.Run(() => profile.SoftCurrency > 500 && profile.HardCurrency > 100));
 			Assert.True(Player.Host.Tap(Content + "BtnUnlock"));
-			Assert.True(GameRun.Run(() => profile.Progress.CompletedMissions.Count == root.Session.Data.Missions.Count));
+			Assert.True(GameRun.Run(() => root.Session.Data.Missions.Keys.All(profile.Progress.CompletedMissions.ContainsKey)));
 		}
 
 		[Fact]
