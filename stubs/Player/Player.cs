@@ -210,6 +210,7 @@ namespace Player
 			{
 				foreach (var a in args.Where(a => a.StartsWith("--experiments="))) server.Experiments.UnionWith(a.Substring(14).Split(','));
 				server.NewUsersBeforeTutorial = args.Contains("--new-user");
+				var intro = args.Contains("--intro"); // the first prompt comes at the Intro's logo, before its timer starts the boot
 				foreach (var a in args.Where(a => a.StartsWith("--inbox=")))
 				{
 					// An operator's plain text message (the client's inbox type 3), with its link if given, in each new profile's inbox.
@@ -237,10 +238,15 @@ namespace Player
 				}
 				while (true)
 				{
-					Settle(Console.Out, 180, 6000);
-					Console.Write(Describe());
-					Console.Write("> ");
-					var line = Console.ReadLine();
+					Settle(Console.Out, intro ? 1 : 180, 6000);
+					intro = false;
+					string line = null;
+					if (!UnityEngine.Application.Quitting) // the game quit ends the Player as it ends the app
+					{
+						Console.Write(Describe());
+						Console.Write("> ");
+						line = Console.ReadLine();
+					}
 					if (line == null || line.Trim() == "quit" || UnityEngine.Application.Quitting)
 					{
 						SendToAll("OnApplicationQuit", null);

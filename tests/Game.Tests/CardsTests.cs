@@ -1,3 +1,4 @@
+using System.Linq;
 using Lib.Ui;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -47,6 +48,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AClassFilterHidesItsCardsAndTheClassBookmarkSortsTheInventoryByClass()
+		{
+			GameRun.Boot();
+			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			Assert.True(Player.Host.Tap(Content + "Filters/filter_Fighter"));
+			Assert.False(Player.Host.Find(Content + "Scroll/Viewport/Content/Peasant1").activeSelf);
+			Assert.True(Player.Host.Find(Content + "Scroll/Viewport/Content/Golem").activeSelf);
+			Assert.True(Player.Host.Tap(Content + "Filters/filter_Fighter"));
+			Assert.True(Player.Host.Find(Content + "Scroll/Viewport/Content/Peasant1").activeSelf);
+			Assert.True(Player.Host.Tap(Content + "Sorts/sort_class"));
+			var classes = Player.Host.Find(Content + "Scroll/Viewport/Content").GetComponentsInChildren<App.Ui.CardController>(true).Select(c => c.Definition.UnitType).ToList();
+			Assert.Equal(classes.OrderBy(c => System.Array.IndexOf(App.Vis.PrototypeDefs.ClassesList(), c)), classes);
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		[Fact]
 		public void LevelUpWithoutEnoughCoinsOffersTheCoinsShop()
 		{
 			var root = GameRun.Boot();
@@ -72,9 +92,14 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
 			TapKnightUpgradeInItsDetail();
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow") != null));
 			Assert.True(GameRun.Run(() => root.Session.User.Cards["Knight"].Level == 2));
+			// The visual's fade swaps in the new level's visual, then the stats' gains are revealed.
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow/StatHPAddonValueTxt").activeSelf));
+			Assert.DoesNotContain("Exception", log.ToString());
 			// A touch anywhere ends the window's animations, the next one closes it.
 			Player.Host.Touch();
 			Assert.NotNull(Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow"));
