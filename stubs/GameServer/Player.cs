@@ -21,8 +21,6 @@ namespace GameServer
 		public readonly List<string> DeviceTokens = new List<string>();
 		/// <summary>Every player of the stand-in (this one too): the leaderboard's cohort and the PvP candidates.</summary>
 		public IEnumerable<Player> Everyone = new Player[0];
-		/// <summary>The summoner gear bought.</summary>
-		readonly HashSet<string> unlockedGear = new HashSet<string>();
 		/// <summary>The opponent last offered by get_pvp_candidate, and the PvP missions started (by id: arena and enemy) till they finish.</summary>
 		JObject candidate;
 		long pvpMissions;
@@ -72,10 +70,6 @@ namespace GameServer
 					return StartMission(action, changed);
 				case "inbox":
 					return DeleteInbox(action, changed);
-				case "get_user_details":
-					return UserDetails(action);
-				case "buy_summoner_gear":
-					return BuySummonerGear(action, changed);
 				case "finish_mission":
 					return FinishMission(action, changed);
 				case "buy_shop_chest":
@@ -104,6 +98,14 @@ namespace GameServer
 					Property["staminaLastRefill"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 					changed.Add("property");
 					return new JObject();
+				case "level_up_unit":
+					return LevelUpUnit(action, changed);
+				case "update_team":
+					Profile["units"]["teams"] = new JArray(((JArray)action["teams"]).Select(t => new JArray(t.Select(u => new JObject { ["Slot"] = u["slot"], ["Id"] = u["id"] }))));
+					changed.Add("units");
+					return new JObject();
+				case "apply_cheat":
+					return ApplyCheat(action, changed);
 				case "find_facebook_friends":
 					// No account of the stand-in is ever linked to Facebook (its SDK is never logged in): 1 asks the client to log in.
 					return new JObject { ["responseCode"] = 1 };
@@ -154,26 +156,6 @@ namespace GameServer
 			var ids = ((JArray)action["deleteIds"] ?? new JArray()).Select(i => (int)i).ToList();
 			foreach (var m in Profile["inbox"]["messages"].Children<JProperty>().Where(m => ids.Contains((int)m.Value["inboxId"])).ToList()) m.Remove();
 			changed.Add("inbox");
-			return new JObject();
-		}
-
-		/// <summary>A player's public profile by id, with their trophies in the map's arena.</summary>
-		JObject UserDetails(JObject action)
-		{
-			var found = Everyone.FirstOrDefault(p => (string)p.Info["id"] == (string)action["key"]);
-			if (found == null) throw new InvalidOperationException("no user " + action["key"]);
-			return new JObject { ["info"] = found.PublicInfo("ep01_arena01") };
-		}
-
-		/// <summary>A summoner gear piece of the game data, bought at its price once.</summary>
-		JObject BuySummonerGear(JObject action, HashSet<string> changed)
-		{
-			var id = (string)action["gearId"];
-			var gear = ((JArray)data["SummonerGear"]).FirstOrDefault(g => (string)g["ID"] == id);
-			if (gear == null) throw new InvalidOperationException("no summoner gear " + id);
-			if (!unlockedGear.Add(id)) throw new InvalidOperationException("gear already owned");
-			Pay((int)gear["SC"], (int)gear["HC"]);
-			changed.Add("property");
 			return new JObject();
 		}
 
@@ -236,9 +218,6 @@ namespace GameServer
 		JObject Purchase(JObject action, HashSet<string> changed)
 		{
 			var productId = (string)JObject.Parse((string)action["purchaseData"])["productId"];
-			// A special deal's product is no package: its content is the offer's, which the stand-in does not hold (as buy_offer).
-			if (!((JArray)data["StorePackages"]["Android"]).Any(p => (string)p["ID"] == productId))
-				return new JObject { ["reward"] = new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = new JObject() } };
 			var package = Package("Android", p => (string)p["ID"] == productId);
 			int gems = (int)package["BonusGems"] + ((string)package["Type"] == "monthly" ? 0 : (int)package["GemAmount"]);
 			if ((string)package["Type"] == "monthly") { AddTimed("timedEffects", "monthly", TimeSpan.FromDays(30)); changed.Add("info"); }
@@ -339,6 +318,16 @@ namespace GameServer
 			progress["pveMissionsWon"] = (int)progress["pveMissionsWon"] + 1;
 			int level = (int)mission["Level"], soft = 20 * level, xp = 25 * level;
 			Property["soft"] = (int)Property["soft"] + soft;
+			AddXp(xp);
+			changed.Add("progress");
+			changed.Add("property");
+			changed.Add("info");
+			return new JObject { ["content"] = new JObject { ["SC"] = soft, ["HC"] = 0, ["Xp"] = xp, ["Units"] = new JObject() }, ["chestType"] = "wooden" };
+		}
+
+		/// <summary>Adds XP, with the game data's level-ups (UserProgression) and their coins and gems.</summary>
+		void AddXp(int xp)
+		{
 			Info["xp"] = (int)Info["xp"] + xp;
 			var levels = (JArray)data["UserProgression"];
 			for (int l = (int)Info["level"]; l < levels.Count && (int)Info["xp"] >= (int)levels[l - 1]["XPNeeded"]; l++)
@@ -349,10 +338,42 @@ namespace GameServer
 				Property["hard"] = (int)Property["hard"] + (int)levels[l]["HC"];
 				Property["stamina"] = (int)Property["stamina"] + (int)levels[l]["StaminaReward"];
 			}
-			changed.Add("progress");
+		}
+
+		/// <summary>As the client's LevelUpUnitHandler: the card's copies and coins for its level (UnitStatsProgression by its rarity) are spent, it goes up a level and the player gains that level's XP.</summary>
+		JObject LevelUpUnit(JObject action, HashSet<string> changed)
+		{
+			var id = (string)action["unitId"];
+			var card = ((JArray)Profile["units"]["all"]).FirstOrDefault(c => (string)c["typeId"] == id);
+			if (card == null) throw new InvalidOperationException("no unit " + id);
+			var stats = data["UnitStatsProgression"];
+			var rarity = (string)data["Minions"][id]["Rarity"];
+			int level = (int)card["level"];
+			Pay((int)stats[rarity + "SC"][level - 1], 0);
+			card["count"] = (int)card["count"] - (int)stats[rarity + "Copies"][level - 1];
+			card["level"] = level + 1;
+			AddXp((int)stats[rarity + "XP"][level - 1]);
+			changed.Add("units");
 			changed.Add("property");
 			changed.Add("info");
-			return new JObject { ["content"] = new JObject { ["SC"] = soft, ["HC"] = 0, ["Xp"] = xp, ["Units"] = new JObject() }, ["chestType"] = "wooden" };
+			return new JObject();
+		}
+
+		/// <summary>The options' cheats: UnlockContent finishes every mission of the game data; with neither flag set, coins and gems (made-up amounts).</summary>
+		JObject ApplyCheat(JObject action, HashSet<string> changed)
+		{
+			var records = (JArray)Profile["progress"]["records"];
+			if ((bool)action["unlockContent"])
+				foreach (var id in ((JObject)data["Missions"]).Properties().Select(m => m.Name).Where(id => !records.Any(r => (string)r["missionId"] == id)).ToList())
+					records.Add(new JObject { ["missionId"] = id });
+			else if (!(bool)action["unlockInbox"])
+			{
+				Property["soft"] = (int)Property["soft"] + 10000;
+				Property["hard"] = (int)Property["hard"] + 1000;
+			}
+			changed.Add("progress");
+			changed.Add("property");
+			return new JObject();
 		}
 
 		int Trophies(string arena) { return (int?)Match["trophies"][arena] ?? 0; }

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The Battle tab: a tap on a mission node of its campaign map opens the Versus window, as the map's handler routes it; its quest feed and free-chest notification (PveContent).</summary>
+	/// <summary>The Battle tab: a tap on a mission node of its campaign map opens the Versus window, as the map's handler routes it; its quest feed and free-chest notification (PveContent); the map scene's quit button.</summary>
 	public class CampaignMapTests
 	{
 		[Fact]
@@ -64,6 +64,23 @@ namespace Game.Tests
 				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
 				return Player.Host.Where() == "scene Map | windows: ";
 			}));
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		[Fact]
+		public void TheQuitButtonAsksWhetherToQuitWhereNoClosesTheQuestionAndYesQuits()
+		{
+			GameRun.Boot();
+			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneMap/BtnQuit"));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/QuitWindow/btnCancel"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
+			Assert.DoesNotContain("[Application] Quit", log.ToString());
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneMap/BtnQuit"));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/QuitWindow/btnConfirm"));
+			Assert.Contains("[Application] Quit", log.ToString());
 			Assert.DoesNotContain("Exception", log.ToString());
 		}
 	}

@@ -12,11 +12,18 @@ namespace Game.Tests
 		{
 			GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
 			var panel = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
 			Assert.True(GameRun.Run(() => Player.Host.Find(panel + "GemsShopCategory") != null));
 			Assert.NotNull(Player.Host.Find(panel + "ChestShopCategory"));
 			Assert.NotNull(Player.Host.Find(panel + "CoinsShopCategory"));
+			// The monthly subscription is priced once the store's items load, and stays hidden without its experiment.
+			var subscription = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/Subscription/pnlSubscription/pnlSubscriptionContent/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(subscription + "BtnBuySubscription/lblSubscriptionPrice").GetComponent<UnityEngine.UI.Text>().text != ""));
+			Assert.False(Player.Host.Find(subscription + "BtnBuySubscription").activeInHierarchy);
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]
@@ -58,7 +65,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void APaidChestIsBoughtWithGemsAfterItsConfirmation()
+		public void APaidChestIsBoughtWithGemsAfterItsConfirmationAndItsNewCardIsRevealed()
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
@@ -69,6 +76,17 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewardIcons/UnitChestCard(Clone)") != null));
 			Assert.Equal(70, ((App.Usr.User)root.Session.User).Profile.HardCurrency);
 			Assert.Null(Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow"));
+			// It holds a card the player did not have: each tap shows a card, the new one drops in, then OK closes the reveal.
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<App.Ui.UnitChestCardController>(), c => c.IsNewCard);
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
+			Assert.True(GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest");
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return Player.Host.Where() == "scene Map | windows: ";
+			}));
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]
@@ -97,7 +115,7 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
 			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "daily_supplies", true } };
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
-			var subscription = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/Subscription/";
+			var subscription = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/Subscription/pnlSubscription/pnlSubscriptionContent/";
 			int sent = GameRun.Server.Received.Count, frames = 0;
 			Assert.True(GameRun.Run(() => Player.Host.Tap(subscription + "BtnBuySubscription")));
 			GameRun.Run(() => ++frames > 30);

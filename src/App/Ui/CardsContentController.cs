@@ -53,6 +53,8 @@ namespace App.Ui
 
 			this.FilterInventoryBookmarsk.BookmarkChanged += OnFilterChanged;
 			this.FilterInventoryBookmarsk.OnBookmarkClick(this.FilterInventoryBookmarsk.Bookmarks.Find(x => x.Name == "filter_All"));
+			this.SortInventoryBookmarks.SetOneBookMarkActive("sort_level");
+			this.SortInventoryBookmarks.BookmarkChanged += OnSortBookmarkChanged;
 
 			Root.Instance.Session.User.Events.OnUnitsAdded += this.OnUnitsAdded;
 
@@ -252,7 +254,7 @@ namespace App.Ui
 
 		private List<string> GetActiveCardFilters()
 		{
-			return PrototypeDefs.ClassesList().ToList();
+			return PrototypeDefs.ClassesList().Where(x => this.FilterInventoryBookmarsk.ActiveBookmarks.Exists(b => b.Name == "filter_" + x)).ToList();
 		}
 
 		private void OnFilterChanged(List<Bookmark> bookmarks, Bookmark clickedBookmark) {
@@ -267,8 +269,7 @@ namespace App.Ui
 			else {
 				activeFiltersNames.AddRange(GetActiveCardFilters());
 
-				// GetActiveCardFilters returns every class, so this is always true and selecting
-				// any filter selects all bookmarks again.
+				// With every class filter on, filter_All is selected too.
 				bool isAllSelected = PrototypeDefs.ClassesList().ToList().TrueForAll(x => activeFiltersNames.Contains(x));
 				if (isAllSelected) {
 					activeFiltersNames.Add("All");
@@ -359,13 +360,19 @@ namespace App.Ui
 				CardController controller = null;
 
 				// An existing card, first looked up in the slots and then in inventory, is
-				// refilled in place; only an unknown id gets a new card in the sorted inventory.
+				// refilled in place; an unknown id, or one listed locked as not owned, gets a new
+				// owned card in the sorted inventory.
 				var slotController = Slots.Find(x => x.Card != null && x.Card.Name == unitId);
 				if (slotController != null) {
 					controller = slotController.Card;
 				}
 				if (controller == null) {
 					controller = Inventory.Find(x => x.Name == unitId);
+					if (controller != null && !controller.Owned) {
+						PopCardFromInventory(controller);
+						controller.Destroy();
+						controller = null;
+					}
 				}
 				if (controller != null) {
 					BaseCardContentLoader.FillCard(cardInfo, controller);
@@ -373,6 +380,7 @@ namespace App.Ui
 				else {
 					var newCardPrefab = BaseCardContentLoader.LoadCardPrefab();
 					var newCard = BaseCardContentLoader.CreateCard(newCardPrefab);
+					newCard.Owned = true;
 					BaseCardContentLoader.FillCard(cardInfo, newCard);
 
 					AddCardToInventory(newCard, -1, true);
