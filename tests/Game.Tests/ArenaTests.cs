@@ -14,6 +14,7 @@ namespace Game.Tests
 		/// <summary>Boots a player who has finished the arena's required mission and taps the arena on the map.</summary>
 		static App.Usr.User OpenArena(System.Action<App.Usr.User> before = null)
 		{
+			GameRun.NewServer();
 			var user = (App.Usr.User)GameRun.Boot().Session.User;
 			user.Profile.Progress.CompletedMissions["ep01_main03"] = new Progress.MissionRecord(System.DateTime.Now);
 			if (before != null) before(user);
@@ -101,7 +102,7 @@ namespace Game.Tests
 		public void AWonFightIsFinishedOnTheServerItsChestRevealedAndBackInTheArenaWithItsTrophies()
 		{
 			var user = StartArenaFight();
-			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
+			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Describe());
 			Assert.Contains("finish_pvp_mission", GameRun.Server.Received);
 			Assert.Equal(10, user.Trophies["ep01_arena01"]);
 			Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where() == "scene Map | windows: ArenaWindow"));
@@ -112,7 +113,7 @@ namespace Game.Tests
 		public void RetryAfterALostFightPaysTheRetryCostAndStartsANewBattleAgainstTheSameOpponent()
 		{
 			var user = StartArenaFight();
-			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: LoseWindow"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: LoseWindow"), Player.Host.Describe());
 			int gems = user.Profile.HardCurrency;
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/LoseWindow/BtnRetry"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));

@@ -25,6 +25,13 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Starts the next boot on a new server stand-in holding no players yet, so an arena opponent is the stand-in's bot rather than another test's player.</summary>
+		public static void NewServer()
+		{
+			if (server != null) server.Dispose();
+			server = null;
+		}
+
 		/// <summary>A fresh install booting: new player files (with a cached game data update, if given; else past the shipped tutorial unless the server makes new users before it), the first scene, frames until the boot sequence has finished.</summary>
 		public static App.Root Boot(string cachedWorld = null)
 		{
