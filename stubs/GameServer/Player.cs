@@ -322,7 +322,7 @@ namespace GameServer
 			return new JObject();
 		}
 
-		/// <summary>Reads the battle's record: a win (the enemy's PlayerDeath) marks the mission completed and grants coins and XP by the mission's level, with the game data's level-ups (UserProgression); a loss grants nothing.</summary>
+		/// <summary>Reads the battle's record: a win (the enemy's PlayerDeath) marks the mission completed and grants coins and XP by the mission's level, with the game data's level-ups (UserProgression), and on the first win the mission's SpecialCardReward card (a card new to the player joins the first team while it has a free slot); a loss grants nothing.</summary>
 		JObject FinishMission(JObject action, HashSet<string> changed)
 		{
 			var missionId = (string)action["levelId"];
@@ -332,6 +332,23 @@ namespace GameServer
 			if (death == null || ((string)death["side"] != "1" && (string)death["side"] != "Enemy")) return new JObject();
 			var progress = (JObject)Profile["progress"];
 			var records = (JArray)progress["records"];
+			var cards = new JObject();
+			var card = (string)mission["SpecialCardReward"];
+			if (!string.IsNullOrEmpty(card) && !records.Any(r => (string)r["missionId"] == missionId))
+			{
+				cards[card] = 1;
+				var all = (JArray)Profile["units"]["all"];
+				var owned = all.FirstOrDefault(c => (string)c["typeId"] == card);
+				var team = (JArray)Profile["units"]["teams"][0];
+				if (owned != null) owned["count"] = (int)owned["count"] + 1;
+				else
+				{
+					all.Add(new JObject { ["typeId"] = card, ["count"] = 1, ["level"] = 1, ["perks"] = new JArray() });
+					var free = Enumerable.Range(0, 6).FirstOrDefault(i => !team.Any(t => (int)t["Slot"] == i), -1);
+					if (free >= 0) team.Add(new JObject { ["Slot"] = free, ["Id"] = card });
+				}
+				changed.Add("units");
+			}
 			foreach (var r in records.Where(r => (string)r["missionId"] == missionId).ToList()) r.Remove();
 			records.Add(new JObject { ["missionId"] = missionId, ["lastRun"] = DateTime.UtcNow.ToString("o") });
 			progress["pveMissionsWon"] = (int)progress["pveMissionsWon"] + 1;
@@ -349,7 +366,7 @@ namespace GameServer
 			changed.Add("progress");
 			changed.Add("property");
 			changed.Add("info");
-			return new JObject { ["content"] = new JObject { ["SC"] = soft, ["HC"] = 0, ["Xp"] = xp, ["Units"] = new JObject() }, ["chestType"] = "wooden" };
+			return new JObject { ["content"] = new JObject { ["SC"] = soft, ["HC"] = 0, ["Xp"] = xp, ["Units"] = cards }, ["chestType"] = "wooden" };
 		}
 
 		int Trophies(string arena) { return (int?)Match["trophies"][arena] ?? 0; }
