@@ -127,6 +127,8 @@ namespace GameServer
 					var newPlayer = JObject.Parse(File.ReadAllText(newPlayerFile));
 					if (NewUsersBeforeTutorial)
 						foreach (var r in newPlayer["userProfile"]["progress"]["records"].Where(r => (string)gameData["Missions"][(string)r["missionId"]]?["Episode"] == "Tutorial").ToList()) r.Remove();
+					foreach (var experiment in ((JObject)newPlayer["experiments"]).Properties().Where(e => Experiments.Contains(e.Name)))
+						foreach (var section in ((JObject)experiment.Value).Properties()) newPlayer["userProfile"][section.Name] = section.Value;
 					if (EditNewPlayer != null) EditNewPlayer(newPlayer);
 					player = new Player(key, newPlayer, gameData) { Experiments = Experiments };
 					player.Everyone = players.Values;
