@@ -13,7 +13,7 @@ namespace Player
 	public static class Host
 	{
 		/// <summary>The scenes in build order: the first is the one the game starts with.</summary>
-		public static readonly List<string> Scenes = new List<string> { "Intro", "Loading", "Map", "Game", "Restart" };
+		public static readonly List<string> Scenes = new List<string> { "Intro", "Loading", "Map", "Game", "Restart", "DownloadAssetsScene" };
 
 		/// <summary>The repository's root: the folder holding Game.slnx, upwards from the working folder or the program.</summary>
 		public static string FindRoot()

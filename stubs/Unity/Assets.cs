@@ -260,6 +260,7 @@ namespace UnityEngine
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 		public Object LoadAsset(string name, Type type)
 		{
+			if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest(assetNames) { name = name };
 			var asset = Resources.Load(Path.GetFileNameWithoutExtension(name), type) ?? Resources.Placeholder(type == typeof(Object) ? typeof(Texture2D) : type, Path.GetFileNameWithoutExtension(name));
 			return asset;
 		}
@@ -278,9 +279,12 @@ namespace UnityEngine
 	{
 		public AssetBundle assetBundle { get; internal set; }
 	}
+	/// <summary>The bundles' manifest: the manifest bundle's file lists the bundles, one a line.</summary>
 	public class AssetBundleManifest : Object
 	{
-		public string[] GetAllAssetBundles() { return new string[0]; }
+		readonly string[] bundles;
+		internal AssetBundleManifest(string[] bundles = null) { this.bundles = bundles ?? new string[0]; }
+		public string[] GetAllAssetBundles() { return bundles; }
 		public Hash128 GetAssetBundleHash(string assetBundleName) { return Hash128.Parse(assetBundleName); }
 		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
 	}

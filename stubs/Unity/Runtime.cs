@@ -141,14 +141,18 @@ namespace UnityEngine
 		public static string deviceName { get { return "StandIn"; } }
 	}
 
+	/// <summary>The download cache: the bundles WWW.LoadFromCacheOrDownload fetched, by the URL's file name and hash, listed in a file under Application.Root (they hold no art).</summary>
 	public static class Caching
 	{
+		static string FilePath { get { return Path.Combine(Application.Root, "bundle-cache.txt"); } }
+		static string Key(string url, Hash128 hash) { return Path.GetFileName(url) + "\t" + hash; }
+		internal static void Add(string url, Hash128 hash) { if (!IsVersionCached(url, hash)) File.AppendAllLines(FilePath, new[] { Key(url, hash) }); }
 		public static long spaceOccupied { get { return 0; } }
 		public static long spaceFree { get { return maximumAvailableDiskSpace; } }
 		public static long maximumAvailableDiskSpace { get; set; } = 4L << 30;
 		public static bool IsVersionCached(string url, int version) { return false; }
-		public static bool IsVersionCached(string url, Hash128 hash) { return false; }
-		public static bool CleanCache() { return true; }
+		public static bool IsVersionCached(string url, Hash128 hash) { return File.Exists(FilePath) && Array.IndexOf(File.ReadAllLines(FilePath), Key(url, hash)) >= 0; }
+		public static bool CleanCache() { File.Delete(FilePath); return true; }
 		public static bool ready { get { return true; } }
 	}
 

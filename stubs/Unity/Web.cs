@@ -33,11 +33,17 @@ namespace UnityEngine
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, headers, null) { }
+		/// <param name="fetched">Called once the answer is in without error, before the request counts as done.</param>
+		WWW(string url, byte[] postData, Dictionary<string, string> headers, Action fetched)
 		{
 			this.url = url;
 			Interlocked.Increment(ref inFlight);
-			task = Task.Run(() => Fetch(url, postData, headers)).ContinueWith(t => Interlocked.Decrement(ref inFlight));
+			task = Task.Run(() => Fetch(url, postData, headers)).ContinueWith(t =>
+			{
+				if (fetched != null && failure == null) fetched();
+				Interlocked.Decrement(ref inFlight);
+			});
 		}
 
 		static int inFlight;
@@ -91,7 +97,8 @@ namespace UnityEngine
 		public void Dispose() { }
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
+		/// <summary>The bundle at the URL; once fetched, the download cache holds it (Caching).</summary>
+		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url, null, null, () => Caching.Add(url, hash)); }
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc) { return new WWW(url); }
 		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 	}

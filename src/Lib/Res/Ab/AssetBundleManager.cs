@@ -609,9 +609,10 @@ namespace Lib.Res.Ab
         {
             AssetBundleResult result;
             // Only exact bundle names count here; asset-name matching is turned off. The main
-            // manifest is the one bundle that the manifest's own list cannot name.
+            // manifest is the one bundle that the manifest's own list cannot name, on the first
+            // download as on each later one.
             bool resourceFound = ExistsAssetBundle(name, out result, true);
-            if (assetBundleManifest == null && name == mainAssetBundleManifestFileName)
+            if (name == mainAssetBundleManifestFileName)
             {
                 resourceFound = true;
                 result = new AssetBundleResult() { BundleName = name, AssetName = name };
