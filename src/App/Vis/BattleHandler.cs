@@ -777,10 +777,11 @@ namespace App.Vis
 
         private void OnFinishMissionResponse(FinishMissionResponse resp)
         {
-            // This reads the record pushed in OnBattleWon or OnBattleLost, not a parameter, so
-            // that push must happen before the finish request completes. A missing or differently
-            // typed entry gives null and throws on IsPlayerVictory.
-            var mRecord = Root.instance.PersistentData.GetData(RCUiConfig.DataKey.MissionRecord) as MissionRecord;
+            // This takes the record pushed in OnBattleWon or OnBattleLost, not a parameter, so
+            // that push must happen before the finish request completes; taken, as the win/lose
+            // window takes it, so the next tutorial mission's push is not ignored. A missing or
+            // differently typed entry gives null and throws on IsPlayerVictory.
+            var mRecord = Root.instance.PersistentData.PopData(RCUiConfig.DataKey.MissionRecord) as MissionRecord;
             var flow = Root.Instance.UiManager.Tutorial.FlowV2;
 
             if (mRecord.IsPlayerVictory())
