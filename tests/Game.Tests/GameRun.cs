@@ -25,19 +25,18 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>A fresh install booting: new player files (with a cached game data update, if given; else past the shipped tutorial unless the server makes new users before it), the first scene, frames until the boot sequence has finished.</summary>
-		public static App.Root Boot(string cachedWorld = null)
+		/// <summary>A fresh install booting: new player files (past the shipped tutorial on this device, but for the given parts, unless the server makes new users before it), the first scene, frames until the boot sequence has finished.</summary>
+		public static App.Root Boot(params string[] tutorialPartsToRun)
 		{
 			Engine.Reset();
 			App.Root.BootFinished = false;
 			Debug.Output = System.Environment.GetEnvironmentVariable("GAME_TEST_LOG") == null ? null : System.Console.Out;
 			var data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Player.Host.Configure(Player.Host.FindRoot(), Server.Url, data);
-			if (cachedWorld != null) UserSerializer.SaveWorldToCache(cachedWorld);
-			else if (!Server.NewUsersBeforeTutorial) // a player who went through the shipped tutorial on this device
+			if (!Server.NewUsersBeforeTutorial) // a player who went through the shipped tutorial on this device
 			{
 				foreach (var step in Server.GameData["TutorialFlow"])
-					PlayerPrefs.SetInt((string)step["Id"], 1);
+					if (Array.IndexOf(tutorialPartsToRun, (string)step["Id"]) < 0) PlayerPrefs.SetInt((string)step["Id"], 1);
 				PlayerPrefs.Save();
 			}
 			Player.Host.Start(Player.Host.Scenes[0]);
