@@ -56,8 +56,15 @@ namespace Game.Tests
 			int stamina = StartFirstMission(root);
 			Assert.Equal(stamina - root.Session.Data.Missions["ep01_main01"].Cost.Stamina, root.Session.User.Stamina.Currency.Value);
 			Assert.NotNull(Object.FindObjectOfType<App.Vis.BattleSession>().BattleVisual);
+			// The energy bar's text counts its full segments (ten to the maximum energy); a spawn spends its cost.
+			var log = new System.IO.StringWriter();
+			Debug.Output = log;
+			var energy = Player.Host.Find("SceneCanvas/BottomPanel/UiSceneGame/EnergyBar/energyValue").GetComponent<UnityEngine.UI.Text>();
+			Assert.True(GameRun.Run(() => energy.text == "10"));
 			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/Unit/BtnUnit_1"));
+			Assert.True(GameRun.Run(() => energy.text == "9"));
 			Assert.True(GameRun.Run(() => Object.FindObjectsOfType<App.Vis.Visual>().Any(v => v.name == "Archer")));
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]
@@ -119,6 +126,20 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
 			Assert.DoesNotContain("Exception", log.ToString()); // the battle (its end-time meteor storm's effects) and a campaign loss going on to the map, opening no PvP arena window
 			Assert.False(root.Session.User.IsMissionFinished("ep01_main01"));
+		}
+
+		[Fact]
+		public void UnderCheatsTheTimeSliderSetsTheTimeScaleTillTheBattleIsLeft()
+		{
+			var root = GameRun.Boot();
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { App.Experimentation.CheatEnabled, true } };
+			StartFirstMission(root);
+			Assert.True(Player.Host.Set("SceneCanvas/BottomPanel/UiSceneGame/TimeSlider", 0.5f));
+			Assert.Equal(0.5f, Time.timeScale);
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/BtnPause"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/PvpPauseMenuWindow/BtnHome")));
+			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map"));
+			Assert.Equal(1f, Time.timeScale);
 		}
 
 		[Fact]

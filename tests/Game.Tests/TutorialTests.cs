@@ -81,9 +81,34 @@ namespace Game.Tests
 				Assert.Empty(root.Res.ABundles.GetAssetBundlesForUpdate());
 				Assert.True(Player.Host.Type("SceneCanvas/TopPanel/PlayerNameWindow/InputNameField", "Hero_1"));
 				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/PlayerNameWindow/BtnContinue"));
-				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: TutorialNarrator"), Player.Host.Where());
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: TutorialNarrator"), Player.Host.Where()); // FirstMission_V2
+				Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot1/MissionTemplate(Clone)"));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: VersusWindow"), Player.Host.Where());
+				Assert.Equal(root.Session.Data.Missions["ep01_main01"].Cost.Stamina + "x", Player.Host.Find("SceneCanvas/TopPanel/VersusWindow/StaminaText").GetComponent<UnityEngine.UI.Text>().text); // the tapped mission, not the tutorial's
+				Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+				Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("FirstMission_V2")));
+				PausedIn("ep01_main01", "TutV2Hint"); // ConsumableUse_V2 at the first map mission's load
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutV2Hint/BtnOK"));
+				Assert.True(GameRun.Run(() => !Battle.IsPaused() && Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
 			}
 			finally { GameRun.Server.NewUsersBeforeTutorial = false; }
+		}
+
+		[Fact]
+		public void NameChangedInTheProfileOnAnotherTabThanTheMapsStartsNoFirstMissionPart()
+		{
+			var root = GameRun.Boot("FirstMission_V2");
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Options")); // hides the map
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Hud/BtnProfile"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/PlayerProfileWindow/BtnChangeName")));
+			var names = "SceneCanvas/TopPanel/PlayerNameWindow/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(names) != null));
+			Assert.True(Player.Host.Type(names + "InputNameField", "Hero_1"));
+			Assert.True(Player.Host.Tap(names + "BtnContinue"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: PlayerProfileWindow"), Player.Host.Where());
+			Assert.Equal("", root.UiManager.Tutorial.GetActualTutorialStep()); // the part waits for the onboarding's name window
 		}
 	}
 }
