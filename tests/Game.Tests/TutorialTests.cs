@@ -29,6 +29,18 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => !Battle.IsPaused() && Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
 		}
 
+		/// <summary>Uses the unit button, the one its part leaves usable, until the part prompts it (it turned ready again): the battle pauses with the narrator.</summary>
+		static void UsedUntilPrompted(string mission, int button)
+		{
+			Assert.True(GameRun.Run(() => Battle != null && Battle.CurrentMission.Id == mission && Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
+			int frames = 0;
+			Assert.True(GameRun.Run(() =>
+			{
+				if (++frames % 100 == 0) Player.Host.Tap(UnitButton(button));
+				return Battle.IsPaused() && Player.Host.Where() == "scene Game | windows: TutorialNarrator";
+			}), Player.Host.Describe());
+		}
+
 		/// <summary>Fights to the win chest and leaves it: the next tutorial mission loads.</summary>
 		static void WinChestToNext()
 		{
@@ -65,11 +77,11 @@ namespace Game.Tests
 				TapPrompted(0);
 				WinChestToNext(); // its reward, Golem, joins the team
 
-				PausedIn("ep00_main04", "TutorialNarrator"); // EnergyUse_V2: the third unit button once ready
+				UsedUntilPrompted("ep00_main04", 2); // EnergyUse_V2: the third unit button, the one left usable, once ready again
 				TapPrompted(2);
 				WinChestToNext(); // its reward, Lightning1, joins the team
 
-				PausedIn("ep00_main05", "TutorialNarrator"); // SpellUse_V2: the fourth unit button once ready
+				UsedUntilPrompted("ep00_main05", 3); // SpellUse_V2: the fourth unit button, the one left usable, once ready again
 				TapPrompted(3);
 				Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: OnboardingRewardWindow"), Player.Host.Where());
 				Assert.True(root.UiManager.Tutorial.FlowV2.IsTutV2Finished());
