@@ -109,13 +109,14 @@ public static class MapUtils{
 
     static public bool IsMissionSubsequent(string missionId1, string missionId2) {
 
-        // Arena ids have no "_main" part, so they are matched here before any parsing.
-        if (missionId1 == ARENA_1_PREV_MISSION_ID && missionId2 == "ep01_arena01") {
-            return true;
+        // Arena ids have no "_main" part, so they are matched here before any parsing: an arena
+        // follows only its previous mission.
+        if (missionId2 == "ep01_arena01") {
+            return missionId1 == ARENA_1_PREV_MISSION_ID;
         }
 
-        if (missionId1 == ARENA_2_PREV_MISSION_ID && missionId2 == "ep02_arena01") {
-            return true;
+        if (missionId2 == "ep02_arena01") {
+            return missionId1 == ARENA_2_PREV_MISSION_ID;
         }
 
 
