@@ -18,7 +18,7 @@ namespace Game.Tests
 			user.Profile.Progress.CompletedMissions["ep01_main03"] = new Progress.MissionRecord(System.DateTime.Now);
 			if (before != null) before(user);
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
-			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Arena"));
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot16_Arena"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("ArenaWindow")));
 			return user;
 		}
@@ -64,7 +64,7 @@ namespace Game.Tests
 		{
 			GameRun.Boot();
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
-			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Arena"));
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot16_Arena"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("MessageWindow")));
 			Assert.DoesNotContain("ArenaWindow", Player.Host.Where());
 		}
@@ -73,7 +73,7 @@ namespace Game.Tests
 		public void FightFromTheArenaPaysPvpStaminaAndStartsTheBattleAgainstTheOfferedOpponent()
 		{
 			var user = OpenArena();
-			Assert.True(Player.Host.Tap(Window + "EasyQuest/btnFight"));
+			Assert.True(Player.Host.Tap(Window + "1QuestPanel/FightBtn1Q"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			var versus = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
 			Assert.NotNull(versus.Parameters.Opponent.Key);
@@ -89,7 +89,7 @@ namespace Game.Tests
 		static App.Usr.User StartArenaFight()
 		{
 			var user = OpenArena();
-			Assert.True(Player.Host.Tap(Window + "EasyQuest/btnFight"));
+			Assert.True(Player.Host.Tap(Window + "1QuestPanel/FightBtn1Q"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
@@ -105,7 +105,7 @@ namespace Game.Tests
 			Assert.Contains("finish_pvp_mission", GameRun.Server.Received);
 			Assert.Equal(10, user.Trophies["ep01_arena01"]);
 			Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where() == "scene Map | windows: ArenaWindow"));
-			Assert.True(GameRun.Run(() => Player.Host.Find(Window + "EasyQuest/CounterProgressTxt").GetComponent<UnityEngine.UI.Text>().text == "10"));
+			Assert.True(GameRun.Run(() => Player.Host.Find(Window + "1QuestPanel/CounterProgressTxt").GetComponent<UnityEngine.UI.Text>().text == "10"));
 		}
 
 		[Fact]
@@ -126,7 +126,7 @@ namespace Game.Tests
 		public void ChangingTheOpponentInVersusPaysTheReplaceCostAndReopensVersus()
 		{
 			var user = OpenArena();
-			Assert.True(Player.Host.Tap(Window + "EasyQuest/btnFight"));
+			Assert.True(Player.Host.Tap(Window + "1QuestPanel/FightBtn1Q"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			int coins = user.Profile.SoftCurrency, price = user.Data.Utils.GetDirectCumulativeCost(user, "Replace").Soft;
 			var first = UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowController>();
@@ -145,11 +145,11 @@ namespace Game.Tests
 				u.QuestProgress.Progress.Find(q => q.Id == easy).TaskProgress[0] = 1;
 			});
 			int coins = user.Profile.SoftCurrency;
-			Assert.True(Player.Host.Tap(Window + "EasyQuest/btnClaim"));
+			Assert.True(Player.Host.Tap(Window + "1QuestPanel/btnClaim"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("WinChestWindow")));
 			Assert.Equal(coins + user.Data.Chests["ArenaQuestChest"].Amount, user.Profile.SoftCurrency);
 			Assert.Contains(easy, user.QuestProgress.Claimed);
-			Assert.False(Player.Host.Find(Window + "EasyQuest/btnClaim").activeSelf);
+			Assert.False(Player.Host.Find(Window + "1QuestPanel/btnClaim").activeSelf);
 		}
 
 		[Fact]
