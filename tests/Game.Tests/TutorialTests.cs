@@ -14,6 +14,14 @@ namespace Game.Tests
 
 		static App.Vis.BattleSession Battle { get { return Object.FindObjectOfType<App.Vis.BattleSession>(); } }
 
+		/// <summary>The log from now on, to check that the parts run with no exception.</summary>
+		static System.IO.StringWriter Log()
+		{
+			var log = new System.IO.StringWriter();
+			Debug.Output = log;
+			return log;
+		}
+
 		/// <summary>Runs frames until the battle of the mission is paused with the given windows open (a part's prompt).</summary>
 		static void PausedIn(string mission, string windows)
 		{
@@ -55,6 +63,7 @@ namespace Game.Tests
 			try
 			{
 				var root = GameRun.Boot();
+				var log = Log();
 				PausedIn("ep00_main01", "TutorialNarrator"); // UnitSpawn_V2: the welcome, then the first unit button
 				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
 				PausedIn("ep00_main01", "");
@@ -103,8 +112,120 @@ namespace Game.Tests
 				PausedIn("ep01_main01", "TutV2Hint"); // ConsumableUse_V2 at the first map mission's load
 				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutV2Hint/BtnOK"));
 				Assert.True(GameRun.Run(() => !Battle.IsPaused() && Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
+				Assert.DoesNotContain("Exception", log.ToString());
 			}
 			finally { GameRun.Server.NewUsersBeforeTutorial = false; }
+		}
+
+		/// <summary>Boots a player past the tutorial who has won the given map missions, with the given tutorial parts not yet finished on the device.</summary>
+		static App.Root BootPast(string[] missions, params string[] parts)
+		{
+			GameRun.Server.EditNewPlayer = p =>
+			{
+				foreach (var mission in missions) ((Newtonsoft.Json.Linq.JArray)p["userProfile"]["progress"]["records"]).Add(new Newtonsoft.Json.Linq.JObject { ["missionId"] = mission });
+			};
+			try { return GameRun.Boot(parts); }
+			finally { GameRun.Server.EditNewPlayer = null; }
+		}
+
+		[Fact]
+		public void PastTheFirstEpisodeTheMapLeadsToTheArenasFightAndTheSecondEpisodesMissionOpensWithItsIntro()
+		{
+			var root = BootPast(new[] { "ep01_main01", "ep01_main02", "ep01_main03" }, "ArenaUnlocked", "Episode2Intro");
+			var log = Log();
+			var arena = "Map/Episodes/Episode1/Slot16_Arena";
+			Assert.True(GameRun.Run(() => Player.Host.Find(arena + "/TutorialMapPogGlow(Clone)")?.activeInHierarchy == true), Player.Host.Describe()); // ArenaUnlocked at the map's load
+			Assert.True(Player.Host.Tap(arena));
+			var fight = "SceneCanvas/TopPanel/ArenaWindow/1QuestPanel/FightBtn1Q";
+			Assert.True(GameRun.Run(() => Player.Host.Find(fight + "/TutorialArenaFightGlow(Clone)") != null), Player.Host.Describe());
+			Assert.True(Player.Host.Tap(fight));
+			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("ArenaUnlocked") && Player.Host.Where().Contains("VersusWindow")), Player.Host.Where());
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BtnBack")));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: ArenaWindow" && Player.Host.Tap("SceneCanvas/TopPanel/ArenaWindow/btnClose")), Player.Host.Where());
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode2/Slot1/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>()?.BattleButton.enabled == true), Player.Host.Where());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			PausedIn("ep02_main01", "EpisodeIntroWindow"); // Episode2Intro at its load
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/EpisodeIntroWindow/BtnContinue")));
+			Assert.True(GameRun.Run(() => !Battle.IsPaused() && Player.Host.Where() == "scene Game | windows: "), Player.Host.Where());
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		[Fact]
+		public void PastTheFirstMissionVersusLeadsToTheUnitsUpgradeTheNextWinAsksToRateAndTheBossMissionsVersusTellsOfRarity()
+		{
+			var root = BootPast(new[] { "ep01_main01" }, "UpgradeUnit", "RateApp", "HeroRarityInfo");
+			var log = Log();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot2/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>()?.BattleButton.enabled == true));
+			var knight = "SceneCanvas/TopPanel/VersusWindow/PlayerSlots/Slot0/Content/Knight/"; // UpgradeUnit once the pre-battle animation has ended
+			Assert.True(Player.Host.Find(knight + "Root/TutorialCardGlow(Clone)") != null, Player.Host.Describe());
+			Assert.True(Player.Host.Tap(knight + "Root/Btn_Knight"));
+			Assert.True(GameRun.Run(() => Player.Host.Tap(knight + "DetailContainer/Bookm1Content/BtnUpgrade_Knight")), Player.Host.Describe());
+			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("UpgradeUnit") && Player.Host.Where().EndsWith("NewHeroLevelUpWindow")), Player.Host.Where());
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewHeroLevelUpWindow/StatHPAddonValueTxt").activeSelf));
+			Player.Host.Touch(); // ends the level-up window's animations, the next touch closes it
+			Player.Host.Touch();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: VersusWindow" && Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton")), Player.Host.Where());
+			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Where());
+			Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where().EndsWith("NewSummonerLevelUpWindow")), Player.Host.Where()); // its XP levels the summoner up
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewSummonerLevelUpWindow/StatHPAddonValueTxt").activeSelf));
+			Player.Host.Touch();
+			Player.Host.Touch();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: ConfirmationWindow"), Player.Host.Where()); // RateApp once the next mission's unlock has ended
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ConfirmationWindow/BtnOK"));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/ConfirmationWindow/Text")?.GetComponent<UnityEngine.UI.Text>().text == root.Text.GetText("STR_RATE_GAME_QUESTION")), Player.Host.Describe());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ConfirmationWindow/BtnOK"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot3/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: VersusWindow, TutorialNarratorDown"), Player.Host.Where()); // HeroRarityInfo
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarratorDown"));
+			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("HeroRarityInfo") && Player.Host.Where() == "scene Map | windows: VersusWindow"), Player.Host.Where());
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		[Fact]
+		public void PastTheFirstMissionTheShopLeadsThroughItsFreeItemsAndTheCardsTabToChangingAUnit()
+		{
+			GameRun.Server.Experiments.Add("card_offers"); // the shop's free offer card shows only then
+			try
+			{
+				var root = GameRun.Boot("ShopFreeItems", "ChangeUnit"); // the part's state is saved before its mission is won (after, it counts as passed)
+				var log = Log();
+				PveMissionTests.StartFirstMission(root);
+				Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Where());
+				Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where() == "scene Map | windows: VersusWindow"), Player.Host.Where()); // the next mission's, once unlocked
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BtnBack"));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+				Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+				var shop = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
+				var card = shop + "OffersShopCategory/pnlItemsGrid/FreeOfferCard/";
+				Assert.True(GameRun.Run(() => Player.Host.Find(card + "TutorialCardGlow(Clone)") != null), Player.Host.Describe());
+				Assert.True(Player.Host.Tap(card + "Btn_FreeOfferCard"));
+				Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("ShopFreeItems")));
+				foreach (var free in new[] { "ChestShopCategory/pnlItemsGrid/FreeChestBronze/FreeChestBronze", "CoinsShopCategory/pnlItemsGrid/free_coins/free_coins", "GemsShopCategory/pnlItemsGrid/wth_android_free/Btn_wth_android_free" })
+				{
+					var item = free.Substring(0, free.LastIndexOf('/'));
+					Assert.True(GameRun.Run(() => Player.Host.Find(shop + item + "/TutorialCardGlow(Clone)")?.activeInHierarchy == true), item); // its chained highlights, each after the last one's claim
+					Assert.True(Player.Host.Tap(shop + free));
+					if (free.EndsWith("FreeChestBronze")) // its cards, each shown by a tap, then OK
+						Assert.True(GameRun.Run(() => Player.Host.Where().EndsWith("WinChestWindow")) && GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest") & Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk") & false || Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+				}
+				Assert.True(GameRun.Run(() => Player.Host.Find(shop + "GemsShopCategory/pnlItemsGrid/wth_android_free/TutorialCardGlow(Clone)")?.activeInHierarchy == false), Player.Host.Describe());
+				Assert.True(GameRun.Run(() => Player.Host.Tap(shop + "OffersShopCategory/pnlItemsGrid/Golem/Btn_Golem"))); // a third card
+				Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/ShopOfferConfirmWindow/BtnBuy")));
+				Assert.True(GameRun.Run(() => root.Session.User.Cards.ContainsKey("Golem")));
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopOfferConfirmWindow/BtnBack"));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+				Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: TutorialNarrator"), Player.Host.Where()); // ChangeUnit
+				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
+				Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("ChangeUnit") && Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+				Assert.DoesNotContain("Exception", log.ToString());
+			}
+			finally { GameRun.Server.Experiments.Remove("card_offers"); }
 		}
 
 		[Fact]
