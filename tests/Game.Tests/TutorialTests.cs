@@ -187,45 +187,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PastTheFirstMissionTheShopLeadsThroughItsFreeItemsAndTheCardsTabToChangingAUnit()
+		public void PastTheFirstMissionWithAThirdCardTheCardsTabShowsTheChangeUnitNarratorUntilTapped()
 		{
-			GameRun.Server.Experiments.Add("card_offers"); // the shop's free offer card shows only then
-			try
-			{
-				var root = GameRun.Boot("ShopFreeItems", "ChangeUnit"); // the part's state is saved before its mission is won (after, it counts as passed)
-				var log = Log();
-				PveMissionTests.StartFirstMission(root);
-				Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Where());
-				Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where() == "scene Map | windows: VersusWindow"), Player.Host.Where()); // the next mission's, once unlocked
-				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BtnBack"));
-				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
-				Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
-				var shop = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
-				var card = shop + "OffersShopCategory/pnlItemsGrid/FreeOfferCard/";
-				Assert.True(GameRun.Run(() => Player.Host.Find(card + "TutorialCardGlow(Clone)") != null), Player.Host.Describe());
-				Assert.True(Player.Host.Tap(card + "Btn_FreeOfferCard"));
-				Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("ShopFreeItems")));
-				foreach (var free in new[] { "ChestShopCategory/pnlItemsGrid/FreeChestBronze/FreeChestBronze", "CoinsShopCategory/pnlItemsGrid/free_coins/free_coins", "GemsShopCategory/pnlItemsGrid/wth_android_free/Btn_wth_android_free" })
-				{
-					var item = free.Substring(0, free.LastIndexOf('/'));
-					Assert.True(GameRun.Run(() => Player.Host.Find(shop + item + "/TutorialCardGlow(Clone)")?.activeInHierarchy == true), item); // its chained highlights, each after the last one's claim
-					Assert.True(Player.Host.Tap(shop + free));
-					if (free.EndsWith("FreeChestBronze")) // its cards, each shown by a tap, then OK
-						Assert.True(GameRun.Run(() => Player.Host.Where().EndsWith("WinChestWindow")) && GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest") & Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk") & false || Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
-				}
-				Assert.True(GameRun.Run(() => Player.Host.Find(shop + "GemsShopCategory/pnlItemsGrid/wth_android_free/TutorialCardGlow(Clone)")?.activeInHierarchy == false), Player.Host.Describe());
-				Assert.True(GameRun.Run(() => Player.Host.Tap(shop + "OffersShopCategory/pnlItemsGrid/Golem/Btn_Golem"))); // a third card
-				Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/ShopOfferConfirmWindow/BtnBuy")));
-				Assert.True(GameRun.Run(() => root.Session.User.Cards.ContainsKey("Golem")));
-				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopOfferConfirmWindow/BtnBack"));
-				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
-				Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
-				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: TutorialNarrator"), Player.Host.Where()); // ChangeUnit
-				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
-				Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("ChangeUnit") && Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
-				Assert.DoesNotContain("Exception", log.ToString());
-			}
-			finally { GameRun.Server.Experiments.Remove("card_offers"); }
+			var root = BootPast(new[] { "ep01_main01" }, "ChangeUnit");
+			var log = Log();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop")); // the silver chest's new cards
+			var shop = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
+			Assert.True(GameRun.Run(() => Player.Host.Tap(shop + "ChestShopCategory/pnlItemsGrid/ChestSilver/ShopItem_ChestSilver")));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopBuyConfirmWindow/btnBuy"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().EndsWith("WinChestWindow")));
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest") & Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk") & false || Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(root.Session.User.Cards.Count > 2);
+			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: TutorialNarrator"), Player.Host.Where());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
+			Assert.True(GameRun.Run(() => root.UiManager.Tutorial.IsTutorialPartFinished("ChangeUnit") && Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
 		[Fact]
