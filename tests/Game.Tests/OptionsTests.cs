@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Game.Tests
@@ -75,6 +76,17 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Find(window) != null));
 			Assert.True(Player.Host.Tap(window + "/BtnOK"));
 			Assert.True(GameRun.Run(() => App.Root.BootFinished && App.Root.instance.Session.UserId != key && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"), Player.Host.Where());
+		}
+
+		[Fact]
+		public void CheatCashGivesCoinsAndGemsAndUnlockFinishesEveryMission()
+		{
+			var root = OpenOptions(true);
+			var profile = root.Session.User.Profile;
+			Assert.True(Player.Host.Tap(Content + "BtnCash"));
+			Assert.True(GameRun.Run(() => profile.SoftCurrency > 500 && profile.HardCurrency > 100));
+			Assert.True(Player.Host.Tap(Content + "BtnUnlock"));
+			Assert.True(GameRun.Run(() => root.Session.Data.Missions.Keys.All(profile.Progress.CompletedMissions.ContainsKey)));
 		}
 
 		[Fact]
