@@ -117,6 +117,33 @@ namespace Game.Tests
 			finally { GameRun.Server.NewUsersBeforeTutorial = false; }
 		}
 
+		[Fact]
+		public void NewUserUnderFlowV3PlaysItsOneMissionPromptedButtonByButtonThenTheWinChestDownloadsThePendingBundle()
+		{
+			GameRun.Server.NewUsersBeforeTutorial = true;
+			GameRun.Server.Experiments.Add("FlowV3");
+			try
+			{
+				var root = GameRun.Boot();
+				var log = Log();
+				PausedIn("ep00_main00", "EpisodeIntroWindow"); // TutOneMission: the episode's intro, then Angela, Grandpa and the Peasant as each turns ready
+				Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/EpisodeIntroWindow/BtnContinue")));
+				for (int button = 0; button < 3; button++)
+				{
+					var glow = UnitButton(button) + "/TutorialBattleCardGlow(Clone)";
+					Assert.True(GameRun.Run(() => Battle.IsPaused() && Player.Host.Find(glow)?.activeInHierarchy == true), button + Player.Host.Describe());
+					TapPrompted(button);
+				}
+				Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Describe());
+				Assert.Single(root.Res.ABundles.GetAssetBundlesForUpdate(new App.Res.Ab.DownloadGroupResolver(root.Session, root.Res.ABundles)));
+				Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where().StartsWith("scene DownloadAssetsScene")), Player.Host.Where());
+				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: PlayerNameWindow"), Player.Host.Where());
+				Assert.Empty(root.Res.ABundles.GetAssetBundlesForUpdate());
+				Assert.DoesNotContain("Exception", log.ToString());
+			}
+			finally { GameRun.Server.NewUsersBeforeTutorial = false; GameRun.Server.Experiments.Remove("FlowV3"); }
+		}
+
 		/// <summary>Boots a player past the tutorial who has won the given map missions, with the given tutorial parts not yet finished on the device.</summary>
 		static App.Root BootPast(string[] missions, params string[] parts)
 		{
