@@ -30,6 +30,7 @@ namespace Game.Tests
 		{
 			Engine.Reset();
 			App.Root.BootFinished = false;
+			App.Root.IsQuitting = false; // a fresh start, also after a test that quit the app
 			Debug.Output = System.Environment.GetEnvironmentVariable("GAME_TEST_LOG") == null ? null : System.Console.Out;
 			var data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Player.Host.Configure(Player.Host.FindRoot(), Server.Url, data);

@@ -49,10 +49,22 @@ namespace Game.Tests
 			}), Player.Host.Describe());
 		}
 
+		/// <summary>Taps every unit button the battle has every 50 frames until the condition holds; false after 6000 frames.</summary>
+		static bool Fight(System.Func<bool> until)
+		{
+			for (int i = 0; i < 120; i++)
+			{
+				for (int button = 0; button < 4; button++) Player.Host.Tap(UnitButton(button));
+				int frames = 0;
+				if (GameRun.Run(() => until() || ++frames > 50) && until()) return true;
+			}
+			return false;
+		}
+
 		/// <summary>Fights to the win chest and leaves it: the next tutorial mission loads.</summary>
 		static void WinChestToNext()
 		{
-			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Where());
+			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Where());
 			Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where().StartsWith("scene Loading")));
 		}
 
@@ -68,7 +80,7 @@ namespace Game.Tests
 				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
 				PausedIn("ep00_main01", "");
 				TapPrompted(0);
-				Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where()); // won: the second narrator
+				Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where()); // won: the second narrator
 				Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
 				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Where());
 				Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where().StartsWith("scene Loading")));
@@ -82,7 +94,7 @@ namespace Game.Tests
 
 				PausedIn("ep00_main03", ""); // UnitSpawn2_V2: the second unit button, then the first when it turns ready
 				TapPrompted(1);
-				Assert.True(PveMissionTests.Fight(() => Battle.IsPaused() && Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where());
+				Assert.True(Fight(() => Battle.IsPaused() && Player.Host.Where() == "scene Game | windows: TutorialNarrator"), Player.Host.Where());
 				TapPrompted(0);
 				WinChestToNext(); // its reward, Golem, joins the team
 
@@ -92,7 +104,7 @@ namespace Game.Tests
 
 				UsedUntilPrompted("ep00_main05", 3); // SpellUse_V2: the fourth unit button, the one left usable, once ready again
 				TapPrompted(3);
-				Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: OnboardingRewardWindow"), Player.Host.Where());
+				Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: OnboardingRewardWindow"), Player.Host.Where());
 				Assert.True(root.UiManager.Tutorial.FlowV2.IsTutV2Finished());
 				Assert.Single(root.Res.ABundles.GetAssetBundlesForUpdate(new App.Res.Ab.DownloadGroupResolver(root.Session, root.Res.ABundles)));
 
@@ -134,7 +146,7 @@ namespace Game.Tests
 					Assert.True(GameRun.Run(() => Battle.IsPaused() && Player.Host.Find(glow)?.activeInHierarchy == true), button + Player.Host.Describe());
 					TapPrompted(button);
 				}
-				Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Describe());
+				Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Describe());
 				Assert.Single(root.Res.ABundles.GetAssetBundlesForUpdate(new App.Res.Ab.DownloadGroupResolver(root.Session, root.Res.ABundles)));
 				Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where().StartsWith("scene DownloadAssetsScene")), Player.Host.Where());
 				Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: PlayerNameWindow"), Player.Host.Where());
@@ -196,7 +208,7 @@ namespace Game.Tests
 			Player.Host.Touch(); // ends the level-up window's animations, the next touch closes it
 			Player.Host.Touch();
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: VersusWindow" && Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton")), Player.Host.Where());
-			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Where());
+			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Where());
 			Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where().EndsWith("NewSummonerLevelUpWindow")), Player.Host.Where()); // its XP levels the summoner up
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/NewSummonerLevelUpWindow/StatHPAddonValueTxt").activeSelf));
 			Player.Host.Touch();

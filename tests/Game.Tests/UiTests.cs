@@ -13,11 +13,8 @@ namespace Game.Tests
 			var root = GameRun.Boot();
 			string loaded = null;
 			root.UiManager.EventDispatcher.Register(e => { if (e.Type == Lib.Ui.Evt.Types.UiSceneLoaded) loaded = e.Param; });
-			if (root.UiManager.CurrentSceneState == null || root.UiManager.CurrentSceneState.StateName != "Map")
-			{
-				root.UiManager.LoadScene("Map", null, false, null, false, "Battle");
-				Assert.True(GameRun.Run(() => loaded == "Map"), "the Map scene did not load");
-			}
+			// The boot loads it once its bundles are in (loading it sooner would cut the boot's download short).
+			Assert.True(GameRun.Run(() => loaded == "Map"), "the Map scene did not load");
 			return root;
 		}
 
