@@ -58,12 +58,7 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: WinChestWindow"));
 			Assert.Equal(knights + 1, root.Session.User.Cards["Knight"].Count);
 			Assert.Null(Player.Host.Find(Content + "notifiactionCntr/pnlNotif/ChestNotifItem"));
-			Assert.True(GameRun.Run(() =>
-			{
-				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest");
-				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
-				return Player.Host.Where() == "scene Map | windows: ";
-			}));
+			Assert.True(ShopTests.RevealChestOntoTheMap());
 			Assert.DoesNotContain("Exception", log.ToString());
 		}
 

@@ -7,6 +7,17 @@ namespace Game.Tests
 	{
 		const string Panel = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
 
+		/// <summary>Taps the chest until each card has turned over, then OK, until the reveal has closed onto the map.</summary>
+		internal static bool RevealChestOntoTheMap()
+		{
+			return GameRun.Run(() =>
+			{
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest");
+				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
+				return Player.Host.Where() == "scene Map | windows: ";
+			});
+		}
+
 		[Fact]
 		public void ShopTabShowsTheChestCoinsAndGemsCategories()
 		{
@@ -53,12 +64,7 @@ namespace Game.Tests
 			Assert.Equal(5, root.Session.User.Cards["Knight"].Count);
 			Assert.Equal(2, root.Session.User.Cards["Archer"].Count);
 			// The chest opens, each tap shows a card; OK comes once they have turned over and closes the reveal over the shop.
-			Assert.True(GameRun.Run(() =>
-			{
-				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest");
-				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
-				return Player.Host.Where() == "scene Map | windows: ";
-			}));
+			Assert.True(ShopTests.RevealChestOntoTheMap());
 			Assert.True(Player.Host.Tap(chest));
 			GameRun.Run(() => ++frames > 30);
 			Assert.Single(GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent).FindAll(t => t == "buy_shop_chest"));
@@ -80,12 +86,7 @@ namespace Game.Tests
 			Assert.Contains(UnityEngine.Object.FindObjectsOfType<App.Ui.UnitChestCardController>(), c => c.IsNewCard);
 			var log = new System.IO.StringWriter();
 			UnityEngine.Debug.Output = log;
-			Assert.True(GameRun.Run(() =>
-			{
-				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest");
-				Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk");
-				return Player.Host.Where() == "scene Map | windows: ";
-			}));
+			Assert.True(ShopTests.RevealChestOntoTheMap());
 			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
