@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the rendering, camera, canvas, animation, audio, particle and physics components. They hold their values and draw, play or simulate nothing.
+// Stand-in for the Unity engine: the rendering, camera, canvas, animation, audio, particle and physics components. They hold their values and draw, play or simulate nothing; renderers are visible where a camera's view meets them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +9,8 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		/// <summary>Whether an active camera saw it at the last frame (Engine.RunFrame), as the engine's rendering tells.</summary>
+		public bool isVisible { get; internal set; }
 		public Material material { get { return sharedMaterial ?? (sharedMaterial = new Material((Shader)null)); } set { sharedMaterial = value; } }
 		public Material sharedMaterial { get; set; }
 		public Material[] materials { get { return new[] { material }; } set { if (value != null && value.Length > 0) material = value[0]; } }
@@ -86,6 +87,13 @@ namespace UnityEngine
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(new Vector3(p.x / Screen.width, p.y / Screen.height, p.z)); }
 		public void Render() { }
+		/// <summary>Whether the bounds meet the camera's view: its position ± orthographicSize × aspect across, ± orthographicSize up.</summary>
+		internal bool Sees(Bounds b)
+		{
+			var p = transform.position;
+			float h = orthographicSize, w = h * aspect;
+			return b.max.x >= p.x - w && b.min.x <= p.x + w && b.max.y >= p.y - h && b.min.y <= p.y + h;
+		}
 	}
 	public struct Ray
 	{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the player loop (frames, lifecycle calls, coroutines, Invoke, Destroy); the host runs frames with Engine.RunFrame().
+// Stand-in for the Unity engine: the player loop (frames, lifecycle calls, coroutines, Invoke, Destroy, the renderers' visibility); the host runs frames with Engine.RunFrame().
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,6 +13,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Animator> animators = new List<Animator>();
+		static readonly List<Renderer> renderers = new List<Renderer>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<float, Object>> destroyQueue = new List<KeyValuePair<float, Object>>();
 		static readonly List<Action> endOfFrame = new List<Action>();
@@ -39,6 +40,7 @@ namespace UnityEngine
 				if (!c.done && c.lastFrame < Frame && !c.atEndOfFrame) c.Step();
 			foreach (var b in behaviours.ToArray())
 				if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
+			Render();
 			if (Event.current != null || GUI.Pressed != null)
 			{
 				foreach (var b in behaviours.ToArray())
@@ -61,10 +63,23 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (var go in Objects.ToArray().Reverse()) if (go.transform.parent == null) DestroyNow(go);
-			Objects.Clear(); behaviours.Clear(); animators.Clear(); coroutines.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
+			Objects.Clear(); behaviours.Clear(); animators.Clear(); renderers.Clear(); coroutines.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
 			Time.Reset();
 			GUI.Pressed = null;
 			SceneManagement.SceneManager.Reset();
+		}
+
+		/// <summary>The rendering's culling: a renderer is visible while it is enabled, active and its bounds meet an active camera's view; one whose visibility changed has OnBecameVisible or OnBecameInvisible sent to its object's scripts.</summary>
+		static void Render()
+		{
+			var cameras = Camera.allCameras;
+			foreach (var r in renderers.ToArray())
+			{
+				bool seen = r.enabled && r.gameObject.activeInHierarchy && cameras.Any(c => c.Sees(r.bounds));
+				if (r.destroyed || seen == r.isVisible) continue;
+				r.isVisible = seen;
+				foreach (var b in r.gameObject.components.OfType<MonoBehaviour>().ToArray()) Call(b, seen ? "OnBecameVisible" : "OnBecameInvisible");
+			}
 		}
 
 		internal static void AtEndOfFrame(Action a) { endOfFrame.Add(a); }
@@ -73,6 +88,7 @@ namespace UnityEngine
 		internal static void ComponentAdded(Component c)
 		{
 			if (c is Animator && !c.gameObject.isAsset) animators.Add((Animator)c);
+			if (c is Renderer && !c.gameObject.isAsset) renderers.Add((Renderer)c);
 			var b = c as MonoBehaviour;
 			if (b == null || c.gameObject.isAsset) return;
 			behaviours.Add(b);
@@ -149,6 +165,7 @@ namespace UnityEngine
 				behaviours.Remove(b);
 			}
 			if (c is Animator) animators.Remove((Animator)c);
+			if (c is Renderer) renderers.Remove((Renderer)c);
 			c.destroyed = true;
 		}
 
