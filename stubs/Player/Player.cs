@@ -133,6 +133,41 @@ namespace Player
 			UnityEngine.Input.touches = new UnityEngine.Touch[0];
 		}
 
+		/// <summary>A user's finger sliding across the screen's middle, away from the buttons, as screens that read Input's touches see it: "left" moves it from the right to the left (the view goes right), "right" the other way. False for another direction.</summary>
+		public static bool Swipe(string direction)
+		{
+			if (direction != "left" && direction != "right") return false;
+			float y = Screen.height * 0.6f, right = Screen.width * 0.9f, left = Screen.width * 0.1f;
+			var from = new Vector2(direction == "left" ? right : left, y);
+			var to = new Vector2(direction == "left" ? left : right, y);
+			Fingers(new[] { from }, new[] { to });
+			return true;
+		}
+
+		/// <summary>A user's two fingers on the screen's middle, away from the buttons: "in" closes them (the view zooms out), "out" opens them (it zooms in). False for another direction.</summary>
+		public static bool Pinch(string direction)
+		{
+			if (direction != "in" && direction != "out") return false;
+			var center = new Vector2(Screen.width * 0.5f, Screen.height * 0.6f);
+			Vector2 apart = new Vector2(Screen.width * 0.3f, 0), close = new Vector2(Screen.width * 0.05f, 0);
+			Vector2 from = direction == "in" ? apart : close, to = direction == "in" ? close : apart;
+			Fingers(new[] { center - from, center + from }, new[] { center - to, center + to });
+			return true;
+		}
+
+		/// <summary>Fingers down at their starts, moving to their ends over ten frames, then up: Input's touches, one frame a phase.</summary>
+		static void Fingers(Vector2[] from, Vector2[] to)
+		{
+			const int moves = 10;
+			for (int step = 0; step <= moves + 1; step++)
+			{
+				var phase = step == 0 ? UnityEngine.TouchPhase.Began : step > moves ? UnityEngine.TouchPhase.Ended : UnityEngine.TouchPhase.Moved;
+				UnityEngine.Input.touches = from.Select((start, i) => new UnityEngine.Touch { fingerId = i, phase = phase, position = Vector2.Lerp(start, to[i], step / (float)moves) }).ToArray();
+				Engine.RunFrame();
+			}
+			UnityEngine.Input.touches = new UnityEngine.Touch[0];
+		}
+
 		/// <summary>A user's typing into the input field at the path (a tap to focus it, then the text): false if there is no active one there.</summary>
 		public static bool Type(string path, string text)
 		{
@@ -222,7 +257,7 @@ namespace Player
 				args = args.Where(a => !a.StartsWith("--")).ToArray();
 				Configure(root, server.Url, data);
 				Console.WriteLine("Player: game server stand-in at " + server.Url + "; log in " + Path.Combine(data, "log.txt"));
-				Console.WriteLine("Type the path of a button or object to tap it, 'drag FROM TO' to drag, 'type PATH TEXT' to fill an input field, 'set PATH VALUE' to move a slider, 'key K' to press a key, 'touch' to touch the screen away from buttons, 'pause' and 'resume' to leave and come back to the app, 'wait' to let time pass, 'quit' to end.");
+				Console.WriteLine("Type the path of a button or object to tap it, 'drag FROM TO' to drag, 'type PATH TEXT' to fill an input field, 'set PATH VALUE' to move a slider, 'key K' to press a key, 'touch' to touch the screen away from buttons, 'swipe left|right' to slide a finger across it, 'pinch in|out' to close or open two fingers on it, 'pause' and 'resume' to leave and come back to the app, 'wait' to let time pass, 'quit' to end.");
 				var preview = args.Length > 0 && args[0] == "BattlePreview";
 				Start(args.Length > 0 && !preview ? args[0] : Scenes[0]);
 				if (preview)
@@ -259,6 +294,8 @@ namespace Player
 					var words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 					float value;
 					if (words[0] == "drag" && words.Length == 3) { if (!Drag(words[1], words[2])) Console.WriteLine("nothing to drag from " + words[1] + " to " + words[2]); continue; }
+					if (words[0] == "swipe" && words.Length == 2) { if (!Swipe(words[1])) Console.WriteLine("swipe left or right"); continue; }
+					if (words[0] == "pinch" && words.Length == 2) { if (!Pinch(words[1])) Console.WriteLine("pinch in or out"); continue; }
 					if (words[0] == "key" && words.Length == 2) { if (!Key(words[1])) Console.WriteLine("no key " + words[1]); continue; }
 					if (words[0] == "set" && words.Length == 3 && float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
 					{
