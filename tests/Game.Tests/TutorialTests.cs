@@ -226,6 +226,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheBossMissionsBattleAsksToSwipeTillItsBossComesIntoViewThenToPinchTillTheWidestZoom()
+		{
+			var root = BootPast(new[] { "ep01_main01", "ep01_main02" }, "Swipe", "Zoom");
+			var log = Log();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot3/MissionTemplate(Clone)"));
+			Assert.True(GameRun.Run(() => Object.FindObjectOfType<App.Ui.VersusWindowView>()?.BattleButton.enabled == true), Player.Host.Where());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
+			PausedIn("ep01_main03", "TutorialNarrator"); // Swipe at its load: the camera starts on the player's side, the boss OrcBoss3 out of view
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			Assert.False(root.UiManager.Tutorial.IsTutorialPartFinished("Swipe"));
+			Assert.True(Player.Host.Swipe("left"));
+			Assert.True(root.UiManager.Tutorial.IsTutorialPartFinished("Swipe"));
+			PausedIn("ep01_main03", "TutorialNarrator"); // Zoom, once the swipe's end has passed
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/TutorialNarrator"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
+			Assert.True(Player.Host.Pinch("in"));
+			Assert.True(root.UiManager.Tutorial.IsTutorialPartFinished("Zoom") && !Battle.IsPaused());
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		[Fact]
 		public void PastTheFirstMissionWithAThirdCardTheCardsTabShowsTheChangeUnitNarratorUntilTapped()
 		{
 			var root = BootPast(new[] { "ep01_main01" }, "ChangeUnit");
