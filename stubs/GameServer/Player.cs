@@ -138,12 +138,18 @@ namespace GameServer
 			return detail;
 		}
 
-		/// <summary>A coins pack of the game data's store (StoreItems.Coins), bought with its HC price.</summary>
+		/// <summary>A coins pack of the game data's store (StoreItems.Coins), bought with its HC price; a free one once per "FreeSCBundle" lock of a day.</summary>
 		JObject BuyCoins(JObject action, HashSet<string> changed)
 		{
 			int amount = (int)action["amount"];
 			var pack = ((JArray)data["StoreItems"]["Coins"]).FirstOrDefault(p => (int)p["Amount"] == amount);
 			if (pack == null) throw new InvalidOperationException("no coins pack of " + amount);
+			if ((int)pack["HC"] == 0)
+			{
+				if (HasTimed("timedLocks", "FreeSCBundle")) throw new InvalidOperationException("free coins not ready");
+				AddTimed("timedLocks", "FreeSCBundle", TimeSpan.FromDays(1));
+				changed.Add("info");
+			}
 			Pay(0, (int)pack["HC"]);
 			Property["soft"] = (int)Property["soft"] + amount;
 			changed.Add("property");

@@ -225,14 +225,52 @@ namespace Game.Tests
 			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
-		[Fact]
-		public void PastTheFirstMissionWithAThirdCardTheCardsTabShowsTheChangeUnitNarratorUntilTapped()
+		/// <summary>Wins the map's first mission, in this session (a part waiting for it counts as passed if it is won before the boot), and leaves the next mission's Versus for the Map.</summary>
+		static void WinTheFirstMission(App.Root root)
 		{
-			var root = BootPast(new[] { "ep01_main01" }, "ChangeUnit");
-			var log = Log();
+			PveMissionTests.StartFirstMission(root);
+			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Where());
+			Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where() == "scene Map | windows: VersusWindow"), Player.Host.Where());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BtnBack"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+		}
+
+		[Fact]
+		public void PastTheFirstMissionUnderCardOffersTheShopLeadsThroughTheFreeOfferChestCoinsAndGems()
+		{
+			GameRun.Server.Experiments.Add("card_offers"); // the shop's free offer card shows only then
+			try
+			{
+				var root = GameRun.Boot("ShopFreeItems");
+				var log = Log();
+				WinTheFirstMission(root);
+				Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
+				var shop = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
+				foreach (var free in new[] { "OffersShopCategory/pnlItemsGrid/FreeOfferCard/Btn_FreeOfferCard", "ChestShopCategory/pnlItemsGrid/FreeChestBronze/FreeChestBronze", "CoinsShopCategory/pnlItemsGrid/free_coins/free_coins", "GemsShopCategory/pnlItemsGrid/wth_android_free/Btn_wth_android_free" })
+				{
+					var item = shop + free.Substring(0, free.LastIndexOf('/'));
+					Assert.True(GameRun.Run(() => Player.Host.Find(item + "/TutorialCardGlow(Clone)")?.activeInHierarchy == true), item); // each highlight once the last item is claimed
+					Assert.True(Player.Host.Tap(shop + free));
+					if (free.EndsWith("FreeChestBronze")) Assert.True(GameRun.Run(() => Player.Host.Where().EndsWith("WinChestWindow")) && ShopTests.RevealChestOntoTheMap(), Player.Host.Where());
+				}
+				Assert.True(GameRun.Run(() => root.Session.User.TimedLocks.Count == 3), Player.Host.Describe()); // FreeChest, FreeSCBundle and FreeHCBundle
+				Assert.True(root.UiManager.Tutorial.IsTutorialPartFinished("ShopFreeItems"));
+				Assert.Equal(1, root.Session.User.Offers.CardOfferPurchases[0]);
+				Assert.DoesNotContain("Exception", log.ToString());
+			}
+			finally { GameRun.Server.Experiments.Remove("card_offers"); }
+		}
+
+		[Fact]
+		public void PastTheFirstMissionWithoutCardOffersTheShopStartsNoPartAndWithAThirdCardTheCardsTabShowsTheChangeUnitNarratorUntilTapped()
+		{
+			var root = GameRun.Boot("ShopFreeItems", "ChangeUnit");
+			var log = Log();
+			WinTheFirstMission(root);
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop")); // the silver chest's new cards
 			var shop = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(shop + "ChestShopCategory") != null));
+			Assert.Equal("", root.UiManager.Tutorial.GetActualTutorialStep()); // ShopFreeItems needs card_offers: its first highlight, the free offer card, shows only then
 			Assert.True(GameRun.Run(() => Player.Host.Tap(shop + "ChestShopCategory/pnlItemsGrid/ChestSilver/ShopItem_ChestSilver")));
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopBuyConfirmWindow/btnBuy"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().EndsWith("WinChestWindow")));

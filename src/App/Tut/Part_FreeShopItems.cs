@@ -23,6 +23,8 @@ namespace App.Tut
 
             FinishedMissionCondition missionCond = new FinishedMissionCondition(context.User, stepData.Condition1);
             part.Conditions.Add(missionCond);
+            part.Conditions.Add(new PassesExperimentCondition("card_offers"));
+            part.Conditions.Add(new ShopFreeItemsCondition(context.User));
 
             HighlightAction highlightFreeOffer =
                     new HighlightAction("FreeOfferCard", string.Empty, context, true, null, null, true, true, true, false, false);
