@@ -31,7 +31,10 @@ namespace Game.Tests
 			Assert.Equal("Angela1", session.BattleParams.Opponent.Units[1].Id);
 			var log = new System.IO.StringWriter();
 			Debug.Output = log;
+			var energy = Player.Host.Find("SceneCanvas/BottomPanel/UiSceneWthOMatGame/EnergyBar/energyValue").GetComponent<UnityEngine.UI.Text>();
+			Assert.True(GameRun.Run(() => energy.text == "10"), "player 1's energy text did not rise: " + energy.text);
 			Assert.True(GameRun.Run(() => { Press(KeyCode.Q); return Object.FindObjectsOfType<App.Vis.Visual>().Any(v => v.name == "MovingFront1"); }), "player 1's key summoned nothing");
+			Assert.NotEqual("10", energy.text);
 			Assert.True(GameRun.Run(() => { Press(KeyCode.X); Press(KeyCode.C); return Object.FindObjectsOfType<App.Vis.ProjectileVisual>().Any(); }), "player 2's ranged units shot nothing");
 			// player 2's summoner falls: player 1 wins, the result window shows, and when its banner's clip ends the versus screen is back
 			session.BattleLogic.Lookup.Health.RemoveComponent(session.BattleLogic.EnemyId);

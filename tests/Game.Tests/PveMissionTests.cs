@@ -27,8 +27,8 @@ namespace Game.Tests
 		{
 			for (int i = 0; i < 60; i++)
 			{
-				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot1/Unit/Unit/BtnUnit_0");
-				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/Unit/BtnUnit_1");
+				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitPanel/UnitSlot1/Unit/Unit/BtnUnit_0");
+				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitPanel/UnitSlot2/Unit(Clone)/Unit/BtnUnit_1");
 				int frames = 0;
 				if (GameRun.Run(() => until() || ++frames > 100) && until()) return true;
 			}
@@ -61,7 +61,7 @@ namespace Game.Tests
 			Debug.Output = log;
 			var energy = Player.Host.Find("SceneCanvas/BottomPanel/UiSceneGame/EnergyBar/energyValue").GetComponent<UnityEngine.UI.Text>();
 			Assert.True(GameRun.Run(() => energy.text == "10"));
-			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitSlot2/Unit(Clone)/Unit/BtnUnit_1"));
+			Assert.True(Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitPanel/UnitSlot2/Unit(Clone)/Unit/BtnUnit_1"));
 			Assert.True(GameRun.Run(() => energy.text == "9"));
 			Assert.True(GameRun.Run(() => Object.FindObjectsOfType<App.Vis.Visual>().Any(v => v.name == "Archer")));
 			Assert.DoesNotContain("Exception", log.ToString());
@@ -74,6 +74,7 @@ namespace Game.Tests
 			StartFirstMission(root);
 			int soft = root.Session.User.SoftCurrency;
 			Assert.True(Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"));
+			Assert.False(Player.Host.Find("SceneCanvas/BottomPanel/UiSceneGame/UnitPanel").activeInHierarchy); // the battle's end hides the unit buttons
 			Assert.True(root.Session.User.IsMissionFinished("ep01_main01"));
 			Assert.Equal(soft + 20, root.Session.User.SoftCurrency);
 			var log = new System.IO.StringWriter();

@@ -9,7 +9,7 @@ namespace Game.Tests
 		/// <summary>The battle's i-th unit button (the first is the prefab, the others its clones).</summary>
 		static string UnitButton(int i)
 		{
-			return "SceneCanvas/BottomPanel/UiSceneGame/UnitSlot" + (i + 1) + (i == 0 ? "/Unit" : "/Unit(Clone)") + "/Unit/BtnUnit_" + i;
+			return "SceneCanvas/BottomPanel/UiSceneGame/UnitPanel/UnitSlot" + (i + 1) + (i == 0 ? "/Unit" : "/Unit(Clone)") + "/Unit/BtnUnit_" + i;
 		}
 
 		static App.Vis.BattleSession Battle { get { return Object.FindObjectOfType<App.Vis.BattleSession>(); } }
