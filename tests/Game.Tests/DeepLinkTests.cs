@@ -19,6 +19,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void HeroDetailLinkOpensTheCardInfoWindowWithTheUnitsStats()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
+			var log = new System.IO.StringWriter();
+			UnityEngine.Debug.Output = log;
+			Assert.True(root.DeepLinker.LinkTo("wth://openherodetail?HeroId=Archer"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: CardInfoWindow"));
+			Assert.Equal(root.Text.GetText("STR_VILLAGERS"), Player.Host.Find("SceneCanvas/TopPanel/CardInfoWindow/Stats/Faction/UpgradedText/Value").GetComponent<TMPro.TMP_Text>().text);
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		[Fact]
 		public void AnInboxMessagesLinkOpensOnItsOk()
 		{
 			GameRun.Server.EditNewPlayer = p => p["userProfile"]["inbox"] = Newtonsoft.Json.Linq.JObject.Parse(

@@ -220,7 +220,7 @@ namespace App.Ui {
         }
 
         public static string GetFaction(UnitDefinition unitDef) {
-            return TextUtils.GetUnitFaction(unitDef.Faction, null);
+            return TextUtils.GetUnitFaction(unitDef.Faction, Root.Instance.UiManager.Context);
         }
 
         public static string GetClassName(UnitDefinition unitDef) {
