@@ -225,7 +225,7 @@ namespace App.Net {
 
         private void UpdateUnits(JObject data) {
             CardTeams cards = new CardTeams();
-            var hadIds = user.Cards.OwnedCards.Keys.ToList();
+            var had = new Dictionary<string, CardInfo>(user.Cards.OwnedCards);
 
             foreach (JToken each in data["all"].ToList()) {
                 // Clears user.Cards.OwnedCards, not the OwnedCards of the new collection built
@@ -257,10 +257,14 @@ namespace App.Net {
             }
 
             user.Cards = cards;
-            var addedIds = cards.OwnedCards.Keys.Except(hadIds).ToList();
+            var addedIds = cards.OwnedCards.Keys.Except(had.Keys).ToList();
             if (session.User != null && addedIds.Count > 0) {
                 session.User.Events.FireUnitsAdded(addedIds);
             }
+            CardInfo old;
+            foreach (var card in cards.OwnedCards.Values)
+                if (session.User != null && had.TryGetValue(card.Id, out old) && (old.Count != card.Count || old.Level != card.Level))
+                    session.User.Events.FireUnitUpdated(card.Id);
         }
 
         private void UpdateVisual(JObject data) {

@@ -57,6 +57,7 @@ namespace App.Ui
 			this.SortInventoryBookmarks.BookmarkChanged += OnSortBookmarkChanged;
 
 			Root.Instance.Session.User.Events.OnUnitsAdded += this.OnUnitsAdded;
+			Root.Instance.Session.User.Events.OnUnitUpdated += this.OnUnitUpdated;
 
 			// Both this content and the main frame are pushed to z = 1; the two are set together
 			// so they stay on the same depth.
@@ -336,8 +337,10 @@ namespace App.Ui
 			Slots.Where(x => x.Card != null).Select(x => x.Card).ToList().ForEach(x => x.Destroy());
 			// During application quit Root may already be torn down, so the unsubscribe is
 			// skipped.
-			if(!Root.IsQuitting)
+			if(!Root.IsQuitting) {
 				Root.Instance.Session.User.Events.OnUnitsAdded -= this.OnUnitsAdded;
+				Root.Instance.Session.User.Events.OnUnitUpdated -= this.OnUnitUpdated;
+			}
 		}
 
 		public void OnCardUpgrade(CardController card) {
@@ -386,6 +389,10 @@ namespace App.Ui
 					AddCardToInventory(newCard, -1, true);
 				}
 			}
+		}
+
+		private void OnUnitUpdated(string unitId) {
+			OnUnitsAdded(new List<string> { unitId });
 		}
 
 		public void OnDrop(DropComponent dropComp, GameObject droppedGameObject, DragComponent dragComp) {

@@ -5,8 +5,8 @@ using UnityEngine.EventSystems;
 namespace Lib.Ui
 {
     /// <summary>
-    /// Lets its object be dragged to a DropComponent: while dragged it follows the pointer and
-    /// ignores raycasts, so the drop target under it gets the drop.
+    /// Lets its object be dragged to a DropComponent: while dragged a copy of it follows the pointer
+    /// and ignores raycasts, so the drop target under it gets the drop; the object stays in place.
     /// </summary>
     public class DragComponent : Core.MonoBehaviourGod, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
@@ -21,20 +21,17 @@ namespace Lib.Ui
         public bool UseDragRestriction;
 
         /// <summary>
-        /// The object being dragged; a DropComponent takes it over and clears this.
+        /// The copy being dragged; a DropComponent takes it over and clears this.
         /// </summary>
         public GameObject DraggedObject { get; set; }
-
-        private Transform startParent;
 
         public void OnBeginDrag(PointerEventData data)
         {
             if (UseDragRestriction && Mathf.Abs(data.delta.x) > Mathf.Abs(data.delta.y))
                 return;
 
-            DraggedObject = gameObject;
-            startParent = transform.parent;
-            gameObject.AddComponent<IgnoreRaycast>();
+            DraggedObject = Instantiate(gameObject, transform.root, true);
+            DraggedObject.AddComponent<IgnoreRaycast>();
             if (BeginDragAction != null)
                 BeginDragAction(this, data);
         }
@@ -44,20 +41,19 @@ namespace Lib.Ui
             if (DraggedObject == null)
                 return;
 
-            transform.position = data.position;
+            DraggedObject.transform.position = data.position;
             if (DragAction != null)
                 DragAction(this, data);
         }
 
         /// <summary>
-        /// A drag that no DropComponent took over goes back to where it started.
+        /// The copy of a drag that no DropComponent took over is destroyed.
         /// </summary>
         public void OnEndDrag(PointerEventData data)
         {
             if (DraggedObject != null)
             {
-                Destroy(DraggedObject.GetComponent<IgnoreRaycast>());
-                transform.SetParent(startParent);
+                Destroy(DraggedObject);
                 DraggedObject = null;
             }
             if (EndDragAction != null)
