@@ -36,9 +36,11 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
 			Drag("Slots/Slot1/Content/Archer", "Scroll/Viewport");
-			Assert.NotNull(Player.Host.Find(Content + "Scroll/Viewport/Content/Archer"));
 			System.Func<string> team = () => string.Join(",", root.Session.User.GetTeam(0).FindAll(c => c != null).ConvertAll(c => c.Id));
 			GameRun.Run(() => false);
+			// The drop took the drag's copy: the card itself is in the list, and the copy is gone.
+			Assert.NotNull(Player.Host.Find(Content + "Scroll/Viewport/Content/Archer"));
+			Assert.Null(Player.Host.Find("SceneCanvas/Archer(Clone)"));
 			Assert.Equal("Knight,Archer", team());
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
 			Assert.True(GameRun.Run(() => team() == "Knight"), team());
@@ -114,9 +116,9 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ACardAChestBringsShowsOwnedOnTheCardsTabAtOnce()
+		public void ACardAChestBringsShowsOwnedAndTheCopiesItBringsCountOnTheCardsTabAtOnce()
 		{
-			GameRun.Boot();
+			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
 			int frames = 0;
@@ -124,6 +126,10 @@ namespace Game.Tests
 			OpenChest("ChestSilver/ShopItem_ChestSilver", "SceneCanvas/TopPanel/ShopBuyConfirmWindow/btnBuy");
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
 			Assert.True(Player.Host.Find(Content + "Scroll/Viewport/Content/Golem").GetComponent<App.Ui.CardController>().Owned);
+			// Archer's copy fills its count: the team's card shows the user's card and offers its upgrade.
+			var archer = Player.Host.Find(Content + "Slots/Slot1/Content/Archer").GetComponent<App.Ui.CardController>();
+			Assert.Same(root.Session.User.Cards["Archer"], archer.Info);
+			Assert.True(archer.Detail.View.UpgradeBtn.Enabled);
 		}
 	}
 }
