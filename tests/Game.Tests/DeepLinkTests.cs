@@ -19,15 +19,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void HeroDetailLinkOpensTheCardInfoWindowWithTheUnitsStats()
+		public void HeroDetailLinkOpensTheCardInfoWindowWithTheUnitsStatsAndItsUpgradeRunsToItsEnd()
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => root.UiManager.CurrentScene() == "Map"));
 			var log = new System.IO.StringWriter();
 			UnityEngine.Debug.Output = log;
-			Assert.True(root.DeepLinker.LinkTo("wth://openherodetail?HeroId=Archer"));
+			Assert.True(root.DeepLinker.LinkTo("wth://openherodetail?HeroId=Knight"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: CardInfoWindow"));
 			Assert.Equal(root.Text.GetText("STR_VILLAGERS"), Player.Host.Find("SceneCanvas/TopPanel/CardInfoWindow/Stats/Faction/UpgradedText/Value").GetComponent<TMPro.TMP_Text>().text);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/CardInfoWindow/BtnUpgrade_Knight"));
+			var close = Player.Host.Find("SceneCanvas/TopPanel/CardInfoWindow/closeButton").GetComponent<Lib.Ui.Comp.CButton>();
+			Assert.True(GameRun.Run(() => root.Session.User.Cards["Knight"].Level == 2 && close.Enabled));
+			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/CardInfoWindow/Perks/Scroll/Content/PerkAddEffect(Clone)") == null));
 			Assert.DoesNotContain("Exception", log.ToString());
 		}
 
