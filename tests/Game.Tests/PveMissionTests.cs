@@ -129,6 +129,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARetryWithoutStaminaRefillsItOnOneConfirmAndThenOpensVersus()
+		{
+			GameRun.Server.EditNewPlayer = p => p["userProfile"]["property"]["stamina"] = GameRun.Server.GameData["Missions"]["ep01_main01"]["Stamina"];
+			App.Root root;
+			try { root = GameRun.Boot(); }
+			finally { GameRun.Server.EditNewPlayer = null; }
+			StartFirstMission(root);
+			var user = root.Session.User;
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: LoseWindow"));
+			int hard = user.HardCurrency;
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/LoseWindow/BtnRetry"));
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/QuestionWindow/btnConfirm"));
+			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
+			Assert.Equal(hard - user.Data.Globals.StaminaRechargeCost.Hard, user.HardCurrency);
+			Assert.Equal(user.Stamina.Currency.MaxValue, user.Stamina.Currency.Value);
+		}
+
+		[Fact]
 		public void UnderCheatsTheTimeSliderSetsTheTimeScaleTillTheBattleIsLeft()
 		{
 			var root = GameRun.Boot();

@@ -66,10 +66,11 @@ namespace Game.Tests
 				var window = windows.OpenWindow("QuestionWindow", param);
 				Assert.Contains(window.GetComponentsInChildren<UnityEngine.UI.Text>(true), t => t.text == "refill?");
 				window.GetComponentsInChildren<Lib.Ui.Comp.CButton>(true).First(b => b.name == "btnConfirm").onClick.Invoke();
-				Assert.Equal(hard == 1, confirmed);
+				Assert.False(confirmed); // the caller's confirm runs from the refill's answer
 				Assert.Equal(hard != 1, windows.IsOpen("NotEnoughResourcesWindow"));
+				if (hard == 1) Assert.True(GameRun.Run(() => confirmed));
 			}
-			Assert.True(GameRun.Run(() => GameRun.Server.Received.Contains("refill_stamina")));
+			Assert.True(GameRun.Server.Received.Contains("refill_stamina"));
 		}
 
 		[Fact]

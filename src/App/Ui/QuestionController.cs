@@ -9,7 +9,7 @@ namespace App.Ui
 {
 	/// <summary>
 	/// Asks a yes/no question ("QuestionWindow", "NotEnoughResourcesWindow"). On confirm it first
-	/// does what the question's ID buys (stamina refill, coins), then runs OnConfirm.
+	/// does what the question's ID buys (stamina refill, coins), then runs OnConfirm from its answer.
 	/// </summary>
 	public class QuestionController : WindowController
 	{
@@ -55,14 +55,23 @@ namespace App.Ui
 					return;
 				}
 				Root.Instance.UiManager.ShowNetActionLoading();
-				Context.User.Actions.RefillStamina( res => Root.Instance.UiManager.HideNetActionLoading() );
+				Context.User.Actions.RefillStamina( res => OnBought() );
 			}
 			else if( qParams.ID == QuestionDefs.QuestionID.Q_SHOP_BUY_COINS )
 			{
 				Root.Instance.UiManager.ShowNetActionLoading();
-				Context.User.Actions.BuyCoins( int.Parse( qParams.Sparam1 ), res => Root.Instance.UiManager.HideNetActionLoading() );
+				Context.User.Actions.BuyCoins( int.Parse( qParams.Sparam1 ), res => OnBought() );
 			}
+			else if( qParams.OnConfirm != null )
+			{
+				qParams.OnConfirm();
+			}
+		}
 
+		// The caller's OnConfirm runs from the answer, once what was bought is in the profile.
+		private void OnBought()
+		{
+			Root.Instance.UiManager.HideNetActionLoading();
 			if( qParams.OnConfirm != null )
 			{
 				qParams.OnConfirm();
