@@ -78,9 +78,9 @@ namespace App.Ui
             if (scrollOffset != -1f || !string.IsNullOrEmpty(scrollCategory))
             {
                 // Scrolling waits for both the gem items and the shop content to load, since the
-                // layout is incomplete before then, and also for the "ShopFreeItems" tutorial part
-                // to be finished, and not while the view holds its position.
-                if (IAPLoaded && ShopLoaded && Root.Instance.UiManager.Tutorial.IsTutorialPartFinished("ShopFreeItems") && !this.ShopView.HoldScrollPos)
+                // layout is incomplete before then, and also while the "ShopFreeItems" tutorial part
+                // runs, and not while the view holds its position.
+                if (IAPLoaded && ShopLoaded && Root.Instance.UiManager.Tutorial.GetActualTutorialStep() != "ShopFreeItems" && !this.ShopView.HoldScrollPos)
                 {
                     bool scrollPerformed = this.ShopView.ScrollContent(scrollOffset, scrollCategory);
 
