@@ -116,10 +116,10 @@ namespace Player
 				go.BroadcastMessage(message, value, SendMessageOptions.DontRequireReceiver);
 		}
 
-		/// <summary>A scene object that a tap reaches (no pointer handler at or above it) and whose scripts take OnMouseDown or OnMouseUp.</summary>
+		/// <summary>A scene object that a tap reaches (no pointer handler at or above it, an enabled collider) and whose scripts take OnMouseDown or OnMouseUp.</summary>
 		static bool TakesMouse(MonoBehaviour b)
 		{
-			if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(b.gameObject) != null || ExecuteEvents.GetEventHandler<IPointerDownHandler>(b.gameObject) != null) return false;
+			if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(b.gameObject) != null || ExecuteEvents.GetEventHandler<IPointerDownHandler>(b.gameObject) != null || !ExecuteEvents.HasEnabledCollider(b.gameObject)) return false;
 			for (var t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
 				if (t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(m => m.Name == "OnMouseDown" || m.Name == "OnMouseUp")) return true;
 			return false;

@@ -157,12 +157,13 @@ namespace UnityEngine.EventSystems
 		}
 
 		/// <summary>The stand-in's tap: pointer down, up and click on the first handler at or above the object, as a touch would deliver them;
-		/// an object with no such handler (a scene object under the camera) gets OnMouseDown and OnMouseUp, as the engine sends them.</summary>
+		/// an object with no such handler (a scene object under the camera) gets OnMouseDown and OnMouseUp if it has an enabled collider, as the engine sends them.</summary>
 		public static bool Tap(GameObject target)
 		{
 			var data = new PointerEventData(EventSystem.current) { pointerPress = target, rawPointerPress = target, eligibleForClick = true, clickCount = 1 };
 			if (GetEventHandler<IPointerClickHandler>(target) == null && GetEventHandler<IPointerDownHandler>(target) == null)
 			{
+				if (!HasEnabledCollider(target)) return false;
 				target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 				target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
 				return true;
@@ -170,6 +171,12 @@ namespace UnityEngine.EventSystems
 			ExecuteHierarchy(target, data, pointerDownHandler);
 			ExecuteHierarchy(target, data, pointerUpHandler);
 			return ExecuteHierarchy(target, data, pointerClickHandler) != null;
+		}
+
+		/// <summary>Stand-in only: whether the object has an enabled collider, which a tap must hit for the engine to send it OnMouseDown and OnMouseUp.</summary>
+		public static bool HasEnabledCollider(GameObject go)
+		{
+			return go.GetComponents<Collider2D>().Any(c => c.isActiveAndEnabled) || go.GetComponents<Collider>().Any(c => c.enabled);
 		}
 
 		/// <summary>The stand-in's drag: a finger pressing on one object, moving and lifting over another. Pointer down on the first handler at or above
