@@ -107,10 +107,13 @@ namespace Game.Tests
 		[Fact]
 		public void HudCurrencyButtonsOpenTheShopAtTheirCategory()
 		{
-			OpenOptions();
+			GameRun.Boot("ShopFreeItems"); // a part that cannot start without card_offers holds no scroll
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Hud/BtnBuySC"));
 			var panel = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
 			Assert.True(GameRun.Run(() => Player.Host.Find(panel + "CoinsShopCategory") != null));
+			var content = Player.Host.Find(panel).GetComponent<UnityEngine.RectTransform>();
+			Assert.True(GameRun.Run(() => content.anchoredPosition != UnityEngine.Vector2.zero));
 		}
 	}
 }
