@@ -174,6 +174,11 @@ namespace Game.Tests
 			var log = Log();
 			var arena = "Map/Episodes/Episode1/Slot16_Arena";
 			Assert.True(GameRun.Run(() => Player.Host.Find(arena + "/TutorialMapPogGlow(Clone)")?.activeInHierarchy == true), Player.Host.Describe()); // ArenaUnlocked at the map's load
+			Assert.DoesNotContain("object Map/Episodes/Episode1/Slot1/", Player.Host.Describe()); // the part turns the other missions' colliders off
+			Player.Host.Tap("Map/Episodes/Episode1/Slot1/MissionTemplate(Clone)");
+			int frames = 0;
+			GameRun.Run(() => ++frames > 60);
+			Assert.Equal("scene Map | windows: ", Player.Host.Where());
 			Assert.True(Player.Host.Tap(arena));
 			var fight = "SceneCanvas/TopPanel/ArenaWindow/1QuestPanel/FightBtn1Q";
 			Assert.True(GameRun.Run(() => Player.Host.Find(fight + "/TutorialArenaFightGlow(Clone)") != null), Player.Host.Describe());
