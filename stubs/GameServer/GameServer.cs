@@ -150,6 +150,7 @@ namespace GameServer
 				if (detail["message"] == null) detail["message"] = "";
 				reactions.Add(new JObject { ["id"] = action["id"], ["detail"] = detail });
 			}
+			player.Match["teamPower"] = player.TeamPower();
 			var profile = new JObject();
 			foreach (var section in changed) profile[section] = player.Profile[section].DeepClone();
 			var updates = new JObject

@@ -90,6 +90,8 @@ namespace GameServer
 					return FinishPvpMission(action, changed);
 				case "claim_quest_reward":
 					return ClaimQuestReward(action, changed);
+				case "skip_quest_task":
+					return SkipQuestTask(action, changed);
 				case "consume_promo_code":
 					return ConsumePromoCode(action, changed);
 				case "refill_stamina":
@@ -309,12 +311,13 @@ namespace GameServer
 			return new JObject();
 		}
 
-		/// <summary>Reads the battle's record: a win (the enemy's PlayerDeath) marks the mission completed and grants coins and XP by the mission's level, with the game data's level-ups (UserProgression: each new level's row grants its coins, gems and stamina, as the level-up window shows them), and on the first win the mission's SpecialCardReward card (a card new to the player joins the first team while it has a free slot); a loss grants nothing.</summary>
+		/// <summary>Reads the battle's record: a win (the enemy's PlayerDeath) marks the mission completed and grants coins and XP by the mission's level, with the game data's level-ups (UserProgression: each new level's row grants its coins, gems and stamina, as the level-up window shows them), moves the wonMissionPVE quest tasks, and on the first win the mission's SpecialCardReward card (a card new to the player joins the first team while it has a free slot); a loss grants nothing. Either way the enemy's unit deaths count as minions defeated.</summary>
 		JObject FinishMission(JObject action, HashSet<string> changed)
 		{
 			var missionId = (string)action["levelId"];
 			var mission = data["Missions"][missionId];
 			if (mission == null) throw new InvalidOperationException("no mission " + missionId);
+			CountKills(action, changed);
 			var death = ((JArray)action["record"]["events"]).FirstOrDefault(e => (string)e["eventType"] == "2" || (string)e["eventType"] == "PlayerDeath");
 			if (death == null || ((string)death["side"] != "1" && (string)death["side"] != "Enemy")) return new JObject();
 			var progress = (JObject)Profile["progress"];
@@ -339,6 +342,7 @@ namespace GameServer
 			foreach (var r in records.Where(r => (string)r["missionId"] == missionId).ToList()) r.Remove();
 			records.Add(new JObject { ["missionId"] = missionId, ["lastRun"] = DateTime.UtcNow.ToString("o") });
 			progress["pveMissionsWon"] = (int)progress["pveMissionsWon"] + 1;
+			MoveTasks("wonMissionPVE", missionId, changed);
 			int level = (int)mission["Level"], soft = 20 * level, xp = 25 * level;
 			Property["soft"] = (int)Property["soft"] + soft;
 			AddXp(xp);
@@ -346,6 +350,40 @@ namespace GameServer
 			changed.Add("property");
 			changed.Add("info");
 			return new JObject { ["content"] = new JObject { ["SC"] = soft, ["HC"] = 0, ["Xp"] = xp, ["Units"] = cards }, ["chestType"] = "wooden" };
+		}
+
+		/// <summary>Adds the record's unit deaths on the enemy's side to the minions the player defeated.</summary>
+		void CountKills(JObject action, HashSet<string> changed)
+		{
+			var events = (JArray)action["record"]?["events"] ?? new JArray();
+			Profile["progress"]["minionsKilled"] = (int)Profile["progress"]["minionsKilled"] + events.Count(e => ((string)e["eventType"] == "1" || (string)e["eventType"] == "UnitDeath") && ((string)e["side"] == "1" || (string)e["side"] == "Enemy"));
+			changed.Add("progress");
+		}
+
+		/// <summary>Moves the running quests' tasks of that type (whose Param, if any, is the given one) by one, up to the task's Count.</summary>
+		void MoveTasks(string type, string param, HashSet<string> changed)
+		{
+			foreach (JObject running in (JArray)Profile["questprogress"]["progress"])
+			{
+				var tasks = (JArray)data["Quests"][(string)running["questId"]]?["Tasks"] ?? new JArray();
+				for (int i = 0; i < tasks.Count; i++)
+					if ((string)tasks[i]["Type"] == type && (string.IsNullOrEmpty((string)tasks[i]["Param"]) || (string)tasks[i]["Param"] == param))
+						running["progress"][i] = Math.Min((int)running["progress"][i] + 1, (int)tasks[i]["Count"]);
+			}
+			changed.Add("questprogress");
+		}
+
+		/// <summary>The first team's power as the client's DBUtils.CalculateTeamPower reckons it: each card's power is its damage at its level (at most its rarity's MinionMaxLevel) against a Common level 1 card's, times 10; the team's is the root of their squares' sum, times the cards.</summary>
+		public int TeamPower()
+		{
+			var stats = data["UnitStatsProgression"];
+			var powers = ((JArray)Profile["units"]["teams"][0]).Select(s => ((JArray)Profile["units"]["all"]).First(u => (string)u["typeId"] == (string)s["Id"])).Select(u =>
+			{
+				var rarity = (string)data["Minions"][(string)u["typeId"]]["Rarity"];
+				int level = Math.Min((int)u["level"], (int?)data["Globals"]["MinionMaxLevel" + rarity] ?? 25);
+				return (int)((float)stats[rarity + "Damage"][level - 1] / (float)stats["CommonDamage"][0] * 10);
+			}).ToList();
+			return (int)(Math.Sqrt(powers.Sum(p => Math.Pow(p, 2))) * powers.Count);
 		}
 
 		/// <summary>Adds XP, with the game data's level-ups (UserProgression) and their coins and gems.</summary>
@@ -494,6 +532,7 @@ namespace GameServer
 			var arena = (string)fight["arena"];
 			var enemy = (JObject)fight["enemy"];
 			bool win = (bool)action["win"];
+			CountKills(action, changed);
 			int oldLeague = (int?)Match["leagueIndexes"][arena] ?? 0;
 			int reward = (int)Leagues(arena)[oldLeague]["TrophyReward"];
 			int change = AddTrophies(arena, win ? reward : -reward / 2);
@@ -548,6 +587,21 @@ namespace GameServer
 					["timeOfBattle"] = now, ["duration"] = 0, ["pvpMissionId"] = pvpMissionId,
 				},
 			};
+		}
+
+		/// <summary>Sets a running quest's task done for the task's SkipPrice in gems.</summary>
+		JObject SkipQuestTask(JObject action, HashSet<string> changed)
+		{
+			var id = (string)action["questId"];
+			var running = ((JArray)Profile["questprogress"]["progress"]).FirstOrDefault(q => (string)q["questId"] == id);
+			if (running == null) throw new InvalidOperationException("no quest " + id);
+			int index = (int)action["taskIndex"];
+			var task = data["Quests"][id]["Tasks"][index];
+			Pay(0, (int?)task["SkipPrice"] ?? 0);
+			running["progress"][index] = task["Count"];
+			changed.Add("questprogress");
+			changed.Add("property");
+			return new JObject();
 		}
 
 		/// <summary>A quest whose first task has progress is claimed once: its chest's Amount in coins.</summary>

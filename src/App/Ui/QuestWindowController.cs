@@ -51,7 +51,16 @@ namespace App.Ui
                 var row = taskRows[i];
                 row.InjectUiContext(context);
                 row.Init(task, p.Progress[i],
-                    () => context.User.Actions.SkipQuestTask(p.Quest.Id, index, r => row.UpdateQuestData(task, task.Count)),
+                    () =>
+                    {
+                        var cost = new Db.Cost { Hard = task.SkipPrice };
+                        if (!context.User.CanPay(cost))
+                        {
+                            UiMessageBox.OpenNotEnoughResources(cost);
+                            return;
+                        }
+                        context.User.Actions.SkipQuestTask(p.Quest.Id, index, r => row.UpdateQuestData(task, context.User.GetQuestProgress(p.Quest.Id).TaskProgress[index]));
+                    },
                     () => gameObject.SetActive(false));
             }
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using App.Usr;
 
 namespace App.Net.Server.Methods
@@ -19,6 +20,7 @@ namespace App.Net.Server.Methods
             unit.Count -= user.Data.Utils.GetLevelUpCount(unit.Level, unitDef.Rarity);
             user.Pay(new Db.Cost {Soft = user.Data.Utils.GetLevelUpPrice(unit.Level, unitDef.Rarity )}, timestamp);
             unit.Level++;
+            user.Profile.TeamPower = user.Data.Utils.CalculateTeamPower(user.Profile.Cards.GetAsTeam(0).Where(x => x != null).ToList());
 
             // Level - 1 is the level before the upgrade, so XP matches the cost tier; for example,
             // going from level 3 to 4 uses level 3.
