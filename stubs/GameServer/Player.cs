@@ -522,7 +522,7 @@ namespace GameServer
 		/// <summary>
 		/// Ends a started PvP mission: a win gains the league's TrophyReward, a loss loses half of it (the opponent, if a
 		/// player, the reverse); the league follows the trophies (game data), the arena's trophy quests count them, a win
-		/// pays a silver chest's Amount in coins, and both sides find the fight in their inbox.
+		/// pays a silver chest's Amount in coins and counts among the PvP battles won, and both sides find the fight in their inbox.
 		/// </summary>
 		JObject FinishPvpMission(JObject action, HashSet<string> changed)
 		{
@@ -533,6 +533,7 @@ namespace GameServer
 			var enemy = (JObject)fight["enemy"];
 			bool win = (bool)action["win"];
 			CountKills(action, changed);
+			if (win) Profile["progress"]["pvpMissionsWon"] = (int)Profile["progress"]["pvpMissionsWon"] + 1;
 			int oldLeague = (int?)Match["leagueIndexes"][arena] ?? 0;
 			int reward = (int)Leagues(arena)[oldLeague]["TrophyReward"];
 			int change = AddTrophies(arena, win ? reward : -reward / 2);

@@ -105,6 +105,7 @@ namespace Game.Tests
 			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Describe());
 			Assert.Contains("finish_pvp_mission", GameRun.Server.Received);
 			Assert.Equal(10, user.Trophies["ep01_arena01"]);
+			Assert.Equal(1, user.Progress.PvpBattlesWon);
 			Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where() == "scene Map | windows: ArenaWindow"));
 			Assert.True(GameRun.Run(() => Player.Host.Find(Window + "1QuestPanel/CounterProgressTxt").GetComponent<UnityEngine.UI.Text>().text == "10"));
 		}
