@@ -176,7 +176,7 @@ namespace UnityEngine.EventSystems
 		/// <summary>Stand-in only: whether the object has an enabled collider, which a tap must hit for the engine to send it OnMouseDown and OnMouseUp.</summary>
 		public static bool HasEnabledCollider(GameObject go)
 		{
-			return go.GetComponents<Collider2D>().Any(c => c.isActiveAndEnabled) || go.GetComponents<Collider>().Any(c => c.enabled);
+			return go.GetComponents<Collider2D>().Any(c => c.isActiveAndEnabled);
 		}
 
 		/// <summary>The stand-in's drag: a finger pressing on one object, moving and lifting over another. Pointer down on the first handler at or above
