@@ -214,6 +214,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void FirePillarCardBurnsTheEnemyUnitItIsCastAt()
+		{
+			var logic = Start(BattleModes.Pvp, config =>
+			{
+				var data = App.Root.Instance.Session.Data;
+				config.Player.Team[0] = BattleConfig.CreateUnitFromDefinition(data, data.Units["FirePillar"], new List<string>(), 1);
+			});
+			var L = logic.Lookup;
+			var pillar = logic.GetBattleModel(logic.PlayerId).UnitButtons[0];
+			for (int t = 0; !pillar.Available && t < 30000; t += 100)
+				logic.Update(100);
+			// an enemy that outlives the burn, in the target memory when the card is used
+			var stats = L.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
+			stats.Health = L.EffectStats[pillar.Entity].Power * 2;
+			int unit = logic.SummonEnemyUnit(stats);
+			logic.Update(100);
+			pillar.Use();
+			logic.Update(1000);
+
+			Assert.Equal(stats.Health - L.EffectStats[pillar.Entity].Power, L.Health[unit]);
+		}
+
+		[Fact]
 		public void HardToKillRisesOnceFromALethalHit()
 		{
 			var logic = Start(BattleModes.Pvp, config => config.Enemy.Team[0].Perks = new List<string> { "Hard_to_kill" });
