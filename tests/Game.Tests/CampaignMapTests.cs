@@ -117,13 +117,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheArenaCardOnItsUnlockingMissionOpensItsInfoWindow()
+		public void TheArenaCardOnItsUnlockingMissionOpensItsInfoWindowWhichItsBackButtonCloses()
 		{
 			var log = new System.IO.StringWriter();
 			var root = BootToTheBattleTab(log);
 			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot3/MissionTemplate(Clone)/Cards/Cell0/ArenaCard(Clone)/CardButton"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: ArenaCardInfoWindow"));
 			Assert.Equal(root.Text.GetText("STR_MAP_ARENA_UNLOCK_DESC", "name", root.Text.GetText("STR_ARENA_1")), Player.Host.Find("SceneCanvas/TopPanel/ArenaCardInfoWindow/lblDescription").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ArenaCardInfoWindow/BtnBack"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: "));
 			Assert.DoesNotContain("Exception", log.ToString());
 		}
 

@@ -103,7 +103,7 @@ namespace Game.Tests
 				new SpeedTextLabel { Min = 0, Max = 1, Text = "STR_SLOW" }, new SpeedTextLabel { Min = 2, Max = 3, Text = "STR_FAST" } };
 			Assert.Equal("STR_FAST", utils.GetUnitSpeedText("Movement", 2.5f));
 			Assert.Equal(string.Empty, utils.GetUnitSpeedText("Movement", 1.5f));
-			Assert.Equal(string.Empty, utils.GetUnitSpeedText("Attack", 1f));
+			Assert.Equal(string.Empty, utils.GetUnitSpeedText("Range", 1f));
 		}
 	}
 }

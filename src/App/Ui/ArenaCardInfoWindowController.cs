@@ -35,9 +35,12 @@ namespace App.Ui {
 			view.lblTitle.text = this.param.Title;
 			view.lblDescription.text = this.param.Description;
 
-			// The back key is set up on BtnBack, but only BtnOk gets a close listener.
+			// BtnBack, and the back key on it, close the window as BtnOk does.
 			this.view.BtnBack.BackKeyClick = true;
 			this.view.BtnBack.InjectUiContext(Context);
+			this.view.BtnBack.onClick.AddListener(() => {
+				this.Context.WindowManager.CloseWindow(Name);
+			});
 			this.view.BtnOk.onClick.AddListener(() => {
 				this.Context.WindowManager.CloseWindow(Name);
 			});
