@@ -38,9 +38,7 @@ namespace App.Ui {
 			// BtnBack, and the back key on it, close the window as BtnOk does.
 			this.view.BtnBack.BackKeyClick = true;
 			this.view.BtnBack.InjectUiContext(Context);
-			this.view.BtnBack.onClick.AddListener(() => {
-				this.Context.WindowManager.CloseWindow(Name);
-			});
+			this.view.BtnBack.onClick.AddListener(Close);
 			this.view.BtnOk.onClick.AddListener(() => {
 				this.Context.WindowManager.CloseWindow(Name);
 			});
