@@ -195,10 +195,13 @@ namespace UnityEngine
 		}
 		static Object LoadUncached(string path, Type type)
 		{
-			var full = Path.Combine(Root, path.Replace('\\', '/'));
-			var dir = Path.GetDirectoryName(full);
-			var baseName = Path.GetFileName(full);
-			var files = Directory.Exists(dir) ? Directory.GetFiles(dir).Where(f => Path.GetFileNameWithoutExtension(f) == baseName).ToList() : new List<string>();
+			// The engine's resource paths ignore case, so each folder and the file match without it.
+			var parts = path.Replace('\\', '/').Split('/');
+			var dir = Root;
+			foreach (var part in parts.Take(parts.Length - 1))
+				dir = Directory.Exists(dir) ? Directory.GetDirectories(dir).FirstOrDefault(d => string.Equals(Path.GetFileName(d), part, StringComparison.OrdinalIgnoreCase)) ?? Path.Combine(dir, part) : dir;
+			var baseName = parts[parts.Length - 1];
+			var files = Directory.Exists(dir) ? Directory.GetFiles(dir).Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), baseName, StringComparison.OrdinalIgnoreCase)).ToList() : new List<string>();
 			var prefab = files.FirstOrDefault(f => f.EndsWith(".prefab"));
 			if (prefab != null && (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)))
 			{

@@ -237,6 +237,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void HealingCardHealsTheCastersWoundedFrontUnit()
+		{
+			var logic = Start(BattleModes.Pvp, config =>
+			{
+				var data = App.Root.Instance.Session.Data;
+				config.Player.Team[0] = BattleConfig.CreateUnitFromDefinition(data, data.Units["Healing1"], new List<string>(), 1);
+			});
+			var L = logic.Lookup;
+			var healing = logic.GetBattleModel(logic.PlayerId).UnitButtons[0];
+			for (int t = 0; !healing.Available && t < 30000; t += 100)
+				logic.Update(100);
+			var stats = L.Stats[logic.Players[logic.PlayerId].UnitIds[1]];
+			int unit = logic.Factory.CreateUnit(logic.PlayerId, stats);
+			logic.Update(100);
+			L.Health[unit] = stats.Health / 2;
+			healing.Use();
+			logic.Update(1000);
+
+			Assert.Equal(stats.Health / 2 + L.EffectStats[healing.Entity].Power, L.Health[unit]);
+		}
+
+		[Fact]
 		public void HardToKillRisesOnceFromALethalHit()
 		{
 			var logic = Start(BattleModes.Pvp, config => config.Enemy.Team[0].Perks = new List<string> { "Hard_to_kill" });

@@ -429,8 +429,6 @@ namespace App.Battle {
 				skillCard.Id = skillId;
 				skillCard.Name = spell.Name;
 				skillCard.Type = skillType;
-				// The type has no digits, because of how it is parsed, so comparing it with
-				// "Healing1" or "Battlerage1" never matches.
 				skillCard.Friendly = IsSpellFriendly(skillType);
 				skillCard.VisualLevel = data.Utils.GetStarsFromLevel(level, rarity);
 				skillCard.Cost = 0;
@@ -448,7 +446,7 @@ namespace App.Battle {
 		}
 		
 		static bool IsSpellFriendly(string type) {
-			return type == "Healing1" || type == "Battlerage1";
+			return type == "Healing" || type == "Battlerage";
 		}
 		
 		List<UnitStats> CheckTeamOverrides(List<UnitStats> team, string missionId) {
