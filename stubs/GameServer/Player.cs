@@ -192,16 +192,22 @@ namespace GameServer
 				var id = unitIds[i % unitIds.Count];
 				drops[id] = ((int?)drops[id] ?? 0) + 1;
 			}
+			AddCards(drops, changed);
+			changed.Add("property");
+			return new JObject { ["contentList"] = new JArray(new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = drops }) };
+		}
+
+		/// <summary>Adds the cards (type id: count) to the player's, a new one at level 1.</summary>
+		void AddCards(JObject cards, HashSet<string> changed)
+		{
 			var all = (JArray)Profile["units"]["all"];
-			foreach (var drop in drops.Properties())
+			foreach (var drop in cards.Properties())
 			{
 				var card = all.FirstOrDefault(c => (string)c["typeId"] == drop.Name);
 				if (card == null) all.Add(new JObject { ["typeId"] = drop.Name, ["count"] = (int)drop.Value, ["level"] = 1, ["perks"] = new JArray() });
 				else card["count"] = (int)card["count"] + (int)drop.Value;
 			}
 			changed.Add("units");
-			changed.Add("property");
-			return new JObject { ["contentList"] = new JArray(new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = drops }) };
 		}
 
 		JToken Package(string platform, Func<JToken, bool> which)
@@ -523,6 +529,7 @@ namespace GameServer
 		/// Ends a started PvP mission: a win gains the league's TrophyReward, a loss loses half of it (the opponent, if a
 		/// player, the reverse); the league follows the trophies (game data), the arena's trophy quests count them, a win
 		/// pays a silver chest's Amount in coins and counts among the PvP battles won, and both sides find the fight in their inbox.
+		/// Reaching a new league grants that league's LeagueVictoryCard, LeagueVictoryCardAmount times, as the league reward.
 		/// </summary>
 		JObject FinishPvpMission(JObject action, HashSet<string> changed)
 		{
@@ -552,11 +559,17 @@ namespace GameServer
 			changed.Add("property");
 			changed.Add("questprogress");
 			changed.Add("inbox");
-			var none = new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = new JObject() };
+			var leagueCards = new JObject();
+			var league = Leagues(arena)[(int)Match["leagueIndexes"][arena]];
+			if (newLeague && !string.IsNullOrEmpty((string)league["LeagueVictoryCard"]))
+			{
+				leagueCards[(string)league["LeagueVictoryCard"]] = int.Parse((string)league["LeagueVictoryCardAmount"]);
+				AddCards(leagueCards, changed);
+			}
 			return new JObject
 			{
 				["content"] = new JObject { ["SC"] = coins, ["HC"] = 0, ["Units"] = new JObject() }, ["chestType"] = "silver",
-				["trophies"] = change, ["newLeagueReached"] = newLeague, ["leagueReward"] = none,
+				["trophies"] = change, ["newLeagueReached"] = newLeague, ["leagueReward"] = new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = leagueCards },
 			};
 		}
 

@@ -36,23 +36,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AStoredLeagueRewardOpensTheLeagueChestOnce()
-		{
-			// As a won PvP fight that reached a new league leaves them.
-			OpenArena(u =>
-			{
-				App.Root.Instance.DataSaver.Save(App.Ui.RCUiConfig.DataKey.LastPlayedArenaId, "ep01_arena01");
-				App.Root.Instance.DataSaver.Save(App.Ui.RCUiConfig.DataKey.LeagueReward, new App.Ui.Data.LeagueReward(new App.Db.Reward { Soft = 100 }));
-			});
-			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("LeagueChestWindow")));
-			Assert.False(App.Root.Instance.DataSaver.HasKey(App.Ui.RCUiConfig.DataKey.LeagueReward));
-			// The chest waits for the league animation (the engine's event).
-			Assert.False(Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/btnChest").activeSelf);
-			Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/pvpLeagueAnimHelpCntr").GetComponent<App.Ui.AnimationHelpController>().OnAnimationEnd();
-			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/btnChest").activeSelf));
-		}
-
-		[Fact]
 		public void UnderChooseNameAnUnnamedPlayerIsAskedForANameOnce()
 		{
 			OpenArena(u => App.Root.Instance.Experimentation.Data = new Dictionary<string, bool> { { "choose_name", true } });
@@ -87,9 +70,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>Opens the arena, taps the easy fight and Versus' Battle button once its animation has ended.</summary>
-		static App.Usr.User StartArenaFight()
+		static App.Usr.User StartArenaFight(System.Action<App.Usr.User> before = null)
 		{
-			var user = OpenArena();
+			var user = OpenArena(before);
 			Assert.True(Player.Host.Tap(Window + "1QuestPanel/FightBtn1Q"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
@@ -108,6 +91,24 @@ namespace Game.Tests
 			Assert.Equal(1, user.Progress.PvpBattlesWon);
 			Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where() == "scene Map | windows: ArenaWindow"));
 			Assert.True(GameRun.Run(() => Player.Host.Find(Window + "1QuestPanel/CounterProgressTxt").GetComponent<UnityEngine.UI.Text>().text == "10"));
+		}
+
+		[Fact]
+		public void TheWinThatReachesTheSecondLeagueOpensTheLeagueChestTitledWithItsNameAndGivesItsCard()
+		{
+			// 90 trophies: the win's 10 reach the second league.
+			var user = StartArenaFight(u => GameRun.Server.PlayerOf(App.Root.Instance.Session.UserId).Match["trophies"]["ep01_arena01"] = 90);
+			var silver = user.Data.Leagues["ep01_arena01"][1];
+			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Describe());
+			Assert.Equal(int.Parse(silver.LeagueVictoryCardAmount), user.Cards[silver.LeagueVictoryCard].Count);
+			Assert.True(PveMissionTests.OpenWinChestAndLeave(() => Player.Host.Where() == "scene Map | windows: ArenaWindow, LeagueChestWindow"));
+			Assert.False(App.Root.Instance.DataSaver.HasKey(App.Ui.RCUiConfig.DataKey.LeagueReward));
+			Assert.Equal("You reached Silver League!", Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/lblSubTitle").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.Equal("League 2", Player.Host.Find(Window + "League/leagueName").GetComponent<UnityEngine.UI.Text>().text);
+			// The chest waits for the league animation's end, then shows the league's card.
+			Assert.False(Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/btnChest").activeSelf);
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/LeagueChestWindow/btnChest")));
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/LeagueChestWindow/btnChest") && Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/rewardIcons/UnitChestCard(Clone)/container/" + silver.LeagueVictoryCard) != null));
 		}
 
 		[Fact]
