@@ -130,6 +130,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheHeroCardOnItsRewardMissionOpensTheNarratorWithTheHerosStory()
+		{
+			var log = new System.IO.StringWriter();
+			var root = BootToTheBattleTab(log);
+			Assert.True(Player.Host.Tap("Map/Episodes/Episode1/Slot2/MissionTemplate(Clone)/Cards/Cell0/Angela1/Root/Btn_Angela1"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: TutorialNarrator"));
+			Assert.StartsWith("Angela is the best shot", Player.Host.Find("SceneCanvas/TopPanel/TutorialNarrator/MainPanel/Text").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		[Fact]
 		public void TheQuitButtonAsksWhetherToQuitWhereNoClosesTheQuestionAndYesQuits()
 		{
 			GameRun.Boot();
