@@ -28,7 +28,7 @@ namespace Game.Tests
 			Assert.True(root.DeepLinker.LinkTo("wth://openherodetail?HeroId=Knight"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: CardInfoWindow"));
 			Assert.Equal(root.Text.GetText("STR_VILLAGERS"), Player.Host.Find("SceneCanvas/TopPanel/CardInfoWindow/Stats/Faction/UpgradedText/Value").GetComponent<TMPro.TMP_Text>().text);
-			Assert.Equal(root.Text.GetText("STR_SPEED_FAST"), Player.Host.Find("SceneCanvas/TopPanel/CardInfoWindow/Stats/MovementSpeed/UpgradedText/Value").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Equal(root.Text.GetText("STR_SPEED_NORMAL"), Player.Host.Find("SceneCanvas/TopPanel/CardInfoWindow/Stats/MovementSpeed/UpgradedText/Value").GetComponent<TMPro.TMP_Text>().text);
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/CardInfoWindow/BtnUpgrade_Knight"));
 			var close = Player.Host.Find("SceneCanvas/TopPanel/CardInfoWindow/closeButton").GetComponent<Lib.Ui.Comp.CButton>();
 			Assert.True(GameRun.Run(() => root.Session.User.Cards["Knight"].Level == 2 && close.Enabled));
