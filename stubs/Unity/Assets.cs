@@ -199,7 +199,7 @@ namespace UnityEngine
 			var parts = path.Replace('\\', '/').Split('/');
 			var dir = Root;
 			foreach (var part in parts.Take(parts.Length - 1))
-				dir = Directory.Exists(dir) ? Directory.GetDirectories(dir).FirstOrDefault(d => string.Equals(Path.GetFileName(d), part, StringComparison.OrdinalIgnoreCase)) ?? Path.Combine(dir, part) : dir;
+				dir = (Directory.Exists(dir) ? Directory.GetDirectories(dir).FirstOrDefault(d => string.Equals(Path.GetFileName(d), part, StringComparison.OrdinalIgnoreCase)) : null) ?? Path.Combine(dir, part);
 			var baseName = parts[parts.Length - 1];
 			var files = Directory.Exists(dir) ? Directory.GetFiles(dir).Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), baseName, StringComparison.OrdinalIgnoreCase)).ToList() : new List<string>();
 			var prefab = files.FirstOrDefault(f => f.EndsWith(".prefab"));

@@ -114,6 +114,20 @@ namespace Game.Tests
 			return logic;
 		}
 
+		/// <summary>A PvP battle whose player's first card is the given one, run until that card's button is ready.</summary>
+		static BattleLogic StartWithReadyCard(string unitId, out IBattleUiButtonModel button)
+		{
+			var logic = Start(BattleModes.Pvp, config =>
+			{
+				var data = App.Root.Instance.Session.Data;
+				config.Player.Team[0] = BattleConfig.CreateUnitFromDefinition(data, data.Units[unitId], new List<string>(), 1);
+			});
+			button = logic.GetBattleModel(logic.PlayerId).UnitButtons[0];
+			for (int t = 0; !button.Available && t < 30000; t += 100)
+				logic.Update(100);
+			return logic;
+		}
+
 		/// <summary>Plays until the battle ends; the record of what happened.</summary>
 		static MissionRecord Play(BattleModes mode, bool autoplay = true, Action<BattleConfig> beforeCreate = null, Action eachSecond = null)
 		{
@@ -216,15 +230,9 @@ namespace Game.Tests
 		[Fact]
 		public void FirePillarCardBurnsTheEnemyUnitItIsCastAt()
 		{
-			var logic = Start(BattleModes.Pvp, config =>
-			{
-				var data = App.Root.Instance.Session.Data;
-				config.Player.Team[0] = BattleConfig.CreateUnitFromDefinition(data, data.Units["FirePillar"], new List<string>(), 1);
-			});
+			IBattleUiButtonModel pillar;
+			var logic = StartWithReadyCard("FirePillar", out pillar);
 			var L = logic.Lookup;
-			var pillar = logic.GetBattleModel(logic.PlayerId).UnitButtons[0];
-			for (int t = 0; !pillar.Available && t < 30000; t += 100)
-				logic.Update(100);
 			// an enemy that outlives the burn, in the target memory when the card is used
 			var stats = L.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
 			stats.Health = L.EffectStats[pillar.Entity].Power * 2;
@@ -239,15 +247,9 @@ namespace Game.Tests
 		[Fact]
 		public void HealingCardHealsTheCastersWoundedFrontUnit()
 		{
-			var logic = Start(BattleModes.Pvp, config =>
-			{
-				var data = App.Root.Instance.Session.Data;
-				config.Player.Team[0] = BattleConfig.CreateUnitFromDefinition(data, data.Units["Healing1"], new List<string>(), 1);
-			});
+			IBattleUiButtonModel healing;
+			var logic = StartWithReadyCard("Healing1", out healing);
 			var L = logic.Lookup;
-			var healing = logic.GetBattleModel(logic.PlayerId).UnitButtons[0];
-			for (int t = 0; !healing.Available && t < 30000; t += 100)
-				logic.Update(100);
 			var stats = L.Stats[logic.Players[logic.PlayerId].UnitIds[1]];
 			int unit = logic.Factory.CreateUnit(logic.PlayerId, stats);
 			logic.Update(100);
