@@ -529,7 +529,7 @@ namespace GameServer
 		/// Ends a started PvP mission: a win gains the league's TrophyReward, a loss loses half of it (the opponent, if a
 		/// player, the reverse); the league follows the trophies (game data), the arena's trophy quests count them, a win
 		/// pays a silver chest's Amount in coins and counts among the PvP battles won, and both sides find the fight in their inbox.
-		/// Reaching a new league grants that league's LeagueVictoryCard, LeagueVictoryCardAmount times, as the league reward.
+		/// Reaching a new league starts its arena quests and grants its LeagueVictoryCard, LeagueVictoryCardAmount times, as the league reward.
 		/// </summary>
 		JObject FinishPvpMission(JObject action, HashSet<string> changed)
 		{
@@ -545,6 +545,7 @@ namespace GameServer
 			int reward = (int)Leagues(arena)[oldLeague]["TrophyReward"];
 			int change = AddTrophies(arena, win ? reward : -reward / 2);
 			bool newLeague = (int)Match["leagueIndexes"][arena] > oldLeague;
+			if (newLeague) AddLeagueQuests(arena, (int)Match["leagueIndexes"][arena]);
 			foreach (JObject running in (JArray)Profile["questprogress"]["progress"])
 			{
 				var quest = data["Quests"][(string)running["questId"]];
@@ -571,6 +572,17 @@ namespace GameServer
 				["content"] = new JObject { ["SC"] = coins, ["HC"] = 0, ["Units"] = new JObject() }, ["chestType"] = "silver",
 				["trophies"] = change, ["newLeagueReached"] = newLeague, ["leagueReward"] = new JObject { ["SC"] = 0, ["HC"] = 0, ["Units"] = leagueCards },
 			};
+		}
+
+		/// <summary>Starts the arena's quests of a league (QuestType Pvp_&lt;arena&gt;, an id naming League&lt;index+1&gt;, as the client reads them) that are neither running nor claimed.</summary>
+		void AddLeagueQuests(string arena, int leagueIndex)
+		{
+			var progress = (JArray)Profile["questprogress"]["progress"];
+			var claimed = (JArray)Profile["questprogress"]["claimed"];
+			foreach (var quest in ((JObject)data["Quests"]).Properties())
+				if ((string)quest.Value["QuestType"] == "Pvp_" + arena && quest.Name.Contains("League" + (leagueIndex + 1))
+					&& !progress.Any(q => (string)q["questId"] == quest.Name) && !claimed.Any(q => (string)q == quest.Name))
+					progress.Add(new JObject { ["questId"] = quest.Name, ["progress"] = new JArray(((JArray)quest.Value["Tasks"]).Select(task => 0)) });
 		}
 
 		List<JToken> Leagues(string arena) { return ((JArray)data["Leagues"]).Where(l => (string)l["Arena"] == arena).OrderBy(l => (int)l["Start"]).ToList(); }

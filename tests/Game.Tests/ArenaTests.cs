@@ -73,12 +73,17 @@ namespace Game.Tests
 		static App.Usr.User StartArenaFight(System.Action<App.Usr.User> before = null)
 		{
 			var user = OpenArena(before);
+			FightFromTheOpenArena();
+			return user;
+		}
+
+		static void FightFromTheOpenArena()
+		{
 			Assert.True(Player.Host.Tap(Window + "1QuestPanel/FightBtn1Q"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/VersusWindow/BattleButton"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: "));
-			return user;
 		}
 
 		[Fact]
@@ -94,7 +99,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheWinThatReachesTheSecondLeagueOpensTheLeagueChestTitledWithItsNameAndGivesItsCard()
+		public void TheWinThatReachesTheSecondLeagueOpensTheLeagueChestTitledWithItsNameGivesItsCardAndStartsItsQuests()
 		{
 			// 90 trophies: the win's 10 reach the second league.
 			var user = StartArenaFight(u => GameRun.Server.PlayerOf(App.Root.Instance.Session.UserId).Match["trophies"]["ep01_arena01"] = 90);
@@ -109,6 +114,14 @@ namespace Game.Tests
 			Assert.False(Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/btnChest").activeSelf);
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/LeagueChestWindow/btnChest")));
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/LeagueChestWindow/btnChest") && Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/rewardIcons/UnitChestCard(Clone)/container/" + silver.LeagueVictoryCard) != null));
+			// The second league's quests run, and a win there gains its trophies and fills the easy one.
+			Assert.Equal(3, user.QuestProgress.Progress.FindAll(q => App.Ui.ArenaUtils.IsPvpQuestForArenaAndLeague(q.Id, "ep01_arena01", 1)).Count);
+			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/LeagueChestWindow/btnOk")));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: ArenaWindow"));
+			FightFromTheOpenArena();
+			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Describe());
+			Assert.Equal(silver.Start + silver.TrophyReward, user.Trophies["ep01_arena01"]);
+			Assert.Equal(1, user.QuestProgress.Progress.Find(q => q.Id == "Pvp_ep01_arena01_League2_Easy").TaskProgress[0]);
 		}
 
 		[Fact]
