@@ -22,15 +22,15 @@ namespace Game.Tests
 			return stamina;
 		}
 
-		/// <summary>Taps both unit buttons every 100 frames until the condition holds; false after 12000 frames.</summary>
+		/// <summary>Taps both unit buttons every 20 frames until the condition holds; false after 12000 frames.</summary>
 		internal static bool Fight(System.Func<bool> until)
 		{
-			for (int i = 0; i < 120; i++)
+			for (int i = 0; i < 600; i++)
 			{
 				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitPanel/UnitSlot1/Unit/Unit/BtnUnit_0");
 				Player.Host.Tap("SceneCanvas/BottomPanel/UiSceneGame/UnitPanel/UnitSlot2/Unit(Clone)/Unit/BtnUnit_1");
 				int frames = 0;
-				if (GameRun.Run(() => until() || ++frames > 100) && until()) return true;
+				if (GameRun.Run(() => until() || ++frames > 20) && until()) return true;
 			}
 			return false;
 		}
