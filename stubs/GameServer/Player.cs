@@ -526,8 +526,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Ends a started PvP mission: a win gains the league's TrophyReward, a loss loses half of it (the opponent, if a
-		/// player, the reverse); the league follows the trophies (game data), the arena's trophy quests count them, a win
+		/// Ends a started PvP mission: a win gains the league's TrophyReward, a loss loses half of it down to the start of
+		/// the league (the opponent, if a player, the reverse); the player moves up to the league their trophies reach
+		/// (game data) and never down, the arena's trophy quests count them, a win
 		/// pays a silver chest's Amount in coins and counts among the PvP battles won, and both sides find the fight in their inbox.
 		/// Reaching a new league starts its arena quests and grants its LeagueVictoryCard, LeagueVictoryCardAmount times, as the league reward.
 		/// </summary>
@@ -587,10 +588,10 @@ namespace GameServer
 
 		List<JToken> Leagues(string arena) { return ((JArray)data["Leagues"]).Where(l => (string)l["Arena"] == arena).OrderBy(l => (int)l["Start"]).ToList(); }
 
-		/// <summary>Adds trophies in the arena (never below 0) and moves the player to the last league they reach; returns the change made.</summary>
+		/// <summary>Adds trophies in the arena (never below the start of the player's league, which is kept once reached) and moves the player to the last league they reach; returns the change made.</summary>
 		int AddTrophies(string arena, int change)
 		{
-			int before = Trophies(arena), after = Math.Max(0, before + change);
+			int before = Trophies(arena), after = Math.Max((int)Leagues(arena)[(int?)Match["leagueIndexes"][arena] ?? 0]["Start"], before + change);
 			Match["trophies"][arena] = after;
 			Match["leagueIndexes"][arena] = Math.Max(0, Leagues(arena).FindLastIndex(l => after >= (int)l["Start"]));
 			return after - before;

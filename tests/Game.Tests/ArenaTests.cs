@@ -114,10 +114,16 @@ namespace Game.Tests
 			Assert.False(Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/btnChest").activeSelf);
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/LeagueChestWindow/btnChest")));
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/LeagueChestWindow/btnChest") && Player.Host.Find("SceneCanvas/TopPanel/LeagueChestWindow/rewardIcons/UnitChestCard(Clone)/container/" + silver.LeagueVictoryCard) != null));
-			// The second league's quests run, and a win there gains its trophies and fills the easy one.
+			// The second league's quests run; a loss at its start keeps the trophies and the league, and a win there gains its trophies and fills the easy one.
 			Assert.Equal(3, user.QuestProgress.Progress.FindAll(q => App.Ui.ArenaUtils.IsPvpQuestForArenaAndLeague(q.Id, "ep01_arena01", 1)).Count);
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/LeagueChestWindow/btnOk")));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: ArenaWindow"));
+			FightFromTheOpenArena();
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Game | windows: LoseWindow"), Player.Host.Describe());
+			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/LoseWindow/BtnContinue"));
+			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: ArenaWindow"), Player.Host.Describe());
+			Assert.Equal(silver.Start, user.Trophies["ep01_arena01"]);
+			Assert.Equal("League 2", Player.Host.Find(Window + "League/leagueName").GetComponent<UnityEngine.UI.Text>().text);
 			FightFromTheOpenArena();
 			Assert.True(PveMissionTests.Fight(() => Player.Host.Where() == "scene Game | windows: WinChestWindow"), Player.Host.Describe());
 			Assert.Equal(silver.Start + silver.TrophyReward, user.Trophies["ep01_arena01"]);
