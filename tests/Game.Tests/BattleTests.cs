@@ -55,6 +55,30 @@ namespace Game.Tests
 			Assert.Equal(new[] { "66/66:" + a + "," + b }, ticking.Runs);
 		}
 
+		class Spawner : BaseProcessor
+		{
+			public Spawner(Filter filter) : base(filter) { }
+			protected override void Run(IRunContext context) { context.Manager.CreateEntity(); }
+		}
+
+		[Fact]
+		public void AProcessorThatThrowsDoesNotStopTheNextOneInTheFrame()
+		{
+			var manager = new EntityManager(1);
+			var health = new IntComponentList("Health", manager);
+			manager.AddComponentList(health);
+			int unit = manager.CreateEntity();
+			health.AddComponent(unit, 10);
+			var after = new Recorder(Filter.CreateFilter(health));
+			var scheduler = new ProcessorScheduler(manager);
+			scheduler.AddProcessor(new Spawner(Filter.CreateFilter(health)));
+			scheduler.AddProcessor(after);
+
+			scheduler.Run(33);
+
+			Assert.Equal(new[] { "33/33:" + unit }, after.Runs);
+		}
+
 		[Fact]
 		public void DeletedEntityLosesEveryComponentAfterListenersSawThem()
 		{

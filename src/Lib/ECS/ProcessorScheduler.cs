@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -5,7 +6,8 @@ namespace Lib.ECS
 {
     /// <summary>
     /// Runs the processors in the order added, each on the entities of its filter. A processor with
-    /// an interval runs once that much time has gathered, and sees it as its FrameTime.
+    /// an interval runs once that much time has gathered, and sees it as its FrameTime. A processor
+    /// that throws is logged, and the frame's remaining processors still run.
     /// </summary>
     public class ProcessorScheduler : IRunContext
     {
@@ -57,8 +59,15 @@ namespace Lib.ECS
                     continue;
                 FrameTime = entry.Elapsed;
                 entry.Elapsed = 0;
-                Manager.Filter(entry.Processor.Filter);
-                entry.Processor.Execute(this);
+                try
+                {
+                    Manager.Filter(entry.Processor.Filter);
+                    entry.Processor.Execute(this);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 
