@@ -41,9 +41,11 @@ namespace App.Battle.AISM {
         private readonly List<string> unitList;
 
         private float minimumHealthReached;
+        private float minimumAIHealthReached = 1f;
         private bool firstPlayerUnitSpawned;
 
         private float maxDistanceReached;
+        private float maxAIDistanceReached;
         private int timeAtReset;
 
         public AIEventMonitor( BattleLogic logic, AIStateMachine sm, BattleConfig config, ComponentLookup lookup, TargetMemoryProcessor targets ) {
@@ -197,15 +199,21 @@ namespace App.Battle.AISM {
                             lastEnemyDistance = 1f - lastEnemyDistance;
                         }
 
-                        // maxDistanceReached is shared by every distance condition and is never
-                        // reset by Configure, so once it passes a ratio that condition stays
-                        // false.
-                        if( maxDistanceReached > ratio ) {
+                        // The maximum reached is kept per side, shared by every distance condition
+                        // of that side and never reset by Configure, so once it passes a ratio that
+                        // condition stays false.
+                        bool aiSide = side == CombatSide.Player;
+                        float reached = aiSide ? maxAIDistanceReached : maxDistanceReached;
+                        if( reached > ratio ) {
                             return false;
                         }
 
-                        if( maxDistanceReached < lastEnemyDistance ) {
-                            maxDistanceReached = lastEnemyDistance;
+                        if( reached < lastEnemyDistance ) {
+                            if( aiSide ) {
+                                maxAIDistanceReached = lastEnemyDistance;
+                            } else {
+                                maxDistanceReached = lastEnemyDistance;
+                            }
                         }
 
                         return lastEnemyDistance > ratio;
@@ -246,15 +254,21 @@ namespace App.Battle.AISM {
                 Evaluate = ( context ) => {
 
                     float value = (float) lookup.Health[entityId] / lookup.Character[entityId].Health;
-                    // minimumHealthReached starts at 1 and only falls; it is shared across
-                    // conditions and states, so each trigger needs health lower than the last
-                    // recorded trigger point.
-                    if(value >= minimumHealthReached) {
+                    // The minimum health reached starts at 1 and only falls; it is kept per
+                    // entity and shared across conditions and states, so each trigger needs
+                    // health lower than the last recorded trigger point of that entity.
+                    bool aiEntity = entityId == logic.EnemyId;
+                    float reached = aiEntity ? minimumAIHealthReached : minimumHealthReached;
+                    if(value >= reached) {
                         return false;
                     }
 
                     if( value < ratio ) {
-                        minimumHealthReached = value;
+                        if( aiEntity ) {
+                            minimumAIHealthReached = value;
+                        } else {
+                            minimumHealthReached = value;
+                        }
                         return true;
                     }
 
