@@ -262,10 +262,9 @@ namespace App.Battle.AISM
             }
             int total = Meats.Sum(x=>x.LivingCount);
 
-            // Tanks are needed only while living tanks fall short of the total needed and at least
-            // 1 + distance/12 already exist. With distance 24, two living tanks are required
-            // before this can return true.
-            return total < Meats.Sum(x => x.Needed) && !(total < 1 + distance/12);
+            // Tanks are needed while living tanks fall short of the total needed and fewer than
+            // 1 + distance/12 live. With distance 24, tanks are asked for until three live.
+            return total < Meats.Sum(x => x.Needed) && total < 1 + distance/12;
 
         }
         float CalculateDeeps(UnitStats stats)
