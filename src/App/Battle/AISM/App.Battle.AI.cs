@@ -87,10 +87,10 @@ namespace App.Battle.AISM
             }
 
             float currentWeight = this.Weight;
-            for(int i = 1; i < segments.Length - spellSegs; ++i)
+            for(int i = 1; i <= segments.Length - spellSegs; ++i)
             {
                 currentWeight -= segments[i - 1];
-                currentWeight += segments[i + spellSegs];
+                currentWeight += segments[i + spellSegs - 1];
 
                 if(currentWeight > 0 && currentWeight >= Weight)
                 {
