@@ -125,7 +125,7 @@ namespace App.Battle.AISM {
 		void OnVisualAdded(int entity) {
 			// Counts on visual add rather than on spawn, so units without Stats and Health
 			// (spells, effects) are skipped.
-			if (logic.Manager.EntityHas(entity, lookup.Stats.Id |lookup.Health.Id)) {
+			if (logic.Manager.EntityHas(entity, lookup.Stats.Id |lookup.Health.Id) && IsMyUnit(entity)) {
 				var unit = FindUnit(entity);
 				if (unit != null) {
 					unit.LivingCount++;
