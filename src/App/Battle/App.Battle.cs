@@ -235,7 +235,9 @@ namespace App.Battle {
 
             while (effectsToAim.Any())
             {
-                Trigger(effectsToAim.Dequeue());
+                var pos = effectsToAim.Dequeue();
+                if (activeEffects.Any())
+                    Trigger(pos);
             }
         }
 
