@@ -300,8 +300,7 @@ namespace App.Battle {
 
         private void SlowApplied(int entity) {
             if (OnSlowApplied != null && HasVisual(entity)) {
-                // Sends the shared slow Factor, while the late-visual path in VisualAdded sends
-                // the entity's slow Duration instead.
+                // Sends the shared slow Factor, as does the late-visual path in VisualAdded.
                 OnSlowApplied(logic.Lookup.Visual[entity], logic.Lookup.StatusSlow.Factor);
             }
         }
@@ -425,10 +424,9 @@ namespace App.Battle {
 
             if (GetOwner(source) != -1 && !stats.Positional) {
                 if (OnEffectEnded != null) {
-                    // The effect id itself is used as the visual source here, unlike EffectAdded,
-                    // which passes the owning side's entity, so the effect entity needs a visual.
+                    // The owning side's entity is used as the visual source here, as in EffectAdded.
                     // A target of -1 is sent as null.
-                    OnEffectEnded(logic.Lookup.Visual[source], target != -1 ? logic.Lookup.Visual[target] : null, stats);
+                    OnEffectEnded(logic.Lookup.Visual[GetOwner(source)], target != -1 ? logic.Lookup.Visual[target] : null, stats);
                 }
             }
             else {
@@ -500,7 +498,7 @@ namespace App.Battle {
             // Covers a slow that was added before the visual existed, when SlowApplied had no
             // visual to report on.
             if (OnSlowApplied != null && logic.Manager.EntityHas(entity, logic.Lookup.StatusSlow.Id)) {
-                OnSlowApplied(logic.Lookup.Visual[entity], logic.Lookup.StatusSlow[entity].Duration);
+                OnSlowApplied(logic.Lookup.Visual[entity], logic.Lookup.StatusSlow.Factor);
             }
         }
 
