@@ -122,7 +122,11 @@ namespace App.Battle
                 {
                     var spawns = units[i].NextSpawns;
                     // Peek throws on an empty queue; the queue is refilled as soon as it empties,
-                    // but a unit set up while disabled starts empty.
+                    // and a unit set up while disabled starts empty, so it is filled here first.
+                    if (!spawns.Any())
+                    {
+                        SetNextSpawns(units[i], timeElapsed);
+                    }
                     if (spawns.Peek() < timeElapsed)
                     {
                         // The last queued time only triggers a refill and spawns nothing; earlier
