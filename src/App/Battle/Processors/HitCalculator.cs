@@ -93,7 +93,7 @@ namespace App.Battle.Processors {
         /// target and the loop goes on. With no targets in range, nothing happens.
         /// </summary>
         public void ReduceHealthInArea(IRunContext context, CombatSide source, int attacker, float left, float right, int amount, bool ignoreCharacters) {
-            List<int> inRange = targets.GetAllTargets(source, left, right, null);
+            List<int> inRange = targets.GetAllTargets(source, left, right, ignoreCharacters ? new FilterUnitOnly() : null);
             for (int i = 0; i < inRange.Count; i++) {
                 using (SkillContext skillContext = skillLogic.Cache.GetSkillContext(SkillEvents.OnHitting, attacker, inRange[i], context)) {
                     skillLogic.Evaluate(skillContext);
