@@ -100,7 +100,10 @@ namespace App.Battle.Processors
                 {
                     //if it's a unit, check if we're deploying or storing it
                     target = RunTargetRoutine(entity, target, context);
-                    targetPosition = Components.Position[target];
+                    if(target != -1)
+                    {
+                        targetPosition = Components.Position[target];
+                    }
 
                     //build unit (builder unit only)
                     if(Components.Stats[entity].Id == "Builder")
@@ -118,7 +121,7 @@ namespace App.Battle.Processors
                     if(Components.Stats[entity].AttackTiming + Components.Stats[entity].AttackCooldown > 0)
                     {
                         //Not allowed to attack, or background targeted
-                        if(Components.Stats[entity].Id == "Builder" || Components.Stats[entity].Attack > 0)
+                        if(target != -1 && (Components.Stats[entity].Id == "Builder" || Components.Stats[entity].Attack > 0))
                         {
                             if(!context.Manager.EntityHas(entity, Components.Idling.Id))
                             {

@@ -67,9 +67,12 @@ namespace App.Battle.Processors
                 if (Math.Abs(pos - Components.Position[entity]) <= range)
                 {
                     // Skills may replace the target, so the position is re-read from the returned
-                    // entity. A returned -1 would index Position with -1.
+                    // entity when there is one.
                     target = RunTargetRoutine(entity, target, context);
-                    pos = Components.Position[target];
+                    if (target != -1)
+                    {
+                        pos = Components.Position[target];
+                    }
 
                     // Spawn unit by Builder
                     if (Components.Stats[entity].Id == "Builder")
@@ -94,7 +97,7 @@ namespace App.Battle.Processors
                     {
                         // A Builder attacks even with zero Attack, so its attack cycle (cooldown)
                         // still runs after it spawns.
-                        if (Components.Stats[entity].Id == "Builder" || Components.Stats[entity].Attack > 0)
+                        if (target != -1 && (Components.Stats[entity].Id == "Builder" || Components.Stats[entity].Attack > 0))
                         {
                             using (var attackContext = skillLogic.Cache.GetSkillContext(SkillEvents.OnAttacking, entity, target, context))
                             {
