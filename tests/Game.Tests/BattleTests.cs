@@ -252,6 +252,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RangeSearchFindsNoTargetWhenNoneInReachPassesItsFilter()
+		{
+			var logic = Start(BattleModes.Pvp);
+			logic.Update(100);
+			var L = logic.Lookup;
+			float player = L.Position[logic.PlayerId];
+			// every enemy lies beyond the reach
+			Assert.Equal(-1, L.TargetMemory.GetFarthestTargetInRangeFor(CombatSide.Player, player, 1f));
+			// the player's summoner stands right at the reach's edge, but is no unit
+			Assert.Equal(-1, L.TargetMemory.GetFarthestTargetInRangeFor(CombatSide.Enemy, player + 1f, 1f, new App.Battle.Skills.FilterUnitOnly()));
+		}
+
+		[Fact]
 		public void FirePillarCardBurnsTheEnemyUnitItIsCastAt()
 		{
 			IBattleUiButtonModel pillar;

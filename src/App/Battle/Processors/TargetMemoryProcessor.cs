@@ -280,13 +280,15 @@ namespace App.Battle.Processors
                 return unitPositions[index].Id;
             }
 
-            // After an exact match that fails the filter, ~index becomes negative, which ends the
-            // Player-side loop but makes the Enemy-side loop index at -1.
-            index = ~index;
+            // After an exact match that fails the filter, the scan continues from the match.
+            if (index < 0)
+            {
+                index = ~index;
+            }
 
             if (side == CombatSide.Player)
             {
-                if (index > 0)
+                if (index >= 0)
                 {
                     // The insertion index points past the range edge, so the scan steps back one
                     // to start inside the range.
