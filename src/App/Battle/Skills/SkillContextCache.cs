@@ -46,9 +46,11 @@ namespace App.Battle.Skills
             // SkillRemoveSourceFromTargets.
             context.EffectTarget = -1;
             context.Interrupting = false;
-            // Value2, FloatValue and SpaceId are not reset here, so a reused context carries the
-            // last values until a trigger overwrites them.
+            // SpaceId is not reset here, so a reused context carries the last value until a
+            // trigger overwrites it.
             context.Value = 0;
+            context.Value2 = 0;
+            context.FloatValue = 0;
             context.RunContext = runContext;
             return context;
         }
