@@ -55,13 +55,21 @@ namespace App.Db.AI
 		
 		/// <summary>
 		/// The pattern object is kept and only its key changes; Add throws if newId is already
-		/// taken, and by then the old key has been removed.
+		/// taken, and the old key is put back before the exception leaves.
 		/// </summary>
 		public void Rename( string id, string newId)
 		{
 			var pattern = this.Definitions[ id];
 			this.Definitions.Remove( id);
-			this.Definitions.Add( newId, pattern);
+			try
+			{
+				this.Definitions.Add( newId, pattern);
+			}
+			catch
+			{
+				this.Definitions.Add( id, pattern);
+				throw;
+			}
 			Save( this);
 		}
 		
