@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using App.Usr.Data;
 namespace App.Db {
 	/// <summary>
@@ -30,9 +31,9 @@ namespace App.Db {
 			this.strValues = new Dictionary<string, string>();
 			foreach (KeyValuePair<string, string> current in jsonValues) {
 				float num = 0f;
-				// float.TryParse uses the current culture, so the decimal separator depends on
+				// float.TryParse uses the invariant culture, so the decimal separator does not depend on
 				// device locale. Duplicate keys cannot occur since the source is a dictionary.
-				if (float.TryParse (current.Value, out num)) {
+				if (float.TryParse (current.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out num)) {
 					this.numValues.Add (current.Key, num);
 				} else {
 					this.strValues.Add (current.Key, current.Value);
