@@ -45,10 +45,15 @@ namespace App
             if (dataSaver.HasKey(RCUiConfig.DataKey.Locale) && dataSaver.HasKey(RCUiConfig.DataKey.IsLocaleSupported))
             {
                 // When support for the system language has changed since the last run, the stored
-                // choice is dropped and the system language is taken again.
+                // choice is dropped and the system language is taken again, or English if it is
+                // unsupported.
                 if (dataSaver.GetBool(RCUiConfig.DataKey.IsLocaleSupported) != isSystemLocaleSupported)
                 {
                     dataSaver.Save(RCUiConfig.DataKey.IsLocaleSupported, isSystemLocaleSupported);
+                    if (!isSystemLocaleSupported)
+                    {
+                        locale = SystemLanguage.English.ToString();
+                    }
                     dataSaver.Save(RCUiConfig.DataKey.Locale, locale);
                 }
                 else
