@@ -169,7 +169,7 @@ namespace App.Map
                     // A plain renderer needs loading only while it is empty; a swapper needs
                     // loading while any slot is still missing.
                     if (x.Ren.sprite == null && x.SpriteSwapper == null)
-                        return !failedSprites.Contains(x.Path);
+                        return !string.IsNullOrEmpty(x.Path) && !failedSprites.Contains(x.Path);
                     else if (x.SpriteSwapper != null)
                         return GetFirstNotLoadedSpriteInSpriteSwapper(x) != -1;
                     return false;
