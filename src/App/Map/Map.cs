@@ -551,11 +551,11 @@ namespace App.Map
 			if (!string.IsNullOrEmpty(overridenCenteredMission))
 				missionId = overridenCenteredMission;
 
-			if (missionId != "ep01_main01")
+			if (missionId != "ep01_main01" && this.missions.ContainsKey(missionId))
 			{
 				// ограничено координатой X
 				Vector3 camPos = this.mapCamera.Position;
-				// Throws if the saved or overridden id is not in missions. Only X is changed, and
+				// An id not in missions uses the left-edge position below. Only X is changed, and
 				// the clamp keeps the view inside the borders.
 				camPos.x = this.missions[missionId].transform.position.x;
 				this.mapCamera.SetPosition(camPos);
