@@ -120,6 +120,10 @@ public static class MapUtils{
         }
 
 
+        if (missionId1.IndexOf("_main") < 0 || missionId2.IndexOf("_main") < 0) {
+            return false;
+        }
+
         var sortedOrders = SortMissionToOrder();
 
         int episode = -1;
