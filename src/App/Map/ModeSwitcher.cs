@@ -42,6 +42,7 @@ namespace App.Map
         public SpriteButton HellButton;
 
         private bool foldOut = false;
+        private Coroutine foldOutRoutine;
 		List<int> orderToIndexMapping = new List<int>() {0,1,2,3,0,7,8,6};
 
 
@@ -70,14 +71,19 @@ namespace App.Map
                 // Set before the animation starts, so a tap while the buttons are moving out goes
                 // to FoldIn.
                 foldOut = true;
-				StartCoroutine (FoldOutCoroutine(null));
-                Invoke("FoldIn", foldoutDuration);
+				foldOutRoutine = StartCoroutine (FoldOutCoroutine(null));
+                CancelInvoke("FoldInDelayed");
+                Invoke("FoldInDelayed", foldoutDuration);
             }
         }
 
         public void FoldIn(float customAnimTime = -1)
         {
 				if (foldOut) {
+					if (foldOutRoutine != null) {
+						StopCoroutine (foldOutRoutine);
+						foldOutRoutine = null;
+					}
 					StartCoroutine (FoldInCoroutine(() => {
 						foldOut = false;
 					}, customAnimTime));
@@ -154,6 +160,10 @@ namespace App.Map
 			if (onFinish != null)
 				onFinish ();
 		}
+
+        private void FoldInDelayed() {
+            FoldIn();
+        }
 
         void OnClick() {
             if (!foldOut)
