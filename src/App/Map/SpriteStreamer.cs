@@ -273,6 +273,9 @@ namespace App.Map
                         alreadyLoaded.Add(a.SpriteName, spr);
                     }
                 }));
+                int stored = runningAsyncLoadings.FindIndex((x) => { return x.Couroutine == null && x.dstRen == a.dstRen && x.dstSpriteSwapper == a.dstSpriteSwapper && x.dstSpriteSwapperIndex == a.dstSpriteSwapperIndex; });
+                if (stored != -1)
+                    runningAsyncLoadings[stored] = a;
                 yield return a.Couroutine;
                 continue;
             }
