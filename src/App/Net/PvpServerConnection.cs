@@ -37,13 +37,14 @@ namespace App.Net
 
         public bool IsConnected()
         {
-            return socket.IsAlive;
+            return socket != null && socket.IsAlive;
         }
 
         public void Connect(string url, Action<PvpServerEvent> onConnect)
         {
-            // The scheme is forced to "ws" whatever the scheme of the given URL.
-            UriBuilder builder = new UriBuilder(url) {Scheme = "ws"};
+            // Secure schemes map to "wss"; any other scheme is forced to "ws".
+            UriBuilder builder = new UriBuilder(url);
+            builder.Scheme = builder.Scheme == "wss" || builder.Scheme == Uri.UriSchemeHttps ? "wss" : "ws";
 
             Connect(new WebSocketWrapper(new WebSocket(builder.Uri.ToString())), onConnect);
         }
