@@ -7,7 +7,7 @@ namespace App.Net
 {
     /// <summary>
     /// Hands events from socket threads over to the Unity main thread. The Queue is used from both
-    /// sides without a lock.
+    /// sides under a lock.
     /// </summary>
     class PvpServerConnectionQueue : MonoBehaviour
     {
@@ -32,17 +32,26 @@ namespace App.Net
 
         public void AddEvent(PvpServerEvent pvpServerEvent)
         {
-            actions.Enqueue(pvpServerEvent);
+            lock (actions)
+            {
+                actions.Enqueue(pvpServerEvent);
+            }
         }
 
         public void Update()
         {
-            if (actions.Count > 0)
+            PvpServerEvent next;
+            lock (actions)
             {
+                if (actions.Count == 0)
+                {
+                    return;
+                }
                 // Only one event is handled per frame, so a burst of events is spread over several
                 // frames.
-                handler(actions.Dequeue());
+                next = actions.Dequeue();
             }
+            handler(next);
         }
 
         /// <summary>
