@@ -99,9 +99,9 @@ namespace App.Net
                 string error = www.error;
                 if (string.IsNullOrEmpty(error))
                 {
-                    var response = GetResponse(www);
                     try
                     {
+                        var response = GetResponse(www);
                         var parsed = JObject.Parse(response);
 
                         var batchResponse = new RequestBatchResponse()
@@ -113,7 +113,7 @@ namespace App.Net
                         if (batchResponse.ResponseCode == "OK")
                         {
                             // Server time is converted to UTC.
-                            batchResponse.Time = DateTime.Parse((string) parsed["time"]).ToUniversalTime();
+                            batchResponse.Time = ((DateTime) parsed["time"]).ToUniversalTime();
                             var parsedUserProfileUpdates = (JObject) parsed["updates"]["userProfile"];
                             // A missing userProfile becomes an empty dictionary rather than null.
                             batchResponse.UserProfileUpdates = parsedUserProfileUpdates != null

@@ -144,9 +144,8 @@ namespace App.Net {
             var completedMissions = new Dictionary<string, Progress.MissionRecord>();
             foreach (JToken record in data["records"].ToList()) {
                 var record1 = record["lastRun"];
-                // A record without lastRun gets DateTime.MinValue. DateTime.Parse reads the string
-                // using the current culture.
-                var missionRecord = new Progress.MissionRecord(record1 == null ? DateTime.MinValue : session.ServerTimeToLocalTime(DateTime.Parse((string) record1)));
+                // A record without lastRun gets DateTime.MinValue.
+                var missionRecord = new Progress.MissionRecord(record1 == null ? DateTime.MinValue : session.ServerTimeToLocalTime(((DateTime) record1).ToLocalTime()));
                 // A repeated missionId makes Add throw.
                 completedMissions.Add((string)record["missionId"], missionRecord);
             }
@@ -183,8 +182,8 @@ namespace App.Net {
                 foreach (var timedEffect in timedEffectsArray) {
                     user.TimedEffects.Add(new TimedUserEffect {
                         EffectType = (string)timedEffect["effectType"],
-                        LastsUntil = session.ServerTimeToLocalTime(DateTime.Parse((string)timedEffect["lastsUntil"])),
-                        StartedAt = session.ServerTimeToLocalTime(DateTime.Parse((string)timedEffect["startedAt"])),
+                        LastsUntil = session.ServerTimeToLocalTime(((DateTime)timedEffect["lastsUntil"]).ToLocalTime()),
+                        StartedAt = session.ServerTimeToLocalTime(((DateTime)timedEffect["startedAt"]).ToLocalTime()),
                         Counter = (int)timedEffect["counter"]
                     });
                 }
@@ -198,8 +197,8 @@ namespace App.Net {
                 foreach (var timedEffect in timedLocksArray) {
                     user.TimedLocks.Add(new TimedUserEffect {
                         EffectType = (string)timedEffect["effectType"],
-                        LastsUntil = session.ServerTimeToLocalTime(DateTime.Parse((string)timedEffect["lastsUntil"])),
-                        StartedAt = session.ServerTimeToLocalTime(DateTime.Parse((string)timedEffect["startedAt"])),
+                        LastsUntil = session.ServerTimeToLocalTime(((DateTime)timedEffect["lastsUntil"]).ToLocalTime()),
+                        StartedAt = session.ServerTimeToLocalTime(((DateTime)timedEffect["startedAt"]).ToLocalTime()),
                         Counter = (int)timedEffect["counter"]
                     });
                 }

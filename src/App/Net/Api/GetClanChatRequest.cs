@@ -21,7 +21,7 @@ namespace App.Net.Api {
                 message.SenderKey = (string) jMessage["senderMatchProfileKey"];
                 // Server timestamps are moved to local time here, so Created can be compared with
                 // local clocks.
-                message.Created = Root.Instance.Session.ServerTimeToLocalTime(DateTime.Parse((string) jMessage["created"]));
+                message.Created = Root.Instance.Session.ServerTimeToLocalTime(((DateTime) jMessage["created"]).ToLocalTime());
                 message.Index = (int) jMessage["index"];
                 message.Type = (string) jMessage["type"];
                 // Payload stays raw JSON, and its shape depends on Type.

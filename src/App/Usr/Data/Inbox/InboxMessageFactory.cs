@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using App.Db;
 using App.Net;
@@ -121,7 +122,7 @@ namespace App.Usr.Data.Inbox
           attacked.Arena = (string) payload["arena"];
           attacked.TrophiesUpdate = (int)payload["trophiesUpdate"];
           attacked.Attacker = (bool)payload["attacker"];
-          attacked.TimeOfBattle = session.ServerTimeToLocalTime(DateTime.Parse((string)payload["timeOfBattle"]));
+          attacked.TimeOfBattle = session.ServerTimeToLocalTime(((DateTime)payload["timeOfBattle"]).ToLocalTime());
           attacked.DurationSec = (int)payload["duration"];
           // Older payloads may omit pvpMissionId; it then defaults to 0.
           attacked.PvpMissionId = (long)(payload["pvpMissionId"] ?? 0L);
@@ -143,7 +144,7 @@ namespace App.Usr.Data.Inbox
         // Without "created", Created keeps default(DateTime).
         if (created != null)
         {
-          message.Created = session.ServerTimeToLocalTime(DateTime.Parse(created));
+          message.Created = session.ServerTimeToLocalTime(DateTime.Parse(created, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal));
         }
       }
       return message;
