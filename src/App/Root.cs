@@ -196,7 +196,7 @@ namespace App
         private string firstSceneToLoad = App.Ui.RCUiConfig.Scene.Map;
 
         /// <summary>
-        /// A second Root whose Awake runs while one exists does nothing; it neither inits nor
+        /// A second Root whose Awake runs while one exists destroys itself; it neither inits nor
         /// boots.
         /// </summary>
         protected override void Awake()
@@ -220,6 +220,10 @@ namespace App
                         StartCoroutine(CheckForBootSignalCoroutine());
                     }
                 }
+            }
+            else if (instance != this)
+            {
+                Destroy(gameObject);
             }
         }
 
@@ -405,7 +409,10 @@ namespace App
 
         void OnDestroy()
         {
-            instance = null;
+            if (instance == this)
+            {
+                instance = null;
+            }
         }
 
         static Root CreateInstance()
