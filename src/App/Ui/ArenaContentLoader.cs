@@ -132,7 +132,7 @@ namespace App.Ui
 
             if (rec.Customization != null)
             {
-                UiHelper.GetProfilePhoto(
+                controller.StartCoroutine(UiHelper.GetProfilePhoto(
                     (spr) => 
                     {
                         if (spr != null)
@@ -140,7 +140,7 @@ namespace App.Ui
                             item.PortraitImage.sprite = spr;
                         }
                     },
-                    rec.Customization);
+                    rec.Customization));
             }
 
             return item;
