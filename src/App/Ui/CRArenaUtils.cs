@@ -17,8 +17,8 @@ namespace App.Ui
 		public static String SecToHMFormat(double seconds)
 		{
 			TimeSpan t = TimeSpan.FromSeconds(seconds);
-			// Hours and minutes only; days are dropped, so 90000 s reads as 1 h 0 m.
-			return String.Format(" {0}{1} {2}{3}", t.Hours, TimeUtils.HAbbr(), t.Minutes, TimeUtils.MAbbr());
+			// Hours and minutes only; days are folded into hours, so 90000 s reads as 25 h 0 m.
+			return String.Format(" {0}{1} {2}{3}", (int)t.TotalHours, TimeUtils.HAbbr(), t.Minutes, TimeUtils.MAbbr());
 		}
 
 		public static String SecToMSFormat(double seconds)
