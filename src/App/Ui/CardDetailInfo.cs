@@ -98,6 +98,12 @@ namespace App.Ui
          }
          else
          {
+            pnlHP.SetActive(true);
+            pnlSpeed.SetActive(true);
+            Array.ForEach(spellRarityColoredLines, delegate (Image x)
+            {
+               x.enabled = false;
+            });
             Array.ForEach(rarityColoredLines, delegate (Image x)
             {
                x.enabled = true;
