@@ -11,7 +11,7 @@ namespace App.Ui
 	{
 		public static List<string> GetUnlockedPerks(CardInfo unitInfo)
 		{
-			List<string> unlockedPerks = unitInfo.UnlockedPerks.Concat(unitInfo.EquippedPerks).ToList();
+			List<string> unlockedPerks = unitInfo.UnlockedPerks.Concat(unitInfo.EquippedPerks).Distinct().ToList();
 			// Perks whose id starts with "#" are never shown in the unlocked list.
 			unlockedPerks.RemoveAll(x => x.StartsWith("#", StringComparison.Ordinal));
 			return unlockedPerks;

@@ -31,8 +31,8 @@ namespace App.Ui
             }
 
             var unlockedPerks = unitInfo.UnlockedPerks;
-            // Unlocked perks come before equipped ones; a perk in both lists gets two rows.
-            var equippedPerks = unlockedPerks.Concat(unitInfo.EquippedPerks).ToList();
+            // Unlocked perks come before equipped ones; a perk in both lists gets one row.
+            var equippedPerks = unlockedPerks.Concat(unitInfo.EquippedPerks).Distinct().ToList();
 
             int index = 0;
 
