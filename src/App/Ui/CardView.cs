@@ -189,9 +189,9 @@ namespace App.Ui
             // this shouldnt be done without setting the locked boolean to false..
             // cache of sprite in case its locked
             var prevRarityFrame = RarityFrameImg.sprite;
-            // This applies the Common look, but the frame sprite is saved and put back so the card
+            // When locked this applies the Common look, but the frame sprite is saved and put back so the card
             // keeps its own rarity frame.
-            SetRarity(RarityDef.Find(x => x.Name == "Common"));
+            if (locked) SetRarity(RarityDef.Find(x => x.Name == "Common"));
             RarityFrameImg.sprite = prevRarityFrame;
 
             EnergyGo.gameObject.SetActive(!locked);
