@@ -433,6 +433,7 @@ namespace App.Ui
 						else {
 							var cardToSwap = destSlot.Card;
 							this.PopCardFromTeam(cardToSwap);
+							this.PopCardFromTeam(pulledCard);
 							this.AddCardToTeam(pulledCard, destSlot);
 							// The swapped card goes back to the slot the dragged card came from.
 							this.AddCardToTeam(cardToSwap, currentSlot);
