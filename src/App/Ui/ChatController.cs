@@ -41,6 +41,9 @@ namespace App.Ui
 
         public void AddMessage(ClanChatMessage chatMsg, int side) {
             Message msg = msgFactory.CreateMessage(chatMsg, side);
+            if (msg == null) {
+                return;
+            }
             msg.Set(chatMsg, clan);
             View.AddMessage(msg);
         }

@@ -21,8 +21,7 @@ namespace App.Ui
             } else if (msg.Type == "localized_message") {
                 return CreateLocalizedMessage(msg);
             } else if (msg.Type == "card_request") {
-                // Card requests and unknown types give null, and AddMessage calls Set on the
-                // result.
+                // Card requests and unknown types give null, and AddMessage skips them.
                 return null;
             }
             return null;
