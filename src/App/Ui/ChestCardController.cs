@@ -116,11 +116,11 @@ namespace App.Ui
         {
             var startTime = Time.time;
             var originalWPos = cardGo.position;
-            // Only x follows the destination. z movement is dropped and y is replaced by the start
+            // Only x follows the destination. z movement is dropped and y stays at the start
             // height.
             var dir = dstWPos - originalWPos;
             dir.z = 0;
-            dir.y = originalWPos.y;
+            dir.y = 0;
 
             while (true)
             {
