@@ -33,7 +33,7 @@ namespace App.Ui
 			for ( int i = 0; i < items.Count; i++ )
 			{
 				// Only reparents; scale and position stay as the prefab left them.
-				items[i].transform.SetParent( chestContainer );
+				items[i].transform.SetParent( chestContainer, false );
 			}
 		}
 
