@@ -45,6 +45,7 @@ namespace App.Ui {
 
         public override void Init(object param) {
             chestParams = param as ChestParams;
+            counter = 0;
             // PopData removes the entry, so a second Init without new data falls back to the
             // built-in sample rewards.
             chestData = Root.Instance.PersistentData.PopData(RCUiConfig.DataKey.ChestData) as ChestData;
