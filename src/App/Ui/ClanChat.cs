@@ -63,9 +63,12 @@ namespace App.Ui
         private IEnumerator CheckChatMessages() {
             WWW www = new WWW(ServerConnection.ServerURL + "/clanchatpolling?key=" + clan.Key);
             yield return www;
-            // The polling endpoint is expected to return a bare number; other text makes
-            // long.Parse throw and stops polling.
-            long timestampFromServer = long.Parse(www.text);
+            // The polling endpoint is expected to return a bare number; a failed request or
+            // other text skips this check and polling continues.
+            long timestampFromServer;
+            if (!string.IsNullOrEmpty(www.error) || !long.TryParse(www.text, out timestampFromServer)) {
+                yield break;
+            }
             // Any change of timestamp, not only an increase, triggers a full chat reload.
             if (timestampFromServer != chatLastUpdatedTimestamp) {
                 chatLastUpdatedTimestamp = timestampFromServer;
