@@ -149,9 +149,13 @@ namespace App.Ui
             var www = new WWW(ServerConnection.ServerURL + "/clanchatpolling?key=" + clan.Key);
             yield return www;
 
-            // The poll response must be a bare integer; any other text makes long.Parse throw and
-            // ends this coroutine.
-            long timestampFromServer = long.Parse(www.text);
+            // The poll response must be a bare integer; a failed request or any other text skips
+            // this pass.
+            long timestampFromServer;
+            if (!string.IsNullOrEmpty(www.error) || !long.TryParse(www.text, out timestampFromServer))
+            {
+                yield break;
+            }
 
             if(timestampFromServer != chatLastUpdatedTimestamp)
             {
