@@ -37,6 +37,8 @@ namespace App.Ui
 
         private string[] customIds = { "hair", "hat", "beard" };
 
+        private bool hairHiddenByHat;
+
         public bool IsPlayerIcon { get; set; }
 
         public void Init(string bodyId, bool isPlayer)
@@ -67,6 +69,8 @@ namespace App.Ui
             // The second argument is true for non-player icons. The returned dictionary is read
             // without a null check, so it must not be null.
             Dictionary<string, string> bodyCustoms = UiHelper.GetDefaultCustoms(bodyId, !IsPlayerIcon);
+            // A hat from an earlier refresh no longer hides the hair.
+            hairHiddenByHat = false;
 
             for (int i = 0; i < customIds.Length; i++)
             {
@@ -95,8 +99,7 @@ namespace App.Ui
                     string category = customIds[i];
 
                     // The load is started on Root so it keeps running if this object is disabled.
-                    // Callbacks may finish in any order, and that order decides the hair
-                    // visibility set below.
+                    // Callbacks may finish in any order.
                     Root.Instance.StartCoroutine(Root.Instance.AsyncFactory.LoadSummonerCustoms(customIds[i], (go) =>
                         {
                             if (go != null)
@@ -149,7 +152,7 @@ namespace App.Ui
             {
                 if (customObject != null)
                 {
-                    imgHair.enabled = true;
+                    imgHair.enabled = !hairHiddenByHat;
                     imgHair.sprite = customObject.Sprites[0];
                     imgHair.color = customObject.Color;
                     imgHair.SetNativeSize();
@@ -177,8 +180,10 @@ namespace App.Ui
 
                     SummonerCustomGroup.ExtraParams hatShowHair = customObject.ExtraParams.Find(x => x.Id.Equals("ShowHair"));
 
-                    // A hat can hide or show the hair. If the hair load finishes after this, it
-                    // re-enables the hair image and this choice is lost.
+                    // A hat can hide or show the hair. The choice is kept for a hair load that
+                    // finishes after this.
+                    hairHiddenByHat = hatShowHair != null && !hatShowHair.Value;
+
                     if (hatShowHair != null)
                     {
                         imgHair.enabled = hatShowHair.Value;
@@ -188,8 +193,9 @@ namespace App.Ui
                 {
                     imgHat.enabled = false;
                     imgHat.sprite = null;
-                    // With no hat the hair is shown again, even when no hair sprite is set.
-                    imgHair.enabled = true;
+                    // With no hat the hair is shown again when a hair sprite is set.
+                    hairHiddenByHat = false;
+                    imgHair.enabled = imgHair.sprite != null;
                 }
             }
             else if (category.Equals("beard"))
