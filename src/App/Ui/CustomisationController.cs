@@ -471,6 +471,11 @@ namespace App.Ui
                     summonerLoadingGo.SetActive(false);
 
                     customView.EnableCustomCategories(isMainSummoner,summonerId);
+
+                    if (!firstInit)
+                    {
+                        this.CalculateCustomsPrice();
+                    }
                 }));
         }
 
