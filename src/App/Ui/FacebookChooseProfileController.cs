@@ -72,9 +72,9 @@ namespace App.Ui
                 Root.instance.UiManager.Tutorial.DeleteSavedTutorial();
                 ResetCallback.DeleteSavedData();
                 Root.instance.Restart();
+                return;
             }
-            // Runs even after the switch above, so the callback can fire twice, with false and
-            // then true.
+            // Runs only when the server kept the current profile.
             qParams.OnProfileChosen(true);
             Root.Instance.UiManager.HideNetActionLoading();
             Context.WindowManager.CloseWindow(this.name, false);
