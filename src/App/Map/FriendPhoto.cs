@@ -233,7 +233,8 @@ namespace App.Map
                     WWW www = new WWW(photoUrl);
                     // Downloads run one at a time, in frame order.
                     yield return www;
-                    spriteRen.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                    Texture2D texture = www.texture;
+                    spriteRen.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 }
             }
         }

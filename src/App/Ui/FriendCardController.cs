@@ -39,7 +39,8 @@ namespace App.Ui
 
             // The sprite covers the whole downloaded texture, with its pivot at the bottom left
             // corner.
-            View.SetPlayerPhoto(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero));
+            Texture2D texture = www.texture;
+            View.SetPlayerPhoto(Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero));
         }
 
         public void SetRequestSent()
