@@ -243,6 +243,10 @@ namespace App.Ui
 				HeroNameTxt.text = data.HeroNameAfter;
 			}
 
+			while (data.VisualAfter == null) {
+				yield return null;
+			}
+
   		    yield return StartCoroutine(fadeEffect.Run(data.VisualBefore, data.VisualAfter, 0.4f, () => {
 			    if (this != null) {
 				    int canvasSortOrder = GetComponent<Canvas> ().sortingOrder;
