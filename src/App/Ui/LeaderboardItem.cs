@@ -70,6 +70,7 @@ namespace App.Ui
         /// </summary>
         private App.Net.Api.GetLeaderboardResponse.Record rec;
         private bool isPlayer;
+        private Texture2D loadedTexture;
 
         /// <summary>
         /// Returns a reference to the Record instance contained in this item. This is mostly to modify details
@@ -127,10 +128,10 @@ namespace App.Ui
         public void SetIndex(int index, bool useColor)
         {
             // Only the first positonsSprites.Count ranks get a medal sprite; lower rows hide the
-            // image. Nothing here re-enables it, so a recycled row that once ranked low keeps it
-            // hidden.
+            // image, and top rows show it again when a recycled row is reused.
             if (index < positonsSprites.Count)
             {
+                positionImage.enabled = true;
                 positionImage.sprite = positonsSprites[index];
             }
             else
@@ -271,10 +272,15 @@ namespace App.Ui
             {
                 InitFromCustomization(customCfg.ProfilePhotoUrl);
             }
+            else if (customCfg != null)
+            {
+                InitSummonerPortrait(customCfg);
+            }
             else
             {
-                // Also reached with a null customCfg, which InitSummonerPortrait dereferences.
-                InitSummonerPortrait(customCfg);
+                // Without customization there is no portrait to build, so both visuals are hidden.
+                profile.enabled = false;
+                pnlSummonerPortrait.SetActive(false);
             }
         }
 
@@ -282,13 +288,20 @@ namespace App.Ui
         {
             WWW www = new WWW(url);
             yield return www;
+            Texture2D tex = www.texture;
+            www.Dispose();
 
             // Only a successful download replaces the sprite; on failure the previous state stays.
-            if (www.texture != null)
+            if (tex != null)
             {
                 profile.enabled = true;
+                if (loadedTexture != null)
+                {
+                    Destroy(loadedTexture);
+                }
+                loadedTexture = tex;
                 // Sprite covers the whole texture with its pivot at the bottom-left corner.
-                profile.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+                profile.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
                 // Records the url so InitFromCustomization can skip reloading it.
                 profile.name = url;
             }

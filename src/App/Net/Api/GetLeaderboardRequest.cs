@@ -30,7 +30,9 @@ namespace App.Net.Api {
                 record.Nick = (string) jRecord["nick"];
                 record.Level = (int) jRecord["level"];
                 record.Trophies = (int) jRecord["trophies"];
-                record.Customization = UserUpdater.ReadCustomization(jRecord["visual"]);
+                JToken jVisual = jRecord["visual"];
+                // A record with no customization data keeps a null Customization.
+                record.Customization = jVisual == null || jVisual.Type == JTokenType.Null ? null : UserUpdater.ReadCustomization(jVisual);
                 // With no "initialTrophies" the current count is used, so the change reads as
                 // zero.
                 record.InitialTrophies = (int) (jRecord["initialTrophies"] ?? record.Trophies);
