@@ -145,7 +145,10 @@ namespace App.Ui
             var player = currentPlayerLeague.FindLeaderboardItem(UserId());
             // Runs right after the league fills, so the canvas is force-updated inside to get
             // current row positions.
-            ScrollToItemInstantlyCoroutine(player);
+            if (player != null)
+            {
+                ScrollToItemInstantlyCoroutine(player);
+            }
         }
 
         private IEnumerator ScrollToPlayer()
