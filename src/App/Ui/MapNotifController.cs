@@ -58,10 +58,11 @@ namespace App.Ui {
 			Root.Instance.UiManager.HideNetActionLoading();
 
 			var data = new Data.ChestData();
-			// ToDictionary throws on a duplicate unit key across rewards. For example, two rewards
-			// that both give the same unit throw instead of merging.
+			// Units with the same key across rewards are merged by summing. For example, two rewards
+			// that both give the same unit add their amounts together.
 			data.Drops = resp.Rewards.SelectMany(x => x.Units)
-				.ToDictionary(x => x.Key, y => y.Value);
+				.GroupBy(x => x.Key)
+				.ToDictionary(g => g.Key, g => g.Sum(y => y.Value));
 			data.ChestId = "wooden";
 			// The soft and hard currency are summed over all rewards. For example, soft values of
 			// 10 and 5 give SC = 15.

@@ -66,7 +66,7 @@ namespace App.Ui
             Root.Instance.UiManager.HideNetActionLoading();
 
             var result = new ChestData();
-            result.Drops = resp.Rewards.SelectMany(x => x.Units).ToDictionary(x => x.Key, y => y.Value);
+            result.Drops = resp.Rewards.SelectMany(x => x.Units).GroupBy(x => x.Key).ToDictionary(g => g.Key, g => g.Sum(y => y.Value));
             result.ChestId = buyParams.ChestID;
             resp.Rewards.ForEach(x => result.SC += x.Soft);
             resp.Rewards.ForEach(x => result.HC += x.Hard);

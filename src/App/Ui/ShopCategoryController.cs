@@ -244,8 +244,8 @@ namespace App.Ui
             Root.Instance.UiManager.HideNetActionLoading();
 
             var result = new ChestData();
-            // ToDictionary throws if two rewards contain the same unit key.
-            result.Drops = resp.Rewards.SelectMany(x => x.Units).ToDictionary(x => x.Key, y => y.Value);
+            // Units with the same key across rewards are merged by summing.
+            result.Drops = resp.Rewards.SelectMany(x => x.Units).GroupBy(x => x.Key).ToDictionary(g => g.Key, g => g.Sum(y => y.Value));
             result.ChestId = this.boughtItem.Data.ChestID;
 
             // Soft and hard amounts are summed across all rewards; for example rewards of 50 and
