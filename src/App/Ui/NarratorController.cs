@@ -60,6 +60,7 @@ namespace App.Ui
                         Destroy(ignore);
                     }
 
+                    naratorView.Button.onClick.RemoveAllListeners();
                     naratorView.Button.onClick.AddListener(() =>
                     {
                         // Closing happens before OkAction runs, so the action may open another
