@@ -156,7 +156,7 @@ namespace App.Ui
 					if (task.Param == string.Empty)
 						return textManager.GetText("STR_QUEST_TASK_MINION_LEVELED_UP");
 					else
-						return textManager.GetText("STR_QUEST_TASK_MINION_LEVELED_UP_TO_LEVEL", new string[] { task.Param });
+						return textManager.GetText("STR_QUEST_TASK_MINION_LEVELED_UP_TO_LEVEL", new string[] { "level", task.Param });
 
 				case App.Db.QuestDefinition.TaskType.playMissionPVP:
 					return textManager.GetText("STR_QUEST_TASK_PLAY_MISSION_PVP");
