@@ -87,6 +87,11 @@ namespace App.Ui
         scrollObjectStartPos = scrollObject.transform.position;
         inertialStartTime = Time.time;
       }
+      else
+      {
+        scrollObjectStartPos = scrollObject.transform.position;
+        inertiaDeltaPos = Vector3.zero;
+      }
     }
 
     private void Update()
