@@ -87,6 +87,10 @@ namespace App.Ui
                         .setOnComplete(OnTransitionComplete)
                         .setEase(LeanTweenType.easeOutCubic);
                 }
+                else
+                {
+                    OnTransitionComplete();
+                }
             }
         }
 
