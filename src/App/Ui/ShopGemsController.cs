@@ -248,7 +248,7 @@ namespace App.Ui
             // i+1 offset used above.
             for (int i = gemPacks.Count; i < shopItemCntrs.Count - 1; i++)
             {
-                shopItemCntrs[i].gameObject.SetActive(false);
+                shopItemCntrs[i + 1].gameObject.SetActive(false);
             }
 
             // for restoring purchases
