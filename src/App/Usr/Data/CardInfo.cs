@@ -17,7 +17,7 @@ namespace App.Usr.Data
     }
 
     /// <summary>
-    /// The copy shares data and cachedDef but leaves EquippedPerks null.
+    /// The copy shares data and cachedDef and gets its own list of EquippedPerks.
     /// </summary>
     public CardInfo(CardInfo source)
     {
@@ -27,6 +27,7 @@ namespace App.Usr.Data
       Count = source.Count;
       data = source.data;
       cachedDef = source.cachedDef;
+      EquippedPerks = source.EquippedPerks != null ? new List<string>(source.EquippedPerks) : new List<string>();
     }
 
     public string Id { get; set; }
