@@ -105,6 +105,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void StaminaSpentRightAfterARefillRegeneratesOnePerInterval()
+		{
+			var scheduler = new App.Scheduler();
+			var currency = new App.Usr.Data.TimedCurrency { Value = 3, MaxValue = 5, LastTickTime = 0 };
+			var stamina = new App.Usr.Data.TimedCurrencyReplenish(currency, 100, scheduler);
+			stamina.Refill();
+			stamina.Deplete(2, 50);
+			scheduler.Update(151);
+			Assert.Equal(4, currency.Value);
+		}
+
+		[Fact]
 		public void HudCurrencyButtonsOpenTheShopAtTheirCategory()
 		{
 			GameRun.Boot("ShopFreeItems"); // a part that cannot start without card_offers holds no scroll

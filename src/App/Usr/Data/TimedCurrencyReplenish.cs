@@ -36,11 +36,12 @@ namespace App.Usr.Data
 
     public void Deplete(int amount, int depletionTime)
     {
-      // Only a full currency has no running timer, so regeneration starts from the time of
-      // depletion.
+      // A full currency regenerates from the time of depletion; any timer still running
+      // after Refill is replaced.
       if (Currency.Value == Currency.MaxValue)
       {
         Currency.LastTickTime = depletionTime;
+        updateService.Remove(action);
         action = updateService
           .Add(OnScheduledTick)
           .At(Currency.LastTickTime + interval)
