@@ -126,7 +126,7 @@ namespace App.Vis.Addons
 
 					// The delayed show also applies to an existing bar; Invoke calls Show by name
 					// after one second, so renaming Show breaks it silently.
-					if (showWithDelay)
+					if (showWithDelay && addon != null)
 					{
 						addon.Hide();
 						addon.Invoke("Show", 1f);
@@ -134,7 +134,10 @@ namespace App.Vis.Addons
 
 					// Runs even when the bar already existed, re-sorting it above the unit each
 					// time Add is called.
-					visual.gameObject.SetSortingOrderOffsetAbove(addon.gameObject);
+					if (addon != null)
+					{
+						visual.gameObject.SetSortingOrderOffsetAbove(addon.gameObject);
+					}
 				}
 			}
 
