@@ -155,14 +155,14 @@ namespace App.Vis.Addons
 				float min = reference.bounds.min.x;
 				float max = reference.bounds.max.x;
 
-				// Else-if: a sprite that becomes the new leftmost is never checked for rightmost,
-				// so with a single sprite the right result stays null.
+				// Each sprite is checked for both edges, so a single sprite is both left and right.
 				if (min < minX)
 				{
 					minX = min;
 					leftElement = reference;
 				}
-				else if (max > maxX)
+
+				if (max > maxX)
 				{
 					maxX = max;
 					rightElement = reference;
