@@ -535,9 +535,9 @@ namespace App.Vis
 				var zoomProgress = 1.0f - ((this.Zoom - this.Limits.ZoomMax) / (this.Limits.ZoomMin - this.Limits.ZoomMax));
 				var go = main.gameObject;
 				var pos = go.transform.localPosition;
-				pos.y = zoomProgress * 1.0f;
+				pos.y = -zoomProgress * 1.0f;
 				// The layer is lowered by up to one unit as the camera zooms in.
-				go.transform.localPosition = -pos;
+				go.transform.localPosition = pos;
 			}
 		}
 
