@@ -145,7 +145,10 @@ namespace App.Vis
         /// </summary>
         public IEnumerator Init(BattleEnv.Params param, Context context, bool reinit)
         {
-            CutSceneActivityManager = new ActivityManager();
+            if (reinit == false || CutSceneActivityManager == null)
+            {
+                CutSceneActivityManager = new ActivityManager();
+            }
             if (reinit == false)
             {
                 List<Camera> allCameras = FindObjectsOfType<Camera>().ToList();
