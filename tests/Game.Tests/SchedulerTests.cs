@@ -37,5 +37,16 @@ namespace Game.Tests
 			scheduler.Update(50);
 			Assert.Equal(1, runs);
 		}
+
+		[Fact]
+		public void BattleActionThatSchedulesAFollowUpRunsOnceAndTheFollowUpRunsOnTime()
+		{
+			var scheduler = new App.Vis.BattleSessionScheduler();
+			int first = 0, second = 0;
+			scheduler.Schedule(() => { first++; scheduler.Schedule(() => second++, 1f); }, 0.1f);
+			for (int i = 0; i < 12; i++) scheduler.Update(100);
+			Assert.Equal(1, first);
+			Assert.Equal(1, second);
+		}
 	}
 }

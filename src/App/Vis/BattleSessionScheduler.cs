@@ -23,6 +23,8 @@ namespace App.Vis
         /// </summary>
         private List<KeyValuePair<Action, Timing>> scheduledActions = new List<KeyValuePair<Action, Timing>>();
         private int battleSessionTime;
+        private bool isUpdating;
+        private bool sortPending;
 
         public BattleSessionScheduler()
         {
@@ -34,7 +36,10 @@ namespace App.Vis
             // StartTime is stored in milliseconds, e.g. a 1.5 s delay at session time 2000 gives
             // 3500.
             scheduledActions.Add(new KeyValuePair<Action, Timing>(action, new Timing {DelayInSeconds = delayInSeconds, StartTime = battleSessionTime + (int) (delayInSeconds * 1000f), Repeat = repeat}));
-            SortActionsByStartTime();
+            if (isUpdating)
+                sortPending = true;
+            else
+                SortActionsByStartTime();
         }
 
         public int BattleElapsedTime() //returns elapsedTime in miliseconds
@@ -53,38 +58,46 @@ namespace App.Vis
             }
 
             bool sortList = false;
-            //check actions to execute, remove or re-add them
-            for (int i = scheduledActions.Count - 1; i >= 0; --i) //check the sorted list since the last ones are those who have bee active the longest. loops until we reach one that hasn't started yet
+            isUpdating = true;
+            try
             {
-                if (scheduledActions[i].Value.StartTime <= battleSessionTime)
+                //check actions to execute, remove or re-add them
+                for (int i = scheduledActions.Count - 1; i >= 0; --i) //check the sorted list since the last ones are those who have bee active the longest. loops until we reach one that hasn't started yet
                 {
-                    if (scheduledActions[i].Key != null)
-                        scheduledActions[i].Key(); //execute
-
-                    if (scheduledActions[i].Value.Repeat)
+                    if (scheduledActions[i].Value.StartTime <= battleSessionTime)
                     {
-                        // A repeating action fires at most once per Update, even when a large step
-                        // covers several periods.
-                        scheduledActions[i].Value.StartTime += (int) (scheduledActions[i].Value.DelayInSeconds * 1000f);
-                        sortList = true;
+                        if (scheduledActions[i].Key != null)
+                            scheduledActions[i].Key(); //execute
+
+                        if (scheduledActions[i].Value.Repeat)
+                        {
+                            // A repeating action fires at most once per Update, even when a large step
+                            // covers several periods.
+                            scheduledActions[i].Value.StartTime += (int) (scheduledActions[i].Value.DelayInSeconds * 1000f);
+                            sortList = true;
+                        }
+                        else
+                        {
+                            // Removing at i is safe because the walk goes downward; Remove takes the
+                            // first equal pair, so a duplicate entry that is identical may be removed
+                            // instead.
+                            scheduledActions.Remove(scheduledActions[i]);
+                        }
                     }
                     else
                     {
-                        // Removing at i is safe because the walk goes downward; Remove takes the
-                        // first equal pair, so a duplicate entry that is identical may be removed
-                        // instead.
-                        scheduledActions.Remove(scheduledActions[i]);
+                        break;
                     }
                 }
-                else
-                {
-                    break;
-                }
             }
-
-            if (sortList)
+            finally
             {
-                SortActionsByStartTime();
+                isUpdating = false;
+                if (sortList || sortPending)
+                {
+                    sortPending = false;
+                    SortActionsByStartTime();
+                }
             }
         }
 
