@@ -24,6 +24,7 @@ namespace App.Vis
         private Transform SourceTransform;
         private Visual Target;
         private float TargetPos;
+        private float? hitEffectScaleX;
 
         float startTime;
 
@@ -64,14 +65,14 @@ namespace App.Vis
             AttackEffectTransform.gameObject.SetActive(false);
             HitEffectTransform.gameObject.SetActive(false);
 
-            // The hit effect is mirrored for player targets by multiplying its scale, so repeated
-            // Init on a player target flips it each time.
-            if (target.Side == CombatSide.Player)
+            // The hit effect is mirrored for player targets relative to its original scale.
+            if (hitEffectScaleX == null)
             {
-                Vector3 s = HitEffectTransform.localScale;
-                s.x *= -1;
-                HitEffectTransform.localScale = s;
+                hitEffectScaleX = HitEffectTransform.localScale.x;
             }
+            Vector3 s = HitEffectTransform.localScale;
+            s.x = target.Side == CombatSide.Player ? -hitEffectScaleX.Value : hitEffectScaleX.Value;
+            HitEffectTransform.localScale = s;
         }
 
         void Update()
