@@ -20,8 +20,8 @@ namespace App.Vis.Cs
         // Zoom 100 runs through the limits flag, presumably clamping to the widest allowed view
         // before the move.
         context.CameraController.Zoom(100f, 0f, true, null, null);
-        // Adds the full width to XMin, so the target is XMax rather than the midpoint.
-        context.CameraController.Move(new Vector3(context.BattleCamera.Limits.XMin + (context.BattleCamera.Limits.XMax - context.BattleCamera.Limits.XMin), cam.InitialPos.y, 0f), 0f, true, null);
+        // Adds half the width to XMin, so the target is the midpoint.
+        context.CameraController.Move(new Vector3(context.BattleCamera.Limits.XMin + (context.BattleCamera.Limits.XMax - context.BattleCamera.Limits.XMin) / 2f, cam.InitialPos.y, 0f), 0f, true, null);
         // Zooming out by 0.5 at once and back over time gives the ease-in motion.
         context.CameraController.Zoom(context.BattleCamera.Zoom + 0.5f, 0f, false, null, null);
         context.CameraController.Zoom(context.BattleCamera.Zoom - 0.5f, time, false, null, delegate
