@@ -92,6 +92,7 @@ namespace App.Vis.Eff
             if (effectParam.UseDirection)
             {
                 var d = Vector2.Angle(new Vector2(1f,0f), effectParam.Direction);                
+                if (effectParam.Direction.y < 0f) d = -d;
                 // On a mirrored object the angle is reflected so it points the intended way: 30°
                 // becomes 150°.
                 if (effectGO.transform.lossyScale.x < 0f) d = 180 - d;
