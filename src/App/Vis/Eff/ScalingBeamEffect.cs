@@ -72,6 +72,10 @@ namespace App.Vis.Eff
           // value 0 and negative otherwise.
           endPos = sourceVisual.Position + ((int)sourceSide == 0 ? 50 : -50);
         }
+        else
+        {
+          endPos = character.Position;
+        }
       }
       else
       {
