@@ -92,6 +92,20 @@ namespace App.Vis.Eff
     public override bool Stop()
     {
       base.Stop();
+      if(initiator && shake > 0.0f)
+      {
+        // The instance moving the camera is stopping - end the shake and put the camera back
+        shake = 0;
+
+        if(cam != null)
+        {
+          cam.SetPosition(cameraPos, false);
+        }
+        else
+        {
+          camGeneric.transform.position = cameraPos;
+        }
+      }
       --instanceCount;
       return true;
     }
