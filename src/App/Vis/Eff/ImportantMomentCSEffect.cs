@@ -19,7 +19,7 @@ namespace App.Vis.Eff
       {
         var customData = owner.Prototype.GetCustomData("intro");
         if(customData != null && customData.Value == "true" &&
-           !owner.context.BattleVis.IntroUnits.Units.Exists((x) => { return x == owner.name; }))
+           !owner.context.BattleVis.IntroUnits.Units.Exists((x) => { return x == owner.Prototype.name; }))
         {
           App.Vis.Cs.ImportantMomentCutScene.Create(this.Context.BattleEnv.cutSceneContext, this.Context.BattleEnv.CutSceneActivityManager, this.Owner.GetComponent<Visual>()).Run(this.Context.BattleEnv.CutSceneActivityManager);
         }

@@ -43,7 +43,7 @@ namespace App.Vis.Eff
       {
         var customData = this.visual.Prototype.GetCustomData("intro");
         if(customData != null && customData.Value == "true" &&
-           !this.visual.context.BattleVis.IntroUnits.Units.Exists((x) => { return x == this.visual.name; }))
+           !this.visual.context.BattleVis.IntroUnits.Units.Exists((x) => { return x == this.visual.Prototype.name; }))
         {
           if(!this.PlayerOnly || (this.PlayerOnly && this.visual.Side == Battle.Components.CombatSide.Player))
           {
