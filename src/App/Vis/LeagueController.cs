@@ -166,6 +166,7 @@ namespace App.Vis
 		/// </summary>
 		private void OnGetLeaderboards(GetLeaderboardResponse response)
 		{
+			ClearLeaderboardItems();
 			lbItems = GetLbItems(response);
 			for (int i = 0; i < lbItems.Count; i++)
 			{
