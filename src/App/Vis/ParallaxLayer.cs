@@ -80,6 +80,7 @@ namespace App.Vis
 
       var roots = new GameObject("Root");
       roots.transform.SetParent(go.transform);
+      layer.container = roots.transform;
 
       // Each layer gets its own copy of the game camera prefab, with its CameraBorder removed so
       // only the main camera keeps that behaviour.
@@ -109,7 +110,7 @@ namespace App.Vis
     {
       base.Awake();
 
-      // Container is only found in Awake; Position throws until then.
+      // Container is found here unless Create sets it; Position throws until then.
       container = gameObject.transform.FindChild("Root");
     }
 
