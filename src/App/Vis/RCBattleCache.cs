@@ -172,6 +172,12 @@ namespace App.Vis
                                 "Prefabs/Battle/ConSkills/Prototypes/" + perkId,
                                 obj => prefab = obj));
 
+                    if (prefab == null)
+                    {
+                        Dbg.Log.Error("RCBattleCache.PoolSkills prefab not found: Prefabs/Battle/ConSkills/Prototypes/" + perkId);
+                        continue;
+                    }
+
                     var effectPro = prefab.GetComponent<Prototype>();
                     if (effectPro.GetBattleVisual(1) != null)
                     {
