@@ -15,14 +15,14 @@ namespace App.Vis
     protected override void Awake()
     {
       cam = Camera.main;
+      originalCamHeight = cam.orthographicSize;
     }
   
     public ScreenPosition SetPosition(Vector2 pos)
     {
       this.pos = pos;
-      // The camera's orthographic size at this moment becomes the reference for KeepScale, so
-      // SetPosition must be called before Update runs with KeepScale on, or the division divides
-      // by zero.
+      // The camera's orthographic size at this moment becomes the reference for KeepScale; until
+      // SetPosition is called, the size seen at Awake is the reference.
       originalCamHeight = cam.orthographicSize;
       return this;
     }
