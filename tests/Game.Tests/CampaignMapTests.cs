@@ -81,6 +81,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void FingersThatLiftOrLandWhileTouchIsOffStillMoveTheMapAfterwards()
+		{
+			var touch = new App.Vis.TouchManager();
+			int moves = 0;
+			touch.TouchMoveAction = (position, delta, id) => moves++;
+			System.Func<int, UnityEngine.TouchPhase, UnityEngine.Touch> finger = (id, phase) => new UnityEngine.Touch { fingerId = id, phase = phase };
+			try
+			{
+				UnityEngine.Input.touches = new[] { finger(0, UnityEngine.TouchPhase.Began) };
+				touch.Update();
+				touch.Enabled = false;
+				UnityEngine.Input.touches = new[] { finger(0, UnityEngine.TouchPhase.Ended), finger(1, UnityEngine.TouchPhase.Began) };
+				touch.Update();
+				touch.Enabled = true;
+				UnityEngine.Input.touches = new[] { finger(0, UnityEngine.TouchPhase.Began), finger(1, UnityEngine.TouchPhase.Moved) };
+				touch.Update();
+			}
+			finally { UnityEngine.Input.touches = new UnityEngine.Touch[0]; }
+			Assert.Equal(1, moves);
+		}
+
+		[Fact]
 		public void VersusShowsTheTeamPowerOfTheCardsTabAlsoAfterAnUpgradeThere()
 		{
 			var root = BootToTheBattleTab(new System.IO.StringWriter());

@@ -113,9 +113,9 @@ namespace App.Vis {
                 switch(t.phase) {
                     case TouchPhase.Began:
                         TouchDown(t.position, t.fingerId);
-                        // Dictionary.Add throws if this finger id is still recorded, so Ended or
-                        // Canceled must have removed it first.
-                        lastPositions.Add(t.fingerId, t.position);
+                        // A finger id may still be recorded if it lifted while disabled, so the
+                        // entry is overwritten.
+                        lastPositions[t.fingerId] = t.position;
                         break;
                     case TouchPhase.Ended:
                     case TouchPhase.Canceled:
@@ -123,10 +123,12 @@ namespace App.Vis {
                         lastPositions.Remove(t.fingerId);
                         break;
                     case TouchPhase.Moved:
-                        // The indexer throws for a finger with no Began seen, e.g. one already
-                        // down when Enabled became true. Pan is allowed only with exactly one
-                        // finger on screen.
-                        TouchMove(t.position, t.position - lastPositions[t.fingerId], t.fingerId, Input.touchCount == 1);
+                        // A finger with no Began seen, e.g. one already down when Enabled became
+                        // true, starts from its current position. Pan is allowed only with exactly
+                        // one finger on screen.
+                        Vector2 last;
+                        if (!lastPositions.TryGetValue(t.fingerId, out last)) last = t.position;
+                        TouchMove(t.position, t.position - last, t.fingerId, Input.touchCount == 1);
                         lastPositions[t.fingerId] = t.position;
                         break;
                 }
