@@ -239,6 +239,7 @@ namespace App.Vis
                 var existing = this.gameObject.transform.GetComponentInChildren<DestructionComponent>();
                 if (existing != null)
                 {
+                    this.ValueChangeReactors.Remove(existing);
                     GameObject.Destroy(existing.gameObject);
                 }
 
@@ -252,8 +253,13 @@ namespace App.Vis
 
             }
 
-            // Adds a new ActiveLimitRoot component on every call, so each Init on a reused object
-            // adds another one.
+            // Replaces any ActiveLimitRoot left from an earlier Init with a new one.
+            var oldRo = this.gameObject.GetComponent<ActiveLimitRoot>();
+            if (oldRo != null)
+            {
+                this.ValueChangeReactors.Remove(oldRo);
+                Object.Destroy(oldRo);
+            }
             var ro = this.gameObject.AddComponent<ActiveLimitRoot>();
             ro.Init(this.HealthInPercentage(), this, this.context.Effects);
             this.ValueChangeReactors.Add(ro);
