@@ -40,13 +40,12 @@ namespace App.WthOMat
         }
 
         /// <summary>
-        /// OnGUI can run more than once per frame, and both key down and key up events pass
-        /// e.isKey, so one press can fire more than once.
+        /// OnGUI can run more than once per frame, so only key down events are reported.
         /// </summary>
         private void OnGUI()
         {
             Event e = Event.current;
-            if (e.isKey && keyMapping.IndexOf(e.keyCode) != -1 && OnButtonPressed != null)
+            if (e.type == EventType.KeyDown && keyMapping.IndexOf(e.keyCode) != -1 && OnButtonPressed != null)
             {
                 OnButtonPressed(keyMapping.IndexOf(e.keyCode));
             }
