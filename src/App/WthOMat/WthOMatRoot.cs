@@ -23,11 +23,15 @@ namespace App.WthOMat
 
         protected override void Awake()
         {
-            // Only the first root runs Init; any later copy does nothing.
+            // Only the first root runs Init; any later copy destroys itself.
             if (Root.instance == null)
             {
                 Root.instance = this;
                 Init();
+            }
+            else if (Root.instance != this)
+            {
+                Destroy(gameObject);
             }
         }
 
@@ -129,7 +133,10 @@ namespace App.WthOMat
 
         void OnDestroy()
         {
-            Root.instance = null;
+            if (Root.instance == this)
+            {
+                Root.instance = null;
+            }
         }
 
         void OnApplicationQuit()
