@@ -43,6 +43,8 @@ namespace UnityEngine
 			Render();
 			if (Event.current != null || GUI.Pressed != null)
 			{
+				// As in the engine, OnGUI always has an event: a button press is a mouse release.
+				if (Event.current == null) Event.current = new Event { type = EventType.MouseUp };
 				foreach (var b in behaviours.ToArray())
 					if (b.started && b.isActiveAndEnabled) Call(b, "OnGUI");
 				Event.current = null;

@@ -84,7 +84,8 @@ namespace Dbg.Con
         public override void OnDraw(int id)
         {
 			// Обновить состояние вычислителя FPS
-			UpdateData();
+			if (Event.current.type == EventType.Repaint)
+				UpdateData();
 
 			// Создать элемент - текст с состоянием FPS
             GUI.Label(new Rect(Position.x, Position.y, Size.x, Size.y), fpsMeter.Fps + " FPS");
