@@ -11,9 +11,9 @@ namespace Lib.Res.Ab
 			for (int i=0; i<AssetNames.Length; ++i)
 			{
 				AssetNames[i] = AssetNames[i].ToLower();
-				// Cuts at the first dot, so "Hero.Skin.prefab" becomes "hero".
-				int j = AssetNames[i].IndexOf('.');
-				if (j != -1)
+				// Cuts at the extension's dot, so "Hero.Skin.prefab" becomes "hero.skin".
+				int j = AssetNames[i].LastIndexOf('.');
+				if (j != -1 && j > AssetNames[i].LastIndexOf('/'))
 				{
 					AssetNames[i] = AssetNames[i].Substring(0, j);
 				}
