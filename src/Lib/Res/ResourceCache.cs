@@ -102,7 +102,11 @@ namespace Lib.Res
 										   false ) );
 
 				if (prefab != null) {
-					cache.Add( prefabPath, prefab );
+					if (cache.ContainsKey( prefabPath )) {
+						prefab = cache[ prefabPath ];
+					} else {
+						cache.Add( prefabPath, prefab );
+					}
 
 					if (onFinished != null) {
 						onFinished.Invoke( prefab );
