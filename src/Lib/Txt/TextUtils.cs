@@ -7,8 +7,8 @@ namespace Lib.Txt
     public static class TextUtils
     {
         /// <summary>
-        /// inputLine must not be null; an empty line gives an empty list. After the first field, i
-        /// sits on a separator, which Trim strips from each field.
+        /// inputLine must not be null; an empty line gives an empty list. A separator is put in
+        /// front of the line, so i sits on a separator before each field, which Trim strips.
         /// </summary>
         public static List<string> SplitCsvLine(string inputLine, char separator)
         {
@@ -16,6 +16,9 @@ namespace Lib.Txt
             var output = new List<string>();
 
             Debug.Log("Line: " + inputLine);
+
+            if (inputLine.Length > 0)
+                inputLine = separator + inputLine;
 
             while (i < inputLine.Length)
             {
