@@ -17,7 +17,10 @@ namespace Lib.Ui.Action
             // Activated first, since an Animation on an inactive object does not play.
             Animation.gameObject.SetActive(true);
 
-            Animation.Play();
+            if (string.IsNullOrEmpty(ClipName))
+                Animation.Play();
+            else
+                Animation.Play(ClipName);
 
             Started = true;
         }
