@@ -20,6 +20,11 @@ namespace Lib.Ui.Comp
         private float duration;
 
         [SerializeField]
+        private Group keyGroup;
+
+        [SerializeField]
+        private Group valueGroup;
+
         private KeyValuePair<Group, Group> groupPair;
 
         private List<Image> toActivate;
@@ -28,6 +33,8 @@ namespace Lib.Ui.Comp
 
         public void SetGroup(string name, bool active, bool useAnim = true)
         {
+            groupPair = new KeyValuePair<Group, Group>(keyGroup, valueGroup);
+
             Group group = null;
             Group other = null;
 
