@@ -50,7 +50,7 @@ namespace Lib.Ui.Comp
         {
             ShowSplashImage(false);
             ShowLoadingBar(false);
-            yield return StartCoroutine(FadeCoroutine(false, FadeDuration));
+            yield return StartCoroutine(FadeCoroutine(false));
         }
 
         public void SetParent(RectTransform transform)
