@@ -25,9 +25,10 @@ namespace Lib.Ui.Evt
                 EventHandlers(evt);
             }
 
-            if (SpecialEventHandler != null && SpecialEventHandler.ContainsKey(evt.Type))
+            Action<string> special;
+            if (SpecialEventHandler != null && SpecialEventHandler.TryGetValue(evt.Type, out special) && special != null)
             {
-                SpecialEventHandler[evt.Type](evt.Param);
+                special(evt.Param);
             }
         }
 
