@@ -16,12 +16,12 @@ namespace Lib.Ui
 		}
 
 		/// <summary>
-		/// Selected buttons widen to selectedWidth; zero lets the layout use its default width.
+		/// Selected buttons widen to selectedWidth; a negative value lets the layout use its default width.
 		/// </summary>
 		public void Select( bool show )
 		{
 			this.mfButton.Animation.Play( show ? "MainFrameButtonUp" : "MainFrameButtonDown" );
-			this.mfButton.LayoutElement.preferredWidth = show ? this.selectedWidth : 0;
+			this.mfButton.LayoutElement.preferredWidth = show ? this.selectedWidth : -1;
 		}
 	}
 }
