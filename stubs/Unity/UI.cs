@@ -16,6 +16,7 @@ namespace UnityEngine.UI
 		/// <summary>As the engine's: with none set, the default UI material.</summary>
 		public virtual Material material { get { return materialField ?? defaultGraphicMaterial; } set { materialField = value; } }
 		public static Material defaultGraphicMaterial { get { return defaultMaterial ?? (defaultMaterial = new Material((Shader)null) { name = "Default UI Material" }); } }
+		protected static Texture2D s_WhiteTexture = new Texture2D(4, 4);
 		public virtual Texture mainTexture { get { return null; } }
 		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }

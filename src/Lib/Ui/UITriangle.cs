@@ -38,6 +38,14 @@ namespace Lib.Ui
 			}
 		}
 
+		public override Texture mainTexture
+		{
+			get
+			{
+				return texture == null ? s_WhiteTexture : texture;
+			}
+		}
+
 		/// <summary>
 		/// Calculate the vertices for the mesh.
 		/// </summary>
