@@ -69,7 +69,7 @@ namespace Lib.Vis
 
       // q is the share of the way from the neighbour to the nearest sample: with samples at 4 and
       // 5, x = 4.3 and nearest 4, q = 0.7, giving 0.3 × y(5) + 0.7 × y(4).
-      var q = Mathf.Abs(x - xInter) / Mathf.Abs(xReal - xInter);
+      var q = xReal == xInter ? 1.0f : Mathf.Abs(x - xInter) / Mathf.Abs(xReal - xInter);
 
       return (1 - q) * yInter + q * yReal;
     }
