@@ -250,6 +250,7 @@ public class BaseMission : MonoBehaviour {
 			break;
 		case App.Map.Def.MissionState.Unlocked:
 			Pog.sprite = mainPogSprite;
+			Collider.enabled = true;
 			break;
 		case App.Map.Def.MissionState.Finished:
 			Pog.sprite = FinishedPog;
