@@ -90,12 +90,13 @@ namespace Map
 
 
         /// <summary>
-        /// Update calls only touch input, which is compiled for iOS and Android alone, so mouse
-        /// input is never polled here.
+        /// Update polls touch input, compiled for iOS and Android, and mouse input, compiled for
+        /// standalone and editor builds.
         /// </summary>
         public void Update()
         {
             this.UpdateTouchInput();
+            this.UpdateMouseInput();
         }
 
         [Conditional("UNITY_IOS"), Conditional("UNITY_ANDROID")]
