@@ -159,7 +159,7 @@ namespace Map
 		{
 			// When the region is already the current one, it is not rebuilt. Listeners get
 			// RegionUpdatedAction instead of RegionChangedAction.
-			if (league == currentLeague && tier == currentTier)
+			if (actualRegion != null && league == currentLeague && tier == currentTier)
 			{
 				CallRegionUpdatedAction();
 				return;
@@ -305,8 +305,9 @@ namespace Map
 
 		public void AnimateToPreviousRegion(bool instant = false)
 		{
-			// Unlike AnimateToNextRegion, this keeps the previous swipeDirection rather than
-			// setting 1.
+			// Like AnimateToNextRegion, this sets swipeDirection first, here to 1.
+			swipeDirection = 1;
+
 			if (CanShowPreviousRegion())
 				regionSwiper.Swipe(swipeDirection, instant);
 			else
