@@ -9,6 +9,9 @@ public static class Stats
 		if (left.Hard < right.Hard)
 			return -1;
 
+		if (left.Hard > right.Hard)
+			return 1;
+
 		if (left.Soft < right.Soft)
 			return -1;
 
