@@ -107,10 +107,10 @@ public class UiSprite : MonoBehaviour
         }
         else if (SpriteAnimator != null && SpriteAnimator.GetCurrentAnimatorStateInfo(0).IsName(Defs.Triggers.Idle))
         {
-            // Array.Find returns null when no clip name contains "attack", and clip.name then
-            // throws.
+            // Array.Find returns null when no clip name contains "attack", and then nothing is
+            // played.
             AnimationClip clip = Array.Find(SpriteAnimator.runtimeAnimatorController.animationClips, x => x.name.ToLower().Contains("attack"));
-            if (!clip.name.Equals("Unit-Attack"))
+            if (clip != null && !clip.name.Equals("Unit-Attack"))
             {
                 SpriteAnimator.SetTrigger(Defs.Triggers.Attack);
             }
