@@ -264,8 +264,7 @@ namespace UnityEngine
 		public Object LoadAsset(string name, Type type)
 		{
 			if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest(assetNames) { name = name };
-			var asset = Resources.Load(Path.GetFileNameWithoutExtension(name), type) ?? Resources.Placeholder(type == typeof(Object) ? typeof(Texture2D) : type, Path.GetFileNameWithoutExtension(name));
-			return asset;
+			return Resources.Load(Path.GetFileNameWithoutExtension(name), type) ?? Resources.Placeholder(type == typeof(Object) ? typeof(Texture2D) : type, Path.GetFileNameWithoutExtension(name));
 		}
 		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
 		public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }

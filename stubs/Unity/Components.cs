@@ -77,7 +77,7 @@ namespace UnityEngine
 		public Vector3 ViewportToWorldPoint(Vector3 p)
 		{
 			var h = orthographicSize; var w = h * aspect;
-			return transform.TransformPoint(new Vector3((p.x - 0.5f) * 2 * w, (p.y - 0.5f) * 2 * h, p.z)) - Vector3.Scale(transform.lossyScale - Vector3.one, Vector3.zero);
+			return transform.TransformPoint(new Vector3((p.x - 0.5f) * 2 * w, (p.y - 0.5f) * 2 * h, p.z));
 		}
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.SceneManagement. LoadScene builds a scene's objects from the host's scene files (Engine.ScenesFolder).
+// Stand-in for the Unity engine: UnityEngine.SceneManagement. LoadScene builds a scene's objects from the host's scene files (SceneManager.ScenesFolder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,7 +51,6 @@ namespace UnityEngine.SceneManagement
 			var op = new AsyncOperation();
 			op.doneWhen = () => loaded;
 			pendingOps.Add(op);
-			op.completed += o => { };
 			finishers.Add(() => loaded = true);
 			return op;
 		}
@@ -83,7 +82,6 @@ namespace UnityEngine.SceneManagement
 				sceneUnloaded?.Invoke(old);
 			}
 			active = new Scene { sceneName = sceneName, index = BuildScenes.IndexOf(sceneName) };
-			// As the engine does: every object of the scene exists before the first Awake runs.
 			// As the engine does: every object of the scene exists before the first Awake runs.
 			var built = JArray.Parse(File.ReadAllText(file)).OfType<JObject>().Select(obj => Prefabs.Build(obj, false, "GameObject", false)).ToList();
 			foreach (var go in built) Engine.WakeTree(go);
