@@ -23,7 +23,7 @@ namespace GameServer
 		public IEnumerable<Player> Everyone = new Player[0];
 		/// <summary>The opponent last offered by get_pvp_candidate, and the PvP missions started (by id: arena and enemy) till they finish.</summary>
 		JObject candidate;
-		long pvpMissions;
+		long lastPvpMissionId;
 		readonly Dictionary<long, JObject> fights = new Dictionary<long, JObject>();
 
 		readonly JObject data;
@@ -521,8 +521,8 @@ namespace GameServer
 			Property["stamina"] = stamina - cost;
 			changed.Add("property");
 			var template = ((JObject)data["Missions"]).Properties().Where(m => (string)m.Value["Episode"] != "Tutorial").OrderBy(m => (int)m.Value["Order"]).First().Name;
-			fights[++pvpMissions] = new JObject { ["arena"] = action["arena"], ["enemy"] = enemy.DeepClone() };
-			return new JObject { ["missionTemplate"] = template, ["pvpMissionId"] = pvpMissions, ["seed"] = new Random().Next(1000000) };
+			fights[++lastPvpMissionId] = new JObject { ["arena"] = action["arena"], ["enemy"] = enemy.DeepClone() };
+			return new JObject { ["missionTemplate"] = template, ["pvpMissionId"] = lastPvpMissionId, ["seed"] = new Random().Next(1000000) };
 		}
 
 		/// <summary>

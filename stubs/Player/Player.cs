@@ -249,9 +249,9 @@ namespace Player
 				foreach (var a in args.Where(a => a.StartsWith("--inbox=")))
 				{
 					// An operator's plain text message (the client's inbox type 3), with its link if given, in each new profile's inbox.
-					var text = a.Substring(8).Split(new[] { '|' }, 2);
+					var textAndLink = a.Substring(8).Split(new[] { '|' }, 2);
 					var message = new JObject { ["inboxId"] = 1, ["type"] = 3, ["created"] = DateTime.UtcNow.ToString("o"), ["actionsTaken"] = 0,
-						["payload"] = new JObject { ["text"] = text[0], ["url"] = text.Length > 1 ? text[1] : null } };
+						["payload"] = new JObject { ["text"] = textAndLink[0], ["url"] = textAndLink.Length > 1 ? textAndLink[1] : null } };
 					server.EditNewPlayer = p => p["userProfile"]["inbox"] = new JObject { ["lastId"] = 1, ["messages"] = new JObject { ["1"] = message.DeepClone() } };
 				}
 				args = args.Where(a => !a.StartsWith("--")).ToArray();
