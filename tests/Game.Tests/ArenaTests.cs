@@ -15,7 +15,7 @@ namespace Game.Tests
 		static App.Usr.User OpenArena(System.Action<App.Usr.User> before = null)
 		{
 			GameRun.NewServer();
-			var user = (App.Usr.User)GameRun.Boot().Session.User;
+			var user = GameRun.Boot().Session.User;
 			user.Profile.Progress.CompletedMissions["ep01_main03"] = new Progress.MissionRecord(System.DateTime.Now);
 			if (before != null) before(user);
 			Assert.True(GameRun.Run(() => SceneManager.GetActiveScene().name == "Map" && Player.Host.Where() == "scene Map | windows: "));
@@ -38,7 +38,7 @@ namespace Game.Tests
 		[Fact]
 		public void UnderChooseNameAnUnnamedPlayerIsAskedForANameOnce()
 		{
-			OpenArena(u => App.Root.Instance.Experimentation.Data = new Dictionary<string, bool> { { "choose_name", true } });
+			OpenArena(u => App.Root.Instance.Experimentation.Data = new Dictionary<string, bool> { { App.Experimentation.ChooseName, true } });
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("PlayerNameWindow")));
 			Assert.True(App.Root.Instance.DataSaver.HasKey(App.Ui.RCUiConfig.DataKey.SeenChangeName));
 		}
@@ -180,13 +180,13 @@ namespace Game.Tests
 			var user = OpenArena(u =>
 			{
 				App.Root.Instance.Experimentation.Data = new Dictionary<string, bool> { { App.Experimentation.ArenaRevenge, true } };
-				var server = GameRun.Server.PlayerOf(App.Root.Instance.Session.UserId);
+				var serverPlayer = GameRun.Server.PlayerOf(App.Root.Instance.Session.UserId);
 				var enemy = JObject.Parse("{key: 'bot', id: 'bot', nick: 'Bot', level: 1, trophies: {ep01_arena01: 10}, leagueIndexes: {ep01_arena01: 0}, visual: {bodyTypeId: null, sprites: {}}, team: [{prototypeId: 'Knight', level: 1, equippedPerks: []}]}");
-				server.Profile["inbox"]["messages"] = new JObject { ["7"] = new JObject { ["inboxId"] = 7, ["type"] = 4, ["created"] = "2026-01-01T00:00:00Z", ["actionsTaken"] = 0, ["payload"] = new JObject
+				serverPlayer.Profile["inbox"]["messages"] = new JObject { ["7"] = new JObject { ["inboxId"] = 7, ["type"] = 4, ["created"] = "2026-01-01T00:00:00Z", ["actionsTaken"] = 0, ["payload"] = new JObject
 				{
 					["enemy"] = enemy, ["arena"] = "ep01_arena01", ["trophiesUpdate"] = -5, ["attacker"] = false, ["timeOfBattle"] = "2026-01-01T00:00:00Z", ["duration"] = 60,
 				} } };
-				App.Root.Instance.Session.UserUpdater.UpdateFrom(new Dictionary<string, JObject> { { "inbox", (JObject)server.Profile["inbox"].DeepClone() } }, server.Match);
+				App.Root.Instance.Session.UserUpdater.UpdateFrom(new Dictionary<string, JObject> { { "inbox", (JObject)serverPlayer.Profile["inbox"].DeepClone() } }, serverPlayer.Match);
 			});
 			int coins = user.Profile.SoftCurrency, price = user.Data.Utils.GetDirectCumulativeCost(user, "Revenge").Soft;
 			// The fight log's row is named by message id and creation time, which holds slashes: it is found by its component.

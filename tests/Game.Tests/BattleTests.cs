@@ -234,21 +234,21 @@ namespace Game.Tests
 		public void SpellPastHalfHealthStunsEnemiesInReachButNotInvulnerableOnesTillTheStatusWearsOff()
 		{
 			var logic = Start(BattleModes.Pvp);
-			var L = logic.Lookup;
-			var stats = L.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
+			var lookup = logic.Lookup;
+			var stats = lookup.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
 			int hit = logic.SummonEnemyUnit(stats), shielded = logic.SummonEnemyUnit(stats);
-			L.StatusManager.AddStatus(shielded, UnitStatuses.Invulnerable, 2000, logic.PlayTime);
+			lookup.StatusManager.AddStatus(shielded, UnitStatuses.Invulnerable, 2000, logic.PlayTime);
 			// as a spell button does: from the player at the unit
 			logic.Factory.CreateEffect(logic.PlayerId, hit, new EffectStats { Name = "Lightning", Id = "Lightning", Type = "Lightning", Power = stats.Health / 2 + 1, Range = 3f });
 			logic.Update(1000);
 
-			Assert.Equal(stats.Health - stats.Health / 2 - 1, L.Health[hit]);
-			Assert.True(logic.Manager.EntityHas(hit, L.Stunned.Id));
-			Assert.Equal(stats.Health, L.Health[shielded]);
-			Assert.False(logic.Manager.EntityHas(shielded, L.Stunned.Id));
-			Assert.True(L.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
+			Assert.Equal(stats.Health - stats.Health / 2 - 1, lookup.Health[hit]);
+			Assert.True(logic.Manager.EntityHas(hit, lookup.Stunned.Id));
+			Assert.Equal(stats.Health, lookup.Health[shielded]);
+			Assert.False(logic.Manager.EntityHas(shielded, lookup.Stunned.Id));
+			Assert.True(lookup.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
 			logic.Update(1500);
-			Assert.False(L.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
+			Assert.False(lookup.StatusManager.HasStatus(shielded, UnitStatuses.Invulnerable));
 		}
 
 		[Fact]
@@ -256,12 +256,12 @@ namespace Game.Tests
 		{
 			var logic = Start(BattleModes.Pvp);
 			logic.Update(100);
-			var L = logic.Lookup;
-			float player = L.Position[logic.PlayerId];
+			var lookup = logic.Lookup;
+			float playerPosition = lookup.Position[logic.PlayerId];
 			// every enemy lies beyond the reach
-			Assert.Equal(-1, L.TargetMemory.GetFarthestTargetInRangeFor(CombatSide.Player, player, 1f));
+			Assert.Equal(-1, lookup.TargetMemory.GetFarthestTargetInRangeFor(CombatSide.Player, playerPosition, 1f));
 			// the player's summoner stands right at the reach's edge, but is no unit
-			Assert.Equal(-1, L.TargetMemory.GetFarthestTargetInRangeFor(CombatSide.Enemy, player + 1f, 1f, new App.Battle.Skills.FilterUnitOnly()));
+			Assert.Equal(-1, lookup.TargetMemory.GetFarthestTargetInRangeFor(CombatSide.Enemy, playerPosition + 1f, 1f, new App.Battle.Skills.FilterUnitOnly()));
 		}
 
 		[Fact]
@@ -269,16 +269,16 @@ namespace Game.Tests
 		{
 			IBattleUiButtonModel pillar;
 			var logic = StartWithReadyCard("FirePillar", out pillar);
-			var L = logic.Lookup;
+			var lookup = logic.Lookup;
 			// an enemy that outlives the burn, in the target memory when the card is used
-			var stats = L.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
-			stats.Health = L.EffectStats[pillar.Entity].Power * 2;
+			var stats = lookup.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
+			stats.Health = lookup.EffectStats[pillar.Entity].Power * 2;
 			int unit = logic.SummonEnemyUnit(stats);
 			logic.Update(100);
 			pillar.Use();
 			logic.Update(1000);
 
-			Assert.Equal(stats.Health - L.EffectStats[pillar.Entity].Power, L.Health[unit]);
+			Assert.Equal(stats.Health - lookup.EffectStats[pillar.Entity].Power, lookup.Health[unit]);
 		}
 
 		[Fact]
@@ -286,23 +286,23 @@ namespace Game.Tests
 		{
 			IBattleUiButtonModel healing;
 			var logic = StartWithReadyCard("Healing1", out healing);
-			var L = logic.Lookup;
-			var stats = L.Stats[logic.Players[logic.PlayerId].UnitIds[1]];
+			var lookup = logic.Lookup;
+			var stats = lookup.Stats[logic.Players[logic.PlayerId].UnitIds[1]];
 			int unit = logic.Factory.CreateUnit(logic.PlayerId, stats);
 			logic.Update(100);
-			L.Health[unit] = stats.Health / 2;
+			lookup.Health[unit] = stats.Health / 2;
 			healing.Use();
 			logic.Update(1000);
 
-			Assert.Equal(stats.Health / 2 + L.EffectStats[healing.Entity].Power, L.Health[unit]);
+			Assert.Equal(stats.Health / 2 + lookup.EffectStats[healing.Entity].Power, lookup.Health[unit]);
 		}
 
 		[Fact]
 		public void HardToKillRisesOnceFromALethalHit()
 		{
 			var logic = Start(BattleModes.Pvp, config => config.Enemy.Team[0].Perks = new List<string> { "Hard_to_kill" });
-			var L = logic.Lookup;
-			var stats = L.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
+			var lookup = logic.Lookup;
+			var stats = lookup.Stats[logic.Players[logic.EnemyId].UnitIds[0]];
 			int unit = logic.SummonEnemyUnit(stats);
 			Action lethal = () =>
 			{
@@ -311,9 +311,9 @@ namespace Game.Tests
 			};
 
 			lethal();
-			Assert.Equal((int)(stats.Health * 0.3f), L.Health[unit]);
+			Assert.Equal((int)(stats.Health * 0.3f), lookup.Health[unit]);
 			lethal();
-			Assert.False(logic.Manager.EntityHas(unit, L.Health.Id));
+			Assert.False(logic.Manager.EntityHas(unit, lookup.Health.Id));
 		}
 
 		[Fact]

@@ -69,12 +69,12 @@ namespace Game.Tests
 			var task = Player.Host.Find(Content + "questWindowCntr/Task0/lblTask").GetComponent<UnityEngine.UI.Text>();
 			Assert.EndsWith("(1/3)", task.text);
 			int gems = user.Profile.HardCurrency;
-			((App.Usr.User)user).Profile.HardCurrency = 9;
+			user.Profile.HardCurrency = 9;
 			Assert.True(Player.Host.Tap(Content + "questWindowCntr/Task0/BtnSkip"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: NotEnoughResourcesWindow"));
 			Assert.DoesNotContain("skip_quest_task", GameRun.Server.Received);
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/NotEnoughResourcesWindow/btnCancel"));
-			((App.Usr.User)user).Profile.HardCurrency = gems;
+			user.Profile.HardCurrency = gems;
 			Assert.True(Player.Host.Tap(Content + "questWindowCntr/Task0/BtnSkip"));
 			Assert.True(GameRun.Run(() => task.text.EndsWith("(3/3)")));
 			Assert.Equal(gems - 10, user.Profile.HardCurrency);
@@ -107,19 +107,19 @@ namespace Game.Tests
 		{
 			var root = BootToTheBattleTab(new System.IO.StringWriter());
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
-			var cards = Player.Host.Find("SceneCanvas/MiddlePanel/MainFrame/Content/CardsContent/TeamPowerTxt").GetComponent<UnityEngine.UI.Text>().text;
+			var cardsTabPower = Player.Host.Find("SceneCanvas/MiddlePanel/MainFrame/Content/CardsContent/TeamPowerTxt").GetComponent<UnityEngine.UI.Text>().text;
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Battle"));
 			Assert.True(GameRun.Run(() => Player.Host.Tap("Map/Episodes/Episode1/Slot1/MissionTemplate(Clone)")));
 			Assert.True(GameRun.Run(() => Player.Host.Where().Contains("VersusWindow")));
 			var power = Player.Host.Find("SceneCanvas/TopPanel/VersusWindow/PlayerTeamPowerTxt").GetComponent<UnityEngine.UI.Text>();
-			Assert.Equal(root.Text.GetText("STR_TEAM_POWER", "value", cards), power.text);
+			Assert.Equal(root.Text.GetText("STR_TEAM_POWER", "value", cardsTabPower), power.text);
 			const string Knight = "SceneCanvas/TopPanel/VersusWindow/PlayerSlots/Slot0/Content/Knight/";
 			Assert.True(GameRun.Run(() => UnityEngine.Object.FindObjectOfType<App.Ui.VersusWindowView>().BattleButton.enabled));
 			Assert.True(Player.Host.Tap(Knight + "Root/Btn_Knight"));
 			Assert.True(GameRun.Run(() => Player.Host.Tap(Knight + "DetailContainer/Bookm1Content/BtnUpgrade_Knight")));
 			Assert.True(GameRun.Run(() => root.Session.User.Cards["Knight"].Level == 2));
 			int upgraded = root.Session.Data.Utils.CalculateTeamPower(root.Session.User.GetTeam(0).Where(c => c != null).ToList());
-			Assert.NotEqual(cards, upgraded.ToString());
+			Assert.NotEqual(cardsTabPower, upgraded.ToString());
 			Assert.True(GameRun.Run(() => power.text == root.Text.GetText("STR_TEAM_POWER", "value", upgraded.ToString())), power.text);
 			Assert.Equal(upgraded, (int)GameRun.Server.PlayerOf(root.Session.UserId).Match["teamPower"]);
 		}

@@ -73,7 +73,7 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
-			((App.Usr.User)root.Session.User).Profile.SoftCurrency = 0;
+			root.Session.User.Profile.SoftCurrency = 0;
 			TapKnightUpgradeInItsDetail();
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/NotEnoughResourcesWindow/btnConfirm")));
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/CoinsShopCategory") != null));

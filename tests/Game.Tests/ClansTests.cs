@@ -16,7 +16,7 @@ namespace Game.Tests
 			if (clan != null) root.Session.User.Actions.CreateClan(clan, null, "English", r => made = true);
 			Assert.True(GameRun.Run(() => made));
 			var mission = root.Session.User.Data.Globals.ClanLockedLevelOrMission.Missions[0];
-			((App.Usr.User)root.Session.User).Profile.Progress.UpdateMissionRecord(mission, new App.Usr.Data.Progress.MissionRecord(System.DateTime.Now));
+			root.Session.User.Profile.Progress.UpdateMissionRecord(mission, new App.Usr.Data.Progress.MissionRecord(System.DateTime.Now));
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Clans"), Player.Host.Describe());
 			return root;

@@ -12,15 +12,14 @@ namespace Game.Tests
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Options"));
-			var options = "SceneCanvas/MiddlePanel/MainFrame/Content/OptionsContent/";
 			GameRun.Run(() => false);
 			foreach (var option in new[] { "Sfx", "Music" })
 			{
 				var key = option == "Sfx" ? App.OptionsDefs.Options.SfxEnabled : App.OptionsDefs.Options.MusicEnabled;
 				bool before = root.DataSaver.GetBool(key);
-				Assert.True(Player.Host.Tap(options + option + "/BtnSwitch"));
+				Assert.True(Player.Host.Tap(Content + option + "/BtnSwitch"));
 				Assert.True(!before == root.DataSaver.GetBool(key), option);
-				Assert.True(Player.Host.Tap(options + option + "/BtnSwitch"));
+				Assert.True(Player.Host.Tap(Content + option + "/BtnSwitch"));
 				Assert.Equal(before, root.DataSaver.GetBool(key));
 			}
 		}
@@ -32,7 +31,7 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Options"));
 			GameRun.Run(() => false);
-			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Content/OptionsContent/BtnEULA"));
+			Assert.True(Player.Host.Tap(Content + "BtnEULA"));
 			var web = Player.Host.Find("SceneCanvas/TopPanel/EulaWindow/WebView").GetComponent<UniWebView>();
 			Assert.Equal("file:///android_asset/EULA.html", web.url);
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/EulaWindow/BtnBack")));
@@ -93,7 +92,7 @@ namespace Game.Tests
 		public void HudStaminaButtonAsksToRefillAndTheRefillFillsStaminaForGems()
 		{
 			var root = OpenOptions();
-			var user = (App.Usr.User)root.Session.User;
+			var user = root.Session.User;
 			bool started = false;
 			user.Actions.StartMission("ep01_main01", r => started = true);
 			Assert.True(GameRun.Run(() => started));

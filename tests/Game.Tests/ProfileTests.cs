@@ -23,11 +23,11 @@ namespace Game.Tests
 			var root = OpenProfile();
 			Assert.Equal(root.Session.User.Id, Player.Host.Find(Window + "lblName").GetComponent<UnityEngine.UI.Text>().text);
 			Assert.True(Player.Host.Tap(Window + "BtnChangeName"));
-			var names = "SceneCanvas/TopPanel/PlayerNameWindow/";
-			Assert.True(GameRun.Run(() => Player.Host.Find(names) != null));
-			Assert.True(Player.Host.Type(names + "InputNameField", "Hero_1"));
-			Assert.True(Player.Host.Tap(names + "BtnContinue"));
-			Assert.True(GameRun.Run(() => Player.Host.Find(names) == null), Player.Host.Describe());
+			var nameWindow = "SceneCanvas/TopPanel/PlayerNameWindow/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(nameWindow) != null));
+			Assert.True(Player.Host.Type(nameWindow + "InputNameField", "Hero_1"));
+			Assert.True(Player.Host.Tap(nameWindow + "BtnContinue"));
+			Assert.True(GameRun.Run(() => Player.Host.Find(nameWindow) == null), Player.Host.Describe());
 			Assert.Equal("Hero_1", Player.Host.Find(Window + "lblName").GetComponent<UnityEngine.UI.Text>().text);
 			Assert.Equal("Hero_1", (string)GameRun.Server.PlayerOf(root.Session.UserId).Profile["info"]["nick"]);
 		}

@@ -38,14 +38,14 @@ namespace Game.Tests
 			var root = GameRun.Boot();
 			OneSignal.ReceiveNotification("ignored while playing", new Dictionary<string, object> { { "type", "debug" } }, true);
 			OneSignal.ReceiveNotification("Stamina is full", new Dictionary<string, object> { { "type", "reengagement_stamina" } }, false);
-			int opened = Infinario.Infinario.GetInstance().Commands.Count;
+			int commandsBefore = Infinario.Infinario.GetInstance().Commands.Count;
 
 			bool resumed = false;
 			root.Session.ResumeSequence.OnFinished += () => resumed = true;
 			root.Session.ResumeSequence.Boot();
 			Assert.True(GameRun.Run(() => resumed));
 
-			var open = Infinario.Infinario.GetInstance().Commands.Skip(opened).Select(c => (Dictionary<string, object>)c["data"]).Single(d => "notification_open".Equals(d["type"]));
+			var open = Infinario.Infinario.GetInstance().Commands.Skip(commandsBefore).Select(c => (Dictionary<string, object>)c["data"]).Single(d => "notification_open".Equals(d["type"]));
 			var props = (Dictionary<string, object>)open["properties"];
 			Assert.Equal(new[] { "reengagement_stamina", "Stamina is full" }, new[] { props["type"], props["message"] });
 		}

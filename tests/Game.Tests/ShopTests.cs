@@ -26,10 +26,9 @@ namespace Game.Tests
 			var log = new System.IO.StringWriter();
 			UnityEngine.Debug.Output = log;
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
-			var panel = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/";
-			Assert.True(GameRun.Run(() => Player.Host.Find(panel + "GemsShopCategory") != null));
-			Assert.NotNull(Player.Host.Find(panel + "ChestShopCategory"));
-			Assert.NotNull(Player.Host.Find(panel + "CoinsShopCategory"));
+			Assert.True(GameRun.Run(() => Player.Host.Find(Panel + "GemsShopCategory") != null));
+			Assert.NotNull(Player.Host.Find(Panel + "ChestShopCategory"));
+			Assert.NotNull(Player.Host.Find(Panel + "CoinsShopCategory"));
 			// The monthly subscription is priced once the store's items load, and stays hidden without its experiment.
 			var subscription = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/Subscription/pnlSubscription/pnlSubscriptionContent/";
 			Assert.True(GameRun.Run(() => Player.Host.Find(subscription + "BtnBuySubscription/lblSubscriptionPrice").GetComponent<UnityEngine.UI.Text>().text != ""));
@@ -43,10 +42,10 @@ namespace Game.Tests
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
-			var item = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/scrollPanel/shopContentPanel/CoinsShopCategory/pnlItemsGrid/coins_small/ShopItem_coins_small";
+			var item = Panel + "CoinsShopCategory/pnlItemsGrid/coins_small/ShopItem_coins_small";
 			Assert.True(GameRun.Run(() => Player.Host.Tap(item)));
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/QuestionWindow/btnConfirm"));
-			var profile = ((App.Usr.User)root.Session.User).Profile;
+			var profile = root.Session.User.Profile;
 			Assert.True(GameRun.Run(() => profile.SoftCurrency == 600), profile.SoftCurrency.ToString());
 			Assert.Equal(90, profile.HardCurrency);
 		}
@@ -80,7 +79,7 @@ namespace Game.Tests
 			Assert.Equal("4 cards", Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow/lblDescription").GetComponent<UnityEngine.UI.Text>().text);
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopBuyConfirmWindow/btnBuy"));
 			Assert.True(GameRun.Run(() => Player.Host.Find("SceneCanvas/TopPanel/WinChestWindow/rewardIcons/UnitChestCard(Clone)") != null));
-			Assert.Equal(70, ((App.Usr.User)root.Session.User).Profile.HardCurrency);
+			Assert.Equal(70, root.Session.User.Profile.HardCurrency);
 			Assert.Null(Player.Host.Find("SceneCanvas/TopPanel/ShopBuyConfirmWindow"));
 			// It holds a card the player did not have: each tap shows a card, the new one drops in, then OK closes the reveal.
 			Assert.Contains(UnityEngine.Object.FindObjectsOfType<App.Ui.UnitChestCardController>(), c => c.IsNewCard);
@@ -103,7 +102,7 @@ namespace Game.Tests
 			AndroidBilling.Pay("gems_80");
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
-			var profile = ((App.Usr.User)root.Session.User).Profile;
+			var profile = root.Session.User.Profile;
 			Assert.True(GameRun.Run(() => profile.HardCurrency == 180), profile.HardCurrency.ToString());
 			Assert.True(GameRun.Run(() => root.UiManager.WindowManager.IsOpen("MessageWindow")));
 			Assert.Single(GameRun.Server.Received.GetRange(sent, GameRun.Server.Received.Count - sent).FindAll(t => t == "purchase"));
@@ -114,7 +113,7 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
-			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "daily_supplies", true } };
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { App.Experimentation.DailySupplies, true } };
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
 			var subscription = "SceneCanvas/MiddlePanel/MainFrame/Content/ShopContent/Subscription/pnlSubscription/pnlSubscriptionContent/";
 			int sent = GameRun.Server.Received.Count, frames = 0;
@@ -124,7 +123,7 @@ namespace Game.Tests
 			AndroidBilling.Pay("gems_monthly");
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
-			var profile = ((App.Usr.User)root.Session.User).Profile;
+			var profile = root.Session.User.Profile;
 			Assert.True(GameRun.Run(() => Player.Host.Tap(subscription + "BtnCollectSubscription")));
 			Assert.True(GameRun.Run(() => profile.HardCurrency == 160), profile.HardCurrency.ToString());
 			Assert.NotNull(root.Session.User.TimedLocks.Find(l => l.EffectType == "monthlyPickedUp"));
@@ -135,7 +134,7 @@ namespace Game.Tests
 		{
 			var root = GameRun.Boot();
 			Assert.True(GameRun.Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Map"));
-			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { "card_offers", true } };
+			root.Experimentation.Data = new System.Collections.Generic.Dictionary<string, bool> { { App.Experimentation.CardOffers, true } };
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Shop"));
 			Assert.True(GameRun.Run(() => Player.Host.Tap(Panel + "OffersShopCategory/pnlItemsGrid/FreeOfferCard/Btn_FreeOfferCard")));
 			Assert.True(GameRun.Run(() => root.Session.User.Cards["Archer"].Count == 2));
@@ -145,7 +144,7 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopOfferConfirmWindow/BtnBuy"));
 			Assert.True(GameRun.Run(() => cost.text == "100"), cost.text);
 			Assert.Equal(1, root.Session.User.Cards["Golem"].Count);
-			Assert.Equal(450, ((App.Usr.User)root.Session.User).Profile.SoftCurrency);
+			Assert.Equal(450, root.Session.User.Profile.SoftCurrency);
 		}
 	}
 }

@@ -133,7 +133,7 @@ namespace Game.Tests
 		public void NewUserUnderFlowV3PlaysItsOneMissionPromptedButtonByButtonThenTheWinChestDownloadsThePendingBundle()
 		{
 			GameRun.Server.NewUsersBeforeTutorial = true;
-			GameRun.Server.Experiments.Add("FlowV3");
+			GameRun.Server.Experiments.Add(App.Experimentation.TutFlowV3);
 			try
 			{
 				var root = GameRun.Boot();
@@ -153,7 +153,7 @@ namespace Game.Tests
 				Assert.Empty(root.Res.ABundles.GetAssetBundlesForUpdate());
 				Assert.DoesNotContain("Exception", log.ToString());
 			}
-			finally { GameRun.Server.NewUsersBeforeTutorial = false; GameRun.Server.Experiments.Remove("FlowV3"); }
+			finally { GameRun.Server.NewUsersBeforeTutorial = false; GameRun.Server.Experiments.Remove(App.Experimentation.TutFlowV3); }
 		}
 
 		/// <summary>Boots a player past the tutorial who has won the given map missions, with the given tutorial parts not yet finished on the device.</summary>
@@ -266,7 +266,7 @@ namespace Game.Tests
 		[Fact]
 		public void PastTheFirstMissionUnderCardOffersTheShopLeadsThroughTheFreeOfferChestCoinsAndGems()
 		{
-			GameRun.Server.Experiments.Add("card_offers"); // the shop's free offer card shows only then
+			GameRun.Server.Experiments.Add(App.Experimentation.CardOffers); // the shop's free offer card shows only then
 			try
 			{
 				var root = GameRun.Boot("ShopFreeItems");
@@ -286,7 +286,7 @@ namespace Game.Tests
 				Assert.Equal(1, root.Session.User.Offers.CardOfferPurchases[0]);
 				Assert.DoesNotContain("Exception", log.ToString());
 			}
-			finally { GameRun.Server.Experiments.Remove("card_offers"); }
+			finally { GameRun.Server.Experiments.Remove(App.Experimentation.CardOffers); }
 		}
 
 		[Fact]
@@ -302,7 +302,7 @@ namespace Game.Tests
 			Assert.True(GameRun.Run(() => Player.Host.Tap(shop + "ChestShopCategory/pnlItemsGrid/ChestSilver/ShopItem_ChestSilver")));
 			Assert.True(Player.Host.Tap("SceneCanvas/TopPanel/ShopBuyConfirmWindow/btnBuy"));
 			Assert.True(GameRun.Run(() => Player.Host.Where().EndsWith("WinChestWindow")));
-			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnChest") & Player.Host.Tap("SceneCanvas/TopPanel/WinChestWindow/btnOk") & false || Player.Host.Where() == "scene Map | windows: "), Player.Host.Where());
+			Assert.True(ShopTests.RevealChestOntoTheMap(), Player.Host.Where());
 			Assert.True(root.Session.User.Cards.Count > 2);
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Cards"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: TutorialNarrator"), Player.Host.Where());
@@ -319,10 +319,10 @@ namespace Game.Tests
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Buttons/Options")); // hides the map
 			Assert.True(Player.Host.Tap("SceneCanvas/MiddlePanel/MainFrame/Hud/BtnProfile"));
 			Assert.True(GameRun.Run(() => Player.Host.Tap("SceneCanvas/TopPanel/PlayerProfileWindow/BtnChangeName")));
-			var names = "SceneCanvas/TopPanel/PlayerNameWindow/";
-			Assert.True(GameRun.Run(() => Player.Host.Find(names) != null));
-			Assert.True(Player.Host.Type(names + "InputNameField", "Hero_1"));
-			Assert.True(Player.Host.Tap(names + "BtnContinue"));
+			var nameWindow = "SceneCanvas/TopPanel/PlayerNameWindow/";
+			Assert.True(GameRun.Run(() => Player.Host.Find(nameWindow) != null));
+			Assert.True(Player.Host.Type(nameWindow + "InputNameField", "Hero_1"));
+			Assert.True(Player.Host.Tap(nameWindow + "BtnContinue"));
 			Assert.True(GameRun.Run(() => Player.Host.Where() == "scene Map | windows: PlayerProfileWindow"), Player.Host.Where());
 			Assert.Equal("", root.UiManager.Tutorial.GetActualTutorialStep()); // the part waits for the onboarding's name window
 		}
