@@ -122,9 +122,9 @@ public static class IOUtils
 		{
 			try
 			{
-				byte[] clientFile1 = File.ReadAllBytes(files[i]);
-				bufs.Add(clientFile1);
-				totalLength += clientFile1.Length;
+				byte[] fileBytes = File.ReadAllBytes(files[i]);
+				bufs.Add(fileBytes);
+				totalLength += fileBytes.Length;
 			}
 			catch (Exception e)
 			{
@@ -167,7 +167,7 @@ public static class IOUtils
 	public static void CreateFolders(string path, bool absolute = false)
 	{
 		string[] folders = path.Split('/');
-		string desc = string.Empty;
+		string currentPath = string.Empty;
 		if (absolute)
 		{
 			folders[0] = "/" + folders[0];
@@ -176,10 +176,10 @@ public static class IOUtils
 		for (int i = 0; i < folders.Length; i++)
 		{
 			if (i != 0)
-				desc += "/";
-			desc += folders[i];
-			if (!Directory.Exists(desc))
-				Directory.CreateDirectory(desc);
+				currentPath += "/";
+			currentPath += folders[i];
+			if (!Directory.Exists(currentPath))
+				Directory.CreateDirectory(currentPath);
 		}
 	}
 
@@ -303,17 +303,17 @@ public static class IOUtils
 		StreamReader reader = theSourceFile.OpenText ();
 
 		string text = " ";
-		List<string> l = new List<string>();
+		List<string> lines = new List<string>();
 		while (text != null) 
 		{
 			text = reader.ReadLine ();
 			if(text != null)
-				l.Add(text);
+				lines.Add(text);
 			
 		}
 		reader.Close();
 		
-		return l;
+		return lines;
 	}
 
 	public static void Save(string text, string filename)

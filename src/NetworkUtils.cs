@@ -15,11 +15,11 @@ public class NetworkUtils : object {
 
 	public IEnumerator CheckConnectionByGetHtml(System.Action<bool, float> result, string url = "http://google.com") {
 		// The request is synchronous and blocks the frame before the first yield.
-		string innet = GetHtmlFromUri(url);
+		string html = GetHtmlFromUri(url);
 		yield return 0;
 		// Online only if the first 80 characters of the page contain the marker text; an empty
 		// result counts as offline.
-		if(innet.Contains("schema.org/WebPage") == false ) {
+		if(html.Contains("schema.org/WebPage") == false ) {
 			result(false, 0);
 		} else {
 			result(true, 0);

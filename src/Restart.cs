@@ -33,13 +33,13 @@ public class Restart : MonoBehaviour
 		App.Root.instance = null;
 		DestroyImmediate(oldRootGameObject);
 
-		Transform[] TRANSFORMS = FindObjectsOfType<Transform>();
+		Transform[] transforms = FindObjectsOfType<Transform>();
 		// Objects destroyed earlier in the loop leave null entries in the array, hence the null
 		// check.
-		for (int i = 0; i < TRANSFORMS.Length; ++i)
-			if (TRANSFORMS[i] != null)
-				if (!PERSISTENT_OBJECTS.Contains(TRANSFORMS[i].name))
-					DestroyImmediate(TRANSFORMS[i].gameObject);
+		for (int i = 0; i < transforms.Length; ++i)
+			if (transforms[i] != null)
+				if (!PERSISTENT_OBJECTS.Contains(transforms[i].name))
+					DestroyImmediate(transforms[i].gameObject);
 
 		App.Root.IsQuitting = false;
 	}

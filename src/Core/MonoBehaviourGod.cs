@@ -47,8 +47,8 @@ namespace Core {
 		public GameObject FindChild(string name) {
 			// GetComponentsInChildren includes this object's own Transform and skips inactive
 			// children, so a matching own name returns this object.
-			Transform go = Array.Find( gameObject.GetComponentsInChildren<Transform>(), x => x.name == name );
-			return go != null ? go.gameObject : null;
+			Transform match = Array.Find( gameObject.GetComponentsInChildren<Transform>(), x => x.name == name );
+			return match != null ? match.gameObject : null;
 		}
 
 		//---------------------------------------------------------------------------
@@ -58,14 +58,14 @@ namespace Core {
 		//---------------------------------------------------------------------------
 		public GameObject FindParent(string name) {
 			// The search starts at the direct parent, so this object's own name is never matched.
-			var go = transform.parent;
-			while(go != null) {
-				if(go.name == name)
+			var parent = transform.parent;
+			while(parent != null) {
+				if(parent.name == name)
 					break;
 				
-				go = go.parent;
+				parent = parent.parent;
 			}
-			return go != null ? go.gameObject : null;
+			return parent != null ? parent.gameObject : null;
 		}
 
 		//---------------------------------------------------------------------------
@@ -77,14 +77,14 @@ namespace Core {
 		{
 			// The search starts at the parent, so a T on this object itself is not returned; the
 			// first and closest match wins.
-			Transform go = transform.parent;
+			Transform parent = transform.parent;
 			T result = null;
-			while(go != null) {
-				result = go.GetComponent<T>();
+			while(parent != null) {
+				result = parent.GetComponent<T>();
 				if(result != null)
 					break;
 				
-				go = go.parent;
+				parent = parent.parent;
 			}
 			return result;
 		}

@@ -18,17 +18,17 @@ namespace Vis
 		/// </summary>
 		private void Awake()
 		{
-			var trans = gameObject.GetComponentsInChildren<Transform>(true);
+			var transforms = gameObject.GetComponentsInChildren<Transform>(true);
 			skinTransforms = new Dictionary<string, Transform>();
 			originalTransforms = new Dictionary<string, Transform>();
-			foreach (var tran in trans.ToList().Where(x => x.name.EndsWith(SkinSuffix))) //skin transforms
+			foreach (var skinTransform in transforms.ToList().Where(x => x.name.EndsWith(SkinSuffix))) //skin transforms
 			{
 				// Two skin children with the same base name make Add throw.
-				skinTransforms.Add(tran.name.Replace(SkinSuffix, string.Empty), tran);
+				skinTransforms.Add(skinTransform.name.Replace(SkinSuffix, string.Empty), skinTransform);
 			}
-			foreach (var tran in skinTransforms) //regular transforms
+			foreach (var skin in skinTransforms) //regular transforms
 			{
-				var original = tran.Value.parent.FindChild(tran.Key);
+				var original = skin.Value.parent.FindChild(skin.Key);
 				if (original != null)
 				{
 					originalTransforms.Add(original.name, original);
@@ -42,16 +42,16 @@ namespace Vis
 		/// </summary>
 		public void Apply(bool skinOn)
 		{
-			foreach (var trans in skinTransforms)
+			foreach (var entry in skinTransforms)
 			{
-				trans.Value.name = skinOn ? trans.Key : trans.Key + "_disabled";
-				trans.Value.gameObject.SetActive(skinOn);
+				entry.Value.name = skinOn ? entry.Key : entry.Key + "_disabled";
+				entry.Value.gameObject.SetActive(skinOn);
 			}
 
-			foreach (var trans in originalTransforms)
+			foreach (var entry in originalTransforms)
 			{
-				trans.Value.name = skinOn ? trans.Key + "_disabled" : trans.Key;
-				trans.Value.gameObject.SetActive(!skinOn);
+				entry.Value.name = skinOn ? entry.Key + "_disabled" : entry.Key;
+				entry.Value.gameObject.SetActive(!skinOn);
 			}
 		}
 	}
