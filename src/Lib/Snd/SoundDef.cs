@@ -45,9 +45,7 @@ namespace Lib.Snd
         {
             // Ordinal prefix match: with "Hit1".."Hit3" defined, "Hit" gives 3. An entry named
             // exactly "Hit" would also count.
-            List<SoundInfo> result = sfxDefs.FindAll(x => x.Name.StartsWith(name, StringComparison.Ordinal));
-
-            return result.Count;
+            return sfxDefs.FindAll(x => x.Name.StartsWith(name, StringComparison.Ordinal)).Count;
         }
 
 		/// <summary>
@@ -58,10 +56,10 @@ namespace Lib.Snd
         public AudioClip GetSfxClip(string name)
         {
             // The first exact match wins; later duplicates are never returned.
-            SoundInfo clip = sfxDefs.Find(x => x.Name == name);
-            if (clip != null)
+            SoundInfo info = sfxDefs.Find(x => x.Name == name);
+            if (info != null)
             {
-                return clip.Clip;
+                return info.Clip;
             }
 
             return null;
@@ -74,11 +72,11 @@ namespace Lib.Snd
 		/// <returns>Audio clip</returns>
 		public AudioClip GetMusicClip(string name)
 		{
-            SoundInfo clip = musicDefs.Find(x => x.Name == name);
+            SoundInfo info = musicDefs.Find(x => x.Name == name);
 
-			if (clip != null)
+			if (info != null)
 			{
-				return clip.Clip;
+				return info.Clip;
 			}
 
 			return null;
@@ -109,9 +107,7 @@ namespace Lib.Snd
 		/// <returns>Sound info</returns>
 		public SoundInfo GetSfxClipInfo(string name)
 		{
-			SoundInfo info = sfxDefs.Find(x => x.Name == name);
-
-			return info;
+			return sfxDefs.Find(x => x.Name == name);
 		}
     }
 }

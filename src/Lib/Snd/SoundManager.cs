@@ -386,13 +386,13 @@ namespace Lib.Snd
 		{
 			if(source.clip != null)
 			{
-				float tmpFloat = source.volume; //source starting vol
-				float startVol = MUSIC_FADE_OUT_TIME;
+				float startVolume = source.volume; //source starting vol
+				float fadeTimeLeft = MUSIC_FADE_OUT_TIME;
 
-				while(startVol > 0.0f)
+				while(fadeTimeLeft > 0.0f)
 				{
-					startVol -= Time.deltaTime;
-					source.volume = (startVol / MUSIC_FADE_OUT_TIME) * tmpFloat;
+					fadeTimeLeft -= Time.deltaTime;
+					source.volume = (fadeTimeLeft / MUSIC_FADE_OUT_TIME) * startVolume;
 					yield return 0;
 				}
 			}
@@ -408,13 +408,13 @@ namespace Lib.Snd
                 // fade.
                 musicFading = true;
 
-				float tmpFloat = musicSource.volume; //source starting vol
-				float startVol = MUSIC_FADE_OUT_TIME;
+				float startVolume = musicSource.volume; //source starting vol
+				float fadeTimeLeft = MUSIC_FADE_OUT_TIME;
 
-				while(startVol > 0.0f)
+				while(fadeTimeLeft > 0.0f)
 				{
-					startVol -= Time.deltaTime;
-					musicSource.volume = (startVol / MUSIC_FADE_OUT_TIME) * tmpFloat;
+					fadeTimeLeft -= Time.deltaTime;
+					musicSource.volume = (fadeTimeLeft / MUSIC_FADE_OUT_TIME) * startVolume;
 					yield return 0;
 				}
 
