@@ -153,7 +153,7 @@ namespace Lib.Res
 						ins = new PoolObject( original );
 					}	
 					else {
-						ins = new PoolObject( GameObject.Instantiate( original ) as GameObject );
+						ins = new PoolObject( GameObject.Instantiate( original ) );
 					}
 
 					ins.Poolable.ContainerTransform = containerTransform;
@@ -204,11 +204,11 @@ namespace Lib.Res
 			/// </summary>
 			public void Shrink() {
 				int surplus = instances.Count - initialCount;
-				var base_ = instances.FindAll( x => x.Free == true );
+				var freeInstances = instances.FindAll( x => x.Free == true );
 				// Example: 8 instances, initialCount 5 and 2 free gives min(3, 2) = 2 destroyed.
-				for (int i = 0; i < Math.Min( surplus, base_.Count ); ++i) {
-					GameObject.Destroy( base_[i].Obj );
-					instances.Remove( base_[i] );
+				for (int i = 0; i < Math.Min( surplus, freeInstances.Count ); ++i) {
+					GameObject.Destroy( freeInstances[i].Obj );
+					instances.Remove( freeInstances[i] );
 				}
 			}
 
@@ -286,7 +286,7 @@ namespace Lib.Res
 		public IMicroPool GetMicroPool( GameObject prefab ) {
 
 			IMicroPool microPool = null;
-			bool success = pools.TryGetValue( prefab, out microPool );
+			pools.TryGetValue( prefab, out microPool );
 			return microPool;
 		}
 	

@@ -198,9 +198,7 @@ namespace Lib.Res
 				return cached;
 			}
 				
-			var prefab = Resources.Load< GameObject >( prefabPath );
-
-			return prefab;
+			return Resources.Load< GameObject >( prefabPath );
 		}
 
 		public T Load< T >( string path ) where T : UnityEngine.Object {
@@ -285,8 +283,7 @@ namespace Lib.Res
 
 		public IEnumerator LoadFromStreamingAssetPath( string path, Action<byte[]> onFinished, Action<string> err ) {
 			
-			string sap = Application.streamingAssetsPath;
-			string fullPath = Extensions.Combine( sap, path );
+			string fullPath = Extensions.Combine( Application.streamingAssetsPath, path );
 
 			if (fullPath.Contains ("://")) {
 				WWW www = new WWW( fullPath );

@@ -50,12 +50,12 @@ namespace Lib.Res
 			// Locales are found by checking which SystemLanguage names have a text asset.
 			localizationFiles = GetAvailableLocalizations().Select( x => "Texts/Texts_" + x.ToString() ).ToList();
 
-			var succ = Load( locale );
+			var loaded = Load( locale );
 			// Set even if loading falls back to the default locale, so later refreshes retry the
 			// requested one.
 			this.locale = locale;
 
-			if (succ == false) {
+			if (loaded == false) {
 				Log.Error( "TextManager.Init() couldn't load texts for " + locale + " trying default one: " + defaultLocale );
 				Load( defaultLocale );
 			}
@@ -98,8 +98,7 @@ namespace Lib.Res
 					// Tokens come in name and value pairs. For example, ("n","3") turns {*n*} into
 					// 3. An odd trailing name is ignored.
 					for (int i = 1; i < tokens.Length; i += 2) {
-						var tokenized = res.Replace( TOKEN_START + tokens[ i - 1 ] + TOKEN_END, tokens[ i ] );
-						res = tokenized;
+						res = res.Replace( TOKEN_START + tokens[ i - 1 ] + TOKEN_END, tokens[ i ] );
 					}
 				}
 
@@ -150,13 +149,13 @@ namespace Lib.Res
 		}
 
 		public bool Load( string locale ) {
-			var fromCache = ReadLocalizationFromCache( locale );
-			if (fromCache == null) {
+			var text = ReadLocalizationFromCache( locale );
+			if (text == null) {
 
 				var textAsset = Resources.Load( "Texts/Texts_" + locale, typeof( TextAsset ) ) as TextAsset;
 				if (textAsset != null)
 				{
-					fromCache = textAsset.text;
+					text = textAsset.text;
 				} else
 				{
 					Log.Error( "TextManager.Load() loading failed for " + locale );
@@ -165,7 +164,7 @@ namespace Lib.Res
 			}
 
 
-			if (fromCache != null && Parse( fromCache ) == true)
+			if (text != null && Parse( text ) == true)
 			{
 				return true;
 			}
@@ -174,8 +173,8 @@ namespace Lib.Res
 		}
 
 		IEnumerator LoadAsync( string locale, Action< bool > onFinished ) {
-			var fromCache = ReadLocalizationFromCache( locale );
-			if (fromCache == null) {
+			var text = ReadLocalizationFromCache( locale );
+			if (text == null) {
 
 
 				TextAsset textAsset = null;
@@ -186,13 +185,13 @@ namespace Lib.Res
 					) );
 				
 				if (textAsset != null) {
-					fromCache = textAsset.text;
+					text = textAsset.text;
 				} else {
 					Log.Error( "TextManager.Load() loading failed for " + locale );
 				}
 			}
 
-			if (fromCache != null && Parse( fromCache ) == true) {
+			if (text != null && Parse( text ) == true) {
 				onFinished( true );
 			} else {
 				onFinished( false );
@@ -201,8 +200,7 @@ namespace Lib.Res
 
 		public IEnumerator UpdateMe() {
 
-			bool succ = false;
-			yield return App.Root.Instance.StartCoroutine( LoadAsync( locale, result => succ = result ) );
+			yield return App.Root.Instance.StartCoroutine( LoadAsync( locale, result => { } ) );
 
 		}
 	}

@@ -85,7 +85,7 @@ namespace Lib.Res.Ab
         /// <summary>
         /// List of asset bundle names required when unloading asset bundle
         /// </summary>
-        private List<string> stringList = new List<string>();
+        private List<string> bundleAndDependencies = new List<string>();
         /// <summary>
         /// List of cached asset bundle loads
         /// </summary>
@@ -127,9 +127,6 @@ namespace Lib.Res.Ab
             targetPlatformFolder = GetCurrentPlatformFolderForAssetBundles();
 
             mainAssetBundleManifestFileName = targetPlatformFolder;
-
-            string cachingInfo = string.Format("AssetBundleManager.Init() Cachinfo: maximumAvailableDiskSpace: {0}  spaceFree {1} spaceOccupied {2}",
-                Caching.maximumAvailableDiskSpace, Caching.spaceFree, Caching.spaceOccupied);
         }
 
         public void PrintAssetBundles()
@@ -186,16 +183,16 @@ namespace Lib.Res.Ab
         public bool IsAssetBundleCached(string abName)
         {
             var dependencies = assetBundleManifest.GetAllDependencies(abName);
-            stringList.Clear();
-            stringList.Capacity = 1 + dependencies.Count();
-            stringList.Add(abName);
-            stringList.AddRange(dependencies);
+            bundleAndDependencies.Clear();
+            bundleAndDependencies.Capacity = 1 + dependencies.Count();
+            bundleAndDependencies.Add(abName);
+            bundleAndDependencies.AddRange(dependencies);
 
             string dataFolder = Extensions.Combine(new[] { url, targetPlatformFolder, assetBundleCode.ToString() });
-            for (int i = 0; i < stringList.Count; i++)
+            for (int i = 0; i < bundleAndDependencies.Count; i++)
             {
-                string urlPath = Extensions.Combine(new[] { dataFolder, stringList[i] });
-                var hash = assetBundleManifest.GetAssetBundleHash(stringList[i]);
+                string urlPath = Extensions.Combine(new[] { dataFolder, bundleAndDependencies[i] });
+                var hash = assetBundleManifest.GetAssetBundleHash(bundleAndDependencies[i]);
                 if (!Caching.IsVersionCached(urlPath, hash))
                 {
                     return false;
@@ -410,8 +407,8 @@ namespace Lib.Res.Ab
                     else
                     {
                         request = null;
-                            T a = assetBundle.LoadAsset(assetName, typeof(T)) as T;
-                        onFinished(a);
+                            T asset = assetBundle.LoadAsset(assetName, typeof(T)) as T;
+                        onFinished(asset);
                     }
                 }
                 else
@@ -785,15 +782,14 @@ namespace Lib.Res.Ab
 
         public void UnloadBundle(string name, bool allObjects)
         {
-            string lowercaseName = name;
             AssetBundleRef bundle;
-            if (assetBundleRefs.TryGetValue(lowercaseName, out bundle))
+            if (assetBundleRefs.TryGetValue(name, out bundle))
             {
-                Log.Warning("AssetBundleManager.UnloadBundle " + lowercaseName + " with all objects " + allObjects);
+                Log.Warning("AssetBundleManager.UnloadBundle " + name + " with all objects " + allObjects);
                 bundle.AssetBundle.Unload(allObjects);
                 bundle.AssetBundle = null;
-                assetBundleRefs.Remove(lowercaseName);
-                var dependencies = assetBundleManifest.GetAllDependencies(lowercaseName);
+                assetBundleRefs.Remove(name);
+                var dependencies = assetBundleManifest.GetAllDependencies(name);
                 // Dependencies are unloaded recursively too, even when other loaded bundles may
                 // still use them.
                 Array.ForEach(dependencies, x => UnloadBundle(x, allObjects));
@@ -849,9 +845,7 @@ namespace Lib.Res.Ab
         {
             // With cache the hash decides whether a stored copy is reused; without it the file is
             // always downloaded.
-            WWW www = cache ? WWW.LoadFromCacheOrDownload(urlPath, hash) : new WWW(urlPath);
-
-            return www;
+            return cache ? WWW.LoadFromCacheOrDownload(urlPath, hash) : new WWW(urlPath);
         }
 
         private void Update()
