@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using vp = UnityEngine.Vector2;
-
 namespace Lib.Ui
 {
 	/// <summary>
@@ -25,8 +23,8 @@ namespace Lib.Ui
 
 		void Update()
 		{
-			vp childSize = child.sizeDelta;
-			vp mySize = ((RectTransform)transform).sizeDelta;
+			Vector2 childSize = child.sizeDelta;
+			Vector2 mySize = ((RectTransform)transform).sizeDelta;
 
 			if(horizontal)
 			{

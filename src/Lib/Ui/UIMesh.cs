@@ -5,9 +5,6 @@ using UnityEngine.UI;
 using Core;
 using Dbg;
 
-using vp = UnityEngine.Vector2;
-using Object = System.Object;
-
 namespace Lib.Ui
 {
 	/// <summary>

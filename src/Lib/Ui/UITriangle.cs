@@ -3,9 +3,6 @@ using System;
 using UnityEngine.UI;
 using Core;
 
-using vp = UnityEngine.Vector2;
-using Object = System.Object;
-
 namespace Lib.Ui
 {
 	/// <summary>
