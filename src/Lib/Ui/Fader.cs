@@ -74,7 +74,6 @@ namespace Lib.Ui
             img.enabled = false;
             originalAlpha = img.color.a;
 
-			float startTime = Time.time;
 			float t = 0;
 
 			img.enabled = true;
@@ -101,7 +100,7 @@ namespace Lib.Ui
                         originalAlpha = color.a;
                     }
                     // At step 15 of 30 with original alpha 0.8, alpha is 0.4.
-                    color.a = t * (float)originalAlpha;
+                    color.a = t * originalAlpha;
                     img.color = color;
                     lastSavedAlpha = color.a;
 

@@ -147,9 +147,9 @@ namespace Lib.Ui
                             // Open windows from previous state
                             for (int i = 0; i < previousSession.Windows.Count; i++)
                             {
-                                UiState.Window wn = previousSession.Windows[i];
+                                UiState.Window window = previousSession.Windows[i];
                                 // The last argument is true for every restored window.
-                                WindowManager.OpenWindow(wn.Name, wn.Param.Param, wn.Param.AddBG, wn.Param.ToFrontLayer, true);
+                                WindowManager.OpenWindow(window.Name, window.Param.Param, window.Param.AddBG, window.Param.ToFrontLayer, true);
                             }
 
                             // on load finished
@@ -185,7 +185,7 @@ namespace Lib.Ui
                 yield return StartCoroutine(this.ShowTransition(this.loadSceneParams.UsedTransition.Mode));
 
             // leave current scene
-            yield return StartCoroutine(this.LeaveScene(Config.StateMachinesBehavs.Find(SSCC=>SSCC.StateName == Application.loadedLevelName)));
+            yield return StartCoroutine(this.LeaveScene(Config.StateMachinesBehavs.Find(state=>state.StateName == Application.loadedLevelName)));
 
             // Load Scene
             string loadSceneName = sceneName;
@@ -276,10 +276,9 @@ namespace Lib.Ui
         private IEnumerator ContinueLevelLoading()
         {
             string sceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-            Lib.Ui.Evt.Event evtSceneLoaded = new Lib.Ui.Evt.Event (Lib.Ui.Evt.Types.SceneLoaded, sceneName, null);
-            evtSceneLoaded.Send();
+            new Lib.Ui.Evt.Event (Lib.Ui.Evt.Types.SceneLoaded, sceneName, null).Send();
 
-            yield return StartCoroutine(EnterScene(Config.StateMachinesBehavs.Find(SSCC=>SSCC.StateName == sceneName)));
+            yield return StartCoroutine(EnterScene(Config.StateMachinesBehavs.Find(state=>state.StateName == sceneName)));
 
             yield return 0;
             if(!string.IsNullOrEmpty(continueLoadSceneName))
@@ -288,7 +287,7 @@ namespace Lib.Ui
                 continueLoadSceneName = null;
 
                 // The loading scene's UI is torn down only after the real load has been requested.
-                yield return StartCoroutine(LeaveScene(Config.StateMachinesBehavs.Find(SSCC=>SSCC.StateName == App.Ui.RCUiConfig.Scene.Loading)));
+                yield return StartCoroutine(LeaveScene(Config.StateMachinesBehavs.Find(state=>state.StateName == App.Ui.RCUiConfig.Scene.Loading)));
             }
             else
             {
@@ -358,8 +357,7 @@ namespace Lib.Ui
                 if (!string.IsNullOrEmpty(state.MusicName))
                     context.SoundManager.PlayMusic(state.MusicName);
 
-                Lib.Ui.Evt.Event evtUiSceneLoaded = new Lib.Ui.Evt.Event (Lib.Ui.Evt.Types.UiSceneLoaded, state.StateName, null);
-                evtUiSceneLoaded.Send();
+                new Lib.Ui.Evt.Event (Lib.Ui.Evt.Types.UiSceneLoaded, state.StateName, null).Send();
             }
         }
         /// <summary>
@@ -379,14 +377,14 @@ namespace Lib.Ui
 
             if (!string.IsNullOrEmpty(state.SceneUi))
             {
-                UiSceneController uisc = Controllers.Find(X=>X.Name.Equals(state.SceneUi)) as UiSceneController;
+                UiSceneController sceneController = Controllers.Find(x=>x.Name.Equals(state.SceneUi)) as UiSceneController;
                 GameObject uiScene = null;
-                if(uisc != null)
-                    uiScene = uisc.gameObject;
-                if(uisc != null)
+                if(sceneController != null)
+                    uiScene = sceneController.gameObject;
+                if(sceneController != null)
                 {
-                    uisc.LeaveScene();
-                    Controllers.Remove(uisc);
+                    sceneController.LeaveScene();
+                    Controllers.Remove(sceneController);
                 }
 
                 if(uiScene != null)
@@ -424,10 +422,10 @@ namespace Lib.Ui
                 return System.Array.Find(transforms, x=>object.ReferenceEquals(x.gameObject, go)) != null;
             }
 
-            Controller uisc = Controllers.Find(x=>x is UiSceneController);
-            if(uisc != null)
+            Controller sceneController = Controllers.Find(x=>x is UiSceneController);
+            if(sceneController != null)
             {
-                Transform[] transforms = uisc.GetComponentsInChildren<Transform>();
+                Transform[] transforms = sceneController.GetComponentsInChildren<Transform>();
                 return System.Array.Find(transforms, x=>object.ReferenceEquals(x.gameObject, go)) != null;
             }
 

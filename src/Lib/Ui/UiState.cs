@@ -77,9 +77,9 @@ namespace Lib.Ui
             {
                 // Removes only the first window with a matching name, in case the same name was
                 // opened more than once.
-                int win = session.Windows.FindIndex(X=>X.Name == name);
-                if (win != -1)
-                    session.Windows.RemoveAt (win);
+                int windowIndex = session.Windows.FindIndex(x=>x.Name == name);
+                if (windowIndex != -1)
+                    session.Windows.RemoveAt (windowIndex);
             }
         }
 

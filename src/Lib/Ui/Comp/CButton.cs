@@ -68,7 +68,7 @@ namespace Lib.Ui.Comp
 			{
 				defaultSprite = image.sprite;
 
-				ImgMat = Instantiate(image.material) as Material;
+				ImgMat = Instantiate(image.material);
 			}
 
 			initDone = true;

@@ -92,13 +92,13 @@ namespace Lib.Ui.Comp
         private IEnumerator Switch(bool useAnim)
         {
             // duration must be non-zero, since coef divides by it even when useAnim is false.
-            float duration_ = useAnim ? duration : 0;
+            float remaining = useAnim ? duration : 0;
 
-            while (duration_ >= 0)
+            while (remaining >= 0)
             {
                 // coef runs from 1 down to 0. With duration 0.5, after 0.25 s both sets sit at
                 // alpha 0.5.
-                float coef = duration_ / duration;
+                float coef = remaining / duration;
 
                 for (int i = 0; i < toActivate.Count; i++)
                 {
@@ -116,10 +116,10 @@ namespace Lib.Ui.Comp
 
                 // The clamp makes the last pass run at exactly 0, leaving toActivate at full alpha
                 // and toDeactivate at zero before the break.
-                if (duration_ > 0)
+                if (remaining > 0)
                 {
-                    duration_ -= Time.deltaTime;
-                    duration_ = Math.Max(0, duration_);
+                    remaining -= Time.deltaTime;
+                    remaining = Math.Max(0, remaining);
 
                     yield return 0;
                 }

@@ -38,8 +38,8 @@ namespace Lib.Ui.Comp
             {
                 // With blurring, the overlay is moved under the persistent top canvas. Hide moves
                 // it back.
-                var canvas = App.Root.Instance.UiManager.Env.SceneCanvas.TopCanvas;
-                transform.SetParent(canvas.transform);
+                var topCanvas = App.Root.Instance.UiManager.Env.SceneCanvas.TopCanvas;
+                transform.SetParent(topCanvas.transform);
                 (transform as RectTransform).anchoredPosition = Vector3.zero;
                 (transform as RectTransform).localScale = Vector3.one;
             }

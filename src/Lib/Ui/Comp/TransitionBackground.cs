@@ -53,10 +53,10 @@ namespace Lib.Ui.Comp
             yield return StartCoroutine(FadeCoroutine(false));
         }
 
-        public void SetParent(RectTransform transform)
+        public void SetParent(RectTransform parent)
         {
             RectTransform thisRT = this.transform as RectTransform;
-            thisRT.SetParent(transform);
+            thisRT.SetParent(parent);
             // Zero offsets stretch the screen to fill the new parent.
             thisRT.offsetMin = Vector2.zero;
             thisRT.offsetMax = Vector2.zero;

@@ -21,8 +21,7 @@ namespace Lib.Ui.Fnt
         public FontStyle GetFont(string name)
         {
             // Returns null when no style has that name; the first match wins on duplicates.
-            FontStyle style = FontDb.Styles.Find(x => x.Name == name);
-            return style;
+            return FontDb.Styles.Find(x => x.Name == name);
         }
 
         #endregion
