@@ -238,37 +238,37 @@ namespace Lib.Anal
 		/// <summary>
 		/// Tracks the start level.
 		/// </summary>
-		/// <param name="bp">Bp.</param>
-		/// <param name="bl">Bl.</param>
-		/// <param name="bc">Bc.</param>
+		/// <param name="battleParams">Battle params.</param>
+		/// <param name="battleLogic">Battle logic.</param>
+		/// <param name="battleConfig">Battle config.</param>
 		/// <param name="enemy">Enemy. Used when pvp battle</param>
-		public void TrackLevelStart (SelectedBattleParams bp, BattleLogic bl, BattleConfig bc, UserInfo enemy)
+		public void TrackLevelStart (SelectedBattleParams battleParams, BattleLogic battleLogic, BattleConfig battleConfig, UserInfo enemy)
 		{
-			Mission mission = Root.Instance.Session.User.Data.Missions [bc.Level.MissionId];
+			Mission mission = Root.Instance.Session.User.Data.Missions [battleConfig.Level.MissionId];
 
 			Dictionary<String,object> data = new Dictionary<string, object> {
-				{ "level_mode",bp.Mode.ToString() },
+				{ "level_mode",battleParams.Mode.ToString() },
 				{ "level_finished_missions", Root.Instance.Session.User.GetFinishedMissionCount() },
-				{ "level_units",bc.Player.Team.Select (unit => unit.OriginalId).ToList ()},
-				{ "level_player_total_hitpoints",bc.Player.Stats.Health},
-				{ "level_enemy_total_hitpoints",bc.Enemy.Stats.Health},
-				{ "level_player_unitroles",string.Join(",",getUnitTypes(bc.Player.Team).ToArray())},
-				{ "level_enemy_unitroles",string.Join(",",getUnitTypes(bc.Enemy.Team).ToArray())}
+				{ "level_units",battleConfig.Player.Team.Select (unit => unit.OriginalId).ToList ()},
+				{ "level_player_total_hitpoints",battleConfig.Player.Stats.Health},
+				{ "level_enemy_total_hitpoints",battleConfig.Enemy.Stats.Health},
+				{ "level_player_unitroles",string.Join(",",getUnitTypes(battleConfig.Player.Team).ToArray())},
+				{ "level_enemy_unitroles",string.Join(",",getUnitTypes(battleConfig.Enemy.Team).ToArray())}
 			};		
 
-			if (bp.Mode == BattleModes.Pve) {
+			if (battleParams.Mode == BattleModes.Pve) {
 				// This is set by OnMapEnter or OnLevelRestart and starts as "map". It is not reset
 				// after use, so it keeps its last value for later story levels.
 				data.Add ("level_start_cause", levelStartSource);
-				data.Add ("level_name", bc.Level.MissionId);
+				data.Add ("level_name", battleConfig.Level.MissionId);
 				data.Add ("level_number", mission.Order);
 			} else {
 				data.Add ("level_start_cause", "versus");
 				data.Add ("level_enemy_name",enemy.Id);
 				data.Add ("level_enemy_trophies",enemy.LastKnownTrophies);
 				data.Add ("level_enemy_level",enemy.LastKnownLevel);
-				data.Add ("level_revenge",bp.Revenge);
-				data.Add ("level_retry",bp.Retry);
+				data.Add ("level_revenge",battleParams.Revenge);
+				data.Add ("level_retry",battleParams.Retry);
 				int enemyPower = 0;
 				// Stars are looked up in the local user's unit data by the enemy unit's Id. For
 				// example, enemy units with 3, 2 and 5 stars give 10.
@@ -282,7 +282,7 @@ namespace Lib.Anal
 			Root.Instance.Session.User.GetTeam(0).ForEach (unit => {
 				if(unit!=null){
 					var copiedData = data.ToDictionary (entry => entry.Key, 
-						entry => (object)entry.Value);
+						entry => entry.Value);
 					AddUnitData(copiedData,unit);
 					Track("level_start_unit",copiedData);
 				}
@@ -296,11 +296,11 @@ namespace Lib.Anal
 			// All three handlers share the same data dictionary. OnLevelEnd records only the first
 			// outcome that fires, so later loss, victory or quit events for this battle are
 			// ignored.
-			bl.Events.OnLoss += (record) => {OnLevelEnd(data,bl,bc,"failed",record.Record);};
+			battleLogic.Events.OnLoss += (record) => {OnLevelEnd(data,battleLogic,battleConfig,"failed",record.Record);};
 
 
-			bl.Events.OnVictory += (record) => {OnLevelEnd(data,bl,bc,"passed",record.Record);};
-			bl.Events.OnQuit += (record) => {OnLevelEnd(data,bl,bc,"not finished",record.Record);};
+			battleLogic.Events.OnVictory += (record) => {OnLevelEnd(data,battleLogic,battleConfig,"passed",record.Record);};
+			battleLogic.Events.OnQuit += (record) => {OnLevelEnd(data,battleLogic,battleConfig,"not finished",record.Record);};
 
 			//facebook event
 			FB.LogAppEvent("level_start", 1, data);
@@ -311,15 +311,15 @@ namespace Lib.Anal
 		/// <summary>
 		/// Raises the level end.
 		/// </summary>
-		public void OnLevelEnd(Dictionary<String,object> data,BattleLogic bl, BattleConfig bc, string result,MissionRecordData record){
+		public void OnLevelEnd(Dictionary<String,object> data,BattleLogic battleLogic, BattleConfig battleConfig, string result,MissionRecordData record){
 			// The key acts as a once-only flag. It is set by whichever of loss, victory or quit
 			// fires first.
 			if (!data.ContainsKey ("level_result")) {
 				data.Add ("level_result",result);
-				data.Add ("level_duration",bl.PlayTime);
+				data.Add ("level_duration",battleLogic.PlayTime);
 
-				data.Add ("level_player_end_hitpoints",(bl.Manager.EntityHas(bl.PlayerId,bl.Lookup.Health.Id)?bl.Lookup.Health[bl.PlayerId]:0));
-				data.Add ("level_enemy_end_hitpoints",(bl.Manager.EntityHas(bl.EnemyId,bl.Lookup.Health.Id)?bl.Lookup.Health[bl.EnemyId]:0));
+				data.Add ("level_player_end_hitpoints",(battleLogic.Manager.EntityHas(battleLogic.PlayerId,battleLogic.Lookup.Health.Id)?battleLogic.Lookup.Health[battleLogic.PlayerId]:0));
+				data.Add ("level_enemy_end_hitpoints",(battleLogic.Manager.EntityHas(battleLogic.EnemyId,battleLogic.Lookup.Health.Id)?battleLogic.Lookup.Health[battleLogic.EnemyId]:0));
 
 				levelAnalyticsData = data;
 
@@ -352,7 +352,7 @@ namespace Lib.Anal
 			Root.Instance.Session.User.GetTeam(0).ForEach (unit => {
 				if(unit!=null){
 					var copiedData = levelAnalyticsData.ToDictionary (entry => entry.Key, 
-						entry => (object)entry.Value);
+						entry => entry.Value);
 					AddUnitData(copiedData,unit);
 					Track("level_end_unit",copiedData);
 				}

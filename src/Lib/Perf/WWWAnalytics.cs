@@ -51,11 +51,11 @@ namespace Lib.Perf
             form.AddField("class", source);
             form.AddField("type", type);
 
-            WWW bestHttpRequest = new WWW(DataServerUrl, form);
+            WWW request = new WWW(DataServerUrl, form);
 
             // The request runs as a coroutine on the owner MonoBehaviour and stops if the owner is
             // destroyed or disabled.
-            owner.StartCoroutine(WaitForWWW(bestHttpRequest));
+            owner.StartCoroutine(WaitForWWW(request));
         }
 
         IEnumerator WaitForWWW(WWW www)
