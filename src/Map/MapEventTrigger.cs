@@ -12,8 +12,7 @@ namespace Map
 				return;
 			
             // League and region travel as strings.
-            Lib.Ui.Evt.Event evt = new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.MapRegionReady, league.ToString(), region.ToString());
-            evt.Send();
+            new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.MapRegionReady, league.ToString(), region.ToString()).Send();
         }
 
         public static void TriggerPortalUnlocked(int league, int region)
@@ -21,8 +20,7 @@ namespace Map
 			if (App.Root.IsQuitting)
 				return;
 			
-            Lib.Ui.Evt.Event evt = new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.MapPortalUnlocked, league.ToString(), region.ToString());
-            evt.Send();
+            new Lib.Ui.Evt.Event(Lib.Ui.Evt.Types.MapPortalUnlocked, league.ToString(), region.ToString()).Send();
         }
     }
 }

@@ -25,15 +25,12 @@ namespace Map
         /// </summary>
         private static string GetMapReagionFullPath(string regionName)
         {
-            string testPath = Extensions.Combine(new string[] { "Prefabs/Map/Leagues/", regionName });
-            return testPath;
+            return Extensions.Combine(new string[] { "Prefabs/Map/Leagues/", regionName });
         }
 
 		public MapFinishButton CreateMapFinishButton ()
 		{
-            MapFinishButton finishButtpn = App.Root.Instance.Res.Instantiate (finishButton).GetComponent<MapFinishButton>();
-
-            return finishButtpn;
+            return App.Root.Instance.Res.Instantiate (finishButton).GetComponent<MapFinishButton>();
 		}
 
         public BaseMission CreateMission(bool main, string id, int slotIndex, int slotsCount)

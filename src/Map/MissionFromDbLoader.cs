@@ -23,16 +23,16 @@ namespace Map
         {
             if (mapProgress.Missions.ContainsKey(mission.Id))
             {
-                MissionParam missionExtendedParam = mapProgress.Missions[mission.Id];
-                Mission missionParam = this.dbData.Missions[mission.Id];
+                MissionParam missionProgress = mapProgress.Missions[mission.Id];
+                Mission missionDef = this.dbData.Missions[mission.Id];
 
                 // An empty map icon keeps whatever icon the mission already had.
-                if (!string.IsNullOrEmpty(missionParam.MapIcon))
+                if (!string.IsNullOrEmpty(missionDef.MapIcon))
                 {
-                    mission.SetMapIcon(missionParam.MapIcon);
+                    mission.SetMapIcon(missionDef.MapIcon);
                 }
 
-                mission.SetState(missionExtendedParam.State);
+                mission.SetState(missionProgress.State);
 
                 int order = WorldMapUtils.GetMainMissionAbsoluteOrder(mission.Id, null);
                 // Stored order is the absolute order plus one, so a zero-based order becomes
@@ -48,15 +48,15 @@ namespace Map
         {
             if (mapProgress.Missions.ContainsKey(mission.Id))
             {
-                MissionParam missionExtendedParam = mapProgress.Missions[mission.Id];
-                Mission missionParam = this.dbData.Missions[mission.Id];
+                MissionParam missionProgress = mapProgress.Missions[mission.Id];
+                Mission missionDef = this.dbData.Missions[mission.Id];
 
-                if (!string.IsNullOrEmpty(missionParam.MapIcon))
+                if (!string.IsNullOrEmpty(missionDef.MapIcon))
                 {
-                    mission.SetMapIcon(missionParam.MapIcon);
+                    mission.SetMapIcon(missionDef.MapIcon);
                 }
 
-                mission.SetState(missionExtendedParam.State);
+                mission.SetState(missionProgress.State);
             }
         }
     }

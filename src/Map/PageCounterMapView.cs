@@ -47,16 +47,16 @@ namespace Map
         {
             if (maxTiers > this.panelTr.childCount)
             {
-                int aCount = maxTiers - this.CurrentDotCount();
-                for (int i = 0; i < aCount; ++i)
+                int dotsToAdd = maxTiers - this.CurrentDotCount();
+                for (int i = 0; i < dotsToAdd; ++i)
                 {
                     this.AddDot();
                 }
             }
             else if (this.panelTr.childCount > maxTiers)
             {
-                int rCount = this.CurrentDotCount() - maxTiers;
-                for (int i = 0; i < rCount; ++i)
+                int dotsToRemove = this.CurrentDotCount() - maxTiers;
+                for (int i = 0; i < dotsToRemove; ++i)
                 {
                     this.RemoveDot();
                 }

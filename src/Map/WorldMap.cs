@@ -116,7 +116,7 @@ namespace Map
 			
 			mapView.SetMapSceneView (view);
 
-			mapFinishButton = CreateAndInsertMapFactoryButton();
+			mapFinishButton = CreateAndInsertMapFinishButton();
 			mapFinishButton.OnClick	+= handler.OnFinishButton;
 
 			// OnMapSceneInitialize only reads scene params. It can cancel the automatic
@@ -457,7 +457,7 @@ namespace Map
 			mapFinishButton.transform.position = mapFinishButtonContainer.position;
 		}
 
-		MapFinishButton CreateAndInsertMapFactoryButton()
+		MapFinishButton CreateAndInsertMapFinishButton()
 		{
 			mapFinishButtonContainer = gameObject.FindDeep("FinishButtonContainer").transform;
 

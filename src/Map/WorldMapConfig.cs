@@ -14,8 +14,8 @@ namespace Map
 		{
             // leagueIndex and tier are 1-based. For example, league 2, tier 1 reads
             // MapProgress[1][0].
-            App.Db.ProgressTile p = Root.Instance.Session.Data.MapProgress[leagueIndex - 1][tier - 1];
-			return new Region() { PrefabName = p.MapId, Variant = p.MapVariant};
+            App.Db.ProgressTile tile = Root.Instance.Session.Data.MapProgress[leagueIndex - 1][tier - 1];
+			return new Region() { PrefabName = tile.MapId, Variant = tile.MapVariant};
 		}
 		
 		public class Region

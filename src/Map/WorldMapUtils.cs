@@ -281,8 +281,7 @@ namespace Map {
             }
             if (lastSelected == null) {
                 var mapProgress = App.Root.Instance.Session.User.GetMapProgress();
-                var missionsDict = mapProgress;
-                var pairs = missionsDict.Where(x => x.Value.State == MissionState.Unlocked && x.Value.Path == MissionPath.Main)
+                var pairs = mapProgress.Where(x => x.Value.State == MissionState.Unlocked && x.Value.Path == MissionPath.Main)
                     .ToList();
                 lastSelected = pairs.Count > 0 ? pairs[0].Key : Globals.FirstMissionId;
             }
@@ -348,8 +347,8 @@ namespace Map {
 
             string lastMissionId = rewardsDef.LastMission;
             bool lastMissionFinished = App.Root.Instance.Session.User.Progress.CompletedMissions.ContainsKey(lastMissionId);
-            int mapLeftFinishStat = App.Root.Instance.Session.User.Progress.LeaguesFinished;
-            bool leagueInProgress = league > mapLeftFinishStat;
+            int leaguesFinished = App.Root.Instance.Session.User.Progress.LeaguesFinished;
+            bool leagueInProgress = league > leaguesFinished;
 
             return lastMissionFinished && leagueInProgress;
         }
