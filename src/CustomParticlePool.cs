@@ -48,7 +48,7 @@ public class CustomParticlePool : MonoBehaviour
 	{
 		for(int i = 0; i < ParticleCount; i++)
 		{
-			CustomParticle particleContainer = (Instantiate(particleContainerPrefab.gameObject) as GameObject).GetComponent<CustomParticle>();
+			CustomParticle particleContainer = Instantiate(particleContainerPrefab.gameObject).GetComponent<CustomParticle>();
             // The lookup runs again for every particle, and a missing name throws.
             Transform dstTransform = destinationTransform != null ? destinationTransform : GameObject.Find (DestinationTransformName).transform;
 			particleContainer.DestinationTransform = dstTransform;
@@ -65,7 +65,7 @@ public class CustomParticlePool : MonoBehaviour
 			// The offset is a random point within radius world units of this object, in the XY
 			// plane only.
 			particleContainer.transform.position = transform.position + new Vector3(rndInsideCircle.x, rndInsideCircle.y, 0f) * radius;
-			GameObject particle = Instantiate(this.particlePrefab) as GameObject;
+			GameObject particle = Instantiate(this.particlePrefab);
 			particle.transform.SetParent(particleContainer.transform);
 			particle.transform.localPosition = Vector3.zero;
 			particle.transform.localScale = Vector3.one;

@@ -41,7 +41,7 @@ public class SpriteSwapper : MonoBehaviour
     {
         if (index >= 0 && index < Sprites.Length)
         {
-            CurrentIndex = (int)index;
+            CurrentIndex = index;
             cachedRenderer.sprite = Sprites[index];
             cachedRenderer.enabled = cachedRenderer.sprite != null;
         }

@@ -43,7 +43,7 @@ namespace Lib {
 			client.Host = SmtpServer.Host;
 			client.Port = SmtpServer.Port;
 
-			client.Credentials = new NetworkCredential(Credential.UserName, Credential.Password) as ICredentialsByHost;
+			client.Credentials = new NetworkCredential(Credential.UserName, Credential.Password);
 			client.EnableSsl = true;
 			// Send failures are swallowed, so the caller never learns whether the mail went out.
 			try {

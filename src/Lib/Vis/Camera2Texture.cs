@@ -64,7 +64,7 @@ namespace Lib.Vis
             camToRender.clearFlags = CameraClearFlags.SolidColor;
             // Clears to a solid colour with zero alpha so the saved images have a transparent
             // background.
-            camToRender.backgroundColor = (Color32)new Color32(0, 1, 0, 0);
+            camToRender.backgroundColor = new Color32(0, 1, 0, 0);
 
             tex2DData = new List<TexData>();
             this.onSave = onSave;

@@ -40,7 +40,7 @@ namespace Lib.Vis
             {
                 // Starts the search from the parent, so a Canvas on this object itself is not
                 // used.
-                c = ((Transform) transform.parent).gameObject.GetComponentInParent<Canvas>();
+                c = transform.parent.gameObject.GetComponentInParent<Canvas>();
             }
             else
             {

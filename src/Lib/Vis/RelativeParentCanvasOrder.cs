@@ -25,7 +25,7 @@ namespace Lib.Vis {
             this.canvas = this.GetComponent<Canvas>();
             // The search starts at the parent so this object's own Canvas is not found as its own
             // parent.
-            this.parentCanvas = ((Transform)this.transform.parent).gameObject.GetComponentInParent<Canvas>();
+            this.parentCanvas = this.transform.parent.gameObject.GetComponentInParent<Canvas>();
             if (this.parentCanvas != null) {
                 this.canvas.overrideSorting = true;
                 this.canvas.sortingLayerID = this.parentCanvas.sortingLayerID;
