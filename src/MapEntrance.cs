@@ -18,7 +18,6 @@ public class MapEntrance : MonoBehaviour
 		// distance 5, direction 1 starts at x - 5.
 		float startValue = distance * -direction;
 		float endValue = 0.0f;
-		float startTime = Time.time;
 		yield return StartCoroutine(Utils.LerpWithEase(startValue, endValue, duration, delegate(float value)
 		{
 			tr.position = new Vector3(originalPosition.x + value, originalPosition.y, originalPosition.z);

@@ -60,7 +60,7 @@ namespace Lib
 
             public GameObject RemoveChildren (GameObject go)
             {
-                bool wasRemoved = children.Remove (go);
+                children.Remove (go);
 
                 dirtyLayout = true;
 

@@ -17,7 +17,6 @@ namespace Ui
 		public System.Collections.IEnumerator Cache(System.Action loadTick)
 		{
 			float startTime = Time.realtimeSinceStartup;
-			float localStartTime = Time.realtimeSinceStartup;	
 			GameObject cardPrefab = Root.Instance.Res.PrefabCache.Cache("Prefabs/Ui/Components/Menu/MainFrame/Components/Card");
 			Root.Instance.Res.ObjectPool.CreatePool(cardPrefab, 66, 80);
 			loadTick();
@@ -25,13 +24,11 @@ namespace Ui
 			// with all instantiation.
 			yield return 0;
 
-			localStartTime = Time.realtimeSinceStartup;
 			GameObject cardInventorySlotPrefab = Root.Instance.Res.PrefabCache.Cache("Prefabs/Ui/Components/Menu/MainFrame/Components/CardInventorySlot");
 			Root.Instance.Res.ObjectPool.CreatePool(cardInventorySlotPrefab, 70, 80);
 			loadTick();
 			yield return 0;
 
-			localStartTime = Time.realtimeSinceStartup;
 			GameObject shopCardPrefab = Root.Instance.Res.PrefabCache.Cache("Prefabs/Ui/Components/Menu/MainFrame/Components/Shop/ShopCardItem");
 			// Shop items are pooled with -1 as the second argument, unlike the card pools, which
 			// pass a fixed upper number.
@@ -39,19 +36,16 @@ namespace Ui
 			loadTick();
 			yield return 0;
 
-			localStartTime = Time.realtimeSinceStartup;
 			GameObject shopHeroOfferCardPrefab = Root.Instance.Res.PrefabCache.Cache("Prefabs/Ui/Components/Menu/MainFrame/Components/Shop/ShopCardSpecialItem");
 			Root.Instance.Res.ObjectPool.CreatePool(shopHeroOfferCardPrefab, 4, -1);
 			loadTick();
 			yield return 0;
 
-			localStartTime = Time.realtimeSinceStartup;
 			GameObject cardInfoPrefab = Root.Instance.Res.PrefabCache.Cache("Prefabs/Ui/Windows/CardInfoWindow");
 			Root.Instance.Res.ObjectPool.CreatePool(cardInfoPrefab, 1, 1);
 			loadTick();
 			yield return 0;
 
-			localStartTime = Time.realtimeSinceStartup;
 			Root.Instance.Res.PrefabCache.Cache("Prefabs/Ui/Components/Menu/SummonerPortrait");
 			loadTick();
 			yield return 0;
@@ -61,14 +55,12 @@ namespace Ui
 			loadTick();
 			yield return 0;
 
-			localStartTime = Time.realtimeSinceStartup;
 			GameObject arenaContentPrefab = Root.Instance.Res.PrefabCache.Cache("Prefabs/Ui/Components/Menu/MainFrame/CRArenaContent");
 			Root.Instance.Res.ObjectPool.CreatePool(arenaContentPrefab, 1, 1);
 
 			loadTick();
 			yield return 0;
 
-			localStartTime = Time.realtimeSinceStartup;
 			GameObject cardContentPrefab = Root.Instance.Res.PrefabCache.Cache("Prefabs/Ui/Components/Menu/MainFrame/CardsContent");
 			Root.Instance.Res.ObjectPool.CreatePool(cardContentPrefab, 1, 1);
 
@@ -83,7 +75,6 @@ namespace Ui
 			loadTick();
 			yield return 0;
 
-			localStartTime = Time.realtimeSinceStartup;
 			GameObject shopPrefab = Root.Instance.Res.PrefabCache.Cache("Prefabs/Ui/Components/Menu/MainFrame/ShopContent");
 
 			var shopContent = Root.Instance.Res.Instantiate(shopPrefab);
