@@ -49,31 +49,31 @@ namespace App.DeepLink
 			}
 			Uri uri = new Uri(link);
 			Dictionary<string, string> uriParams = AppDeepLinker.GetUriParams(uri);
-			Uri uri2 = null;
+			Uri targetUri = null;
 			if (uriParams.ContainsKey("target_url"))
 			{
-				uri2 = new Uri(WWW.UnEscapeURL(uriParams["target_url"]));
+				targetUri = new Uri(WWW.UnEscapeURL(uriParams["target_url"]));
 				uriParams.Remove("target_url");
 			}
 			else if (uriParams.ContainsKey("al_applink_data"))
 			{
 				AppDeepLinkDefs.ApplinkData applinkData = JsonConvert.DeserializeObject<AppDeepLinkDefs.ApplinkData>(WWW.UnEscapeURL(uriParams["al_applink_data"]));
-				uri2 = new Uri(WWW.UnEscapeURL(applinkData.target_url));
+				targetUri = new Uri(WWW.UnEscapeURL(applinkData.target_url));
 				uriParams.Remove("al_applink_data");
 			}
-			if (uri2 != null)
+			if (targetUri != null)
 			{
-				foreach (KeyValuePair<string, string> keyValuePair in AppDeepLinker.GetUriParams(uri2))
+				foreach (KeyValuePair<string, string> pair in AppDeepLinker.GetUriParams(targetUri))
 				{
-					uriParams.Add(keyValuePair.Key, keyValuePair.Value);
+					uriParams.Add(pair.Key, pair.Value);
 				}
 			}
-			string arg = string.Join("&", (from param in uriParams
+			string query = string.Join("&", (from param in uriParams
 			select param.Key + "=" + param.Value).ToArray<string>());
 			Root.Instance.DeepLinker.LinkTo(link.Split(new char[]
 			{
 				'?'
-			})[0] + "?" + arg);
+			})[0] + "?" + query);
 		}
 
 		public const string OPEN_SHOP = "wth://openshop";

@@ -17,15 +17,15 @@ namespace App.DeepLink
 			MainFrameController controller = Root.Instance.UiManager.GetController<MainFrameController>();
 			if (param.ContainsKey("HeroId") && controller != null)
 			{
-				string text = param["HeroId"];
-				bool flag = CardUtils.IsCardOwned(text);
-				CardInfo cardInfo = (!flag) ? null : Root.Instance.Session.User.Cards[text];
+				string heroId = param["HeroId"];
+				bool isOwned = CardUtils.IsCardOwned(heroId);
+				CardInfo cardInfo = (!isOwned) ? null : Root.Instance.Session.User.Cards[heroId];
 				Root.Instance.UiManager.WindowManager.OpenWindow(RCUiConfig.Window.CardInfoWindow, new CardInfoController.Param
 				{
-					UnitId = text,
+					UnitId = heroId,
 					SpecialText = null,
-					EnemyUnit = !flag,
-					UnitDefintion = Root.Instance.Session.User.Data.Units[text],
+					EnemyUnit = !isOwned,
+					UnitDefintion = Root.Instance.Session.User.Data.Units[heroId],
 					CardInfo = cardInfo
 				}, true, false, false);
 			}

@@ -18,8 +18,8 @@ namespace App.DeepLink
 			{
 				if (param.ContainsKey("category"))
 				{
-					string text = param["category"];
-					switch (text)
+					string category = param["category"];
+					switch (category)
 					{
 					case "coins":
 						HudHelper.OpenShop(ShopContentLoader.CoinsCategory);
