@@ -7,7 +7,7 @@ namespace App.Net
     {
         public int Id;
 
-        public ActionRequest Type;
+        public ActionRequest Request;
         
         /// <summary>
         /// The callback is kept out of the serialized JSON.

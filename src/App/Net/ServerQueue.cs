@@ -97,16 +97,16 @@ namespace App.Net
 			// Ids only need to be unique within one batch, because CollectUploadQueue resets the
 			// counter to 0 when a batch is built.
 			request.Id = ++requestId;
-			var ao = new ActionOrder { Id = request.Id,
-				Type = request,
+			var order = new ActionOrder { Id = request.Id,
+				Request = request,
 				Handler = (ActionResponse response) => {
 					if (responseHandler != null)
 					{
 						// A reply of a different response type throws instead of reaching the
 						// handler. A null handler discards the reply.
-						var r = response as TResponse;
-						if (r != null)
-							responseHandler(r);
+						var typedResponse = response as TResponse;
+						if (typedResponse != null)
+							responseHandler(typedResponse);
 						else
 							throw new InvalidCastException();
 					}
@@ -114,9 +114,9 @@ namespace App.Net
 			};
 
 			if (wait) 
-				delayedOrderQueue.Enqueue(ao);
+				delayedOrderQueue.Enqueue(order);
 			else
-				requestOrderQueue.Enqueue(ao);
+				requestOrderQueue.Enqueue(order);
 		}
 
 		/// <summary>
@@ -138,13 +138,13 @@ namespace App.Net
 				HandleResponse(responseQueue.Dequeue(), waitingOrderQueue.Dequeue());
 		}
 
-		private void HandleResponse(ActionResponse response, ActionOrder request)
+		private void HandleResponse(ActionResponse response, ActionOrder order)
 		{
-			if (response.Id != request.Id)
-				throw new ActionIdMismatchException(request.Id, response.Id);
+			if (response.Id != order.Id)
+				throw new ActionIdMismatchException(order.Id, response.Id);
 
-			response.OriginalRequest = request.Type;
-			request.Handler(response);
+			response.OriginalRequest = order.Request;
+			order.Handler(response);
 		}
 
 		public void Update(int time)
@@ -171,9 +171,9 @@ namespace App.Net
 
 				// A locally answered order is answered at once and still goes to the server in a
 				// batch, whose reaction to it is skipped.
-				if (local.HandledBy(order.Type))
+				if (local.HandledBy(order.Request))
 				{
-					local.SendRequest(order.Type);
+					local.SendRequest(order.Request);
 					localOrderQueue.Enqueue(order);
 				}
 				uploadQueue.Enqueue(order);
@@ -308,13 +308,13 @@ namespace App.Net
 				Key = session.UserId,
 				SessionKey = session.SessionKey,
 				RequestId = lastResponseId,
-				Actions = delayedOrderQueue.Select(x => x.Type).Concat(uploadQueue.Select(x => x.Type)).ToList(),
+				Actions = delayedOrderQueue.Select(x => x.Request).Concat(uploadQueue.Select(x => x.Request)).ToList(),
 				Version = currentWorldVersion
 			};
 			foreach (var order in delayedOrderQueue)
 				waitingOrderQueue.Enqueue(order);
 			foreach (var order in uploadQueue)
-				if (!local.HandledBy(order.Type))
+				if (!local.HandledBy(order.Request))
 					waitingOrderQueue.Enqueue(order);
 
 			uploadQueue.Clear();

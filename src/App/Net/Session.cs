@@ -120,14 +120,14 @@ namespace App.Net
         /// </summary>
         public void FireWorldUpdate(string version)
         {
-            var w = new WorldChangeHandling();
+            var handling = new WorldChangeHandling();
             if (OnNewWorldVersion != null)
             {
-                OnNewWorldVersion(version, w);
+                OnNewWorldVersion(version, handling);
 
                 // Any listener can set CancelRestart to suppress the restart prompt; with several
                 // listeners the last value written wins.
-                if (!w.CancelRestart)
+                if (!handling.CancelRestart)
                 {
                     UiMessageBox.OpenMessage(string.Empty
                                      , Root.instance.Text.GetText("STR_WARNING_VERSION_CHANGED")

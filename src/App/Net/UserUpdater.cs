@@ -66,14 +66,14 @@ namespace App.Net {
             var lastBattle = user.LastBattle;
             lastBattle.MissionId = (string)data["missionId"];
             lastBattle.FriendId = (string)data["friendId"];
-            List<string> list = new List<string>();
-            int num = 0;
+            List<string> unitIds = new List<string>();
+            int count = 0;
             foreach (JToken token in data["unitIds"].ToList()) {
-                num++;
-                list.Add((string)token);
+                count++;
+                unitIds.Add((string)token);
             }
-            while (num++ < CardTeams.MaxInTeam) list.Add(CardTeams.Empty);
-            lastBattle.Units = list;
+            while (count++ < CardTeams.MaxInTeam) unitIds.Add(CardTeams.Empty);
+            lastBattle.Units = unitIds;
         }
 
         public static CustomizationConfig ReadCustomization(JToken data) {
@@ -97,30 +97,30 @@ namespace App.Net {
             // visual section is not handled there.
             if (data == null) return null;
 
-            UserInfo i = new UserInfo();
-            i.Key = (string)data["key"];
-            i.Id = (string)data["id"];
+            UserInfo info = new UserInfo();
+            info.Key = (string)data["key"];
+            info.Id = (string)data["id"];
             // Falls back to the id when nick is absent or null.
-            i.Name = (string)data["nick"] ?? (string)data["id"];
-            i.LastKnownLevel = (int)data["level"];
-            i.LastMainMissionId = (string)data["highestMissionId"];
-            i.LastKnownTrophies = new Dictionary<string, int>();
-            foreach (JProperty property in data["trophies"].ToList()) i.LastKnownTrophies.Add(property.Name, (int)property);
-            i.LeagueIndexes = new Dictionary<string, int>();
-            foreach (JProperty property in data["leagueIndexes"].ToList()) i.LeagueIndexes.Add(property.Name, (int)property);
-            i.Units = new List<PublicUnit>();
-            i.Customization = ReadCustomization(data["visual"]);
+            info.Name = (string)data["nick"] ?? (string)data["id"];
+            info.LastKnownLevel = (int)data["level"];
+            info.LastMainMissionId = (string)data["highestMissionId"];
+            info.LastKnownTrophies = new Dictionary<string, int>();
+            foreach (JProperty property in data["trophies"].ToList()) info.LastKnownTrophies.Add(property.Name, (int)property);
+            info.LeagueIndexes = new Dictionary<string, int>();
+            foreach (JProperty property in data["leagueIndexes"].ToList()) info.LeagueIndexes.Add(property.Name, (int)property);
+            info.Units = new List<PublicUnit>();
+            info.Customization = ReadCustomization(data["visual"]);
             // teamPower is optional and defaults to 0. level, trophies, leagueIndexes and team
             // have no default.
-            i.TeamPower = data["teamPower"] != null ? (int)data["teamPower"] : 0;
+            info.TeamPower = data["teamPower"] != null ? (int)data["teamPower"] : 0;
             foreach (JToken unit in data["team"].ToList()) {
-                i.Units.Add(new PublicUnit {
+                info.Units.Add(new PublicUnit {
                     Level = (int)unit["level"],
                     Id = (string)unit["prototypeId"],
                     EquippedPerks = unit["equippedPerks"].Select(x => (string)x).ToList(),
                 });
             }
-            return i;
+            return info;
         }
 
         private void UpdateInbox(JObject data) {
@@ -136,21 +136,21 @@ namespace App.Net {
         }
 
         private void UpdateProgress(JObject data) {
-            Progress p = new Progress();
-            p.MinionsKilled = (int)data["minionsKilled"];
-            p.PveBattlesWon = (int)data["pveMissionsWon"];
-            p.PvpBattlesWon = (int)data["pvpMissionsWon"];
+            Progress progress = new Progress();
+            progress.MinionsKilled = (int)data["minionsKilled"];
+            progress.PveBattlesWon = (int)data["pveMissionsWon"];
+            progress.PvpBattlesWon = (int)data["pvpMissionsWon"];
 
             var completedMissions = new Dictionary<string, Progress.MissionRecord>();
             foreach (JToken record in data["records"].ToList()) {
-                var record1 = record["lastRun"];
+                var lastRun = record["lastRun"];
                 // A record without lastRun gets DateTime.MinValue.
-                var missionRecord = new Progress.MissionRecord(record1 == null ? DateTime.MinValue : session.ServerTimeToLocalTime(((DateTime) record1).ToLocalTime()));
+                var missionRecord = new Progress.MissionRecord(lastRun == null ? DateTime.MinValue : session.ServerTimeToLocalTime(((DateTime) lastRun).ToLocalTime()));
                 // A repeated missionId makes Add throw.
                 completedMissions.Add((string)record["missionId"], missionRecord);
             }
-            p.CompletedMissions = completedMissions;
-            user.Progress = p;
+            progress.CompletedMissions = completedMissions;
+            user.Progress = progress;
         }
 
         private void UpdateInfo(JObject userInfo) {
@@ -248,11 +248,11 @@ namespace App.Net {
             // Each team is an array of {Slot, Id} objects. A non-array entry makes the cast throw,
             // and a repeated Slot makes Add throw.
             foreach (JArray team in data["teams"].Cast<JArray>().ToList()) {
-                var perks = new Dictionary<int, string>();
+                var slots = new Dictionary<int, string>();
                 foreach (JToken slotData in team) {
-                    perks.Add((int)slotData["Slot"], (string)slotData["Id"]);
+                    slots.Add((int)slotData["Slot"], (string)slotData["Id"]);
                 }
-                cards.Teams.Add(perks);
+                cards.Teams.Add(slots);
             }
 
             user.Cards = cards;

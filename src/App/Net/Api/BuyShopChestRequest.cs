@@ -24,17 +24,17 @@ namespace App.Net.Api
         /// </summary>
         public override ActionResponse ParseResponse(JObject data)
         {
-            BuyShopChestResponse r = new BuyShopChestResponse
+            BuyShopChestResponse response = new BuyShopChestResponse
             {
                 Rewards = new List<Db.Reward>()
             };
 
             foreach (var item in ((JArray)data["contentList"]).ToList())
             {
-                r.Rewards.Add(RewardParser.ParseReward(item));
+                response.Rewards.Add(RewardParser.ParseReward(item));
             }
 
-            return r;
+            return response;
         }
     }
 

@@ -18,8 +18,7 @@ namespace App.Net.Api {
             if (response.ResponseCode == FindFacebookFriendsResponse.RESPONSE_CODE_OK) {
                 response.Friends = new List<UserInfo>();
                 foreach (JToken friend in data["friends"].ToList()) {
-                    UserInfo info = UserUpdater.ReadUserInfo(friend);
-                    response.Friends.Add(info);
+                    response.Friends.Add(UserUpdater.ReadUserInfo(friend));
                 }
             }
             return response;
