@@ -199,7 +199,7 @@ namespace App.Net
                     // error.
                     if (errorCode == -1 && error.Contains("500"))
                     {
-                        errorCode = 500;
+                        errorCode = ServerErrorCodes.INTERNAL_ERR;
                     }
                     switch (errorCode)
                     {

@@ -297,7 +297,7 @@ namespace App.Net
 		private bool IsUploadQueueReady()
 		{
 			// At most one batch is in flight, and none while a resent batch is awaiting its reply.
-			return !bufferCleanup && currentBatch == null && uploadQueue.Count >= 1;
+			return !bufferCleanup && currentBatch == null && uploadQueue.Count >= UploadLimit;
 		}
 
 		private RequestBatch CollectUploadQueue()
