@@ -124,11 +124,11 @@ namespace App.Db {
 				foreach (KeyValuePair<string, List<OverrideTeamUnit>> kvp in teams) {
 					OverrideTestTeam testTeam = new OverrideTestTeam ();
 
-					foreach (OverrideTeamUnit t in kvp.Value) {
-						testTeam.AddUnit (t.Minion, t.Level, t.InParty, new string[] { 
-							t.Perk1,
-							t.Perk2,
-							t.Perk3
+					foreach (OverrideTeamUnit unit in kvp.Value) {
+						testTeam.AddUnit (unit.Minion, unit.Level, unit.InParty, new string[] { 
+							unit.Perk1,
+							unit.Perk2,
+							unit.Perk3
 						});
 					}
 
@@ -294,7 +294,7 @@ namespace App.Db {
 				return defaultValue;
 			}
 			try {
-				return (T)((object)Enum.Parse (typeof(T), value));
+				return (T)Enum.Parse (typeof(T), value);
 			} catch (ArgumentException) {
 				return defaultValue;
 			}
@@ -340,7 +340,7 @@ namespace App.Db {
 				EnvDefinition envDef;
 				envDb.MissionEnvironments.TryGetValue (mission.Id, out envDef);
 
-				Mission mission2 = new Mission {
+				Mission converted = new Mission {
 					Id = mission.Id,
 					Name = mission.Name,
 					EpisodeId = mission.Episode,
@@ -355,7 +355,7 @@ namespace App.Db {
 					SpecialCardReward = mission.SpecialCardReward,
 					MissionType = DbConverter.ParseEnum<MissionTypes> (mission.Type, MissionTypes.Normal)
 				};
-				result [mission.Id] = mission2;
+				result [mission.Id] = converted;
 			}
 			return result;
 		}
@@ -365,8 +365,7 @@ namespace App.Db {
 		/// </summary>
 		public EnemyDefinition GetEnemyTeamFromAI (string missionId, JsonDb excelDb)
 		{
-			var enemyDefinition = excelDb.Ai.Missions [missionId].EnemyTeam;
-			return enemyDefinition;
+			return excelDb.Ai.Missions [missionId].EnemyTeam;
 		}
 
 		/// <summary>
@@ -387,35 +386,35 @@ namespace App.Db {
 			enemyDefinition.Units = new List<EnemyDefinition.EnemyUnit> ();
 			// A mission with no spawn list gives a team with an empty Units list.
 			if (excelDb.MissionMinions.ContainsKey (missionId)) {
-				foreach (MinionSpawn current in excelDb.MissionMinions[missionId]) {
+				foreach (MinionSpawn spawn in excelDb.MissionMinions[missionId]) {
 					EnemyDefinition.EnemyUnit enemyUnit = null;
 					try {
 						// Level is at least 1. A zero or negative modifier becomes 1, so a
 						// spreadsheet blank means unmodified. ShowHealthbar marks the unit as
 						// Boss; Miniboss is never assigned here.
 						enemyUnit = new EnemyDefinition.EnemyUnit {
-							UnitId = current.Minion,
-							Level = Math.Max (current.LevelBonus, 1),
-							UnitClass = (current.ShowHealthbar ? EnemyDefinition.EnemyUnit.UnitClasses.Boss : EnemyDefinition.EnemyUnit.UnitClasses.Regular),
+							UnitId = spawn.Minion,
+							Level = Math.Max (spawn.LevelBonus, 1),
+							UnitClass = (spawn.ShowHealthbar ? EnemyDefinition.EnemyUnit.UnitClasses.Boss : EnemyDefinition.EnemyUnit.UnitClasses.Regular),
 							ExtraPerks = new List<string> (),
-							DamageModifier = (current.DamageModifier > 0f ? current.DamageModifier : 1f),
-							HealthModifier = (current.HealthModifier > 0f ? current.HealthModifier : 1f)
+							DamageModifier = (spawn.DamageModifier > 0f ? spawn.DamageModifier : 1f),
+							HealthModifier = (spawn.HealthModifier > 0f ? spawn.HealthModifier : 1f)
 						};
 					} catch (KeyNotFoundException ex) {
 						// Logs which minion and mission failed, then rethrows so loading still
 						// fails.
-						Log.Error (string.Format ("Enemy minion id \"{0}\" listed in mission \"{1}\" does not exist in the database. Is it disabled?", current.Minion, missionId));
+						Log.Error (string.Format ("Enemy minion id \"{0}\" listed in mission \"{1}\" does not exist in the database. Is it disabled?", spawn.Minion, missionId));
 						throw;
 					}
 					// Only non-empty perk slots are added, keeping slot order.
-					if (!string.IsNullOrEmpty (current.Perk1)) {
-						enemyUnit.ExtraPerks.Add (current.Perk1);
+					if (!string.IsNullOrEmpty (spawn.Perk1)) {
+						enemyUnit.ExtraPerks.Add (spawn.Perk1);
 					}
-					if (!string.IsNullOrEmpty (current.Perk2)) {
-						enemyUnit.ExtraPerks.Add (current.Perk2);
+					if (!string.IsNullOrEmpty (spawn.Perk2)) {
+						enemyUnit.ExtraPerks.Add (spawn.Perk2);
 					}
-					if (!string.IsNullOrEmpty (current.Perk3)) {
-						enemyUnit.ExtraPerks.Add (current.Perk3);
+					if (!string.IsNullOrEmpty (spawn.Perk3)) {
+						enemyUnit.ExtraPerks.Add (spawn.Perk3);
 					}
 					enemyDefinition.Units.Add (enemyUnit);
 				}

@@ -29,14 +29,14 @@ namespace App.Db {
 		public Globals(Dictionary<string, string> jsonValues) {
 			this.numValues = new Dictionary<string, float>();
 			this.strValues = new Dictionary<string, string>();
-			foreach (KeyValuePair<string, string> current in jsonValues) {
-				float num = 0f;
+			foreach (KeyValuePair<string, string> entry in jsonValues) {
+				float number = 0f;
 				// float.TryParse uses the invariant culture, so the decimal separator does not depend on
 				// device locale. Duplicate keys cannot occur since the source is a dictionary.
-				if (float.TryParse (current.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out num)) {
-					this.numValues.Add (current.Key, num);
+				if (float.TryParse (entry.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out number)) {
+					this.numValues.Add (entry.Key, number);
 				} else {
-					this.strValues.Add (current.Key, current.Value);
+					this.strValues.Add (entry.Key, entry.Value);
 				}
 			}
 		}

@@ -32,8 +32,7 @@ namespace App.Db {
         /// The integer sums are unchecked and can overflow.
         /// </summary>
         public static Reward operator +(Reward r1, Reward r2) {
-            var result = new Reward { Soft = r1.Soft + r2.Soft, Hard = r1.Hard + r2.Hard, Trophies = r1.Trophies + r2.Trophies, Experience = r1.Experience + r2.Experience, Units = Add(r1.Units, r2.Units) };
-            return result;
+            return new Reward { Soft = r1.Soft + r2.Soft, Hard = r1.Hard + r2.Hard, Trophies = r1.Trophies + r2.Trophies, Experience = r1.Experience + r2.Experience, Units = Add(r1.Units, r2.Units) };
         }
     }
 }
