@@ -9,25 +9,25 @@ namespace App.Map {
         /// Turns map input off for the whole sequence and turns it back on only at the end. If the
         /// coroutine is stopped early, input stays disabled.
         /// </summary>
-        public IEnumerator Play(Map map, MissionController fromEp, MissionController tpEp) {
+        public IEnumerator Play(Map map, MissionController fromMission, MissionController toMission) {
             if (map.PreferredAnimationStarted != null) {
                 map.PreferredAnimationStarted("ChangeCurrentMission");
             }
 
             map.Enabled = false;
             // Marks the target as selected before the animations run.
-            map.SetMissionSelected(tpEp.Id, true, true);
+            map.SetMissionSelected(toMission.Id, true, true);
 
-            // fromEp may be null, for example when nothing was selected before, and then the
+            // fromMission may be null, for example when nothing was selected before, and then the
             // deconstruct step is skipped.
-            if (fromEp != null) {
+            if (fromMission != null) {
                 Root.Instance.Sound.PlaySfx("MapDeconstruction");
-                yield return Root.Instance.StartCoroutine(fromEp.PlayDeconstructAnimCoroutine());
+                yield return Root.Instance.StartCoroutine(fromMission.PlayDeconstructAnimCoroutine());
                 yield return new WaitForSeconds(0.3f);
             }
 
             Root.Instance.Sound.PlaySfx("MapConstruction");
-            yield return Root.Instance.StartCoroutine(tpEp.PlayConstructAnimCoroutine());
+            yield return Root.Instance.StartCoroutine(toMission.PlayConstructAnimCoroutine());
             yield return new WaitForSeconds(0.5f);
 
             map.Enabled = true;

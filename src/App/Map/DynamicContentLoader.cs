@@ -127,8 +127,8 @@ namespace App.Map
             for (int i = 0; i < episodesToProcess.Count; i++)
             {
                 EpisodeController e = episodesToProcess[i];
-                bool rv = e.IsVisible(inRect);
-                if (rv)
+                bool visible = e.IsVisible(inRect);
+                if (visible)
                 {
                     Lib.Res.Ab.AssetBundleResult ab = null;
                     // Episodes are looked up by lower-cased name. The cached flag goes to
@@ -164,7 +164,7 @@ namespace App.Map
 
         int FindFirstIndexToLoad(List<SpriteStreamer.SpriteRenPathPair> visibleSprites)
         {
-            int rv = visibleSprites.FindIndex(x =>
+            return visibleSprites.FindIndex(x =>
                 {
                     // A plain renderer needs loading only while it is empty; a swapper needs
                     // loading while any slot is still missing.
@@ -174,7 +174,6 @@ namespace App.Map
                         return GetFirstNotLoadedSpriteInSpriteSwapper(x) != -1;
                     return false;
                 });
-            return rv;
         }
 
         /// <summary>
@@ -195,8 +194,8 @@ namespace App.Map
                     {
                         // If another visible renderer already shows the same path, its sprite is
                         // reused instead of loading it again.
-                        int index2 = visibleSprites.FindIndex(x => x.Ren.sprite != null && x.Path == path);
-                        if (index2 == -1)
+                        int loadedIndex = visibleSprites.FindIndex(x => x.Ren.sprite != null && x.Path == path);
+                        if (loadedIndex == -1)
                         {
                             // The entry is held locally because visibleSprites can be cleared and
                             // refilled by Update while the load is in progress.
@@ -216,7 +215,7 @@ namespace App.Map
                             );
                         }
                         else
-                            visibleSprites[index].Ren.sprite = visibleSprites[index2].Ren.sprite;
+                            visibleSprites[index].Ren.sprite = visibleSprites[loadedIndex].Ren.sprite;
                     }
                     else if (visibleSprites[index].SpriteSwapper != null)
                     {

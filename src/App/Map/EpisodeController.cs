@@ -103,20 +103,20 @@ namespace App.Map
 
             for (int i=0; i<slots.Length; i++)
             {
-                MissionController mContoller = slots[i].MissionContoller;
-                if (mContoller == null)
+                MissionController missionController = slots[i].MissionContoller;
+                if (missionController == null)
                 {
                     var go = Root.Instance.Res.Instantiate(mPrefab, true);
-                    mContoller = go.GetComponent<MissionController>();
-                    slots[i].MissionContoller = mContoller;
+                    missionController = go.GetComponent<MissionController>();
+                    slots[i].MissionContoller = missionController;
                 }
 
-                mContoller.transform.SetParent(slots[i].transform);
+                missionController.transform.SetParent(slots[i].transform);
                 // Places the marker at the slot's position under the slot.
-                mContoller.transform.localPosition = Vector3.zero;
-                mContoller.Id = slots[i].MissionId;
-                mContoller.SetNumber(slots[i].Number);
-                MissionCtrls.Add(mContoller);
+                missionController.transform.localPosition = Vector3.zero;
+                missionController.Id = slots[i].MissionId;
+                missionController.SetNumber(slots[i].Number);
+                MissionCtrls.Add(missionController);
             }
 
             // The collider is read once for the bounds and then disabled; Size and Offset keep the

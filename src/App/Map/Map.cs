@@ -196,12 +196,12 @@ namespace App.Map
 				if (mission.Value == null || mission.Value.Param == null)
 					continue;
 
-				float PosX = mission.Value.gameObject.transform.position.x;
+				float posX = mission.Value.gameObject.transform.position.x;
 
-				if (mission.Value.Param.State == Def.MissionState.Unlocked && PosX > maxPosX)
+				if (mission.Value.Param.State == Def.MissionState.Unlocked && posX > maxPosX)
 				{
 					lastUnlockMission = mission.Value;
-					maxPosX = PosX;
+					maxPosX = posX;
 				}
 			}
 
@@ -275,19 +275,19 @@ namespace App.Map
 			// Every child of EpisodesTransform must carry an EpisodeController, or Init throws.
 			for (int j = 0; j < this.EpisodesTransform.childCount; j++)
 			{
-				EpisodeController e = this.EpisodesTransform.GetChild(j).GetComponent<EpisodeController>();
-				e.Init(this.MissionPrefab);
-				this.episodes.Add(e);
+				EpisodeController episode = this.EpisodesTransform.GetChild(j).GetComponent<EpisodeController>();
+				episode.Init(this.MissionPrefab);
+				this.episodes.Add(episode);
 
-				for (int i = 0; i < e.MissionCtrls.Count; i++)
+				for (int i = 0; i < episode.MissionCtrls.Count; i++)
 				{
-					if (!this.missions.ContainsKey(e.MissionCtrls[i].Id))
+					if (!this.missions.ContainsKey(episode.MissionCtrls[i].Id))
 					{
-						this.missions.Add(e.MissionCtrls[i].Id, e.MissionCtrls[i]);
+						this.missions.Add(episode.MissionCtrls[i].Id, episode.MissionCtrls[i]);
 					}
 					else
 					{
-						Log.Warning("Map - mission visual with key " + e.MissionCtrls[i].Id + " already exists");
+						Log.Warning("Map - mission visual with key " + episode.MissionCtrls[i].Id + " already exists");
 					}
 				}
 			}
@@ -522,10 +522,10 @@ namespace App.Map
 		private void SetDefaultPosition(string overridenCenteredMission, bool moveTant = false)
 		{
 			MissionController lastUnlockMission = this.GetLastUnlockMission();
-			var exsts = Root.Instance.DataSaver.HasKey("SelectedMission");
+			var hasSavedSelection = Root.Instance.DataSaver.HasKey("SelectedMission");
 			string missionId = "ep01_main01";
 
-			if (exsts)
+			if (hasSavedSelection)
 			{
 				missionId = Root.Instance.DataSaver.GetString("SelectedMission");
 			}
@@ -534,11 +534,11 @@ namespace App.Map
 				missionId = lastUnlockMission.Id;
 			}
 
-			bool saveIgnore = true;
+			bool save = true;
 
 			if (!string.IsNullOrEmpty(overridenCenteredMission) && moveTant)
 			{
-				saveIgnore = false;
+				save = false;
 
 				if (MapUtils.IsEpisodeFinished(overridenCenteredMission))
 				{
@@ -546,7 +546,7 @@ namespace App.Map
 				}
 			}
 
-			SetMissionSelected(missionId, false, saveIgnore);
+			SetMissionSelected(missionId, false, save);
 
 			if (!string.IsNullOrEmpty(overridenCenteredMission))
 				missionId = overridenCenteredMission;

@@ -44,11 +44,11 @@ namespace App.Map {
                     // Speed is measured over at most the last five samples. For example, 12
                     // samples start at index 7 and 3 samples start at index 0.
                     int i = Math.Max(0, moveBuffer.Pos.Count - 5);
-                    Vector3 wItem = map.mapCamera.ScreenToWorld(pos);
+                    Vector3 wEnd = map.mapCamera.ScreenToWorld(pos);
                     Vector3 wStart = map.mapCamera.ScreenToWorld(moveBuffer.Pos[i]);
                     // Per-axis world distance per second, taken as an absolute value.
-                    moveSpeed.x = Mathf.Abs(wStart.x - wItem.x) / (Time.time - moveBuffer.Time[i]);
-                    moveSpeed.y = Mathf.Abs(wStart.y - wItem.y) / (Time.time - moveBuffer.Time[i]);
+                    moveSpeed.x = Mathf.Abs(wStart.x - wEnd.x) / (Time.time - moveBuffer.Time[i]);
+                    moveSpeed.y = Mathf.Abs(wStart.y - wEnd.y) / (Time.time - moveBuffer.Time[i]);
                     // Scaled down by 20, then clamped to 2 per axis. For example, 60 units/s
                     // becomes 3 and is clamped to 2.
                     moveSpeed /= 20;
@@ -113,8 +113,8 @@ namespace App.Map {
             Vector3 wzoom = map.mapCamera.ScreenToWorld(center);
             // The zoom center as a fraction of the half extent, from -1 to 1 between the screen
             // edges.
-            float xx = (wzoom.x - map.mapCamera.Position.x) / (map.mapCamera.Width * 0.5f);
-            float yy = (wzoom.y - map.mapCamera.Position.y) / (map.mapCamera.Height * 0.5f);
+            float relX = (wzoom.x - map.mapCamera.Position.x) / (map.mapCamera.Width * 0.5f);
+            float relY = (wzoom.y - map.mapCamera.Position.y) / (map.mapCamera.Height * 0.5f);
             float oldh = map.mapCamera.Height;
             float oldw = map.mapCamera.Width;
             // A positive zoom widens the view, and the height changes along with the width.
@@ -122,9 +122,9 @@ namespace App.Map {
             float deltaH = (map.mapCamera.Height - oldh) * 0.5f;
             float deltaW = (map.mapCamera.Width - oldw) * 0.5f;
             // Shifting by the center fraction times half the size change keeps the point under the
-            // zoom center fixed. For example, with the center at the right edge (xx = 1) and the
+            // zoom center fixed. For example, with the center at the right edge (relX = 1) and the
             // width growing by 2, the camera shifts left by 1.
-            map.mapCamera.Shift(new Vector2(-xx * deltaW, -yy * deltaH));
+            map.mapCamera.Shift(new Vector2(-relX * deltaW, -relY * deltaH));
         }
 
         /// <summary>

@@ -22,9 +22,7 @@ public static class MapUtils{
     /// </summary>
     static public Dictionary<string, MissionParam> GetMapProgress() {
 
-        Dictionary<string, MissionParam> dictionary = Root.Instance.Session.User.GetMapProgress();
-
-        return dictionary;
+        return Root.Instance.Session.User.GetMapProgress();
     }
 
     /// <summary>

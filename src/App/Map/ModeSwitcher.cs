@@ -130,15 +130,15 @@ namespace App.Map
             float startTime = Time.time;
 			// A negative time means use foldAnimTime. A zero time skips the division and moves the
 			// buttons in one frame.
-			float foldAnimTime_ = customTime >= 0 ? customTime : foldAnimTime;
+			float animTime = customTime >= 0 ? customTime : foldAnimTime;
 
             // Disabled at the start so buttons heading back to the stack can't be pressed.
             buttonList.ForEach(x => x.GetComponent<BoxCollider2D>().enabled = false);
 
             while (true) {
 				float coef = 1;
-				if (foldAnimTime_ > 0)
-					coef = (Time.time - startTime) / foldAnimTime_;
+				if (animTime > 0)
+					coef = (Time.time - startTime) / animTime;
 				if (coef > 1)
 					coef = 1;
 

@@ -233,50 +233,50 @@ namespace App.Map
 
             for (int i = 0; i < desired.Count; i++)
             {
-                var a = desired[i];
+                var record = desired[i];
                 // Because each load is awaited, a later record with the same name finds the sprite
                 // here and skips loading.
-                if (alreadyLoaded.ContainsKey(a.SpriteName))
+                if (alreadyLoaded.ContainsKey(record.SpriteName))
                 {
-                    var spr = alreadyLoaded[a.SpriteName];
+                    var spr = alreadyLoaded[record.SpriteName];
 
-                    if (a.dstRen != null)
+                    if (record.dstRen != null)
                     {
-                        a.dstRen.sprite = spr;
+                        record.dstRen.sprite = spr;
                     }
 
-                    if (a.dstSpriteSwapper != null)
+                    if (record.dstSpriteSwapper != null)
                     {
-                        a.dstSpriteSwapper.Sprites[a.dstSpriteSwapperIndex] = spr;
+                        record.dstSpriteSwapper.Sprites[record.dstSpriteSwapperIndex] = spr;
                     }
                     continue;
                 }
-                runningAsyncLoadings.Add(a);
-                a.Couroutine = StartCoroutine(Root.Instance.Res.LoadAsync<Sprite>(a.SpriteName, (spr) =>
+                runningAsyncLoadings.Add(record);
+                record.Couroutine = StartCoroutine(Root.Instance.Res.LoadAsync<Sprite>(record.SpriteName, (spr) =>
                 {
-                    int index = runningAsyncLoadings.FindIndex((x) => { return x.Couroutine == a.Couroutine; });
+                    int index = runningAsyncLoadings.FindIndex((x) => { return x.Couroutine == record.Couroutine; });
                     if (index != -1)
                         runningAsyncLoadings.RemoveAt(index);
 
-                    if (a.dstRen != null)
+                    if (record.dstRen != null)
                     {
-                        a.dstRen.sprite = spr;
+                        record.dstRen.sprite = spr;
                     }
 
-                    if (a.dstSpriteSwapper != null)
+                    if (record.dstSpriteSwapper != null)
                     {
-                        a.dstSpriteSwapper.Sprites[a.dstSpriteSwapperIndex] = spr;
+                        record.dstSpriteSwapper.Sprites[record.dstSpriteSwapperIndex] = spr;
                     }
 
-                    if (!alreadyLoaded.ContainsKey(a.SpriteName))
+                    if (!alreadyLoaded.ContainsKey(record.SpriteName))
                     {
-                        alreadyLoaded.Add(a.SpriteName, spr);
+                        alreadyLoaded.Add(record.SpriteName, spr);
                     }
                 }));
-                int stored = runningAsyncLoadings.FindIndex((x) => { return x.Couroutine == null && x.dstRen == a.dstRen && x.dstSpriteSwapper == a.dstSpriteSwapper && x.dstSpriteSwapperIndex == a.dstSpriteSwapperIndex; });
+                int stored = runningAsyncLoadings.FindIndex((x) => { return x.Couroutine == null && x.dstRen == record.dstRen && x.dstSpriteSwapper == record.dstSpriteSwapper && x.dstSpriteSwapperIndex == record.dstSpriteSwapperIndex; });
                 if (stored != -1)
-                    runningAsyncLoadings[stored] = a;
-                yield return a.Couroutine;
+                    runningAsyncLoadings[stored] = record;
+                yield return record.Couroutine;
                 continue;
             }
         }

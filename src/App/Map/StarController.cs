@@ -57,9 +57,9 @@ namespace App.Map
         /// Lights one more star every 0.5 s from the current state. For example, 3 shows all stars
         /// after 1.5 s, and 0 changes nothing.
         /// </summary>
-        IEnumerator SetStarsWithAnimationCoroutine(int stars)
+        IEnumerator SetStarsWithAnimationCoroutine(int starCount)
         {
-            for (int i = 1; i <= stars; ++i)
+            for (int i = 1; i <= starCount; ++i)
             {
                 yield return new WaitForSeconds(0.5f);
                 SetStars(i, false);

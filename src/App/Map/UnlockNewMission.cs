@@ -75,36 +75,36 @@ namespace App.Map
         /// Blocks map input and shows the loading overlay for the whole sequence, which takes at
         /// least 3.5 s of waits plus the three animations.
         /// </summary>
-        IEnumerator Play(MissionController fromEp, MissionController tpEp)
+        IEnumerator Play(MissionController fromMission, MissionController toMission)
         {
             Root.Instance.UiManager.ShowNetActionLoading(true);
 
             map.Enabled = false;
 
-            map.SetMissionSelected(tpEp.Id, true, true);
+            map.SetMissionSelected(toMission.Id, true, true);
 
-            map.CenterMapToMission(tpEp.Id);
-            fromEp.SetSelection(true, true, false);
-            tpEp.SetSelection(false, true, false);
-            tpEp.view.ShowLock(true);
+            map.CenterMapToMission(toMission.Id);
+            fromMission.SetSelection(true, true, false);
+            toMission.SetSelection(false, true, false);
+            toMission.view.ShowLock(true);
 
             float st = Time.time;
 
             yield return new WaitForSeconds(1f);
             Root.Instance.Sound.PlaySfx("MapUnlock");
-            yield return Root.Instance.StartCoroutine(tpEp.PlayUnlockAnimCoroutine());
+            yield return Root.Instance.StartCoroutine(toMission.PlayUnlockAnimCoroutine());
             // Started after the unlock animation, so touches before that don't clear the flag.
             Coroutine touchCoroutine = Root.Instance.StartCoroutine(SkipNextDialogObserverCoroutine());
             yield return new WaitForSeconds(0.5f);
             Root.Instance.Sound.PlaySfx("MapDeconstruction");
-            yield return Root.Instance.StartCoroutine(fromEp.PlayDeconstructAnimCoroutine());
+            yield return Root.Instance.StartCoroutine(fromMission.PlayDeconstructAnimCoroutine());
             yield return new WaitForSeconds(1f);
             Root.Instance.Sound.PlaySfx("MapConstruction");
-            yield return Root.Instance.StartCoroutine(tpEp.PlayConstructAnimCoroutine());
+            yield return Root.Instance.StartCoroutine(toMission.PlayConstructAnimCoroutine());
             yield return new WaitForSeconds(1f);
 
-            fromEp.SetSelection(false, true, true);
-            tpEp.SetSelection(true, true, true);
+            fromMission.SetSelection(false, true, true);
+            toMission.SetSelection(true, true, true);
 
             map.Enabled = map.MapOriginalEnableState;
 
