@@ -128,7 +128,7 @@ namespace App.Battle
 
             // Spawns 0.1 in front of the owner: +0.1 when the owner's team casts to 0, -0.1
             // otherwise, so each side steps toward the other.
-            Lookup.Position.AddComponent(id, Lookup.Position[owner] + ((int) Lookup.Team[owner] == 0 ? 0.1f : -0.1f));
+            Lookup.Position.AddComponent(id, Lookup.Position[owner] + (Lookup.Team[owner] == CombatSide.Player ? 0.1f : -0.1f));
             Lookup.Health.AddComponent(id, unitStats.Health);
             Lookup.Team.AddComponent(id, Lookup.Team[owner]);
             Lookup.Stats.AddComponent(id, unitStats);
@@ -160,7 +160,7 @@ namespace App.Battle
         {
             int id = Manager.CreateEntity();
 
-            Lookup.Position.AddComponent(id, Lookup.Position[owner] + ((int) Lookup.Team[owner] == 0 ? 0.1f : -0.1f));
+            Lookup.Position.AddComponent(id, Lookup.Position[owner] + (Lookup.Team[owner] == CombatSide.Player ? 0.1f : -0.1f));
             
             // Builders take their health, range and perks from the shared cached stats, not from
             // the product they build.

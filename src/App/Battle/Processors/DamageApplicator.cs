@@ -28,16 +28,16 @@ namespace App.Battle.Processors {
             if (lookup.Stats[entity].StunDuration > 0)
             {
                 lookup.Moving.RemoveComponent(entity); // Step back when dying
-                // Team 0 steps back toward lower positions, the other team toward higher ones, by
-                // 2 units at 0.005 per ms.
-                var movementMult = ((int)lookup.Team[entity] == 0) ? -1 : 1;
+                // The player's team steps back toward lower positions, the other team toward higher
+                // ones, by 2 units at 0.005 per ms.
+                var movementMult = (lookup.Team[entity] == CombatSide.Player) ? -1 : 1;
                 lookup.Moving.AddComponent(entity, new MovingComponentList.Movement(movementMult * 0.005f, lookup.Position[entity] + movementMult * 2));
             }
             // Attacking is removed so the unit cannot keep striking while stunned.
             lookup.Attacking.RemoveComponent(entity);
             lookup.Stunned.AddComponent(entity, new StunnedComponentList.Stunned {
                 Start = context.TotalTime
-                ,End = context.TotalTime + 3000
+                ,End = context.TotalTime + StunnedProcessor.CorpseDuration
             });
             if (OnKilled != null)
                 OnKilled.Invoke(entity);
@@ -52,7 +52,7 @@ namespace App.Battle.Processors {
             }
             if (lookup.Stats[entity].StunDuration > 0) {
                 lookup.Moving.RemoveComponent(entity); // Step back when stunned
-                var movementMult = ((int)lookup.Team[entity] == 0) ? -1 : 1;
+                var movementMult = (lookup.Team[entity] == CombatSide.Player) ? -1 : 1;
                 lookup.Moving.AddComponent(entity, new MovingComponentList.Movement(movementMult * 0.005f, lookup.Position[entity] + movementMult * 2));
             }
             lookup.Attacking.RemoveComponent(entity);

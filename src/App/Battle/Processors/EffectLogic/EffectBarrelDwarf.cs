@@ -101,12 +101,12 @@ namespace App.Battle.Processors.EffectLogic
 
         public bool IsFinished(IRunContext context, int entity)
         {
-            // Team 0 checks against the enemy leader and any other team against the player leader;
-            // the barrel ends one unit past that leader's position.
-            var leader = lookup.Position[(int) lookup.Team[entity] == 0 ? lookup.Logic.EnemyId : lookup.Logic.PlayerId];
+            // The player's team checks against the enemy leader and any other team against the
+            // player leader; the barrel ends one unit past that leader's position.
+            var leader = lookup.Position[lookup.Team[entity] == CombatSide.Player ? lookup.Logic.EnemyId : lookup.Logic.PlayerId];
             var progTime = lookup.EffectProgress[entity].Progress/1000f;
 
-            return (int) lookup.Team[entity] == 0 ? leader + 1 < progTime : leader - 1 > progTime;
+            return lookup.Team[entity] == CombatSide.Player ? leader + 1 < progTime : leader - 1 > progTime;
         }
 
         public class EffectBarrelParams

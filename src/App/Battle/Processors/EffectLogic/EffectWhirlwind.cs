@@ -33,8 +33,8 @@ namespace App.Battle.Processors.EffectLogic
 
         public void Update(IRunContext context, int entity)
         {
-            int posMul = (int) lookup.Team[entity] == 0 ? 1 : -1;
-            var side = (int) lookup.Team[entity] == 0 ? lookup.Logic.PlayerId : lookup.Logic.EnemyId;
+            int posMul = lookup.Team[entity] == CombatSide.Player ? 1 : -1;
+            var side = lookup.Team[entity] == CombatSide.Player ? lookup.Logic.PlayerId : lookup.Logic.EnemyId;
 
             var example = lookup.EffectStats[entity];
             int state = UnpackState(entity);
@@ -87,7 +87,7 @@ namespace App.Battle.Processors.EffectLogic
 
         public bool IsFinished(IRunContext context, int entity)
         {
-            if ((int)lookup.Team[entity] == 0)
+            if (lookup.Team[entity] == CombatSide.Player)
                 return UnpackPosition(entity) >= lookup.Position[lookup.Logic.EnemyId] + 6f;
             else
                 return UnpackPosition(entity) <= lookup.Position[lookup.Logic.PlayerId] - 6f;
