@@ -132,8 +132,7 @@ namespace App.Battle {
 		public PlayerConfig ConfigurePlayer() {
 			// UserLevels is indexed from zero, so level 1 reads entry 0. A level of 0 would index
 			// at -1.
-			PlayerConfig result = CreatePlayerConfig("SummonerMale", user.Customization.BodyId, data.UserLevels[user.Level - 1].Health);
-			return result;
+			return CreatePlayerConfig("SummonerMale", user.Customization.BodyId, data.UserLevels[user.Level - 1].Health);
 		}
 
 		public PlayerConfig ConfigureEnemy(UserInfo enemyData) {
@@ -249,14 +248,14 @@ namespace App.Battle {
 			return result;
 		}
 		
-		public UnitStats CreateUnit(CardInfo x) {
+		public UnitStats CreateUnit(CardInfo card) {
 			// The equipped perks are copied, so TrimPerks and the concatenation never change the
 			// card's own list.
-			var extraPerks = new List<string>(x.EquippedPerks);
-			var result = CreateUnitFromDefinition(data, x.Definition, extraPerks, x.Level);
-			result.Stars = data.Utils.GetStarsFromLevel(x.Level, x.Definition.Rarity);
-			result.Level = x.Level;
-			result.ProgressionRatio = CalculateProgressionRatio(x.Level, x.Definition, data);
+			var extraPerks = new List<string>(card.EquippedPerks);
+			var result = CreateUnitFromDefinition(data, card.Definition, extraPerks, card.Level);
+			result.Stars = data.Utils.GetStarsFromLevel(card.Level, card.Definition.Rarity);
+			result.Level = card.Level;
+			result.ProgressionRatio = CalculateProgressionRatio(card.Level, card.Definition, data);
 			return result;
 		}
 		
@@ -336,8 +335,7 @@ namespace App.Battle {
 			// perks.
 			if(IsEffectOnly(definition.Id, data)) {
 				var spell = definition.Perks[0].Perk;
-				var result = CreateSkill(unitLevel, spell, data, definition.Rarity);
-				return result;
+				return CreateSkill(unitLevel, spell, data, definition.Rarity);
 			}
 			return null;
 		}

@@ -540,13 +540,13 @@ namespace App.Battle {
 
         private void UnitCastAoE(string castEffect, int source, List<int> targets) {
             if (OnUnitCast != null) {
-                int c = 0;
+                int count = 0;
                 // Stops at MaxAoECastTargets. For example, 14 targets send 10 visuals with a count
                 // of 10.
-                while (c < targets.Count && c < MaxAoECastTargets) {
-                    visualBuffer[c] = logic.Lookup.Visual[targets[c++]];
+                while (count < targets.Count && count < MaxAoECastTargets) {
+                    visualBuffer[count] = logic.Lookup.Visual[targets[count++]];
                 }
-                OnUnitCast(castEffect, logic.Lookup.Visual[source], visualBuffer, c);
+                OnUnitCast(castEffect, logic.Lookup.Visual[source], visualBuffer, count);
             }
         }
 

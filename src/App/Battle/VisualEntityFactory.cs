@@ -82,14 +82,12 @@ namespace App.Battle
         /// </summary>
         public override int CreateEffect(int source, int target, EffectStats effectStats)
         {
-            var entity = base.CreateEffect(source, target, effectStats);
-            return entity;
+            return base.CreateEffect(source, target, effectStats);
         }
 
         public override int CreateEffect(CombatSide side, float pos, EffectStats effectStats)
         {
-            var entity = base.CreateEffect(side, pos, effectStats);
-            return entity;
+            return base.CreateEffect(side, pos, effectStats);
         }
 
 

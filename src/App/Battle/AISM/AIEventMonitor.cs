@@ -178,8 +178,7 @@ namespace App.Battle.AISM {
             conditions.Add( new AIEventCondition() {
                 Evaluate = ( context ) => {
                     var value = context.TotalTime - timeAtReset;
-                    var ret = value > time;
-                    return ret;
+                    return value > time;
                 }
             } );
         }

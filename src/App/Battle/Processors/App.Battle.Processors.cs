@@ -379,7 +379,7 @@ namespace App.Battle.Processors
            
 
           
-            CombatSide side = (CombatSide)(enemy ? App.Battle.Components.CombatSide.Enemy : App.Battle.Components.CombatSide.Player);
+            CombatSide side = enemy ? App.Battle.Components.CombatSide.Enemy : App.Battle.Components.CombatSide.Player;
             int playerId = enemy ? logic.EnemyId : logic.PlayerId;
 
 

@@ -95,13 +95,11 @@ namespace App.Battle.Processors.EffectLogic
 
         private int UnpackState(int entity)
         {
-            var state = (lookup.EffectProgress[entity].Progress & 0x0F000000) >> 24; //returns only first 4 bits in 6-7 positions (00001111(bits) << 24)
-            return state;
+            return (lookup.EffectProgress[entity].Progress & 0x0F000000) >> 24; //returns only first 4 bits in 6-7 positions (00001111(bits) << 24)
         }
         private float UnpackPosition(int entity)
         {
-            var pos = ((lookup.EffectProgress[entity].Progress & 0x00FFFFFF) / 1000f) - 1000;
-            return pos;
+            return ((lookup.EffectProgress[entity].Progress & 0x00FFFFFF) / 1000f) - 1000;
         }
 
         private void SetState(int entity, int state)

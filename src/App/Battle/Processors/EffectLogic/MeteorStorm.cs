@@ -98,8 +98,7 @@ namespace App.Battle.Processors.EffectLogic
 
         public float SelectRandomSpot(IRunContext context)
         {
-            var pos = (float) (random.NextDouble()*(rightPos - leftPos)) + leftPos;
-            return pos;
+            return (float) (random.NextDouble()*(rightPos - leftPos)) + leftPos;
         }
 
         public bool IsFinished(IRunContext context, int entity)
