@@ -141,10 +141,10 @@ namespace App
                             }
                         };
 
-                        WindowController w = Root.Instance.UiManager.WindowManager.OpenWindow(RCUiConfig.Window.ShopSpecialDealWindow, props);
-                        if (w != null)
+                        WindowController window = Root.Instance.UiManager.WindowManager.OpenWindow(RCUiConfig.Window.ShopSpecialDealWindow, props);
+                        if (window != null)
                         {
-                            currentMsgWindowName = w.name;
+                            currentMsgWindowName = window.name;
                         }
                     }));
                 }
@@ -161,10 +161,10 @@ namespace App
                             }
                         };
 
-                        WindowController w = Root.Instance.UiManager.WindowManager.OpenWindow(RCUiConfig.Window.GiftMessageWindow, giftData);
-                        if (w != null)
+                        WindowController window = Root.Instance.UiManager.WindowManager.OpenWindow(RCUiConfig.Window.GiftMessageWindow, giftData);
+                        if (window != null)
                         {
-                            currentMsgWindowName = w.name;
+                            currentMsgWindowName = window.name;
                         }
                     }));
                 }
@@ -190,10 +190,10 @@ namespace App
                         }
                     };
                         
-                    WindowController w = Root.Instance.UiManager.WindowManager.OpenWindow(RCUiConfig.Window.TrophyExchangeWindow, trophyParams);
-                    if (w != null)
+                    WindowController window = Root.Instance.UiManager.WindowManager.OpenWindow(RCUiConfig.Window.TrophyExchangeWindow, trophyParams);
+                    if (window != null)
                     {
-                        currentMsgWindowName = w.name;
+                        currentMsgWindowName = window.name;
                     }
                 }));
             }
@@ -217,10 +217,10 @@ namespace App
                             Message = message
                         };
 
-                        WindowController w = Root.Instance.UiManager.WindowManager.OpenWindow(RCUiConfig.Window.FacebookInviteWindow, props);
-                        if (w != null)
+                        WindowController window = Root.Instance.UiManager.WindowManager.OpenWindow(RCUiConfig.Window.FacebookInviteWindow, props);
+                        if (window != null)
                         {
-                            currentMsgWindowName = w.name;
+                            currentMsgWindowName = window.name;
                         }
                     }));
                 }
@@ -320,10 +320,10 @@ namespace App
                 return;
             }
 
-            Tut.Tutorial t = Root.Instance.UiManager.Tutorial;
-            if (t != null)
+            Tut.Tutorial tutorial = Root.Instance.UiManager.Tutorial;
+            if (tutorial != null)
             {
-                if (!String.IsNullOrEmpty(t.GetActualTutorialStep()))
+                if (!String.IsNullOrEmpty(tutorial.GetActualTutorialStep()))
                 {
                     return;
                 }

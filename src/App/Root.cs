@@ -417,7 +417,7 @@ namespace App
 
         static Root CreateInstance()
         {
-            GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Lib/Root"));
+            GameObject go = Instantiate(Resources.Load<GameObject>("Prefabs/Lib/Root"));
             return go.GetComponent<Root>();
         }
 
