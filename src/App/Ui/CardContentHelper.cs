@@ -11,29 +11,29 @@ namespace App.Ui
       /// </summary>
       public static List<List<string>> GetUpdatedTeams(List<string> units, int team)
       {
-         List<List<string>> list = new List<List<string>>();
+         List<List<string>> teams = new List<List<string>>();
          for (int i = 0; i < Root.Instance.Session.User.TeamCount; i++)
          {
             if (i == team)
             {
-               list.Add(units);
+               teams.Add(units);
             }
             else
             {
-               list.Add(UnitInfosToListId(Root.Instance.Session.User.GetTeam(i)));
+               teams.Add(UnitInfosToListId(Root.Instance.Session.User.GetTeam(i)));
             }
          }
-         return list;
+         return teams;
       }
 
       public static List<string> UnitInfosToListId(List<CardInfo> infos)
       {
-         List<string> list = new List<string>(infos.Count);
+         List<string> ids = new List<string>(infos.Count);
          infos.ForEach(delegate (CardInfo x)
          {
-            list.Add(x == null ? null : x.Id);
+            ids.Add(x == null ? null : x.Id);
          });
-         return list;
+         return ids;
       }
 
       /// <summary>
@@ -42,20 +42,19 @@ namespace App.Ui
       /// </summary>
       public static bool IsTeamEqual(List<CardInfo> unitInfos1, List<CardInfo> unitInfos2)
       {
-         var num = 6;
-         for (int i = 0; i < num; i++)
+         for (int i = 0; i < CardTeams.MaxInTeam; i++)
          {
-            int num2 = ((unitInfos1[i] != null) ? 1 : 0);
-            int num3 = ((unitInfos2[i] != null) ? 1 : 0);
+            int notNull1 = ((unitInfos1[i] != null) ? 1 : 0);
+            int notNull2 = ((unitInfos2[i] != null) ? 1 : 0);
             // A nonzero difference means exactly one side is empty.
-            int num4 = num2 - num3;
-            int num5 = num2 + num3;
-            if (num4 != 0)
+            int notNullDiff = notNull1 - notNull2;
+            int notNullSum = notNull1 + notNull2;
+            if (notNullDiff != 0)
             {
                return false;
             }
 
-            if (num5 > 0 && unitInfos1[i].Id != unitInfos2[i].Id)
+            if (notNullSum > 0 && unitInfos1[i].Id != unitInfos2[i].Id)
             {
                return false;
             }

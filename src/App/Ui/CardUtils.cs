@@ -16,7 +16,7 @@ namespace App.Ui
 		{
 			// Compares exactly six slots by index, so both lists must hold at least six entries;
 			// extra entries past six are ignored.
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < CardTeams.MaxInTeam; i++)
 			{
 				int notNull1 = unitInfos1[i] != null ? 1 : 0;
 				int notNull2 = unitInfos2[i] != null ? 1 : 0;
