@@ -82,42 +82,42 @@ namespace App.Ui
       {
          List<CardController> cachedInventoryCards = new List<CardController>();
          User user = Root.instance.Session.User;
-         List<CardInfo> list = new List<CardInfo>();
-         List<UnitDefinition> list2 = new List<UnitDefinition>();
+         List<CardInfo> ownedCards = new List<CardInfo>();
+         List<UnitDefinition> unownedUnits = new List<UnitDefinition>();
          foreach (KeyValuePair<string, UnitDefinition> unit in user.Data.Units)
          {
             if (!(unit.Key.StartsWith("MB_")) && unit.Value.InTheGame)
             {
-               bool flag = user.Teams.IsCardInParty(unit.Key);
+               bool inParty = user.Teams.IsCardInParty(unit.Key);
                // True when the player owns this unit; unowned units get a locked card with no
                // counter.
-               bool num = user.Cards.ContainsKey(unit.Key);
-               if (!flag)
+               bool owned = user.Cards.ContainsKey(unit.Key);
+               if (!inParty)
                {
-                  if (!num)
+                  if (!owned)
                   {
-                     list2.Add(unit.Value);
+                     unownedUnits.Add(unit.Value);
                   }
                   else
                   {
-                     list.Add(user.Cards[unit.Key]);
+                     ownedCards.Add(user.Cards[unit.Key]);
                   }
                }
             }
          }
-         foreach (CardInfo item in list)
+         foreach (CardInfo card in ownedCards)
          {
             CardController cardController = CreateCard(cardPrefab);
             cardController.Owned = true;
-            FillCard(item, cardController);
+            FillCard(card, cardController);
             cachedInventoryCards.Add(cardController);
          }
-         foreach (UnitDefinition item2 in list2)
+         foreach (UnitDefinition unitDef in unownedUnits)
          {
-            CardController cardController2 = CreateCard(cardPrefab);
-            cardController2.Owned = false;
-            FillCard(item2, cardController2);
-            cachedInventoryCards.Add(cardController2);
+            CardController cardController = CreateCard(cardPrefab);
+            cardController.Owned = false;
+            FillCard(unitDef, cardController);
+            cachedInventoryCards.Add(cardController);
          }
          return cachedInventoryCards;
       }
@@ -131,7 +131,6 @@ namespace App.Ui
          List<CardController> list = new List<CardController>();
          User user = Root.instance.Session.User;
          int teamCount = user.TeamCount;
-         int maxInTeam = CardTeams.MaxInTeam;
          for (int i = 0; i < teamCount; i++)
          {
             List<CardInfo> team = Root.Instance.Session.User.GetTeam(i);
@@ -272,15 +271,15 @@ namespace App.Ui
          // or less.
          if (unitInfo.Count >= unitInfo.CopiesRequired)
          {
-            int hp = Root.Instance.Session.Data.Utils.ScaleHealth(unitInfo.Definition, unitInfo.Level + 1);
-            int attack2 = Root.Instance.Session.Data.Utils.ScaleAttack(unitInfo.Definition, unitInfo.Level + 1);
+            int nextHp = Root.Instance.Session.Data.Utils.ScaleHealth(unitInfo.Definition, unitInfo.Level + 1);
+            int nextAttack = Root.Instance.Session.Data.Utils.ScaleAttack(unitInfo.Definition, unitInfo.Level + 1);
             if (unitInfo.Definition.UnitType.Equals("Spell"))
             {
-               attack2 = Root.Instance.Session.Data.Utils.ScaleSkillAttack(unitInfo.Definition, unitInfo.Level + 1);
+               nextAttack = Root.Instance.Session.Data.Utils.ScaleSkillAttack(unitInfo.Definition, unitInfo.Level + 1);
             }
 
-            card.Detail.DetailInfo.SetUpgrade("attack", (attack2 - attack).ToString());
-            card.Detail.DetailInfo.SetUpgrade("hp", (hp - unitInfo.Health).ToString());
+            card.Detail.DetailInfo.SetUpgrade("attack", (nextAttack - attack).ToString());
+            card.Detail.DetailInfo.SetUpgrade("hp", (nextHp - unitInfo.Health).ToString());
             card.Detail.View.UpgradeBtn.Enabled = true;
             card.Detail.View.UpgradeBtn.SetGrayscale(0f);
             card.CardCounterBar.PlayForUpgradeAnims();
