@@ -30,45 +30,44 @@ namespace App.Ui
                 perkRes = Root.Instance.Res.LoadPrefab("Prefabs/Ui/Components/Menu/MainFrame/Components/CardSkillItem");
             }
 
-            var unlockedPerks = unitInfo.UnlockedPerks;
             // Unlocked perks come before equipped ones; a perk in both lists gets one row.
-            var equippedPerks = unlockedPerks.Concat(unitInfo.EquippedPerks).Distinct().ToList();
+            var ownedPerks = unitInfo.UnlockedPerks.Concat(unitInfo.EquippedPerks).Distinct().ToList();
 
             int index = 0;
 
             // Create Owned Perks First
-            for (int i = 0; i < equippedPerks.Count; i++)
+            for (int i = 0; i < ownedPerks.Count; i++)
             {
-                var perk = data.Perks[equippedPerks[i]];
+                var perk = data.Perks[ownedPerks[i]];
                 CreatePerkItem(perk, index, owned: true);
                 index++;
             }
 
             // Then create the remaining perks (LOCKED)
-            var lockedPerks = unitInfo.Definition.Perks; 
+            var definitionPerks = unitInfo.Definition.Perks; 
 
             // Sort By Star level
-            lockedPerks = lockedPerks.OrderBy(x => x.Star).ToList();
+            definitionPerks = definitionPerks.OrderBy(x => x.Star).ToList();
 
             // Locked perks are listed by ascending Star, so the soonest to unlock comes first.
-            for (int i = 0; i < lockedPerks.Count; i++)
+            for (int i = 0; i < definitionPerks.Count; i++)
             {
                 // dont create if already created
-                if (equippedPerks.Contains(lockedPerks[i].Perk))
+                if (ownedPerks.Contains(definitionPerks[i].Perk))
                 {
                     // Any perk already shown as owned is skipped here.
                     continue;
                 }
 
                 // The unlock level depends on both the perk's star and the card's rarity.
-                var unlockAt = data.Utils.GetLevelFromStars(lockedPerks[i].Star, unitInfo.Definition.Rarity);
-                var perk = data.Perks[lockedPerks[i].Perk]; 
+                var unlockAt = data.Utils.GetLevelFromStars(definitionPerks[i].Star, unitInfo.Definition.Rarity);
+                var perk = data.Perks[definitionPerks[i].Perk]; 
                 CreatePerkItem(perk, index, owned: false, unlockAt: unlockAt);
                 index++;
             }
 
             // hide if no perks
-            if(equippedPerks.Count == 0 && lockedPerks.Count == 0)
+            if(ownedPerks.Count == 0 && definitionPerks.Count == 0)
             {
                 // The tab is hidden only when the card's definition has no perks and none are
                 // owned.
