@@ -46,23 +46,23 @@ namespace App.Vis.Cs
       }
       if (importantVisual.Prototype.name.Equals("Druid1") || importantVisual.Prototype.name.Equals("Grandpa1"))
       {
-        var list2 = new List<IVisualUnit>();
-        list2.Add(importantVisual);
+        var liftedUnits = new List<IVisualUnit>();
+        liftedUnits.Add(importantVisual);
         for (int i = 0; i < context.BattleVisual.Manager.VisualEntities.Count; i++)
         {
           ProjectileVisual projectileVisual = context.BattleVisual.Manager.VisualEntities[i] as ProjectileVisual;
           if (projectileVisual != null && ReferenceEquals(projectileVisual.Owner, importantVisual))
           {
-            list2.Add(projectileVisual);
+            liftedUnits.Add(projectileVisual);
             if (projectileVisual.Target != null)
             {
-              list2.Add(projectileVisual.Target);
+              liftedUnits.Add(projectileVisual.Target);
             }
             // Only the first projectile owned by the unit and its target are lifted.
             break;
           }
         }
-        return list2;
+        return liftedUnits;
       }
       if (importantVisual.Prototype.name.Equals("Barrel1") || importantVisual.Prototype.name.Equals("Mortar1"))
       {
@@ -82,10 +82,10 @@ namespace App.Vis.Cs
       if (importantVisual.Prototype.name.Equals("Suicider1"))
       {
         BattleSession battleSession = Object.FindObjectOfType<BattleSession>();
-        List<IEffect> list = (battleSession.BattleVisual.Effects as EffectManager).Effects.FindAll(x => ReferenceEquals(x.Owner, importantVisual.gameObject) && x.Name.Contains("Explosion"));
-        List<GameObject> list2 = new List<GameObject>(list.Count);
-        list.ForEach(x => list2.Add(x.Go()));
-        return list2;
+        List<IEffect> explosions = (battleSession.BattleVisual.Effects as EffectManager).Effects.FindAll(x => ReferenceEquals(x.Owner, importantVisual.gameObject) && x.Name.Contains("Explosion"));
+        List<GameObject> explosionObjects = new List<GameObject>(explosions.Count);
+        explosions.ForEach(x => explosionObjects.Add(x.Go()));
+        return explosionObjects;
       }
       return new List<GameObject>();
     }
@@ -139,18 +139,18 @@ namespace App.Vis.Cs
         float zoom = context.BattleCamera.Zoom;
         // E.g. a camera width of 20 and offset 0.07 puts the target 1.4 to the right of the unit,
         // keeping the current camera height.
-        Vector3 vector = visual.transform.position + new Vector3(context.BattleCamera.Size.x * GetCamXoffset(visual), 0f, 0f);
-        vector.y = position.y;
-        Activity movingCamToUnit = CutSceneUtils.MoveCameraTo(context.CameraController, vector, 0.1f);
+        Vector3 camTarget = visual.transform.position + new Vector3(context.BattleCamera.Size.x * GetCamXoffset(visual), 0f, 0f);
+        camTarget.y = position.y;
+        Activity movingCamToUnit = CutSceneUtils.MoveCameraTo(context.CameraController, camTarget, camMoveToUnitTime);
         movingCamToUnit.RunAction += delegate
         {
           importantUnits = FindImportantCharactersOnBattlefield(visual, context);
           importantUnits.ForEach(delegate (IVisualUnit x)
           {
-            Visual visual2 = x as Visual;
-            if (visual2 != null)
+            Visual unitVisual = x as Visual;
+            if (unitVisual != null)
             {
-              visual2.gameObject.AddSortingLayer("CutSceneFg");
+              unitVisual.gameObject.AddSortingLayer("CutSceneFg");
             }
           });
           otherImportantObjects = FindOtherImportantObjects(visual, context);
@@ -167,7 +167,7 @@ namespace App.Vis.Cs
         };
         Activity showCamCenterToUnit = CutSceneUtils.MoveCameraTo(context.CameraController, new Vector3(position.x, initialPosY, position.z), 0.001f, true);
         Activity showUi = CutSceneUtils.DisplayUi(true);
-        Activity fromMaxToOne = CutSceneUtils.DimEnv(0f, 1f, 0.1f, false);
+        Activity fromMaxToOne = CutSceneUtils.DimEnv(0f, 1f, dimBgTime, false);
         // Undoes every foreground lift and the handler once the field is undimmed, before the
         // camera is restored.
         fromMaxToOne.CompleteAction += delegate
@@ -179,10 +179,10 @@ namespace App.Vis.Cs
           }
           importantUnits.ForEach(delegate (IVisualUnit x)
           {
-            Visual visual3 = x as Visual;
-            if (visual3 != null)
+            Visual unitVisual = x as Visual;
+            if (unitVisual != null)
             {
-              visual3.gameObject.AddSortingLayer("Default");
+              unitVisual.gameObject.AddSortingLayer("Default");
             }
           });
           otherImportantObjects.ForEach(delegate (GameObject x)
@@ -194,13 +194,13 @@ namespace App.Vis.Cs
           });
           battleSession.BattleVisual.Effects.OnEffectStarted -= OnEffectedCreated;
         };
-        Activity fromOneToMax = CutSceneUtils.DimEnv(1f, 0f, 0.1f, true);
-        Activity rotateCamRight = CutSceneUtils.RotateCameraBy(context.CameraController, 4f, 0.1f);
+        Activity fromOneToMax = CutSceneUtils.DimEnv(1f, 0f, dimBgTime, true);
+        Activity rotateCamRight = CutSceneUtils.RotateCameraBy(context.CameraController, 4f, rotateCamTime);
         // Near-instant -4 undoes the earlier +4 rotation.
         Activity camRedJitter = CutSceneUtils.RotateCameraBy(context.CameraController, -4f, 0.0001f);
         string name = (!visual.ExtraBig) ? "Prefabs/Battle/Env/CutScenes/BossIntroCutScene_CamZoomNormalCharacter" : "Prefabs/Battle/Env/CutScenes/BossIntroCutScene_CamZoomBigCharacter";
-        AnimCurve component = Root.Instance.Res.LoadPrefab(name).GetComponent<AnimCurve>();
-        Activity camZoomIn = CutSceneUtils.ZoomCamera(context.CameraController, component, false);
+        AnimCurve zoomCurve = Root.Instance.Res.LoadPrefab(name).GetComponent<AnimCurve>();
+        Activity camZoomIn = CutSceneUtils.ZoomCamera(context.CameraController, zoomCurve, false);
         Activity camToInitZoom = CutSceneUtils.SetCameraZoom(context.CameraController, inititalZoom, 0.001f);
         Activity summonerAnim = CreateBossIntroAnim(context, visual);
         Activity block = CutSceneUtils.EnableInput(context, false);
