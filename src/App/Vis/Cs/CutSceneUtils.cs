@@ -98,20 +98,20 @@ namespace App.Vis.Cs
 			Activity activity = new Activity("MoveCameraTo " + dst);
 			activity.RunAction = delegate
 			{
-				LTDescr lTDescr = controller.Move(dst, time, useLimits, delegate
+				LTDescr tween = controller.Move(dst, time, useLimits, delegate
 				{
 					activity.Finished = true;
 				});
 				// A null tween means nothing can be fast-forwarded, so no skip handler is set.
-				if (lTDescr != null)
+				if (tween != null)
 				{
 					activity.SkipAction = delegate
 					{
 						// Skipping calls the tween's completion directly, which marks the activity
 						// finished.
-						if (lTDescr != null && lTDescr.onComplete != null)
+						if (tween != null && tween.onComplete != null)
 						{
-							lTDescr.onComplete();
+							tween.onComplete();
 						}
 					};
 				}
@@ -124,17 +124,17 @@ namespace App.Vis.Cs
 			Activity activity = new Activity("MoveCameraBy " + by);
 			activity.RunAction = delegate
 			{
-				Vector3 vector = controller.camera.Position;
-				vector += by;
-				LTDescr lTDescr = controller.Move(vector, time, false, delegate
+				Vector3 target = controller.camera.Position;
+				target += by;
+				LTDescr tween = controller.Move(target, time, false, delegate
 				{
 					activity.Finished = true;
 				});
-				if (lTDescr != null)
+				if (tween != null)
 				{
 					activity.SkipAction = delegate
 					{
-						lTDescr.onComplete();
+						tween.onComplete();
 					};
 				}
 			};
@@ -146,15 +146,15 @@ namespace App.Vis.Cs
 			Activity activity = new Activity("SetCameraZoom " + zoom);
 			activity.RunAction = delegate
 			{
-				LTDescr lTDescr = controller.Zoom(zoom, time, false, null, delegate
+				LTDescr tween = controller.Zoom(zoom, time, false, null, delegate
 				{
 					activity.Finished = true;
 				});
-				if (lTDescr != null)
+				if (tween != null)
 				{
 					activity.SkipAction = delegate
 					{
-						lTDescr.onComplete();
+						tween.onComplete();
 					};
 				}
 			};
@@ -166,17 +166,17 @@ namespace App.Vis.Cs
 			Activity activity = new Activity("ZoomCameraBy " + zoomBy);
 			activity.RunAction = delegate
 			{
-				float num = controller.camera.Zoom;
-				num += zoomBy;
-				LTDescr lTDescr = controller.Zoom(num, time, false, null, delegate
+				float targetZoom = controller.camera.Zoom;
+				targetZoom += zoomBy;
+				LTDescr tween = controller.Zoom(targetZoom, time, false, null, delegate
 				{
 					activity.Finished = true;
 				});
-				if (lTDescr != null)
+				if (tween != null)
 				{
 					activity.SkipAction = delegate
 					{
-						lTDescr.onComplete();
+						tween.onComplete();
 					};
 				}
 			};
@@ -191,15 +191,15 @@ namespace App.Vis.Cs
 			Activity activity = new Activity("ZoomCamera curve");
 			activity.RunAction = delegate
 			{
-				LTDescr lTDescr = controller.Zoom(curve, true, false, null, delegate
+				LTDescr tween = controller.Zoom(curve, true, false, null, delegate
 				{
 					activity.Finished = true;
 				});
-				if (lTDescr != null)
+				if (tween != null)
 				{
 					activity.SkipAction = delegate
 					{
-						lTDescr.onComplete();
+						tween.onComplete();
 					};
 				}
 			};
@@ -213,16 +213,16 @@ namespace App.Vis.Cs
 			{
 				// Turns an absolute angle into a delta, e.g. target 10 with camera at 4 rotates by
 				// 6.
-				float num = rotation - controller.camera.Rotation;
-				LTDescr lTDescr = controller.Rotate(num, time, delegate
+				float delta = rotation - controller.camera.Rotation;
+				LTDescr tween = controller.Rotate(delta, time, delegate
 				{
 					activity.Finished = true;
 				});
-				if (lTDescr != null)
+				if (tween != null)
 				{
 					activity.SkipAction = delegate
 					{
-						lTDescr.onComplete();
+						tween.onComplete();
 					};
 				}
 			};
@@ -234,15 +234,15 @@ namespace App.Vis.Cs
 			Activity activity = new Activity("RotateCamera " + angle);
 			activity.RunAction = delegate
 			{
-				LTDescr lTDescr = controller.Rotate(angle, time, delegate
+				LTDescr tween = controller.Rotate(angle, time, delegate
 				{
 					activity.Finished = true;
 				});
-				if (lTDescr != null)
+				if (tween != null)
 				{
 					activity.SkipAction = delegate
 					{
-						lTDescr.onComplete();
+						tween.onComplete();
 					};
 				}
 			};
@@ -271,8 +271,8 @@ namespace App.Vis.Cs
 			{
 				if (Input.touchCount > 0)
 				{
-					List<Activity> list = new List<Activity>(activity.ActivityManager.Activities);
-					foreach (Activity item in list)
+					List<Activity> activities = new List<Activity>(activity.ActivityManager.Activities);
+					foreach (Activity item in activities)
 					{
 						item.Skip();
 					}
