@@ -75,12 +75,12 @@ namespace App.Vis
 			visual.gameObject.SetSortingOrderOffsetAbove(base.gameObject, null);
 			// Prefers an "icon" point and falls back to the status icon; one must exist or the
 			// position read throws.
-			Transform transform = visual.Poi("icon");
-			if (transform == null)
+			Transform anchor = visual.Poi("icon");
+			if (anchor == null)
 			{
-				transform = visual.Poi(Defs.Poi.StatusIcon);
+				anchor = visual.Poi(Defs.Poi.StatusIcon);
 			}
-			base.transform.position = transform.position;
+			base.transform.position = anchor.position;
 			startPos = base.transform.position;
 			// The position curve owns destruction; the alpha curve's completion does nothing.
 			curveAnim = SimpleCurveAnimation.Create(positionCurve.Curve, false, delegate

@@ -114,12 +114,12 @@ namespace App.Vis
             // Only particles alive at this moment get the new sideways speed; later ones use the
             // system's own settings.
             ParticleSystem.Particle[] particleList = new ParticleSystem.Particle[rainPS.particleCount];
-            int num = rainPS.GetParticles(particleList);
-            for(int i = 0; i < num; ++i)
+            int aliveCount = rainPS.GetParticles(particleList);
+            for(int i = 0; i < aliveCount; ++i)
             {
                 particleList[i].velocity = new Vector3(property.MaxDirection, 0);
             }
-            rainPS.SetParticles(particleList, num);
+            rainPS.SetParticles(particleList, aliveCount);
         }
     }
 }

@@ -35,10 +35,10 @@ namespace App.Vis
             {
                 // The prefab name and this object's instance id go into the id, so two units
                 // touching ground keep separate effects.
-                GameObject a = visual.context.BattleEnv.GroundTouchPrefab;
+                GameObject groundTouchPrefab = visual.context.BattleEnv.GroundTouchPrefab;
 
-                visual.StartEffectOnVisual("GroundTouch" + a.name + visual.gameObject.GetInstanceID(),
-                        a,
+                visual.StartEffectOnVisual("GroundTouch" + groundTouchPrefab.name + visual.gameObject.GetInstanceID(),
+                        groundTouchPrefab,
                         animEvent.stringParameter,
 						1,
                         animEvent.floatParameter == 0f ? 1f : animEvent.floatParameter,
@@ -54,9 +54,9 @@ namespace App.Vis
 		{
             if (visual.AnimStartEffect != null)
             {
-                GameObject gameObject = animEvent.objectReferenceParameter as GameObject;
-                visual.StartEffectOnVisual("TrailEffect" + gameObject.name + visual.gameObject.GetInstanceID() + animEvent.stringParameter, 
-                        gameObject, 
+                GameObject trailPrefab = animEvent.objectReferenceParameter as GameObject;
+                visual.StartEffectOnVisual("TrailEffect" + trailPrefab.name + visual.gameObject.GetInstanceID() + animEvent.stringParameter, 
+                        trailPrefab, 
                         animEvent.stringParameter, 
                         0,
                         animEvent.floatParameter == 0f ? 1f : animEvent.floatParameter, 
@@ -71,9 +71,9 @@ namespace App.Vis
 		{
             if (visual.AnimEndEffect != null)
             {
-                GameObject gameObject = animEvent.objectReferenceParameter as GameObject;
+                GameObject trailPrefab = animEvent.objectReferenceParameter as GameObject;
 
-                visual.AnimEndEffect( new VisualEffectParam() { Id = "TrailEffect" + gameObject.name + visual.gameObject.GetInstanceID() + animEvent.stringParameter });
+                visual.AnimEndEffect( new VisualEffectParam() { Id = "TrailEffect" + trailPrefab.name + visual.gameObject.GetInstanceID() + animEvent.stringParameter });
             }
 		}
 

@@ -18,8 +18,8 @@ namespace App.Vis.Cs
       ICamera cam = context.BattleCamera;
       // Viewport x is 0 at the left and 1 at the right edge; values outside 0–1 are off screen and
       // skip the zoom.
-      float num = cam.ViewportCoord(visual.Poi("center").position).x;
-      if (visual.Side == CombatSide.Player && num < 0.33f && num > 0f)
+      float viewportX = cam.ViewportCoord(visual.Poi("center").position).x;
+      if (visual.Side == CombatSide.Player && viewportX < 0.33f && viewportX > 0f)
       {
         // Focus is pushed 10 units outward so the leader stays off center toward its own edge.
         context.CameraController.Zoom(context.BattleCamera.Zoom - 0.8f, 3.5f, false, visual.Poi("center").position + new Vector3(-10f, 0f, 0f), delegate
@@ -27,7 +27,7 @@ namespace App.Vis.Cs
           act.Finished = true;
         });
       }
-      else if (visual.Side == CombatSide.Enemy && num > 0.66f && num < 1f)
+      else if (visual.Side == CombatSide.Enemy && viewportX > 0.66f && viewportX < 1f)
       {
         context.CameraController.Zoom(context.BattleCamera.Zoom - 0.8f, 3.5f, false, visual.Poi("center").position + new Vector3(10f, 0f, 0f), delegate
         {
