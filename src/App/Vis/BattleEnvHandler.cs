@@ -81,20 +81,19 @@ namespace App.Vis
                 Vector2 vel = Vector2.zero;
                 if (moveBuffer.Pos.Count > 1)
                 {
-                    Vector3 a = moveBuffer.Pos[moveBuffer.Pos.Count - 1] - moveBuffer.Pos[moveBuffer.Pos.Count - 2];
-                    dir = a;
+                    dir = moveBuffer.Pos[moveBuffer.Pos.Count - 1] - moveBuffer.Pos[moveBuffer.Pos.Count - 2];
 
                     // Velocity is measured over up to the last five samples. This smooths out
                     // jitter in the final frame.
-                    int b = Math.Max(0, moveBuffer.Pos.Count - 5);
+                    int firstSample = Math.Max(0, moveBuffer.Pos.Count - 5);
 
-                    Vector3 posStart = camera.Main.ScreenToWorldPoint(pos);
-                    Vector3 posEnd = camera.Main.ScreenToWorldPoint(moveBuffer.Pos[b]);
+                    Vector3 releaseWorldPos = camera.Main.ScreenToWorldPoint(pos);
+                    Vector3 sampleWorldPos = camera.Main.ScreenToWorldPoint(moveBuffer.Pos[firstSample]);
 
                     // World distance per second divided by 20 and capped at 2. A release at the
                     // same time as the sample would divide by zero.
-                    vel.x = Mathf.Abs(posEnd.x - posStart.x)/(Time.time - moveBuffer.Time[b]);
-                    vel.y = Mathf.Abs(posEnd.y - posStart.y)/(Time.time - moveBuffer.Time[b]);
+                    vel.x = Mathf.Abs(sampleWorldPos.x - releaseWorldPos.x)/(Time.time - moveBuffer.Time[firstSample]);
+                    vel.y = Mathf.Abs(sampleWorldPos.y - releaseWorldPos.y)/(Time.time - moveBuffer.Time[firstSample]);
                     vel /= 20.0f;
 
                     vel.x = Math.Min(2.0f, vel.x);
