@@ -147,7 +147,7 @@ namespace App.Ui
             // current row positions.
             if (player != null)
             {
-                ScrollToItemInstantlyCoroutine(player);
+                ScrollToItemInstantly(player);
             }
         }
 
@@ -196,7 +196,7 @@ namespace App.Ui
             yield return this.StartCoroutine(Utils.LerpWithEase(startOffset, dstOffset, 0.3f, view.ScrollTo, Ease));
         }
 
-        public void ScrollToItemInstantlyCoroutine(LeagueItem item)
+        public void ScrollToItemInstantly(LeagueItem item)
         {
             Canvas.ForceUpdateCanvases();
 

@@ -26,8 +26,8 @@ namespace App.Ui {
             upgradedValue       = upgradedTextObj.GetComponent<TextMeshProUGUI>();
             newValueEffect      = upgradedTextObj.GetComponent<Animator>();
             
-            var valueTransform  = upgradedValue.transform.GetChild(0).gameObject;
-            value = valueTransform.GetComponent<TextMeshProUGUI>();
+            var valueObject  = upgradedValue.transform.GetChild(0).gameObject;
+            value = valueObject.GetComponent<TextMeshProUGUI>();
         }
         
         public bool IsActive() {
