@@ -31,7 +31,7 @@ namespace App.Vis.Eff
             effectScript.Id = effectParam.Id;
             effectScript.Owner = effectParam.Visual;
 
-            var resultEffect1 = BaseEffect.Create(effectScript, Vector3.zero, false, context);
+            var addedEffect = BaseEffect.Create(effectScript, Vector3.zero, false, context);
 
             //pivot
             if (effectParam.PivotTr == null)
@@ -80,12 +80,12 @@ namespace App.Vis.Eff
 
 
             // scale
-            var scale1 = effectGO.transform.localScale;
+            var effectScale = effectGO.transform.localScale;
 
             // Only x is scaled, so a negative Scale mirrors the effect horizontally.
-            scale1.x *= effectParam.Scale;
+            effectScale.x *= effectParam.Scale;
 
-            effectGO.transform.localScale = scale1;
+            effectGO.transform.localScale = effectScale;
 
 
 
@@ -112,7 +112,7 @@ namespace App.Vis.Eff
 
 
             // Added before Init, so Run is called before Init.
-            context.Effects.Add(resultEffect1);
+            context.Effects.Add(addedEffect);
 
             effectScript.Init();
 

@@ -28,8 +28,8 @@ namespace App.Vis.Eff
             if (attacker.Prototype.ImpactEffect)
             {
                 Vector3 pos = new Vector3(splashParam.Position, attacker.transform.position.y, 0);
-                var effGo = context.ResourceManager.Instantiate(attacker.Prototype.ImpactEffect, true).GetComponent<BaseEffect>();
-                splashEffect = BaseEffect.Create(effGo, pos, attacker.Side == CombatSide.Player, context);
+                var impactEffect = context.ResourceManager.Instantiate(attacker.Prototype.ImpactEffect, true).GetComponent<BaseEffect>();
+                splashEffect = BaseEffect.Create(impactEffect, pos, attacker.Side == CombatSide.Player, context);
                 (splashEffect as BaseEffect).Owner = attacker.gameObject;
                 // The id holds the attacker's id, because there is no single receiver here.
                 splashEffect.Id = (splashEffect as BaseEffect).name + attacker.Id;
