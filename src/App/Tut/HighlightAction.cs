@@ -79,8 +79,8 @@ namespace App.Tut
             {
                 // Outside the UI a parent name is required, because the search starts from that
                 // object.
-                GameObject objParearantName = GameObject.Find(componentParentName);
-                componentToHighlight = objParearantName.FindDeep(highlightComponent);
+                GameObject parentObject = GameObject.Find(componentParentName);
+                componentToHighlight = parentObject.FindDeep(highlightComponent);
             }
             if (enabledComponentName == string.Empty)
             {

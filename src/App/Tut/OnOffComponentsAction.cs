@@ -59,8 +59,8 @@ namespace App.Tut
                 else
                 if (!string.IsNullOrEmpty(objectParrent))
                 {
-                    GameObject objParearantName = GameObject.Find(objectParrent);
-                    objComponent = objParearantName.FindDeep(entry.Key);
+                    GameObject parentObject = GameObject.Find(objectParrent);
+                    objComponent = parentObject.FindDeep(entry.Key);
                 }
                 else
                     objComponent = GameObject.Find(entry.Key);
