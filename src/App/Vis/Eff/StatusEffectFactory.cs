@@ -59,7 +59,7 @@ namespace App.Vis.Eff
             if (p.StopOnVisualDamaged)
             {
                 // Each call adds another handler, and handlers are never removed here.
-                target.OnVisualDamaged += delegate (Visual go)
+                target.OnVisualDamaged += delegate (Visual visual)
                 {
                     context.BattleVis.Effects.Cancel(p.EffectId);
                     target.RegisteredEffects.Remove(p.EffectId);
@@ -67,7 +67,7 @@ namespace App.Vis.Eff
             }
             else
             {
-                target.OnVisualDestroyed += delegate (Visual go)
+                target.OnVisualDestroyed += delegate (Visual visual)
                 {
                     context.BattleVis.Effects.Cancel(p.EffectId);
                     target.RegisteredEffects.Remove(p.EffectId);
@@ -84,9 +84,6 @@ namespace App.Vis.Eff
         public IEffect Create(EffectFactoryParam param, Context context)
         {
             Param p = param as Param;
-
-            IEffect effect = null;
-            var target = p.Target as Visual;
 
             GameObject prefab = context.ResourceManager.LoadPrefab(Extensions.Combine(new string[] { "Prefabs/Battle/Effects/StatusFX/", p.EffectName }));
 
