@@ -103,7 +103,7 @@ namespace App.Ui
 			}
 			for(int i = 0; i < resp.Friends.Count; ++i)
 			{
-				var item = Instantiate(this.friendCardParrentRes) as GameObject;
+				var item = Instantiate(this.friendCardParrentRes);
 				// Each card object is named after the friend's id, which makes it easy to find in
 				// the hierarchy.
 				item.name = resp.Friends[i].Id;

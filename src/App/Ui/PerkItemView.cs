@@ -54,7 +54,7 @@ namespace App.Ui
 
         public IEnumerator PlayAddAnimation()
         {
-            var effectGo = Root.Instance.Res.Instantiate(effect) as GameObject;
+            var effectGo = Root.Instance.Res.Instantiate(effect);
             // Ignoring layout stops the effect from taking a slot in the perk list's layout group.
             effectGo.AddComponent<LayoutElement>().ignoreLayout = true;
             effectGo.transform.SetParent(this.transform.parent);

@@ -167,7 +167,7 @@ namespace App.Ui
                 ClosePerkDescription();
             }
 
-            var go = Root.Instance.Res.Instantiate(perkDescriptionPrefab) as GameObject;
+            var go = Root.Instance.Res.Instantiate(perkDescriptionPrefab);
             // The popup is placed in "DescriptionContainer", found three levels above the perk
             // item; it must exist there.
             go.transform.SetParent(perkController.transform.parent.parent.parent.FindChild("DescriptionContainer"));

@@ -74,7 +74,7 @@ namespace App.Ui
     /// </summary>
     protected ShopCardController CreateCoinsCard(ShopCardController shopcard){
 
-      GameObject itemDisplayGo = Instantiate(coinsConfirmData.ShopItemRes) as GameObject;
+      GameObject itemDisplayGo = Instantiate(coinsConfirmData.ShopItemRes);
       Vector2 siz = (shopcard.gameObject.transform as RectTransform).sizeDelta;
       (itemDisplayGo.transform as RectTransform).sizeDelta = siz;
 
@@ -112,7 +112,7 @@ namespace App.Ui
     private void CreateCoinsParticles()
     {
       GameObject CoinsParticlesRes = Root.Instance.UiManager.Resources.GetGameObjectRes("UiCoinsParticles");
-      customParticlePool = (Instantiate(CoinsParticlesRes, Root.Instance.UiManager.Env.SceneCanvas.transform) as GameObject).GetComponent<CustomParticlePool>();
+      customParticlePool = Instantiate(CoinsParticlesRes, Root.Instance.UiManager.Env.SceneCanvas.transform).GetComponent<CustomParticlePool>();
       customParticlePool.OnParticleFinish = hudCntrl.HudDataLoader.CoinsPanelBump;
       // Higher-tier packs emit more particles, 7 extra for each step of Index. For example, Index
       // 3 adds 21 to the prefab's count.

@@ -85,7 +85,7 @@ namespace App.Ui
     private void CreateGemsParticles()
     {
       GameObject HCParticlesRes = Root.Instance.UiManager.Resources.GetGameObjectRes("UiGemsParticles");
-      customParticlePool = (Instantiate(HCParticlesRes, Root.Instance.UiManager.Env.SceneCanvas.transform) as GameObject).GetComponent<CustomParticlePool>();
+      customParticlePool = Instantiate(HCParticlesRes, Root.Instance.UiManager.Env.SceneCanvas.transform).GetComponent<CustomParticlePool>();
       customParticlePool.OnParticleFinish = hudCntrl.HudDataLoader.GemsPanelBump;
       // Five extra particles for each step of Index. For example, Index 2 adds 10.
       customParticlePool.ParticleCount = customParticlePool.ParticleCount + (thxData.Index * 5);

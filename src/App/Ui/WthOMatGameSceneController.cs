@@ -51,7 +51,7 @@ namespace App.Ui {
 				} else {
 					// Buttons after the first are clones of the template. They keep the template's
 					// layout and then move to their own slot.
-					btnCntr = ((GameObject)Instantiate(baseBtn.gameObject)).GetComponent<BattleButtonController>();
+					btnCntr = Instantiate(baseBtn.gameObject).GetComponent<BattleButtonController>();
 				}
 				btnCntr.View.Button.name = "BtnUnit_" + i;
 				btnCntr.View.SetLevel(Root.Instance.Text.GetText("STR_LEVEL") + " " + stats.Level);

@@ -192,10 +192,10 @@ namespace App.Vis
             Vector3 scale = loadingFill.transform.localScale;
             // Step is a percentage: 52 scales the fill to 0.52 width. Both fills are kept equal so
             // switching type keeps progress.
-            scale.x = (float)step / 100f;
+            scale.x = step / 100f;
             loadingFill.transform.localScale = scale;
             scale = downloadingFill.transform.localScale;
-            scale.x = (float)step / 100f;
+            scale.x = step / 100f;
             downloadingFill.transform.localScale = scale;
         }
 

@@ -295,7 +295,7 @@ namespace App.Res.Ab
 				
 			bool downloadingInProgress = true;
 
-			var cam = Root.Instance.Res.Instantiate(res.LoadPrefab(ActivityPrefab), true) as GameObject;
+			var cam = Root.Instance.Res.Instantiate(res.LoadPrefab(ActivityPrefab), true);
 			cam.name = TagForActivityCamera;
 			cam.transform.position = Vector3.zero;
 
