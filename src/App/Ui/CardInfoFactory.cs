@@ -10,8 +10,7 @@ namespace App.Ui
 		public PerkItemController CreatePerkItem (string id)
 		{
 			// The id is not used; every perk item comes from the same prefab.
-			GameObject obj = Instantiate(perkItemPrefab);
-			return obj.GetComponent<PerkItemController>();
+			return Instantiate(perkItemPrefab).GetComponent<PerkItemController>();
 		}
 	}
 }

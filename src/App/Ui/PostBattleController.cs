@@ -175,9 +175,7 @@ namespace App.Ui
     private PostBattleRewardItem CreatePostBattleRewardItem()
     {
       GameObject obj = Root.Instance.Res.Instantiate(rewardItemPrefab);
-      PostBattleRewardItem item = obj.GetComponent<PostBattleRewardItem>();
-
-      return item;
+      return obj.GetComponent<PostBattleRewardItem>();
     }
 
     private void OnOkButtonClick()

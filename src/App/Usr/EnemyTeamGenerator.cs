@@ -131,8 +131,7 @@ namespace App.Usr
                 x.Value.UnitType.StartsWith(prefix) && x.Value.Stars == 1 && !exceptions.Contains(x.Value.PrototypeId)).ToList();
             // Throws when no candidate matches the role, faction and one-star filter, because
             // Next(0) yields an index into an empty list.
-            PublicUnit item = CreateUnit(data, candidates[rng.Next(candidates.Count)].Value.Id, level);
-            return item;
+            return CreateUnit(data, candidates[rng.Next(candidates.Count)].Value.Id, level);
         }
     }
 }

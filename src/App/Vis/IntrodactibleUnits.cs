@@ -25,8 +25,7 @@ namespace App.Vis
         public string Serialize()
         {
             // Only the id list is written, so Init must read back a plain JSON string array.
-            string ret = JsonConvert.SerializeObject(Units);
-            return ret;
+            return JsonConvert.SerializeObject(Units);
         }
 
         public void Init(string data)

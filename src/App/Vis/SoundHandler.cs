@@ -21,8 +21,7 @@ namespace App.Vis
         /// </summary>
         public bool CanPlaySfx(AudioClip clip)
         {
-            bool played = true;
-            return played;
+            return true;
         }
 
         public void RecordSfx(AudioClip clip)

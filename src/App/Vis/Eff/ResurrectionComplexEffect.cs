@@ -79,9 +79,7 @@ namespace App.Vis.Eff
     private IEffect CreateBeam(Vector3 pos, CombatSide side)
     {
       var effect = this.Context.ResourceManager.Instantiate(this.friendBeamEffect).GetComponent<BaseEffect>();
-      IEffect e = BaseEffect.Create(effect, pos, side == CombatSide.Player, this.Context);
-
-      return e;
+      return BaseEffect.Create(effect, pos, side == CombatSide.Player, this.Context);
     }
     
     private IEnumerator RunCoroutine()
