@@ -251,7 +251,7 @@ namespace App.Vis.Eff
             param.Pivot = container;
             param.PivotTr = Poi(container);
             // The scale is negated for any side other than the first.
-            param.Scale = scale * (Side == 0 ? 1 : -1);
+            param.Scale = scale * (Side == CombatSide.Player ? 1 : -1);
             param.Visual = gameObject;
             param.WorldSpace = worldSpace;
             param.Color = color;

@@ -116,7 +116,7 @@ namespace App.Vis.Eff
             {
                 visualSource = param.Source as Visual;
                 // The offset points forward for the first side and is mirrored for the other.
-                position = new Vector3(param.Target.Position + EffectPositionOffset * (visualSource.Side == 0 ? 1 : -1), battleY, 0);
+                position = new Vector3(param.Target.Position + EffectPositionOffset * (visualSource.Side == CombatSide.Player ? 1 : -1), battleY, 0);
                 side = visualSource.Side;
             }
 

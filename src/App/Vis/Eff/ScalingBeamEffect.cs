@@ -68,9 +68,9 @@ namespace App.Vis.Eff
         character = UnityEngine.Object.FindObjectsOfType<Visual>().ToList().Find((x) => { return x.Side != sourceSide && x.Type == Visual.VisType.Character; });
         if(character == null)
         {
-          // With no opposing character at all, the beam runs 50 units forward, positive for side
-          // value 0 and negative otherwise.
-          endPos = sourceVisual.Position + ((int)sourceSide == 0 ? 50 : -50);
+          // With no opposing character at all, the beam runs 50 units forward, positive for the
+          // player side and negative otherwise.
+          endPos = sourceVisual.Position + (sourceSide == Battle.Components.CombatSide.Player ? 50 : -50);
         }
         else
         {
