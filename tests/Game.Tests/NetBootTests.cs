@@ -61,6 +61,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RequestsAcceptedWhileOlderOnesWaitToBeBatchedGetTheirOwnReplies()
+		{
+			var root = GameRun.Boot();
+			var actions = root.Session.User.Actions;
+			App.Net.NetError error = null;
+			root.Session.OnNetError += e => error = e;
+			int coins = 0;
+			// The first batch fails and waits for its retry; the second request waits behind it.
+			GameRun.Server.FailNextWith = 902;
+			actions.BuyCoins(100, r => coins++);
+			actions.BuyCoins(100, r => coins++);
+			Assert.True(GameRun.Run(() => error != null));
+			GetLeaderboardResponse board = null;
+			actions.BuyCoins(100, r => coins++);
+			actions.GetLeaderboard(App.Net.LeaderboardTypes.Top, App.Map.Arena.FIRST_ARENA, r => board = r);
+			int frames = 0;
+			GameRun.Run(() => ++frames > 5);
+			error.Resume();
+			Assert.True(GameRun.Run(() => board != null && coins == 3));
+		}
+
+		[Fact]
 		public void RequestTheLocalServerDoesNotHandleGoesToTheServerAndItsReplyApplies()
 		{
 			var root = GameRun.Boot();

@@ -95,7 +95,7 @@ namespace App.Net
 		public void AcceptRequest<TResponse>(ActionRequest request, Action<TResponse> responseHandler, bool wait = false) where TResponse: ActionResponse
 		{
 			// Ids only need to be unique within one batch, because CollectUploadQueue resets the
-			// counter to 0 when a batch is built.
+			// counter to the highest id still waiting to be batched (0 when none) when a batch is built.
 			request.Id = ++requestId;
 			var order = new ActionOrder { Id = request.Id,
 				Request = request,
@@ -302,7 +302,7 @@ namespace App.Net
 
 		private RequestBatch CollectUploadQueue()
 		{
-			requestId = 0;
+			requestId = requestOrderQueue.Select(x => x.Id).DefaultIfEmpty().Max();
 			var batch = new RequestBatch
 			{
 				Key = session.UserId,
