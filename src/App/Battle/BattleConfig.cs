@@ -138,11 +138,13 @@ namespace App.Battle {
 		public PlayerConfig ConfigureEnemy(UserInfo enemyData) {
 			PlayerConfig result = CreatePlayerConfig("SummonerMale", enemyData.Customization.BodyId, data.UserLevels[enemyData.LastKnownLevel - 1].Health);
 			// This throws if the profile has no league entry for the current Arena, so Arena must
-			// be set before the call.
-			var league = data.Utils.GetLeague(Arena, enemyData.LeagueIndexes[Arena]);
-			// The tier is the number of leagues in this arena that start below the enemy's league.
-			// The lowest league gives tier 0.
-			result.Stats.PvpTier = data.Leagues[Arena].Count(x => x.Start < league.Start);
+			// be set before the call. A battle with no arena (PvE) keeps tier 0.
+			if (Arena != null) {
+				var league = data.Utils.GetLeague(Arena, enemyData.LeagueIndexes[Arena]);
+				// The tier is the number of leagues in this arena that start below the enemy's
+				// league. The lowest league gives tier 0.
+				result.Stats.PvpTier = data.Leagues[Arena].Count(x => x.Start < league.Start);
+			}
 			result.Team = enemyData.Units.Where(x => x != null).Select(x => CreateEnemyPvpUnit(x)).ToList();
 			return result;
 		}
