@@ -136,8 +136,7 @@ namespace App.Battle.Skills
             knownSkills["Healing"] = CreateUnitSpell("Healing");
             knownSkills["Battlerage"] = CreateUnitSpell("Battlerage");
             knownSkills["FirePillar"] = CreateUnitSpell("FirePillar");
-            // Lightning is wired to the Hurricane spell, exactly like the Hurricane perk.
-            knownSkills["Lightning"] = CreateUnitSpell("Hurricane");
+            knownSkills["Lightning"] = CreateUnitSpell("Lightning");
             knownSkills["Slow"] = CreateUnitSpell("Slow");
             knownSkills["Freeze"] = CreateUnitSpell("Freeze");
             knownSkills["Hurricane"] = CreateUnitSpell("Hurricane");
