@@ -28,11 +28,11 @@ namespace App.Db {
 
 
         /// <summary>
-        /// The result shares r1's Units dictionary, so r1's unit counts change after the addition.
+        /// The result gets its own Units dictionary, so neither operand changes.
         /// The integer sums are unchecked and can overflow.
         /// </summary>
         public static Reward operator +(Reward r1, Reward r2) {
-            return new Reward { Soft = r1.Soft + r2.Soft, Hard = r1.Hard + r2.Hard, Trophies = r1.Trophies + r2.Trophies, Experience = r1.Experience + r2.Experience, Units = Add(r1.Units, r2.Units) };
+            return new Reward { Soft = r1.Soft + r2.Soft, Hard = r1.Hard + r2.Hard, Trophies = r1.Trophies + r2.Trophies, Experience = r1.Experience + r2.Experience, Units = Add(new Dictionary<string, int>(r1.Units), r2.Units) };
         }
     }
 }
