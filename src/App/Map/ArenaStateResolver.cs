@@ -10,8 +10,8 @@ namespace App.Map {
     public static class ArenaStateResolver
     {
         /// <summary>
-        /// Only the two listed arenas are mapped. Any other id leaves the requirement null, and
-        /// indexing mapProgress then throws.
+        /// Only the two listed arenas are mapped. Any other id, or a requirement not in
+        /// mapProgress, leaves the arena locked.
         /// </summary>
         public static Def.MissionState Resolve(string arenaId, System.Collections.Generic.Dictionary<string, Def.MissionParam> mapProgress)
         {
@@ -29,7 +29,8 @@ namespace App.Map {
             }
 
             // 0. check if the map owns the requirements
-            if (mapProgress[MissionRequirement].State == Def.MissionState.Locked ||
+            if (MissionRequirement == null || !mapProgress.ContainsKey(MissionRequirement) ||
+                mapProgress[MissionRequirement].State == Def.MissionState.Locked ||
                 mapProgress[MissionRequirement].State != Def.MissionState.Finished)
                 return Def.MissionState.Locked;
 
