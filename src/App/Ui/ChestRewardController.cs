@@ -178,7 +178,8 @@ namespace App.Ui {
 
         /// <summary>
         /// After a battle the order is tutorial, then asset download, then level-up, then the map;
-        /// the first that applies ends the flow. Without a battle the window just closes.
+        /// the first that applies ends the flow. A PvP battle on another arena than the map's skips
+        /// the first two. Without a battle the window just closes.
         /// </summary>
         public void OnLastClick(bool goToNextMission = true) {
             
@@ -202,6 +203,8 @@ namespace App.Ui {
                     if (!IsPlayerLevelUp(goToNextMission)) {
                          GoToMap();
                     }
+                } else if (!IsPlayerLevelUp(goToNextMission)) {
+                    GoToMap();
                 }
             }   else
             {
