@@ -24,13 +24,12 @@ namespace Lib.Txt
             {
                 // Check to see if the character after the current character position is a
                 // quotation mark character, this signifies that we should start a new string
-                // and store all following characters in it until we hit a closing quote followed by a comma
+                // and store all following characters in it until we hit a closing quote followed by the separator
                 if (i + 1 < inputLine.Length && inputLine[i + 1] == '"')
                 {
-                    // The closing marker is always a quote followed by a comma, whatever the
-                    // separator. Without one, the field ends before the last character: a,"b"
+                    // Without a closing marker, the field ends before the last character: a,"b"
                     // gives a, b.
-                    int tempIndex = inputLine.IndexOf("\",", i + 2);
+                    int tempIndex = inputLine.IndexOf("\"" + separator, i + 2);
 
                     if (tempIndex == -1)
                         tempIndex = inputLine.Length - 1;
