@@ -156,6 +156,21 @@ namespace Game.Tests
 			finally { GameRun.Server.NewUsersBeforeTutorial = false; GameRun.Server.Experiments.Remove(App.Experimentation.TutFlowV3); }
 		}
 
+		[Fact]
+		public void BundlesDownloadedTwoAtATimeAreReportedOnlyOnceTheyHaveArrived()
+		{
+			var root = GameRun.Boot();
+			Assert.True(GameRun.Run(() => Player.Host.Where().StartsWith("scene Map")), Player.Host.Where());
+			var bundles = root.Res.ABundles;
+			Assert.True(bundles.CleanBundleCache());
+			var pending = bundles.GetAssetBundlesForUpdate();
+			Assert.NotEmpty(pending);
+			System.Collections.Generic.List<string> updated = null;
+			root.StartCoroutine(bundles.DownloadAllAssetBundles(list => updated = list, null, progress => { }, 2));
+			Assert.True(GameRun.Run(() => updated != null));
+			Assert.Equal(pending, updated);
+		}
+
 		/// <summary>Boots a player past the tutorial who has won the given map missions, with the given tutorial parts not yet finished on the device.</summary>
 		static App.Root BootPast(string[] missions, params string[] parts)
 		{

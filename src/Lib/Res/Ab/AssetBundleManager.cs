@@ -238,7 +238,7 @@ namespace Lib.Res.Ab
                 }
 
                 // One group file holds several bundles back to back; each slice is loaded as its
-                // own bundle, and the bundles stay loaded, outside assetBundleRefs.
+                // own bundle, and the bundles stay loaded, kept in assetBundleRefs.
                 var bytes = IOUtils.SplitFile(www.bytes);
 
                 for (int i = 0; i < bytes.Count; i++)
@@ -248,6 +248,7 @@ namespace Lib.Res.Ab
                     // A slice that fails to load leaves assetBundle null, so reading its name
                     // throws and the coroutine stops before onFinished.
                     downloadedAbs.Add(bundleRequest.assetBundle.name);
+                    assetBundleRefs[bundleRequest.assetBundle.name] = new AssetBundleRef(bundleRequest.assetBundle.name, assetBundleManifest == null ? new Hash128() : assetBundleManifest.GetAssetBundleHash(bundleRequest.assetBundle.name), bundleRequest.assetBundle);
                 }
                 if (onFinished != null)
                 {
@@ -354,6 +355,11 @@ namespace Lib.Res.Ab
                 {
                     yield return task;
                 }
+            }
+            // The last bundles may still be in flight when more than one download runs at once.
+            while (downloadingAB.Count > 0)
+            {
+                yield return null;
             }
 
             // onFailed runs before onFinished, and onFinished runs even when some bundles failed.
@@ -790,9 +796,9 @@ namespace Lib.Res.Ab
                 bundle.AssetBundle = null;
                 assetBundleRefs.Remove(name);
                 var dependencies = assetBundleManifest.GetAllDependencies(name);
-                // Dependencies are unloaded recursively too, even when other loaded bundles may
-                // still use them.
-                Array.ForEach(dependencies, x => UnloadBundle(x, allObjects));
+                // Dependencies are unloaded recursively too, but not while another loaded bundle
+                // still uses them.
+                Array.ForEach(dependencies.Where(x => !assetBundleRefs.Keys.Any(other => assetBundleManifest.GetAllDependencies(other).Contains(x))).ToArray(), x => UnloadBundle(x, allObjects));
             }
         }
 
